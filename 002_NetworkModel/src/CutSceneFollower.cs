@@ -1,0 +1,52 @@
+using UnityEngine;
+
+public class CutSceneFollower : FollowerBase
+{
+  public CutSceneCameraFlyover cutScene;
+  public bool skipable;
+  private bool ready;
+
+  /// <summary>
+  /// A skippable cut-scene reports ready at once; otherwise it waits for the fly-over to finish.
+  /// </summary>
+  public override bool IsReady()
+  {
+    if (!this.skipable)
+      return this.ready;
+    return true;
+  }
+
+  private void Awake()
+  {
+    this.ready = false;
+    if (!((Object) this.controlled == (Object) null))
+      return;
+    this.controlled = Camera.main.transform;
+  }
+
+  private void Start()
+  {
+    // Starting the fly-over is deferred until loading ends, so it does not play behind the loading
+    // screen.
+    if ((bool) LoadingScreen.loadingInProgress)
+      LoadingScreen.onLoadFinish += new LoadingScreen.OnLoadFinish(this.Init);
+    else
+      this.Init();
+  }
+
+  private void Init()
+  {
+    this.cutScene.StartCutScene(this.controlled, (System.Action) (() =>
+    {
+      StagesManager.ProcessEvent(StageBase.StageEvent.StartFlyOverEnd, (StageBase) null);
+      this.ready = true;
+    }));
+  }
+
+  private void OnDisable()
+  {
+    if (!this.skipable)
+      return;
+    this.cutScene.enabled = false;
+  }
+}

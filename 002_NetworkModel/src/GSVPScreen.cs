@@ -1,0 +1,5 @@
+using SK;
+using UnityEngine;
+
+// ReSharper disable once CheckNamespace
+public class GSVPScreen : IScreen { }

@@ -1,0 +1,38 @@
+using SK;
+using UnityEngine;
+
+public class GSWebglLoginScreen : IScreen
+{
+    #region Inspector props
+    [SerializeField] UIButton loginBtn;
+    [SerializeField] UIButton createBtn;
+    #endregion
+
+    #region Buttons events
+    private void Awake() {
+        loginBtn.AddOnClick(onLoginBtnClick);
+        createBtn.AddOnClick(onCreateBtnClick);
+    }
+
+    private void onCreateBtnClick() {
+        GSChangeAccountScreen.Setup(GSChangeAccountScreenMode.TiedAccount, showExpl: false, showBack: true, ignoreFreezing: true);
+        ScreenController.instance.PushScreen<GSChangeAccountScreen>(force: true, ignoreFreezing: true);
+    }
+
+    private void onLoginBtnClick() {
+        GSChangeAccountScreen.Setup(GSChangeAccountScreenMode.ChangeAccount, showExpl: false, showBack: true, ignoreFreezing: true);
+        ScreenController.instance.PushScreen<GSChangeAccountScreen>(force: true, ignoreFreezing: true);
+    }
+    #endregion
+
+    /// <summary>
+    /// Once the login is no longer temporary, this screen removes itself if it is on top.
+    /// </summary>
+    private void OnEnable() {
+        if(!JcConnectionHelper.JcLogin.IsTempLogin()) {
+            if(ScreenController.instance.IsTop<GSWebglLoginScreen>()) {
+                ScreenController.instance.PopScreen(1);
+            }
+        }
+    }
+}

@@ -1,0 +1,5 @@
+[System.Serializable]
+public class TextByGSChngeAccountScreenMode {
+    public string Text;
+    public GSChangeAccountScreenMode Mode;
+}

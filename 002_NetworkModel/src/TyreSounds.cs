@@ -1,0 +1,14 @@
+using UnityEngine;
+using System.Collections.Generic;
+using CarSound;
+
+/// <summary>
+/// Per-car tyre sound settings; pitch and volume are curves.
+/// </summary>
+public class TyreSounds : MonoBehaviour
+{
+    public bool forPlayer;
+    public AnimationCurve pitch;
+    public AnimationCurve volume;
+    public List<AudioClipExt> steering;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Screen with no behaviour beyond IScreen.
+/// </summary>
+public class UndergroundExit : IScreen
+{
+}
