@@ -1,4 +1,5 @@
 using UnityEngine;
+using dependency;
 
 /// <summary>
 /// Drives the brake from a slider and gives throttle back once the slider is released or left

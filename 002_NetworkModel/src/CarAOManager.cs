@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using Object = UnityEngine.Object;
-using Logger = GarageKit.Utils.Logger;
 
 public class CarAOManager : MonoBehaviour
 {

@@ -5,6 +5,7 @@ using CarX;
 using UnityEngine;
 using Component = UnityEngine.Component;
 using Vector3 = UnityEngine.Vector3;
+using Material = UnityEngine.Material;
 using Math = System.Math;
 
 

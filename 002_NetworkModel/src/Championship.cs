@@ -10,6 +10,7 @@ using com.cyrevex.dragracing.protocol.common;
 using com.cyrevex.dragracing.protocol.championship;
 using Object = UnityEngine.Object;
 using ThriftCarClass = com.cyrevex.dragracing.protocol.common.CarClass;
+using BoosterType = com.cyrevex.dragracing.protocol.championship.BoosterType;
 using com.cyrevex.dragracing.protocol.grouptournament;
 
 public class Championship : MonoBehaviour
@@ -743,7 +744,7 @@ public class Championship : MonoBehaviour
             ChampionshipResult.RankInPercentList = new List<int>();
             for (int i = 0; i < Status.Prizes.Count; i++)
             {
-                ChampionshipResult.RankInPercentList.Add((int) ((ChampionshipPrizeInfo) Status.Prizes[i]).RankInPercent);
+                ChampionshipResult.RankInPercentList.Add((int) ((ChampionshipPrize) Status.Prizes[i]).RankInPercent);
             }
             Settings.Instance.SaveProfile();
         }
@@ -1458,7 +1459,7 @@ public class Championship : MonoBehaviour
         raceRequest.ChampionshipDay = Status.Day;
         raceRequest.OpponentCarRating = opponentRating;
         raceRequest.RaceNumber = raceNum;
-        raceRequest.CarId = (int) car.Model;
+        raceRequest.CarId = car.Model;
         raceRequest.RaceCar = car.Upgrades.RaceMod;
         // PurchasedBooster is true only when the VPBooster type is in the list; the full list is
         // still sent in Boosters.

@@ -1,5 +1,4 @@
 using System.Collections;
-using com.cyrevex.DragRacing;
 using UnityEngine;
 
 public static class ChampionshipAnnounceManager

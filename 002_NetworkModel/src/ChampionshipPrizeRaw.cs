@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.GroupTournament;
 using com.cyrevex.dragracing.protocol.championship;
 using com.cyrevex.dragracing.protocol.grouptournament;
 using UnityEngine;

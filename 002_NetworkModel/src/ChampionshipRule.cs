@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Assets.Scripts.GroupTournament;
 using com.cyrevex.dragracing.protocol.championship;
 using com.cyrevex.dragracing.protocol.common;
 using com.cyrevex.dragracing.protocol.grouptournament;

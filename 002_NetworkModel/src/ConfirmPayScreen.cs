@@ -1,5 +1,4 @@
 using System;
-using com.cyrevex.DragRacing;
 using UnityEngine;
 
 /// <summary>

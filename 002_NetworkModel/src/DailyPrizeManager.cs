@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ZergRush.DesignPatterns;
 using UnityEngine;
 using NetworkModel;
 

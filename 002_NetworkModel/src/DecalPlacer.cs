@@ -1,3 +1,4 @@
+using dr3d.model;
 using UnityEngine;
 
 public partial class DecalPlacer : MonoBehaviour

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using dependency;
 using UnityEngine;
-using FixedCamera = GamePlay.FixedCamera;
 
 public class FinalScene : CarController
 {

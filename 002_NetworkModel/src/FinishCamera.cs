@@ -1,4 +1,3 @@
-using src.Extensions;
 using UnityEngine;
 
 /// Camera that takes control when car enters the volume & returns it back when the car goes outside.

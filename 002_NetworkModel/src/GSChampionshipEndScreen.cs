@@ -1,4 +1,3 @@
-using SimpleModules.Data;
 using com.cyrevex.dragracing.protocol.grouptournament;
 using System;
 using System.Collections.Generic;

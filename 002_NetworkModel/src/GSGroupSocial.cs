@@ -54,7 +54,7 @@ public class GSGroupSocial : SocialBase
         return isInited;
     }
 
-    Account account;
+    GSGroupSdk.Account account;
     bool namesReceived = false;
     string _deviceId = string.Empty;
     string account_name = string.Empty;

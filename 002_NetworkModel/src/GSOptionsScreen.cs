@@ -1,5 +1,4 @@
 using System;
-using com.cyrevex.Utils;
 using UnityEngine;
 using Random = System.Random;
 

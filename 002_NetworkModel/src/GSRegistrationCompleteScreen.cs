@@ -1,4 +1,3 @@
-using com.cyrevex.Utils;
 using UnityEngine;
 
 /// <summary>

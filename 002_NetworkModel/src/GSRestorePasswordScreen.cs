@@ -1,9 +1,7 @@
 using System.Collections;
 using com.cyrevex.dragracing;
 using com.cyrevex.dragracing.protocol.championship;
-using Ionic.Zlib;
 using JetBrains.Annotations;
-using SK;
 using UnityEngine;
 
 // ReSharper disable once CheckNamespace

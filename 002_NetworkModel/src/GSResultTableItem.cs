@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using com.cyrevex.dragracing.protocol.general;
 using JetBrains.Annotations;
 using UnityEngine;
 using com.cyrevex.dragracing.protocol.championship;
 using com.cyrevex.dragracing.protocol.grouptournament;
-using SK;
 
 // ReSharper disable once CheckNamespace
 public class GSResultTableItem : MonoBehaviour {

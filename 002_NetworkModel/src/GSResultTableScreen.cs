@@ -1,7 +1,6 @@
 using com.cyrevex.dragracing.protocol.championship;
 using com.cyrevex.dragracing.protocol.grouptournament;
 using JetBrains.Annotations;
-using SK;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -185,11 +184,11 @@ public class GSResultTableScreen : IScreen {
             return;
         }
             
-        ChampionshipStatus championshipStatus = SK.Championship.Instance.Status;
+        ChampionshipStatus championshipStatus = Championship.Instance.Status;
         // Without a status the score falls back to 0.
         int vp = championshipStatus != null ? championshipStatus.Score : 0;
         int vpRank = response.PlayerInfo.Rank;
-        bool isRated = SK.Championship.Instance.isRated;
+        bool isRated = Championship.Instance.isRated;
         // When the championship has not rated the player, the current tournament's own count and
         // rank are used instead.
         if (!isRated && Tournament.current != null) {
@@ -207,7 +206,7 @@ public class GSResultTableScreen : IScreen {
     }
 
     private void RepaintMyLastInfo(ChampionshipLeaderboardGetPlayerResponse response) {
-        if (response == null || SK.Championship.Instance.LastLastResult == null) {
+        if (response == null || Championship.Instance.LastLastResult == null) {
             lastNotRatedGO.SetActive(true);
             LastMyItem.gameObject.SetActive(false);
             return;
@@ -215,8 +214,8 @@ public class GSResultTableScreen : IScreen {
 
         int vp = response.PlayerInfo.VictoryPoints;
         int place = response.PlayerInfo.Rank;
-        var fromTime = SK.Championship.Instance.LastLastResult.StartDate.JavaTimeStampToDateTime();
-        var toTime = SK.Championship.Instance.LastLastResult.EndDate.JavaTimeStampToDateTime();
+        var fromTime = Championship.Instance.LastLastResult.StartDate.JavaTimeStampToDateTime();
+        var toTime = Championship.Instance.LastLastResult.EndDate.JavaTimeStampToDateTime();
         // The pattern takes {0} as the start date and {1} as the end, both in
         // lastTournamentDateFormat, e.g. "01.02.2020".
         lastTournamentDate.text = string.Format(lastTournamentDatePattern, fromTime.ToString(lastTournamentDateFormat), toTime.ToString(lastTournamentDateFormat));

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using SK;
 using UnityEngine;
 
 public class GSServerConnectionSceneManager : MonoBehaviour

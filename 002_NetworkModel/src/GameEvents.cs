@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using GameCenter;
 using UnityEngine;
-using com.ootii.Messages;
 
 /// <summary>
 /// Counts progress events in the profile's Tutorial array, indexed by enum value, and polls

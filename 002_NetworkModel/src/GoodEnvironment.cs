@@ -2,11 +2,6 @@ using UnityEngine;
 using System.Linq;
 using System;
 
-using Carmageddon;
-using Carmageddon.Singletons;
-using Carmageddon.Tasks;
-using Carmageddon.VectorEngine2;
-using Ionic.Zlib;
 
 /// <summary>
 /// Trigger volume that owns a set of impostors. When the player's car or a post-processor camera

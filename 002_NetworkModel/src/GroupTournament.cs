@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using com.cyrevex.dragracing.economy.model;
 using com.cyrevex.dragracing.protocol.common;
 using com.cyrevex.dragracing.protocol.grouptournament;
 using Thrift.Protocol;

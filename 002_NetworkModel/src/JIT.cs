@@ -7,7 +7,6 @@ using Thrift.Protocol;
 using System.Reflection;
 using Thrift.Transport;
 
-using CarSelectionCore;
 using NetworkModel;
 
 public class JIT {

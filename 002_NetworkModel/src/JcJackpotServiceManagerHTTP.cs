@@ -4,7 +4,6 @@ using System.Net.Sockets;
 using Thrift.Protocol;
 using Thrift.Transport;
 using UnityEngine;
-using Thrift.Hapi;
 using System.Collections;
 using JetBrains.Annotations;
 

@@ -8,7 +8,6 @@ using Thrift.Collections;
 using System.Net.Sockets;
 using System.Net.Security;
 using com.selsario.services;
-using Ionic.Zlib;
 
 public class JcLoginServiceManagerAbstract
 {

@@ -1,4 +1,3 @@
-using com.cyrevex.DragRacing;
 using com.cyrevex.dragracing.protocol.grouptournament;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using com.evvezo.utils;
 using System.Collections.Generic;
 using UnityEngine;
 

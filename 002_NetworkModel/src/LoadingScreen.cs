@@ -5,12 +5,10 @@ using System.Linq;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using com.selsario.services;
-using com.evvezo.utils;
 
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Profiling;
-using com.evvezo.jackpot.server;
 using UnityEngine.SceneManagement;
 
 public class LoadingScreen : MonoBehaviour

@@ -8,7 +8,7 @@ public static class MicroLinq
     /// Returns a new list in random order and leaves the source untouched; each pick is removed
     /// from the working copy so every element appears exactly once.
     /// </summary>
-    public static List<T> Shuffle<T> (List<T> source) {
+    public static List<T> Shuffle<T> (this List<T> source) {
         List<T> before = new List<T>(source);
         List<T> after = new List<T>();
         System.Random rnd = new System.Random();
@@ -25,7 +25,7 @@ public static class MicroLinq
     /// <summary>
     /// An empty list yields default(T) rather than throwing.
     /// </summary>
-    public static T Last<T>(List<T> source){
+    public static T Last<T>(this List<T> source){
         return (source.Count > 0) ? source[source.Count-1] : default(T);
     }
     
@@ -52,7 +52,7 @@ public static class MicroLinq
     /// An empty list yields default(T); otherwise uses Unity's random generator, whose int Range
     /// excludes the upper bound.
     /// </summary>
-    public static T Random<T>(List<T> source){
+    public static T Random<T>(this List<T> source){
         if (source.Count == 0)
             return default(T);
         return source[UnityEngine.Random.Range(0,source.Count)];

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
-using Valdavio;
 using com.cyrevex.dragracing.protocol.ladder;
 using com.cyrevex.dragracing.protocol.common;
 using Thrift.Protocol;
@@ -126,10 +125,10 @@ public class OnlineLadder : MonoBehaviour
     {
         if (player == null)
             return;
-        player.DailyReward = (long)(player.DailyReward * 5);
-        player.NextReward = (long)(player.NextReward * 5);
+        player.DailyReward = (int)(player.DailyReward * 5);
+        player.NextReward = (int)(player.NextReward * 5);
         if (player.CollectedDailyReward != null)
-            player.CollectedDailyReward.Reward = (long)(player.CollectedDailyReward.Reward * 5);
+            player.CollectedDailyReward.Reward = (int)(player.CollectedDailyReward.Reward * 5);
     }
 
     public static void SetupCurrent(RaceContextSigned contextSigned, Player player)
@@ -145,8 +144,8 @@ public class OnlineLadder : MonoBehaviour
             // becomes 600.
             foreach (var opp in ladder.Selected.Context.Opponents)
             {
-                opp.DailyReward = (long)(opp.DailyReward * 5);
-                opp.NextReward = (long)(opp.NextReward * 5);
+                opp.DailyReward = (int)(opp.DailyReward * 5);
+                opp.NextReward = (int)(opp.NextReward * 5);
             }
         }
     }

@@ -1,9 +1,7 @@
 using System;
-using dependency.local;
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
-using Ionic.Zlib;
 using CodeStage.AntiCheat.ObscuredTypes;
 using com.cyrevex.dragracing.protocol.ladder;
 using com.cyrevex.dragracing.protocol.common;
@@ -13,8 +11,6 @@ using Thrift.Protocol;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using dependency;
-using Core.Telemetry;
-using Rest;
 
 public class OnlineLadderController : CarController
 {

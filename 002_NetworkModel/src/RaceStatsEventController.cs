@@ -1,7 +1,6 @@
 using dependency;
 using System;
 using System.Collections.Generic;
-using TrackMesh;
 using UnityEngine;
 
 /// <summary>

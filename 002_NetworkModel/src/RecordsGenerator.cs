@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using NetworkModel;
-using Rest;
 using Thrift.Transport;
 using UnityEngine;
 

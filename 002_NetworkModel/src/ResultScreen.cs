@@ -1,23 +1,12 @@
 using com.cyrevex.dragracing;
-using com.cyrevex.dragracing.api;
-using com.cyrevex.dragracing.builds;
-using com.cyrevex.dragracing.converter;
-using com.cyrevex.dragracing.manufacturers;
-using com.cyrevex.dragracing.ui;
-using com.cyrevex.dragracing.upgrades;
 using dependency;
-using GameKit;
 using GooglePlayGames;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using UI.Ladder;
 using UnityEngine;
-using com.cyrevex.dragracing.races;
 using CodeStage.AntiCheat.ObscuredTypes;
-using com.cyrevex.gsmobile;
-using HatcheryBase;
 
 using Object = UnityEngine.Object;
 

@@ -3,11 +3,9 @@ using System.Text;
 using System.IO;
 using System;
 
-using Developer_Console;
 
 using UnityEngine;
 
-using Joystick = Tricolor.Controls.Joystick;
 
 public class ScreenController : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
-using com.cyrevex.DragRacing.Shop;
 using com.cyrevex.dragracing.protocol.store;
 using Soomla;
 using Soomla.Store;

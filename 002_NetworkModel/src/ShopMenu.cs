@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using com.cyrevex.dragracing;
 using com.cyrevex.dragracing.protocol.championship;
-using Assets.Scripts.UI.Controllers.DialogButtons;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 public class ShopMenu : IScreen

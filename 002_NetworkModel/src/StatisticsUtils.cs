@@ -12,7 +12,7 @@ public static class StatisticsUtils
         var res = limit / rpm;
         return res < 1.0f ? Grade.FAIL :
             res < perfect ? Grade.PERFECT :
-            res < good ? Grade.GOOD : Grade.BOOD;
+            res < good ? Grade.GOOD : Grade.BAD;
     }
 
     public static Grade LaunchGrade(float rpm, float optimalLaunchRpm)

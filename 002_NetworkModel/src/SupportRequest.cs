@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using com.cyrevex.DragRacing;
-using com.cyrevex.DragRacing.AchievementTask;
 using com.cyrevex.dragracing.protocol.championship;
 using com.selsario.services;
 using NetworkModel;

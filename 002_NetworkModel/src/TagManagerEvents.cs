@@ -2,15 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Firebase.Analytics;
-using Gear.Garage;
-using Common;
-using Gear.Card;
-using I2.Loc;
-using Ideals;
-using Ideals.Generators;
 using JcConnectionHelper;
-using Service;
-using Localizator = I2.Loc.LocalizationManager;
 
 /// <summary>
 /// Watches the active screen and fires the tag events listed below whenever the screen stack

@@ -1,7 +1,6 @@
 using UnityEngine;
 using dependency;
 using System.Collections.Generic;
-using spline;
 using System;
 
 public class TrackControl : MonoBehaviour {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using dependency;
 using System.Collections;
 using System.Collections.Generic;
 

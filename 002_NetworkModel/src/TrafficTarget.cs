@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using dependency;
 
 /// <summary>
 /// Shows a lock icon over each target and switches it to the unlock sprite, with an effect, when

@@ -1,4 +1,3 @@
-using GameEvents = I2.GSGameEvents.GameEvents;
 using UnityEngine;
 
 /// <summary>
@@ -73,7 +72,7 @@ public class TutorialGameMode : TutorialBase
                     yield return null;
 
                     GameEvents.Push(tutorialEvent);
-                    I2.GSGroupGameEvents.GameEvents.LogEvent(tutorialEvent, true);
+                    GSGroupGameEvents.LogEvent(tutorialEvent, true);
 
                     map.SelectPinByMode(gameMode);
 

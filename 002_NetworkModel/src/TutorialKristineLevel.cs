@@ -1,5 +1,4 @@
 using System.Linq;
-using GameEvents = I2.GSGameEvents.GameEvents;
 using UnityEngine;
 
 /// <summary>
@@ -65,7 +64,7 @@ public class TutorialKristineLevel : TutorialBase
                         if (Settings.TvVersion)
                             yield return StartCoroutine(SelectControlOnScreenTVOS(resultScreen, resultScreen.buttonUpgrade.gameObject));
 
-                        I2.GSGroupGameEvents.GameEvents.LogEvent("UpgradeTutorStep1", true);
+                        GSGroupGameEvents.LogEvent("UpgradeTutorStep1", true);
 
                     }
                 }

@@ -1,6 +1,4 @@
-using GameEvents = I2.GSGameEvents.GameEvents;
 using UnityEngine;
-using DynamicShadows;
 
 /// <summary>
 /// Three launch-race coroutines run side by side; each repeats until its own tip has been shown

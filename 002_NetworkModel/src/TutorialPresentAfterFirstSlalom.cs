@@ -1,5 +1,3 @@
-using Analytics;
-using GameEvents = I2.GSGameEvents.GameEvents;
 using UnityEngine;
 
 /// <summary>

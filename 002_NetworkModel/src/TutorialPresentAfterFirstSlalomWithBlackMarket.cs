@@ -1,5 +1,3 @@
-using Analytics;
-using GameEvents = I2.GSGameEvents.GameEvents;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -61,7 +59,7 @@ public class TutorialPresentAfterFirstSlalomWithBlackMarket : TutorialBase
             firstPack.MoneyPack = moneyPresent;
             MenuTips.ShowMenuTip(MenuTips.TipType.BankPresent);
 
-            I2.GSGroupGameEvents.GameEvents.LogEvent("TutorBuySoftPack", true);
+            GSGroupGameEvents.LogEvent("TutorBuySoftPack", true);
 
             ScreenController.ScreenInput.SetColliderInput(firstPack.GetComponent<BoxCollider>(),true);
             if (Settings.TvVersion)
@@ -138,7 +136,7 @@ public class TutorialPresentAfterFirstSlalomWithBlackMarket : TutorialBase
 
         var blackMarketScreen = ScreenController.instance.GetScreen<BlackMarketScreen>(true);
 
-        I2.GSGroupGameEvents.GameEvents.LogEvent("TutorBlackMarketSteelCrate1", true);
+        GSGroupGameEvents.LogEvent("TutorBlackMarketSteelCrate1", true);
 
         // Tops up to make sure the player can afford the first crate.
         if (Settings.Instance.fund.common <= 15000D)
@@ -198,7 +196,7 @@ public class TutorialPresentAfterFirstSlalomWithBlackMarket : TutorialBase
 
         MenuTips.ShowMenuTip(MenuTips.TipType.BlackMarketRewardAgain);
 
-        I2.GSGroupGameEvents.GameEvents.LogEvent("TutorBlackMarketSteelCrate2", true);
+        GSGroupGameEvents.LogEvent("TutorBlackMarketSteelCrate2", true);
 
         ScreenInputSupport.SetInput(blackMarketRewardScreen, false);
         // Removed first so the handler is never attached twice.
@@ -237,7 +235,7 @@ public class TutorialPresentAfterFirstSlalomWithBlackMarket : TutorialBase
 
                 MenuTips.ShowMenuTip(MenuTips.TipType.BlackMarketRewardAgain);
 
-                I2.GSGroupGameEvents.GameEvents.LogEvent("TutorBlackMarketSteelCrate3", true);
+                GSGroupGameEvents.LogEvent("TutorBlackMarketSteelCrate3", true);
 
                 ScreenInputSupport.SetInput(blackMarketRewardScreen.btnAgain, true);
                 if (Settings.TvVersion)
@@ -262,7 +260,7 @@ public class TutorialPresentAfterFirstSlalomWithBlackMarket : TutorialBase
 
         MenuTips.ShowMenuTip(MenuTips.TipType.BlackMarketComplete);
 
-        I2.GSGroupGameEvents.GameEvents.LogEvent("TutorBlackMarketSteelCrate4", true);
+        GSGroupGameEvents.LogEvent("TutorBlackMarketSteelCrate4", true);
 
         yield return null;
 
@@ -293,7 +291,7 @@ public class TutorialPresentAfterFirstSlalomWithBlackMarket : TutorialBase
         // Restores the bank button turned off across the crate steps.
         CarInfoDesk.Instance.bankButtonEnable = true;
 
-        I2.GSGroupGameEvents.GameEvents.LogEvent("TutorialComplete", true);
+        GSGroupGameEvents.LogEvent("TutorialComplete", true);
     }
 
     System.Collections.IEnumerator Slalom2()

@@ -1,4 +1,3 @@
-using GameEvents = I2.GSGameEvents.GameEvents;
 
 public class TutorialReactionTime : TutorialBase
 {

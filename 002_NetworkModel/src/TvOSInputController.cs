@@ -1,4 +1,3 @@
-using Carmageddon;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -88,7 +88,7 @@ public class UndergroundOpponentList : ToggleSelector
 				carClass.carClass = (InfoCarData.CarClass)opData.CarClass;
 			}
 			// The rating is always set, so carRaiting must be assigned.
-			carRaiting.rating = opData.FakeRating;
+			carRaiting.rating = (float)opData.FakeRating;
 		}
 
 		public void OnDisable()

@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Collections;
-using Gamekit.Networking;
 
 /// <summary>
 /// Main tournament screen: opponent list, banked and next rewards, boosters, and championship and

@@ -4,7 +4,7 @@ using UnityEngine;
 using NetworkModel;
 using CarX;
 using Thrift.Transport;
-using Xml2Table;
+using static Xml2Table;
 
 public static class UpgradeData2
 {
@@ -41,18 +41,18 @@ public static class UpgradeData2
 
 	public static void ReloadTables()
 	{
-		XmlData doc = Xml2Table.Xml2Table.LoadXmlFromResources(xmlPath);
+		XmlData doc = Xml2Table.LoadXmlFromResources(xmlPath);
 
-		share = doc.GetTable<float>("UpgradeShare");
-		parts = doc.GetTable<float>("UpgradePartEffect");
-		quota = doc.GetTable<float>("UpgradeQuota");
-		upgradeBasePrice = doc.GetTable<float>("UpgradeBasePrice");
-		upgradeModPrice = doc.GetTable<float>("UpgradeModPrice");
-        upgradeClassPrice = doc.GetTable<float>("UpgradeClassPrice");
-        boosterData = doc.GetTable<float>("BoosterData");
-        rewardsData = doc.GetTable<int>("RewardsData");
-        raceModifications = doc.GetTable<float>("RaceModifications");
-        onlineLadder = doc.GetTable<int>("OnlineLadder");
+		share = GetTable<float>(doc, "UpgradeShare");
+		parts = GetTable<float>(doc, "UpgradePartEffect");
+		quota = GetTable<float>(doc, "UpgradeQuota");
+		upgradeBasePrice = GetTable<float>(doc, "UpgradeBasePrice");
+		upgradeModPrice = GetTable<float>(doc, "UpgradeModPrice");
+        upgradeClassPrice = GetTable<float>(doc, "UpgradeClassPrice");
+        boosterData = GetTable<float>(doc, "BoosterData");
+        rewardsData = GetTable<int>(doc, "RewardsData");
+        raceModifications = GetTable<float>(doc, "RaceModifications");
+        onlineLadder = GetTable<int>(doc, "OnlineLadder");
 		// The fast arrays are rebuilt from the freshly read tables, and the per-car caches are
 		// cleared. Arrays read from the old data would otherwise be served until restart.
 		UpdateShare();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ObdaLix;
 
 /// <summary>
 /// Fills toggle slots with one card per grade the player still has for the current category, and

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CarX;
-using Hints;
 using UnityEngine;
-using ObdaLix;
 
 /// <summary>
 /// Upgrade screen controller: category and part selection, install payment, turbo or nitro system

@@ -3,7 +3,6 @@ using System.Text;
 using System.Collections.Generic;
 using Thrift;
 using Thrift.Collections;
-using Ionic.Zlib;
 using Thrift.Protocol;
 using Thrift.Transport;
 

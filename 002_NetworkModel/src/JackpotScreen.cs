@@ -1,0 +1,4 @@
+/// <summary>Screen showing the jackpot (prefab "TRICOLOR_jackpot").</summary>
+public class JackpotScreen : IScreen
+{
+}

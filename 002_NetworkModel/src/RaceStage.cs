@@ -1,0 +1,131 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// The race itself: the controllers start the cars; each fixed step the race controllers are asked whether their
+/// car crossed the finish (Finished is raised for it). When the player cars are through, or the player crashed,
+/// was busted, ran out of time or the boss fight ended, the other cars get a predicted finish, RaceOver is raised
+/// and the next stage starts.
+/// </summary>
+public class RaceStage : StageBase
+{
+    /// <summary>Seconds between the player's accident and the end of the race.</summary>
+    public float accidentDelay = 2f;
+
+    bool _over;
+    bool _accident;
+
+    protected override void InitStage()
+    {
+        _over = _accident = false;
+        base.InitStage();
+        foreach (var c in controllers.ToArray())
+            if (c)
+                c.OnRaceStart();
+    }
+
+    protected override UpdateStageState UpdateStage()
+    {
+        return _over ? UpdateStageState.NextStage : UpdateStageState.Wait;
+    }
+
+    static bool Racing(CarController c)
+    {
+        return c && c.RaceCtrl() && c.isActive && !c.IsFinished() && c.Car;
+    }
+
+    void FixedUpdate()
+    {
+        var track = TrackControl.Instance;
+        if (!isActive || _over || !track)
+            return;
+        bool playerRacing = false, playerSeen = false;
+        foreach (var c in controllers.ToArray())
+        {
+            if (!Racing(c))
+            {
+                playerSeen |= c && c.RaceCtrl() && c.Car && c.Car.isPlayerCar;
+                continue;
+            }
+            bool success;
+            if (c.CheckFinished(track, out success))
+            {
+                var car = c.Car;
+                c.Finished(success);
+                StagesManager.ProcessEvent(StageEvent.Finished, car);
+            }
+            else if (c.Car.isPlayerCar)
+                playerRacing = true;
+            playerSeen |= c.Car && c.Car.isPlayerCar;
+        }
+        if (playerSeen && !playerRacing)
+            EndRace(false);
+    }
+
+    public override void OnEvent(StageEvent eventId, CarDragRace correspondingCar)
+    {
+        base.OnEvent(eventId, correspondingCar);
+        if (_over)
+            return;
+        switch (eventId)
+        {
+            case StageEvent.CarAcciedent:
+                if (correspondingCar && !correspondingCar.isPlayerCar)
+                    break;
+                if (correspondingCar)
+                    correspondingCar.crashed = true;
+                FinishPlayers(false);
+                StartCoroutine(OnPlayerAcciedent());
+                break;
+            case StageEvent.Busted:
+            case StageEvent.TimeEnded:
+            case StageEvent.BossGone:
+                FinishPlayers(false);
+                EndRace(false);
+                break;
+            case StageEvent.BossDefeated:
+                FinishPlayers(true);
+                EndRace(false);
+                break;
+        }
+    }
+
+    void FinishPlayers(bool success)
+    {
+        foreach (var c in controllers.ToArray())
+            if (Racing(c) && c.Car.isPlayerCar)
+            {
+                var car = c.Car;
+                c.Finished(success);
+                if (success)
+                    StagesManager.ProcessEvent(StageEvent.Finished, car);
+            }
+    }
+
+    /// <summary>Lets the crash play out for accidentDelay seconds, then ends the race.</summary>
+    protected IEnumerator OnPlayerAcciedent()
+    {
+        if (_accident)
+            yield break;
+        _accident = true;
+        yield return new WaitForSeconds(accidentDelay);
+        EndRace(true);
+    }
+
+    void EndRace(bool playerCrashed)
+    {
+        if (_over)
+            return;
+        _over = true;
+        var track = TrackControl.Instance;
+        foreach (var c in controllers.ToArray())
+            if (Racing(c))
+            {
+                if (c.Car.isPlayerCar)
+                    c.Finished(false);
+                else if (track)
+                    c.PredictFinish(track, playerCrashed);
+            }
+        StagesManager.ProcessEvent(StageEvent.RaceOver, CarDragRace.holder.Resolve("player"));
+    }
+}

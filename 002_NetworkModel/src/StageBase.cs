@@ -1,0 +1,181 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// One stage of a race (Welcome, Countdown, RaceStage, RaceOver), linked through <see cref="next"/>.
+/// The stage object stays inactive until <see cref="activate"/>; while current it activates its controllers,
+/// gives its camera followers to the players, runs UpdateStage every frame and moves on to the next stage
+/// when UpdateStage answers NextStage.
+/// </summary>
+public class StageBase : MonoBehaviour, IControllersHolder
+{
+    public enum StageEvent
+    {
+        None,
+        GoodLaunch,
+        PerfectLaunch,
+        GoodShift,
+        PerfectShift,
+        RevShift,
+        NearMiss,
+        Jump,
+        CarAcciedent,
+        Busted,
+        TimeEnded,
+        Finished,
+        RaceOver,
+        StartFlyOverEnd,
+        BossDefeated,
+        BossGone,
+    }
+
+    protected enum UpdateStageState
+    {
+        Wait,
+        NextStage,
+    }
+
+    public StageBase next;
+    public List<CarController> controllers = new List<CarController>();
+    public List<ControllerGenerator> generators = new List<ControllerGenerator>();
+    /// <summary>Camera follower of each player (index = CarDragRace.playerCarId) while this stage runs.</summary>
+    public List<FollowerBase> followers = new List<FollowerBase>();
+
+    bool _active;
+    bool _generated;
+    readonly Dictionary<int, FollowerBase> _switched = new Dictionary<int, FollowerBase>();
+
+    public bool isActive { get { return _active; } }
+
+    /// <summary>The controls the player has during this stage (the stage's own EnabledControls).</summary>
+    public EnabledControls controls { get { return gameObject.GetOrCreate<EnabledControls>(); } }
+
+    /// <summary>Makes this the current stage: shows its object, joins the current stages and starts it.</summary>
+    public void activate()
+    {
+        if (_active)
+            return;
+        _active = true;
+        gameObject.SetActive(true);
+        StagesManager.CurrentStages().Add(this);
+        InitStage();
+    }
+
+    /// <summary>Ends this stage: its controllers and followers stop and it leaves the current stages.</summary>
+    public void Deactivate()
+    {
+        if (!_active)
+            return;
+        _active = false;
+        foreach (var c in controllers.ToArray())
+            if (c)
+                c.SetActive(false);
+        foreach (var f in followers)
+            if (f)
+                f.enabled = false;
+        StagesManager.CurrentStages().Remove(this);
+        gameObject.SetActive(false);
+    }
+
+    /// <summary>Ends the race from this stage: RaceOver is raised and the last stage of the chain starts.</summary>
+    public void GameOver()
+    {
+        StagesManager.ProcessEvent(StageEvent.RaceOver, CarDragRace.holder.Resolve("player"));
+        var last = this;
+        while (last.next)
+            last = last.next;
+        Deactivate();
+        if (last != this)
+            last.activate();
+    }
+
+    protected virtual void InitStage()
+    {
+        // Generators make their controllers for the named drivers once, when the stage first starts.
+        if (!_generated)
+        {
+            _generated = true;
+            foreach (var g in generators)
+                if (g)
+                    g.Generate(ref controllers, null);
+        }
+        foreach (var c in controllers.ToArray())
+            if (c)
+                c.SetActive(true);
+        foreach (var f in followers)
+            if (f)
+                f.enabled = true;
+    }
+
+    protected virtual UpdateStageState UpdateStage()
+    {
+        return UpdateStageState.Wait;
+    }
+
+    /// <summary>An event of the race that no processor took; stages react to it in their overrides.</summary>
+    public virtual void OnEvent(StageEvent eventId, CarDragRace correspondingCar)
+    {
+    }
+
+    protected void NextStage()
+    {
+        if (!_active)
+            return;
+        Deactivate();
+        if (next)
+            next.activate();
+    }
+
+    protected virtual void Update()
+    {
+        if (_active && UpdateStage() == UpdateStageState.NextStage)
+            NextStage();
+    }
+
+    public List<CarController> Controllers()
+    {
+        return controllers;
+    }
+
+    public FollowerBase StageFollower(int playerId)
+    {
+        return playerId >= 0 && playerId < followers.Count ? followers[playerId] : null;
+    }
+
+    public FollowerBase StageFollower(CarDragRace car)
+    {
+        return car ? StageFollower(car.playerCarId) : null;
+    }
+
+    /// <summary>Gives the car's player another camera follower (on), or gives back the one it replaced (off).</summary>
+    public void SwitchFollower(CarDragRace car, FollowerBase follower, bool on)
+    {
+        if (!car || car.playerCarId < 0 || !follower)
+            return;
+        int id = car.playerCarId;
+        while (followers.Count <= id)
+            followers.Add(null);
+        var current = followers[id];
+        if (on)
+        {
+            if (current == follower)
+                return;
+            if (!_switched.ContainsKey(id))
+                _switched[id] = current;
+            followers[id] = follower;
+        }
+        else
+        {
+            if (current != follower || !_switched.ContainsKey(id))
+                return;
+            followers[id] = _switched[id];
+            _switched.Remove(id);
+        }
+        if (!_active)
+            return;
+        if (current)
+            current.enabled = false;
+        if (followers[id])
+            followers[id].enabled = true;
+    }
+}

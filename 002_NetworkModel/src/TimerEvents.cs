@@ -1,0 +1,8 @@
+/// <summary>The game's countdowns, each kept by TimerEventsContainer.</summary>
+public enum TimerEvents
+{
+    DailyRace,
+    BossRace,
+    OnlineLadder,
+    WorkshopProgress,
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Text;
+using System.Collections.Generic;
+using Thrift;
+using Thrift.Collections;
+using Thrift.Protocol;
+using Thrift.Transport;
+
+namespace com.cyrevex.dragracing.protocol.championship
+{
+  [Serializable]
+  public partial class AddTicketsToPlayerRequest : TBase
+  {
+    private com.cyrevex.dragracing.protocol.common.PlayerId _playerId;
+    private int _ticketsToAdd;
+
+    public com.cyrevex.dragracing.protocol.common.PlayerId PlayerId { get { return _playerId; } set { __isset.playerId = true; this._playerId = value; } }
+    public int TicketsToAdd { get { return _ticketsToAdd; } set { __isset.ticketsToAdd = true; this._ticketsToAdd = value; } }
+
+    public Isset __isset;
+    [Serializable]
+    public struct Isset { public bool playerId; public bool ticketsToAdd; }
+
+    public AddTicketsToPlayerRequest() {
+    }
+
+    public void Read (TProtocol iprot)
+    {
+      iprot.ReadStructBegin();
+      for (TField field = iprot.ReadFieldBegin(); field.Type != TType.Stop; field = iprot.ReadFieldBegin())
+      {
+        switch (field.ID)
+        {
+          case 1:
+            if (field.Type == TType.Struct) { PlayerId = new com.cyrevex.dragracing.protocol.common.PlayerId(); PlayerId.Read(iprot); } else { TProtocolUtil.Skip(iprot, field.Type); }
+            break;
+          case 2:
+            if (field.Type == TType.I32) { TicketsToAdd = iprot.ReadI32(); } else { TProtocolUtil.Skip(iprot, field.Type); }
+            break;
+          default: TProtocolUtil.Skip(iprot, field.Type); break;
+        }
+        iprot.ReadFieldEnd();
+      }
+      iprot.ReadStructEnd();
+    }
+
+    public void Write(TProtocol oprot) {
+      TStruct struc = new TStruct("AddTicketsToPlayerRequest");
+      oprot.WriteStructBegin(struc);
+      TField field = new TField();
+      if (PlayerId != null && __isset.playerId) {
+        field.Name = "playerId"; field.Type = TType.Struct; field.ID = 1;
+        oprot.WriteFieldBegin(field); PlayerId.Write(oprot); oprot.WriteFieldEnd();
+      }
+      if (__isset.ticketsToAdd) {
+        field.Name = "ticketsToAdd"; field.Type = TType.I32; field.ID = 2;
+        oprot.WriteFieldBegin(field); oprot.WriteI32(TicketsToAdd); oprot.WriteFieldEnd();
+      }
+      oprot.WriteFieldStop();
+      oprot.WriteStructEnd();
+    }
+
+    public override string ToString() {
+      StringBuilder __sb = new StringBuilder("AddTicketsToPlayerRequest(");
+      bool __first = true;
+      if (PlayerId != null && __isset.playerId) { if(!__first) { __sb.Append(", "); } __first = false; __sb.Append("PlayerId: "); __sb.Append(PlayerId); }
+      if (__isset.ticketsToAdd) { if(!__first) { __sb.Append(", "); } __first = false; __sb.Append("TicketsToAdd: "); __sb.Append(TicketsToAdd); }
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+
+  }
+}

@@ -1,0 +1,7 @@
+namespace com.cyrevex.dragracing.protocol.championship
+{
+  public enum CareerStatus
+  {
+    NONE = 0,
+  }
+}

@@ -1,0 +1,6 @@
+namespace com.cyrevex.dragracing.protocol.ladder
+{
+  public enum LadderStatus
+  {
+  }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Text;
+using System.Collections.Generic;
+using Thrift;
+using Thrift.Collections;
+using Thrift.Protocol;
+using Thrift.Transport;
+
+namespace com.cyrevex.dragracing.protocol.ladder
+{
+  [Serializable]
+  public partial class RaceEndResponse : TBase
+  {
+    private Player _player;
+    private RaceContextSigned _raceContextSigned;
+
+    public Player Player { get { return _player; } set { __isset.player = true; this._player = value; } }
+    public RaceContextSigned RaceContextSigned { get { return _raceContextSigned; } set { __isset.raceContextSigned = true; this._raceContextSigned = value; } }
+
+    public Isset __isset;
+    [Serializable]
+    public struct Isset { public bool player; public bool raceContextSigned; }
+
+    public RaceEndResponse() {
+    }
+
+    public void Read (TProtocol iprot)
+    {
+      iprot.ReadStructBegin();
+      for (TField field = iprot.ReadFieldBegin(); field.Type != TType.Stop; field = iprot.ReadFieldBegin())
+      {
+        switch (field.ID)
+        {
+          case 1:
+            if (field.Type == TType.Struct) { Player = new Player(); Player.Read(iprot); } else { TProtocolUtil.Skip(iprot, field.Type); }
+            break;
+          case 2:
+            if (field.Type == TType.Struct) { RaceContextSigned = new RaceContextSigned(); RaceContextSigned.Read(iprot); } else { TProtocolUtil.Skip(iprot, field.Type); }
+            break;
+          default: TProtocolUtil.Skip(iprot, field.Type); break;
+        }
+        iprot.ReadFieldEnd();
+      }
+      iprot.ReadStructEnd();
+    }
+
+    public void Write(TProtocol oprot) {
+      TStruct struc = new TStruct("RaceEndResponse");
+      oprot.WriteStructBegin(struc);
+      TField field = new TField();
+      if (Player != null && __isset.player) {
+        field.Name = "player"; field.Type = TType.Struct; field.ID = 1;
+        oprot.WriteFieldBegin(field); Player.Write(oprot); oprot.WriteFieldEnd();
+      }
+      if (RaceContextSigned != null && __isset.raceContextSigned) {
+        field.Name = "raceContextSigned"; field.Type = TType.Struct; field.ID = 2;
+        oprot.WriteFieldBegin(field); RaceContextSigned.Write(oprot); oprot.WriteFieldEnd();
+      }
+      oprot.WriteFieldStop();
+      oprot.WriteStructEnd();
+    }
+
+    public override string ToString() {
+      StringBuilder __sb = new StringBuilder("RaceEndResponse(");
+      bool __first = true;
+      if (Player != null && __isset.player) { if(!__first) { __sb.Append(", "); } __first = false; __sb.Append("Player: "); __sb.Append(Player); }
+      if (RaceContextSigned != null && __isset.raceContextSigned) { if(!__first) { __sb.Append(", "); } __first = false; __sb.Append("RaceContextSigned: "); __sb.Append(RaceContextSigned); }
+      __sb.Append(")");
+      return __sb.ToString();
+    }
+
+  }
+}

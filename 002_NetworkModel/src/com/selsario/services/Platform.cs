@@ -1,0 +1,7 @@
+namespace com.selsario.services
+{
+  public enum Platform
+  {
+    Android = 0,
+  }
+}

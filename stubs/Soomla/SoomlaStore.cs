@@ -1,0 +1,91 @@
+// Stand-in for the Soomla store service (Soomla.Store.SoomlaStore, the game's customised fork) and its
+// billing: the billing answers unpaid, so no market purchase completes unless a test's own call has
+// set that purchase (SetTestPurchase). The fork's loader and validation-request types are the game's
+// own (this assembly can't see them), so they are taken as object here and the validation events take
+// any one-argument handler (see ValidationEvent).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Soomla.Store
+{
+    /// <summary>
+    /// Event whose argument type lives in the game assembly: handlers are added and removed with
+    /// += / -= from a method group of any one-argument signature, and raised with that argument.
+    /// </summary>
+    public sealed class ValidationEvent
+    {
+        readonly List<Delegate> handlers = new List<Delegate>();
+
+        public static ValidationEvent operator +(ValidationEvent e, Delegate handler)
+        {
+            e = e ?? new ValidationEvent();
+            if (handler != null) e.handlers.Add(handler);
+            return e;
+        }
+
+        public static ValidationEvent operator -(ValidationEvent e, Delegate handler)
+        {
+            if (e != null) e.handlers.Remove(handler);
+            return e;
+        }
+
+        internal void Raise(object request)
+        {
+            foreach (var h in handlers.ToArray()) h.DynamicInvoke(request);
+        }
+    }
+
+    public static class SoomlaStore
+    {
+        static readonly HashSet<string> testPurchases = new HashSet<string>();
+
+        internal static bool Initialized { get; private set; }
+        internal static string DeviceId { get; private set; }
+        /// <summary>The game's WebGL and Android store loaders, as given to Initialize.</summary>
+        internal static object WebGlLoader { get; private set; }
+        internal static object AndroidLoader { get; private set; }
+        internal static bool IabServiceStarted { get; private set; }
+
+        public static ValidationEvent OnAndroidPurchaseValidated = new ValidationEvent();
+        public static ValidationEvent OnItunesPurchaseValidated = new ValidationEvent();
+        public static event Action<string, string> OnAndroidPurchaseValidationRequired;
+
+        public static bool Initialize(Func<bool> connectionCheck, IStoreAssets storeAssets, string deviceId, object webGlLoader, object androidLoader)
+        {
+            DeviceId = deviceId;
+            WebGlLoader = webGlLoader;
+            AndroidLoader = androidLoader;
+            StoreInfo.SetStoreAssets(storeAssets);
+            Initialized = true;
+            return true;
+        }
+
+        public static void StartIabServiceInBg() => IabServiceStarted = true;
+        public static void StopIabServiceInBg() => IabServiceStarted = false;
+
+        /// <summary>Lets the next market purchase of this product complete; only tests call this.</summary>
+        public static void SetTestPurchase(string productId) => testPurchases.Add(productId);
+
+        internal static void BuyMarketItem(PurchasableVirtualItem item, string productId, string payload)
+        {
+            if (!Initialized) throw new InvalidOperationException("SoomlaStore is not initialized");
+            if (!testPurchases.Remove(productId))
+            {
+                Debug.Log("SoomlaStore: billing unavailable, purchase of " + productId + " not paid");
+                return;
+            }
+            item.Give(1);
+        }
+    }
+
+    /// <summary>The fork's WebGL store message: which item a web purchase is for, and its payload.</summary>
+    public static class WebGLCustomImpl
+    {
+        public class SoomlaStoreWebGlMessage
+        {
+            public string itemId;
+            public string payload;
+        }
+    }
+}
