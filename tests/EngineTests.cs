@@ -1,9 +1,10 @@
 using UnityEngine;
 using Xunit;
 
-// The engine stand-in's player loop running the game's own scripts. The player loop is one shared static state, so every
-// test class that plays frames joins the "PlayerLoop" collection (xunit runs a collection's tests one at a time).
-[Collection("PlayerLoop")]
+// The engine stand-in's player loop running the game's own scripts. The player loop is one shared static state, so the
+// tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class EngineTests
 {
     [Fact]

@@ -175,7 +175,7 @@ public class BarrelCameraVolume : MonoBehaviour
             ((Behaviour) controller).enabled = false;
         }
         if (this.switchToTrack >= 0)
-          context.target.SetTrackId(this.switchToTrack, (TrackControl) null, 0.0f);
+          context.target.SetTrackId(this.switchToTrack, (CachedSpline.SplinePosition) null, 0.0f);
         context.maxHeight = context.startHeight = context.target.transform.position.y;
         context.barrelCamera = this.cameras[UnityEngine.Random.Range(0, this.cameras.Count)];
         // The deactivation callback resets slow motion for this player when the stack deactivates

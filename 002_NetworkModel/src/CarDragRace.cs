@@ -99,7 +99,7 @@ public class CarDragRace : MonoBehaviour {
 
     public IObstacle obstacle;
 
-    public void SetTrackId(int track, CachedSpline.SplinePosition pos, float distance) {
+    public void SetTrackId(int track, CachedSpline.SplinePosition pos = null, float distance = 0f) {
         // With no spline position given, the current world position is projected onto the new
         // lane. Track -1 skips this.
         if (pos == null && track != -1)

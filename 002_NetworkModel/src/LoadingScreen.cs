@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using com.selsario.services;
 

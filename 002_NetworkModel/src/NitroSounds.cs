@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CarSound;
+using static CarSound;
 
 /// <summary>
 /// Per-car nitro sound settings; the start, works and stop lists hold clips for each nitro phase.

@@ -1,6 +1,6 @@
 using CarX;
 using dependency;
-using HudParts;
+using static HudParts;
 using System;
 using System.Collections;
 using System.Collections.Generic;

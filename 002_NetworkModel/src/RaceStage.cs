@@ -37,7 +37,7 @@ public class RaceStage : StageBase
     void FixedUpdate()
     {
         var track = TrackControl.Instance;
-        if (!isActive || _over || !track)
+        if (!stageActive || _over || !track)
             return;
         bool playerRacing = false, playerSeen = false;
         foreach (var c in controllers.ToArray())

@@ -45,7 +45,7 @@ public class StageBase : MonoBehaviour, IControllersHolder
     bool _generated;
     readonly Dictionary<int, FollowerBase> _switched = new Dictionary<int, FollowerBase>();
 
-    public bool isActive { get { return _active; } }
+    public bool stageActive { get { return _active; } }
 
     /// <summary>The controls the player has during this stage (the stage's own EnabledControls).</summary>
     public EnabledControls controls { get { return gameObject.GetOrCreate<EnabledControls>(); } }

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using Firebase.Analytics;
-using JcConnectionHelper;
+using static JcConnectionHelper;
 
 /// <summary>
 /// Watches the active screen and fires the tag events listed below whenever the screen stack

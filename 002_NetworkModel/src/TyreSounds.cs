@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using CarSound;
+using static CarSound;
 
 /// <summary>
 /// Per-car tyre sound settings; pitch and volume are curves.

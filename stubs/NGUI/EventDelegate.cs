@@ -1,4 +1,4 @@
-// Stand-in for the NGUI toolkit: EventDelegate, a callback (delegate or target + method name) kept in event lists.
+// Stand-in for the NGUI toolkit: EventDelegate, a callback (a delegate, or a target + method name) kept in event lists.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -8,34 +8,20 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
+	// A delegate on a MonoBehaviour is also kept as target + method name, so a copied object calls its own copy.
 	[SerializeField] MonoBehaviour mTarget;
 	[SerializeField] string mMethodName;
 	[System.NonSerialized] Callback mCallback;
 
-	public bool oneShot;
-
-	public EventDelegate() { }
-	public EventDelegate(Callback call) { Set(call); }
-	public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
-
-	public MonoBehaviour target { get { return mTarget; } }
-	public string methodName { get { return mMethodName; } }
-
-	public bool isValid
-	{
-		get { return mCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
-	}
-
-	public void Set(Callback call)
+	public EventDelegate(Callback call)
 	{
 		mCallback = call;
 		mTarget = call != null ? call.Target as MonoBehaviour : null;
 		mMethodName = call != null ? call.Method.Name : null;
 	}
 
-	public void Set(MonoBehaviour target, string methodName)
+	public EventDelegate(MonoBehaviour target, string methodName)
 	{
-		mCallback = null;
 		mTarget = target;
 		mMethodName = methodName;
 	}
@@ -45,7 +31,7 @@ public class EventDelegate
 	{
 		if (mCallback != null)
 		{
-			// A delegate bound to a destroyed MonoBehaviour is skipped, like a dead target.
+			// A delegate bound to a destroyed object is skipped, like a dead target.
 			if (mCallback.Target is Object o && o == null) return false;
 			mCallback();
 			return true;
@@ -59,27 +45,26 @@ public class EventDelegate
 		return true;
 	}
 
+	bool Same(Callback cb)
+	{
+		if (mCallback != null) return mCallback.Equals(cb);
+		return cb != null && (object)mTarget == cb.Target && mMethodName == cb.Method.Name;
+	}
+
 	public override bool Equals(object obj)
 	{
-		if (obj == null) return !isValid;
-		if (obj is Callback cb) return mCallback != null ? mCallback.Equals(cb) : (mTarget == cb.Target as MonoBehaviour && mMethodName == cb.Method.Name);
+		if (obj is Callback cb) return Same(cb);
 		if (obj is EventDelegate d)
 		{
-			if (mCallback != null && d.mCallback != null) return mCallback.Equals(d.mCallback);
-			return (object)mTarget == d.mTarget && mMethodName == d.mMethodName;
+			if (d.mCallback != null) return Same(d.mCallback);
+			return mCallback == null && (object)mTarget == d.mTarget && mMethodName == d.mMethodName;
 		}
 		return false;
 	}
 
 	public override int GetHashCode() { return mMethodName != null ? mMethodName.GetHashCode() : 0; }
 
-	public override string ToString()
-	{
-		if (mTarget != null) return mTarget.GetType() + "/" + mMethodName;
-		return mMethodName ?? "[delegate]";
-	}
-
-	/// <summary>Runs every delegate of the list in order; one-shot ones are removed after running.</summary>
+	/// <summary>Runs every delegate of the list in order; callbacks may change the list while it runs.</summary>
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
@@ -88,66 +73,32 @@ public class EventDelegate
 			EventDelegate del = list[i];
 			if (del == null) { list.RemoveAt(i); continue; }
 			del.Execute();
-			if (i >= list.Count) break;
-			if (list[i] != del) continue; // the list was changed by the callback
-			if (del.oneShot) { list.RemoveAt(i); continue; }
-			++i;
+			if (i < list.Count && list[i] == del) ++i; // otherwise the callback removed itself
 		}
 	}
 
-	public static bool IsValid(List<EventDelegate> list)
+	/// <summary>Adds the callback unless an equal one is in the list.</summary>
+	public static void Add(List<EventDelegate> list, Callback callback)
 	{
-		if (list != null)
-			foreach (EventDelegate d in list) if (d != null && d.isValid) return true;
-		return false;
+		if (list != null && callback != null && !list.Exists(d => d != null && d.Same(callback))) list.Add(new EventDelegate(callback));
 	}
 
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
+	public static void Add(List<EventDelegate> list, EventDelegate ev)
 	{
-		if (list == null) return null;
-		list.Clear();
-		EventDelegate del = new EventDelegate(callback);
-		list.Add(del);
-		return del;
-	}
-
-	public static void Set(List<EventDelegate> list, EventDelegate del)
-	{
-		if (list == null) return;
-		list.Clear();
-		list.Add(del);
-	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot = false)
-	{
-		if (list == null) return null;
-		foreach (EventDelegate d in list) if (d != null && d.Equals(callback)) return d;
-		EventDelegate del = new EventDelegate(callback) { oneShot = oneShot };
-		list.Add(del);
-		return del;
-	}
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot = false)
-	{
-		if (list == null || ev == null) return;
-		foreach (EventDelegate d in list) if (d != null && d.Equals(ev)) return;
-		ev.oneShot = oneShot;
-		list.Add(ev);
+		if (list != null && ev != null && !list.Exists(d => d != null && d.Equals(ev))) list.Add(ev);
 	}
 
 	public static bool Remove(List<EventDelegate> list, Callback callback)
 	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; ++i)
-			if (list[i] != null && list[i].Equals(callback)) { list.RemoveAt(i); return true; }
-		return false;
+		int i = list != null ? list.FindIndex(d => d != null && d.Same(callback)) : -1;
+		if (i >= 0) list.RemoveAt(i);
+		return i >= 0;
 	}
 
 	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
 	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; ++i)
-			if (list[i] != null && list[i].Equals(ev)) { list.RemoveAt(i); return true; }
-		return false;
+		int i = list != null && ev != null ? list.FindIndex(d => d != null && d.Equals(ev)) : -1;
+		if (i >= 0) list.RemoveAt(i);
+		return i >= 0;
 	}
 }

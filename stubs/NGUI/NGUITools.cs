@@ -28,12 +28,12 @@ public static class NGUITools
 
 	public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
 
-	/// <summary>Active, its own widget (if any) enabled, and no widget or panel from it up to the root fully transparent.</summary>
+	/// <summary>Active, its own widget (if any) enabled and shown, and no widget or panel from it up to the root fully transparent.</summary>
 	public static bool IsVisibleWidget(GameObject go)
 	{
 		if (go == null || !go.activeInHierarchy) return false;
 		UIWidget w = go.GetComponent<UIWidget>();
-		if (w != null && !w.enabled) return false;
+		if (w != null && (!w.enabled || !w.isVisible)) return false;
 		for (Transform t = go.transform; t != null; t = t.parent)
 			foreach (UIRect r in t.GetComponents<UIRect>())
 				if (r.enabled && r.alpha < 0.001f) return false;

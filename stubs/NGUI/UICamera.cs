@@ -16,7 +16,6 @@ public class UICamera : MonoBehaviour
 		public Vector2 totalDelta;
 		public GameObject current;
 		public GameObject pressed;
-		public Camera pressedCam;
 	}
 
 	/// <summary>Drags shorter than this (pixels) still count as clicks.</summary>
@@ -102,7 +101,6 @@ public class UICamera : MonoBehaviour
 		if (down)
 		{
 			t.pressed = t.current;
-			t.pressedCam = currentCamera;
 			t.totalDelta = Vector2.zero;
 			Notify(t.pressed, "OnPress", true);
 			selectedObject = t.pressed;

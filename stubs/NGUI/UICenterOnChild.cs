@@ -20,7 +20,7 @@ public class UICenterOnChild : MonoBehaviour
 	void OnEnable() { Recenter(); }
 
 	/// <summary>Centres on the active child nearest to the panel's centre.</summary>
-	public void Recenter()
+	void Recenter()
 	{
 		UIPanel panel = GetComponentInParent<UIPanel>();
 		if (panel == null) return;

@@ -5,9 +5,6 @@ using UnityEngine;
 
 public class UIProgressBar : MonoBehaviour
 {
-	/// <summary>The bar whose onChange list is running.</summary>
-	public static UIProgressBar current;
-
 	public Transform thumb;
 	[SerializeField] protected UIWidget mBG;
 	[SerializeField] float mValue = 1f;
@@ -25,10 +22,7 @@ public class UIProgressBar : MonoBehaviour
 			if (mValue == v) return;
 			mValue = v;
 			UpdateThumb();
-			UIProgressBar prev = current;
-			current = this;
-			try { EventDelegate.Execute(onChange); }
-			finally { current = prev; }
+			EventDelegate.Execute(onChange);
 		}
 	}
 

@@ -61,7 +61,7 @@ public abstract class UIRect : MonoBehaviour
 
 	public UIRoot root { get { return GetComponentInParent<UIRoot>(); } }
 
-	public bool isAnchored
+	bool isAnchored
 	{
 		get { return leftAnchor.target != null || rightAnchor.target != null || bottomAnchor.target != null || topAnchor.target != null; }
 	}
@@ -76,8 +76,6 @@ public abstract class UIRect : MonoBehaviour
 		UpdateAnchors();
 	}
 
-	public void SetAnchor(GameObject go) { SetAnchor(go != null ? go.transform : null); }
-
 	/// <summary>A frozen rect keeps its current layout: anchors are not followed until UnFreeze.</summary>
 	public void Freeze() { mFrozen = true; }
 
@@ -88,7 +86,7 @@ public abstract class UIRect : MonoBehaviour
 		UpdateAnchors();
 	}
 
-	public void UpdateAnchors()
+	protected void UpdateAnchors()
 	{
 		if (!mFrozen && isAnchored) OnAnchor();
 	}

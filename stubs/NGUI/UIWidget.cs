@@ -13,6 +13,7 @@ public class UIWidget : UIRect
 	[SerializeField] protected int mDepth;
 
 	UIDrawCall mDrawCall;
+	bool mVisibleByPanel = true;
 
 	public Color color
 	{
@@ -24,12 +25,6 @@ public class UIWidget : UIRect
 	{
 		get { return mColor.a; }
 		set { if (mColor.a != value) { mColor.a = value; MarkAsChanged(); } }
-	}
-
-	public Pivot pivot
-	{
-		get { return mPivot; }
-		set { mPivot = value; MarkAsChanged(); }
 	}
 
 	public int depth
@@ -51,7 +46,7 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>Where the pivot sits inside the rect: (0,0) bottom-left, (1,1) top-right.</summary>
-	public Vector2 pivotOffset
+	Vector2 pivotOffset
 	{
 		get
 		{
@@ -61,7 +56,7 @@ public class UIWidget : UIRect
 	}
 
 	/// <summary>Corners relative to the widget's own transform: bottom-left, top-left, top-right, bottom-right.</summary>
-	public Vector3[] localCorners
+	Vector3[] localCorners
 	{
 		get
 		{
@@ -103,6 +98,17 @@ public class UIWidget : UIRect
 			if (tex != null) mDrawCall.dynamicMaterial.mainTexture = tex;
 		}
 	}
+
+	/// <summary>Whether the panel shows the widget (and so whether it counts as visible); true if the state changed.</summary>
+	public bool UpdateVisibility(bool visibleByPanel)
+	{
+		if (mVisibleByPanel == visibleByPanel) return false;
+		mVisibleByPanel = visibleByPanel;
+		return true;
+	}
+
+	/// <summary>Shown by its panel and not fully transparent.</summary>
+	internal bool isVisible { get { return mVisibleByPanel && mColor.a >= 0.001f; } }
 
 	/// <summary>The draw call the widget is drawn with while it is enabled in an active object; made on first use.</summary>
 	public UIDrawCall drawCall

@@ -9,14 +9,12 @@ using System.Text;
 namespace UnityEngine
 {
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 
     public class Motion : Object { }
 
     public class AnimationClip : Motion
     {
         public float length { get; set; }
-        public WrapMode wrapMode { get; set; }
     }
 
     /// <summary>One clip's playback on an Animation. Its clock runs on scaled time from the moment it was started.</summary>
@@ -28,7 +26,6 @@ namespace UnityEngine
         public float length => clip != null ? clip.length : 0f;
         public int layer { get; set; }
         public float weight { get; set; } = 1f;
-        public WrapMode wrapMode { get; set; }
 
         bool m_Enabled;
         float m_Time, m_Since, m_Speed = 1f; // time = m_Time + (Time.time - m_Since) * speed while enabled (not before m_Since)
@@ -40,13 +37,12 @@ namespace UnityEngine
         public float time { get => m_Time + Elapsed; set { m_Time = value; m_Since = Time.time; } }
         public float normalizedTime { get => length > 0 ? time / length : 0f; set => time = value * length; }
 
-        WrapMode Wrap => wrapMode != WrapMode.Default ? wrapMode : clip != null ? clip.wrapMode : WrapMode.Default;
-        /// <summary>A clip that doesn't loop or clamp stops (and rewinds) when it runs off its end.</summary>
+        /// <summary>The state stops (and rewinds) when it runs off its clip's end.</summary>
         internal bool Finished
         {
             get
             {
-                if (!m_Enabled || Wrap == WrapMode.Loop || Wrap == WrapMode.PingPong || Wrap == WrapMode.ClampForever) return false;
+                if (!m_Enabled) return false;
                 float t = time;
                 if (m_Speed >= 0 ? t < length : t > 0) return false;
                 m_Enabled = false; m_Time = 0f;

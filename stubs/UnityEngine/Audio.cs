@@ -4,8 +4,8 @@ using System;
 
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
-    public enum AudioVelocityUpdateMode { Auto, Fixed, Dynamic }
+    public enum AudioRolloffMode { Logarithmic, Linear }
+    public enum AudioVelocityUpdateMode { Auto, Dynamic = 2 }
 
     public class AudioClip : Object
     {

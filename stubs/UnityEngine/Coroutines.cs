@@ -51,6 +51,7 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
         internal object Waiting;          // what the routine yielded last
         internal float WaitUntilTime;     // for WaitForSeconds (scaled time)
+        internal int YieldFrame;          // frame of the last yield: Update-phase waits resume in a later frame
         internal bool Finished;
         internal Coroutine() { }
     }
@@ -89,15 +90,16 @@ namespace UnityEngine
         static bool Ready(Coroutine c, Phase phase)
         {
             var w = c.Waiting;
+            if (w is WaitForEndOfFrame) return phase == Phase.EndOfFrame;
+            if (w is WaitForFixedUpdate) return phase == Phase.FixedUpdate;
+            if (phase != Phase.Update || c.YieldFrame >= Time.frameCount) return false;
             switch (w)
             {
-                case WaitForEndOfFrame _: return phase == Phase.EndOfFrame;
-                case WaitForFixedUpdate _: return phase == Phase.FixedUpdate;
-                case WaitForSeconds _: return phase == Phase.Update && Time.time >= c.WaitUntilTime;
-                case Coroutine other: return phase == Phase.Update && other.Finished;
-                case AsyncOperation op: return phase == Phase.Update && op.isDone;
-                case IEnumerator e when w is CustomYieldInstruction: return phase == Phase.Update && !e.MoveNext();
-                default: return phase == Phase.Update;
+                case WaitForSeconds _: return Time.time >= c.WaitUntilTime;
+                case Coroutine other: return other.Finished;
+                case AsyncOperation op: return op.isDone;
+                case CustomYieldInstruction cy: return !cy.keepWaiting;
+                default: return true;   // null or anything else: the next frame
             }
         }
         static void Advance(Coroutine c)
@@ -113,6 +115,7 @@ namespace UnityEngine
                 if (!more) { c.Stack.Pop(); continue; }
                 var y = top.Current;
                 c.Waiting = y;
+                c.YieldFrame = Time.frameCount;
                 switch (y)
                 {
                     case WaitForSeconds ws: c.WaitUntilTime = Time.time + ws.m_Seconds; return;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine.Events): UnityEvent and UnityEvent<T0> with their listener lists.
+// Stand-in for the Unity engine (UnityEngine): UnityEvent, UnityEvent<T0> and UnityAction of UnityEngine.Events, with their listener lists.
 using System;
 using System.Collections.Generic;
 
@@ -14,7 +14,6 @@ namespace UnityEngine.Events
         readonly List<TDelegate> m_Listeners = new List<TDelegate>();
         public void AddListener(TDelegate call) { lock (m_Listeners) m_Listeners.Add(call); }
         public void RemoveListener(TDelegate call) { lock (m_Listeners) m_Listeners.Remove(call); }
-        public void RemoveAllListeners() { lock (m_Listeners) m_Listeners.Clear(); }
         internal TDelegate[] Snapshot() { lock (m_Listeners) return m_Listeners.ToArray(); }
     }
 

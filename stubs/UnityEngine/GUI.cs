@@ -43,7 +43,7 @@ namespace UnityEngine
         }
     }
 
-    public enum EventType { MouseDown = 0, MouseUp = 1, KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8 }
+    public enum EventType { KeyDown = 4, KeyUp = 5, Layout = 8 }
 
     /// <summary>The GUI event being handled. No device feeds events here, so the current one is a layout pass unless
     /// a host sets another.</summary>

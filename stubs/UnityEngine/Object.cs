@@ -39,18 +39,14 @@ namespace UnityEngine
         public override string ToString() => IsNull(this) ? "null" : name + " (" + GetType().FullName + ")";
 
         // ---------- Instantiate ----------
-        public static Object Instantiate(Object original) => CloneInto(original, null, false, null);
-        public static Object Instantiate(Object original, Transform parent) => CloneInto(original, parent, false, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => CloneInto(original, parent, instantiateInWorldSpace, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => CloneInto(original, null, true, Tuple.Create(position, rotation));
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => CloneInto(original, parent, true, Tuple.Create(position, rotation));
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
+        public static Object Instantiate(Object original) => CloneInto(original, null);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => CloneInto(original, Tuple.Create(position, rotation));
+        public static T Instantiate<T>(T original) where T : Object => (T)CloneInto(original, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)CloneInto(original, Tuple.Create(position, rotation));
 
-        static Object CloneInto(Object original, Transform parent, bool worldStays, Tuple<Vector3, Quaternion> pose)
+        /// <summary>A GameObject (or a component's GameObject) is copied as a new root with its children; the copy's fields
+        /// are filled before it wakes, so Awake/OnEnable see them. Other objects are copied field by field.</summary>
+        static Object CloneInto(Object original, Tuple<Vector3, Quaternion> pose)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcGo = original as GameObject ?? (original as Component)?.gameObject;
@@ -64,16 +60,10 @@ namespace UnityEngine
             GameObject clone = GameObject.CloneTree(srcGo, map);
             clone.m_Name = srcGo.m_Name + "(Clone)";
             foreach (var kv in map) SerializedCopy.CopyFields(kv.Key, kv.Value, map);
-            // Placed before it goes live, so Awake/OnEnable see the final parent and pose.
-            Transform t = clone.transform;
-            if (parent != null)
-            {
-                Vector3 wp = pose?.Item1 ?? t.localPosition; Quaternion wr = pose?.Item2 ?? t.localRotation;
-                t.SetParentRaw(parent);
-                if (pose != null || worldStays) { t.position = wp; t.rotation = wr; }
-            }
-            else if (pose != null) { t.localPosition = pose.Item1; t.localRotation = pose.Item2; }
-            clone.AttachToScene(parent != null ? parent.gameObject.sceneInternal : SceneManagement.SceneManager.TargetSceneForNewObjects);
+            var st = srcGo.transform; var ct = clone.transform;   // the copy is a root: it takes the original's world pose
+            if (pose != null) { ct.localPosition = pose.Item1; ct.localRotation = pose.Item2; }
+            else if (st.parent != null) { ct.localPosition = st.position; ct.localRotation = st.rotation; }
+            clone.AttachToScene(SceneManagement.SceneManager.TargetSceneForNewObjects);
             clone.ActivateTree();
             return map[original];
         }
@@ -137,7 +127,7 @@ namespace UnityEngine
                 if (!includeInactive && !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) yield return go;
                 foreach (var c in go.ComponentsSnapshot())
-                    if (type.IsInstanceOfType(c) && (includeInactive || !(c is Behaviour b) || b.enabled)) yield return c;
+                    if (type.IsInstanceOfType(c) && !c.m_Destroyed) yield return c;
             }
             foreach (var o in PlayerLoop.LiveAssets())
                 if (type.IsInstanceOfType(o)) yield return o;

@@ -9,13 +9,11 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        None = 0, FreezePositionX = 2, FreezePositionZ = 8, FreezeRotationZ = 64
     }
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum CollisionDetectionMode { Discrete, Continuous, ContinuousDynamic, ContinuousSpeculative }
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2 }
+    public enum RigidbodyInterpolation { None }
+    public enum CollisionDetectionMode { Discrete = 0, ContinuousDynamic = 2 }
 
     public class PhysicMaterial : Object
     {
@@ -139,7 +137,6 @@ namespace UnityEngine
             switch (mode)
             {
                 case ForceMode.Force: return f * (Time.fixedDeltaTime / perMass);
-                case ForceMode.Acceleration: return f * Time.fixedDeltaTime;
                 case ForceMode.Impulse: return f / perMass;
                 default: return f;
             }
@@ -185,7 +182,6 @@ namespace UnityEngine
     {
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
         public Collider otherCollider { get; internal set; }
     }
 

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Runs frames as Unity does: pending scene loads; Start for new behaviours; FixedUpdate per fixed step (then
-    /// WaitForFixedUpdate coroutines); Update; coroutines; LateUpdate; WaitForEndOfFrame coroutines; then
+    /// WaitForFixedUpdate coroutines); Update; coroutines; LateUpdate; OnGUI (once); WaitForEndOfFrame coroutines; then
     /// pending Destroy (OnDisable/OnDestroy). Time advances by <see cref="frameTime"/> (unscaled seconds) per frame.
     /// </summary>
     public static class PlayerLoop
@@ -49,6 +49,7 @@ namespace UnityEngine
                 Coroutines.Run(Coroutines.Phase.Update);
                 RunStarts();
                 foreach (var b in Live()) if (b.m_Started && b.m_EnabledState) Messages.Invoke(b, "LateUpdate");
+                foreach (var b in Live()) if (b.m_Started && b.m_EnabledState) Messages.Invoke(b, "OnGUI");
                 Coroutines.Run(Coroutines.Phase.EndOfFrame);
                 RunPendingDestroys();
                 SceneManager.AdvanceAsyncLoads();
@@ -65,7 +66,7 @@ namespace UnityEngine
             float end = Time.unscaledTime + seconds - 1e-5f;
             while (Time.unscaledTime < end && !quitRequested) Step();
         }
-        /// <summary>Plays frames until the condition holds (true) or maxFrames passed (false).</summary>
+        /// <summary>Plays frames until the condition holds (true) or maxFrames were played or Quit (false).</summary>
         public static bool RunUntil(Func<bool> condition, int maxFrames = 100000)
         {
             for (int i = 0; i < maxFrames && !quitRequested; i++) { if (condition()) return true; Step(); }

@@ -7,13 +7,13 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureFormat { Alpha8 = 1, RGBA32 = 4, ARGB32 = 5 }
+    public enum FilterMode { Point, Bilinear }
     public enum TextureWrapMode { Repeat, Clamp }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, RGB565 = 4, ARGBHalf = 2 }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum LightType { Spot, Directional, Point, Area }
+    public enum RenderTextureFormat { ARGB32 = 0, RGB565 = 4 }
+    public enum ScreenOrientation { LandscapeLeft = 3, LandscapeRight = 4 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Nothing = 4 }
+    public enum LightType { Directional = 1, Point = 2 }
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 
     public class Texture : Object
@@ -546,18 +546,29 @@ namespace UnityEngine
         public float intensity { get; set; } = 1f;
     }
 
-    /// <summary>Layer masks; the project's layer names come from its settings, which are not here, so only Unity's built-in
-    /// layers have names unless <see cref="SetLayerName"/> is given them.</summary>
+    /// <summary>Layer masks. The project's layer table (its settings asset) is not here: besides Unity's built-in layers,
+    /// each user layer name gets the next free slot from 8 up the first time it is asked for, so numbers and masks agree
+    /// within a run; -1 once all 32 are taken.</summary>
     public struct LayerMask
     {
         static readonly string[] s_Names = new string[32];
         static LayerMask() { s_Names[0] = "Default"; s_Names[1] = "TransparentFX"; s_Names[2] = "Ignore Raycast"; s_Names[4] = "Water"; s_Names[5] = "UI"; }
-        internal static void SetLayerName(int layer, string name) { lock (s_Names) s_Names[layer] = name; }
 
         int m_Mask;
         public static implicit operator int(LayerMask m) => m.m_Mask;
         public static implicit operator LayerMask(int i) => new LayerMask { m_Mask = i };
-        public static int NameToLayer(string layerName) { lock (s_Names) return Array.IndexOf(s_Names, layerName); }
+        public static int NameToLayer(string layerName)
+        {
+            if (string.IsNullOrEmpty(layerName)) return -1;
+            lock (s_Names)
+            {
+                int i = Array.IndexOf(s_Names, layerName);
+                if (i >= 0) return i;
+                i = Array.FindIndex(s_Names, 8, n => n == null);
+                if (i >= 0) s_Names[i] = layerName;
+                return i;
+            }
+        }
     }
 
     public static class RenderSettings

@@ -120,14 +120,12 @@ namespace UnityEngine
     public sealed class Ping
     {
         volatile int m_Time = -1;
-        public string ip { get; }
         public bool isDone => m_Time >= 0;
         /// <summary>Round trip in milliseconds, -1 until done.</summary>
         public int time => m_Time;
 
         public Ping(string address)
         {
-            ip = address;
             if (!LocalNetwork.Allowed(address)) return;
             new Thread(() =>
             {

@@ -32,6 +32,7 @@ namespace NetworkModel
         private DailyRace _dailyRace;
         private OnlineLadder _onlineLadder;
         private ChampionshipResultInfo _champResult;
+        private bool _userAgreement;
 
         public List<int> Tutorial
         {
@@ -267,6 +268,19 @@ namespace NetworkModel
             }
         }
 
+        public bool UserAgreement
+        {
+            get
+            {
+                return _userAgreement;
+            }
+            set
+            {
+                __isset.userAgreement = true;
+                this._userAgreement = value;
+            }
+        }
+
         public Isset __isset;
         [Serializable]
         public struct Isset {
@@ -288,6 +302,7 @@ namespace NetworkModel
             public bool dailyRace;
             public bool onlineLadder;
             public bool champResult;
+            public bool userAgreement;
         }
 
         public ProgressEvents() {
@@ -511,6 +526,13 @@ namespace NetworkModel
                             TProtocolUtil.Skip(iprot, field.Type);
                         }
                         break;
+                    case 19:
+                        if (field.Type == TType.Bool) {
+                            UserAgreement = iprot.ReadBool();
+                        } else { 
+                            TProtocolUtil.Skip(iprot, field.Type);
+                        }
+                        break;
                     default: 
                         TProtocolUtil.Skip(iprot, field.Type);
                         break;
@@ -719,6 +741,14 @@ namespace NetworkModel
                 ChampResult.Write(oprot);
                 oprot.WriteFieldEnd();
             }
+            if (__isset.userAgreement) {
+                field.Name = "userAgreement";
+                field.Type = TType.Bool;
+                field.ID = 19;
+                oprot.WriteFieldBegin(field);
+                oprot.WriteBool(UserAgreement);
+                oprot.WriteFieldEnd();
+            }
             oprot.WriteFieldStop();
             oprot.WriteStructEnd();
         }
@@ -796,6 +826,10 @@ namespace NetworkModel
             if (ChampResult != null && __isset.champResult) {
                 __sb.Append(", ChampResult: ");
                 __sb.Append(ChampResult== null ? "<null>" : ChampResult.ToString());
+            }
+            if (__isset.userAgreement) {
+                __sb.Append(", UserAgreement: ");
+                __sb.Append(UserAgreement);
             }
             __sb.Append(")");
             return __sb.ToString();

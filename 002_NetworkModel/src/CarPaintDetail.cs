@@ -1,0 +1,8 @@
+/// <summary>
+/// Painted part of a car body. The value is the part's palette entry and the submesh of the paint fill mesh.
+/// </summary>
+public enum CarPaintDetail
+{
+    BODY = 0,
+    DOORS = 1,
+}
