@@ -108,22 +108,22 @@ public class AiDrag: CarController
 	{
 		if (Race.IsTestRace())
 			_distance = RaceLite.OpponentsView.Distance;
-		else if (Settings.Instance.levelData.raceType == LevelData.RaceType.Standard)
+		else if (Settings.Instance.levelData.raceType == LevelData.RaceType.Drag)
 		{
 			_distance = (int)Settings.Instance.levelData.dragDistance;
 		}
 		else
 		{
 			const float milesInMeters = 1609.344f;
-			// Race length is converted to miles and bucketed: 1 mile or more is Full, 0.5 Medium,
-			// 0.25 Swift; shorter tracks leave _distance unchanged.
+			// Race length is converted to miles and bucketed: 1 mile or more is mile_1, 0.5 mile_1_2,
+			// 0.25 mile_1_4; shorter tracks leave _distance unchanged.
 			float dist = Mathf.Round(track.GetRaceLength())/milesInMeters;
 			if (dist >=1f)
-				_distance = (int)LevelData.DragDistance.Full;
+				_distance = (int)LevelData.DragDistance.mile_1;
 			else if (dist >=0.5)
-				_distance = (int)LevelData.DragDistance.Medium;
+				_distance = (int)LevelData.DragDistance.mile_1_2;
 			else if (dist >=0.25)
-				_distance = (int)LevelData.DragDistance.Swift;
+				_distance = (int)LevelData.DragDistance.mile_1_4;
 		}
 		int dragDistance;
 		if (!Race.IsTestRace() &&
@@ -133,13 +133,13 @@ public class AiDrag: CarController
 			dragDistance = _distance;
 		switch ((LevelData.DragDistance)dragDistance)
 		{
-		case LevelData.DragDistance.Swift:
+		case LevelData.DragDistance.mile_1_4:
 			_nitroGear = 2;
 			break;
-		case LevelData.DragDistance.Medium:
+		case LevelData.DragDistance.mile_1_2:
 			_nitroGear = 3;
 			break;
-		case LevelData.DragDistance.Full:
+		case LevelData.DragDistance.mile_1:
 			_nitroGear = 5;
 			break;
 		default:

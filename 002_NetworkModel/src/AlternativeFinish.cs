@@ -44,7 +44,7 @@ public class AlternativeFinish : MonoBehaviour
 
         tracks[trackId].settuped = true;
         tracks[trackId].result = status;
-        if (control.Direction == TrackControl.Dir.Forward)
+        if (control.Direction == TrackDirection.FORWARD)
         {
             tracks[trackId].from = splinePoint.globalPosition;
             tracks[trackId].to = 1f;

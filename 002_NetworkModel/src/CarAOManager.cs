@@ -116,7 +116,7 @@ public class CarAOManager : MonoBehaviour
         }
 
         List<Rect> rects;
-        _atlas = TextureUtils.GenerateTextureAtlas(textures, out rects);
+        _atlas = TextureUtils.GenerateTextureAtlas(textures, out rects, Color.clear);
 
         for (int i = 0; i < textures.Count; i++)
         {

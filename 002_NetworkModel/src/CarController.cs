@@ -31,7 +31,7 @@ public class CarController : PhysicsHandler {
 
     public CarXsetupData() { }
 
-    public CarXsetupData(bool _setupCarX, bool _changeGear, int _gear, float _accelerate, float _brake, float _clutch) {
+    public CarXsetupData(bool _setupCarX, bool _changeGear, int _gear, float _accelerate = 1, float _brake = 0, float _clutch = 0) {
       setupCarX = _setupCarX;
       changeGear = _changeGear;
       gear = _gear;

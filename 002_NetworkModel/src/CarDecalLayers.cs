@@ -60,6 +60,13 @@ public class CarDecalLayers
         }
     }
 
+    /// <summary>Removes every decal from every side.</summary>
+    public void Clear()
+    {
+        for (int view = LEFT; view <= RIGHT; view++)
+            GetLayersForView(view).Clear();
+    }
+
     /// <summary>
     /// Appends the other set's decals on top of this set's, side by side; the descs are shared, not copied.
     /// </summary>

@@ -131,7 +131,7 @@ public class CarInputController : CarController {
     }
     if(invertLeftRight)
       id = id == EventIds.LEFT ? EventIds.RIGHT : EventIds.LEFT;
-    var arr = id == EventIds.LEFT ? TrackControl.Arrangement.LEFT : TrackControl.Arrangement.RIGHT;
+    var arr = id == EventIds.LEFT ? TrackControl.Arrangement.Left : TrackControl.Arrangement.Right;
     var neighbors = track.AvailableTracks(car.desiredTrack.trackId, car, arr, 1.0f, 0.5f, 1f);
     // Only the first neighbor is considered; break runs whether it is available or not.
     foreach(var t in neighbors) {

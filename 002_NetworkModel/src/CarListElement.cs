@@ -97,7 +97,7 @@ public class CarListElement : MonoBehaviour {
 			} else {
 				var ownCar = Settings.Instance.GetMyCar (carInfo.id);
 				if (ownCar != null && !baseRatingOnly)
-					carRaitingLabel.rating = ownCar.Rating;
+					carRaitingLabel.rating = (float)ownCar.Rating;
 				else {
 					carRaitingLabel.rating = Opponents.Instance.GetBaseRating(carInfo.id, false);
 				}

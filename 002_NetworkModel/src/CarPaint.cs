@@ -32,7 +32,6 @@ public class CarPaint : MonoBehaviour
     [SerializeField] private Material _material;
     [SerializeField] private CarStaticPaintMap _staticPaintMap;
     [SerializeField] private Mesh _fillMesh;
-    [SerializeField] private int _paintMapSize = 512;
 
     private ClearCoatSetupData _setupData;
     private RenderTexture _paintMap;
@@ -56,7 +55,8 @@ public class CarPaint : MonoBehaviour
         if (_planes == null || i < 0 || i >= _planes.Length || _planes[i] == null)
             return null;
         PlaneDesc p = _planes[i];
-        return new ProjectionPlane(transform.TransformPoint(p.origin), transform.TransformVector(p.axisX), transform.TransformVector(p.axisY));
+        Matrix4x4 m = transform.localToWorldMatrix;
+        return new ProjectionPlane(m.MultiplyPoint(p.origin), m.MultiplyVector(p.axisX), m.MultiplyVector(p.axisY));
     }
 
     /// <summary>Redoes the parts named by mask (see the Validate constants) from the current settings.</summary>
@@ -88,7 +88,7 @@ public class CarPaint : MonoBehaviour
         if ((mask & ValidatePaintMap) != 0 && _staticPaintMap != null && _fillMesh != null && _setupData != null)
         {
             if (_paintMap == null)
-                _paintMap = new RenderTexture(_paintMapSize, _paintMapSize, 0, RenderTextureFormat.ARGB32);
+                _paintMap = new RenderTexture(QualityManager.paintMapSize, QualityManager.paintMapSize, 0, RenderTextureFormat.ARGB32);
             _staticPaintMap.Settings = _settings;
             _staticPaintMap.applyForAllParts(_paintMap, new[]
             {
@@ -104,7 +104,7 @@ public class CarPaint : MonoBehaviour
         if ((mask & ValidateDecalSelection) != 0 && _material != null)
         {
             bool selected = _decalsEdit && _editLayer >= 0 && _editIndex < _decalMatrices[_editLayer].Count && _editIndex >= 0;
-            _material.SetMatrix("_SelectedDecal", selected ? _decalMatrices[_editLayer][_editIndex] : Matrix4x4.zero);
+            _material.SetMatrix("_SelectedDecal", selected ? _decalMatrices[_editLayer][_editIndex] : new Matrix4x4());
         }
     }
 

@@ -816,10 +816,10 @@ public class Championship : MonoBehaviour
                         // All currency is credited first, then the loop below shows one screen per
                         // resource.
                         case ResourceType.HARD:
-                            new Money(hardCurrency: res.Count).AddIt();
+                            new Money(0, res.Count).AddIt();
                             continue;
                         case ResourceType.SOFT:
-                            new Money(res.Count).AddIt();
+                            new Money(res.Count, 0).AddIt();
                             continue;
                         default: continue;
                     }
@@ -831,7 +831,7 @@ public class Championship : MonoBehaviour
                     // A running race is paused before any reward screen is pushed.
                     if (((bool)Race.Instance) && !(ScreenController.instance.current is PauseScreen))
                     {
-                        ScreenController.instance.PushScreen<PauseScreen>(closeAfterHideStackScreens: true);
+                        ScreenController.instance.PushScreen<PauseScreen>(hideOtherScreens: true);
                     }
                     while ((ScreenController.instance == null) || (ScreenController.instance.stackScreenCount == 0))
                     {
@@ -859,7 +859,7 @@ public class Championship : MonoBehaviour
 
                     if (((bool)Race.Instance) && !(ScreenController.instance.current is PauseScreen))
                     {
-                        ScreenController.instance.PushScreen<PauseScreen>(closeAfterHideStackScreens: true);
+                        ScreenController.instance.PushScreen<PauseScreen>(hideOtherScreens: true);
                     }
                     string car = response.CarList[i];
                     int paintID = 0;
@@ -881,7 +881,7 @@ public class Championship : MonoBehaviour
 
                 if (((bool)Race.Instance) && !(ScreenController.instance.current is PauseScreen))
                 {
-                    ScreenController.instance.PushScreen<PauseScreen>(closeAfterHideStackScreens: true);
+                    ScreenController.instance.PushScreen<PauseScreen>(hideOtherScreens: true);
                 }
 
                 // The map and level digits come from the enum name: the third-to-last character

@@ -39,7 +39,7 @@ public class CongratDialog : IScreen
     /// </summary>
     public static void ShowDialog(string text, EventDelegate del = null, string title = null)
     {
-        var obj = ScreenController.instance.GetScreen<CongratDialog>(canAdd: true);
+        var obj = ScreenController.instance.GetScreen<CongratDialog>(checkLazy: true);
 
         obj.label.text      = text;
         obj.eventDelegate   = del;
@@ -55,7 +55,7 @@ public class CongratDialog : IScreen
     /// </summary>
     public static void UpdateText(string text)
     {
-        var obj = ScreenController.instance.GetScreen<CongratDialog>(canAdd: true);
+        var obj = ScreenController.instance.GetScreen<CongratDialog>(checkLazy: true);
         obj.label.text      = text;
     }
 }

@@ -76,7 +76,7 @@ public class DialogBox : IScreen
 
         // One cached instance is reused, so showing a second dialog replaces the first's texts and
         // callback.
-        var dialog = ScreenController.instance.GetScreen<DialogBox>(useCache: true);
+        var dialog = ScreenController.instance.GetScreen<DialogBox>(checkLazy: true);
         dialog.SetTexts(headerText, mainText, doneButtonText, cancelButtonText);
         dialog._callBack = callBack;
         dialog.questionType = questionType;

@@ -58,11 +58,6 @@ public class DynamicMesh
         foreach (var m in _meshes) m.colors32 = colors;
     }
 
-    public void SetPersistentColors(Color[] colors)
-    {
-        foreach (var m in _meshes) m.colors = colors;
-    }
-
     /// <summary>Set after the vertices, which the indices refer to.</summary>
     public void SetPersistentTriangles(int[] triangles)
     {
@@ -82,11 +77,6 @@ public class DynamicMesh
     public void SetDynamicColors(Color32[] colors)
     {
         current.colors32 = colors;
-    }
-
-    public void SetDynamicColors(Color[] colors)
-    {
-        current.colors = colors;
     }
 
     public void DestroyImmediate()

@@ -6,5 +6,5 @@ using UnityEngine;
 /// </summary>
 public abstract class EventsListener : MonoBehaviour
 {
-    public abstract void OnPress(EventIds id, bool isDown, float pressure);
+    public abstract void OnPress(EventIds id, bool isDown, float pressure = 1f);
 }

@@ -98,7 +98,7 @@ public class EventsProxy : EventsListener
 
 	#endregion
 
-	public override void OnPress(EventIds id, bool isDown, float pressure)
+	public override void OnPress(EventIds id, bool isDown, float pressure = 1f)
 	{
 		// The last pressure is stored per id, and a release stores 0. RepeatActive replays every
 		// nonzero entry as a press.

@@ -2,13 +2,14 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// An attach point that shows one effect at a time: Start swaps in an effect (each effect prefab is
-/// instantiated once under the point and reused), Pause/Play hold and resume it, Stop ends it.
+/// An attach point that shows one effect at a time: Start swaps in an effect prefab (each prefab is
+/// instantiated once under the point and reused; its particle systems play as one FxSet), Pause/Play
+/// hold and resume it, Stop ends it.
 /// </summary>
 public class FxContainer
 {
     private readonly Transform _attach;
-    private readonly Dictionary<FxSet, FxSet> _instances = new Dictionary<FxSet, FxSet>();
+    private readonly Dictionary<GameObject, FxSet> _instances = new Dictionary<GameObject, FxSet>();
     private FxSet _current;
 
     public FxContainer(Transform attach)
@@ -23,7 +24,7 @@ public class FxContainer
     }
 
     /// <summary>Stops the shown effect and plays the given one from the start; null just stops.</summary>
-    public void Start(FxSet effect)
+    public void Start(GameObject effect)
     {
         if (_current != null)
             _current.Stop();
@@ -34,7 +35,10 @@ public class FxContainer
         FxSet instance;
         if (!_instances.TryGetValue(effect, out instance) || instance == null)
         {
-            instance = Object.Instantiate(effect);
+            GameObject go = Object.Instantiate(effect);
+            instance = go.GetComponent<FxSet>();
+            if (instance == null)
+                instance = go.AddComponent<FxSet>();
             instance.transform.parent = _attach;
             instance.transform.localPosition = Vector3.zero;
             instance.transform.localRotation = Quaternion.identity;

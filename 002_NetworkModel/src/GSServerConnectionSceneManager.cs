@@ -179,10 +179,10 @@ public class GSServerConnectionSceneManager : MonoBehaviour
 
         // The race is slowed to zero so it stays still behind the popup. The wait below keeps
         // login going until the popup leaves the stack.
-        if(Race.Instance != null) SloMoManager.Set(Race.Instance, 0f, isIgnoreWhenPaused: true);
+        if(Race.Instance != null) SloMoManager.Set(Race.Instance, 0f);
 
         yield return new WaitForEndOfFrame();
-        ScreenController.instance.PushScreen<GSConfirmMailScreen>(ignoreFreezing: true, force: true);
+        ScreenController.instance.PushScreen<GSConfirmMailScreen>(hideOtherScreens: true, disableInput: true);
 
         while(ScreenController.instance.ScreenInStack<GSConfirmMailScreen>()) {
             yield return null;
@@ -194,10 +194,10 @@ public class GSServerConnectionSceneManager : MonoBehaviour
                 yield return null;
             }
 
-            if(Race.Instance != null) SloMoManager.Set(Race.Instance, 0f, isIgnoreWhenPaused: true);
+            if(Race.Instance != null) SloMoManager.Set(Race.Instance, 0f);
 
             yield return new WaitForEndOfFrame();
-            ScreenController.instance.PushScreen<GSMessageOnLogin>(ignoreFreezing: true, force: true);
+            ScreenController.instance.PushScreen<GSMessageOnLogin>(hideOtherScreens: true, disableInput: true);
 
             while(ScreenController.instance.ScreenInStack<GSMessageOnLogin>()) {
                 yield return null;

@@ -47,6 +47,6 @@ public class GSUndergroundWinScreen : IScreen {
             money.text = string.Format(moneyFormat, moneyCount);
         }
 
-        champPlaceResult.UpdatePlaceGroup();
+        champPlaceResult.UpdatePlaceGroup(0);
     }
 }

@@ -14,13 +14,13 @@ public class GSWebglLoginScreen : IScreen
     }
 
     private void onCreateBtnClick() {
-        GSChangeAccountScreen.Setup(GSChangeAccountScreenMode.TiedAccount, showExpl: false, showBack: true, ignoreFreezing: true);
-        ScreenController.instance.PushScreen<GSChangeAccountScreen>(force: true, ignoreFreezing: true);
+        GSChangeAccountScreen.Setup(GSChangeAccountScreenMode.TiedAccount, isShowTopPanel: false, isShowCancelButton: true, isShowToplabel: true);
+        ScreenController.instance.PushScreen<GSChangeAccountScreen>(hideOtherScreens: true, disableInput: true);
     }
 
     private void onLoginBtnClick() {
-        GSChangeAccountScreen.Setup(GSChangeAccountScreenMode.ChangeAccount, showExpl: false, showBack: true, ignoreFreezing: true);
-        ScreenController.instance.PushScreen<GSChangeAccountScreen>(force: true, ignoreFreezing: true);
+        GSChangeAccountScreen.Setup(GSChangeAccountScreenMode.ChangeAccount, isShowTopPanel: false, isShowCancelButton: true, isShowToplabel: true);
+        ScreenController.instance.PushScreen<GSChangeAccountScreen>(hideOtherScreens: true, disableInput: true);
     }
     #endregion
 

@@ -46,7 +46,7 @@ public class GarageCameraMover
             poi = Vector3.Lerp(_from.poi, _to.poi, k),
             distance = Mathf.Lerp(_from.distance, _to.distance, k),
             polar = Mathf.Lerp(_from.polar, _to.polar, k),
-            azimuth = Mathf.LerpAngle(_from.azimuth, _to.azimuth, k),
+            azimuth = LerpAngle(_from.azimuth, _to.azimuth, k),
         };
         if (t >= 1f && !finished)
         {
@@ -55,5 +55,12 @@ public class GarageCameraMover
                 _onFinished();
         }
         return p;
+    }
+
+    /// <summary>Interpolates angles in degrees the shorter way round (350 to 10 passes 0).</summary>
+    public static float LerpAngle(float a, float b, float t)
+    {
+        float delta = Mathf.Repeat(b - a + 180f, 360f) - 180f;
+        return a + delta * Mathf.Clamp01(t);
     }
 }

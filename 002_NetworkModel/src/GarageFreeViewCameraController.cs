@@ -129,14 +129,14 @@ public class GarageFreeViewCameraController : MonoBehaviour
         float k = Mathf.Clamp01(damping * dt);
         _curDistance = Mathf.Lerp(_curDistance, distance, k);
         _curPolar = Mathf.Lerp(_curPolar, polar, k);
-        _curAzimuth = Mathf.LerpAngle(_curAzimuth, azimuth, k);
+        _curAzimuth = GarageCameraMover.LerpAngle(_curAzimuth, azimuth, k);
         Place(LookPoint(), _curDistance, _curPolar, _curAzimuth);
     }
 
     private void ReadDrag()
     {
         bool down = Input.touchCount == 1 || Input.GetMouseButton(0);
-        Vector3 pointer = Input.touchCount == 1 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition;
+        Vector3 pointer = Input.touchCount == 1 ? (Vector3)Input.touches[0].position : Input.mousePosition;
         if (down && _dragging)
         {
             Vector3 delta = pointer - _lastPointer;
@@ -150,7 +150,7 @@ public class GarageFreeViewCameraController : MonoBehaviour
 
     private void Place(Vector3 poi, float dist, float pol, float az)
     {
-        Vector3 dir = Quaternion.Euler(pol, az, 0f) * Vector3.back;
+        Vector3 dir = Quaternion.Euler(pol, az, 0f) * -Vector3.forward;
         transform.position = poi + dir * dist;
         transform.LookAt(poi);
     }

@@ -101,7 +101,7 @@ public class GiftManager : SingletonMonoBehaviour<GiftManager>
     /// </summary>
     public void TakeRewards(List<Reward> rewards)
     {
-		rewards.ForEach(x => x.Apply(silently: false));
+		rewards.ForEach(x => x.Apply());
         var hashList = Settings.Instance.profile.ProgressEvents.AddedGiftsHashList;
         if (gift == null)
         {

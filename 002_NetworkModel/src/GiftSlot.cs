@@ -68,11 +68,11 @@ public class GiftSlot : MonoBehaviour
         {
             case Reward.Type.Money:
                 moneyLabel.SetActiveSafe(true);
-                moneyLabel.text = (new Money(_reward.money)).ToString(" ", true);
+                moneyLabel.text = (new Money(_reward.money, 0)).ToString(" ", true);
                 break;
             case Reward.Type.Premium:
                 premiumLabel.SetActiveSafe(true);
-                premiumLabel.text = (new Money(premium: _reward.premium)).ToString(" ", true);
+                premiumLabel.text = (new Money(0, _reward.premium)).ToString(" ", true);
                 break;
             case Reward.Type.UpgradeCard:
             case Reward.Type.UpgradePart:

@@ -135,8 +135,8 @@ public class LocalMultiplayerResultScreen : IScreen
         if (win)
             return CarTextureWinScreen.RaceResultType.Win;
 
-        // A loss is a crash if the car crashed, otherwise game over.
-        return stats.crashed ? CarTextureWinScreen.RaceResultType.Crash : CarTextureWinScreen.RaceResultType.GameOver;
+        // A loss is a crash if the car crashed, otherwise a plain loss.
+        return stats.crashed ? CarTextureWinScreen.RaceResultType.Crash : CarTextureWinScreen.RaceResultType.Lose;
     }
 
     public static bool isCompleteRace(RaceStats.CarStats stats)

@@ -41,7 +41,7 @@ public class MapPinDailyRace : MapPin
         bool allPassed = daily.Elements.All(x => x.Played);
 
         if (allPassed)
-            NotificationEventsRunner.ResetDailyRace(rescedule: true);
+            NotificationEventsRunner.ResetDailyRace(resetTimer: true);
     }
 
     void Update()

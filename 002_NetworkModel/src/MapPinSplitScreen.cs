@@ -14,7 +14,7 @@ public class MapPinSplitScreen : MapPin
 	{
 		// On TV builds split screen needs at least two connected joysticks.
 		if (Settings.TvVersion && Input.GetJoystickNames().Length < 2)
-			MsgBox.ShowMsgBox(errorMessageNoController, null);
+			MsgBox.ShowMsgBox(errorMessageNoController);
 		else
 			ScreenController.instance.PushScreen<LocalMultiplayerMainScreen>(true, true);
 	}

@@ -231,7 +231,7 @@ public class MapScreen : IScreen
 		// Chapter is stored 1-based while currentIdx is 0-based; MaxChapter only grows.
 		currentChapter.Chapter = (n + 1);
 		currentChapter.MaxChapter = Mathf.Max(mapSelector.maxAvailableMap + 1, currentChapter.MaxChapter);
-		for (LevelsSequence.RaceEventMode e = LevelsSequence.RaceEventMode.Story; e < LevelsSequence.RaceEventMode.Count; ++e)
+		for (LevelsSequence.RaceEventMode e = LevelsSequence.RaceEventMode.Story; e < LevelsSequence.RaceEventMode.RuntimeLast; ++e)
 		{
 			// Every mode's progress is zeroed first, so modes with no pin on this map report 0
 			// rather than a value from the previous map.
@@ -561,7 +561,7 @@ public class MapScreen : IScreen
 		// force skips the ticket charge. When the charge fails the bank is opened with the price.
 		if (force || a.SpendIt(Money.SpendType.Tournament, currency, 1))
 		{
-			GameplayController gameplay = Tournament.StartNewTournament(data, tournamentMusic, force);
+			Tournament gameplay = Tournament.StartNewTournament(data, tournamentMusic, force);
 			if (gameplay != null)
 			{
 				ScreenController.instance.PushScreen<UndergroundScreen>();

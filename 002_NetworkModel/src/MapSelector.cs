@@ -159,7 +159,7 @@ public class MapSelector : MultiPage
 		// Step 1 goes to the next map when it exists and is available; otherwise 3 is passed to
 		// SwipeMap.
 		int idx = (i1 < pages.Count && maps[i1].isAvailable) ? 1 : 3;
-		SwipeMap(idx);
+		SwipeMap(idx, false);
 	}
 
 	public List<AudioClip> slideMapSounds = new List<AudioClip>();

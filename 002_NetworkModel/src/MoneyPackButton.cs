@@ -161,7 +161,7 @@ public class MoneyPackButton : MonoBehaviour
 		if (moneyPack)
 		{
 		    GameEvents.Push(moneyPack.currencyType == Money.Type.Premium
-				? GameEvents.Event.BankPremiumPackTap : GameEvents.Event.BankMegaPackTap);
+				? GameEvents.Event.BankGoldPackTap : GameEvents.Event.BankMegaPackTap);
 		}
 		else if(product)
 		{

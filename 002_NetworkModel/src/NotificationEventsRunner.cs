@@ -90,7 +90,7 @@ public class NotificationEventsRunner
         // the configured pack is left as is.
         foreach (var r in rewards)
             r.carClass = (InfoCarData.CarClass)(InfoCarData.CarClass.ClassE + (NotificationEventsRunner.chapter - 1));
-        Money.AddIt (new Money (Pack3Money ()));
+        Money.AddIt (new Money (Pack3Money (), 0));
         LevelData.ApplyRewards (rewards);
 
         var showScreen = ScreenController.instance.GetScreen<UpgradeShopShow> (true);

@@ -13,13 +13,13 @@ public static class ObjectExtensions
     }
 
     /// <summary>Activates or deactivates the object if it exists and is not already in that state.</summary>
-    public static void SetActiveSafe(this GameObject go, bool active)
+    public static void SetActiveSafe(this GameObject go, bool active = true)
     {
         if (go != null && go.activeSelf != active)
             go.SetActive(active);
     }
 
-    public static void SetActiveSafe(this Component component, bool active)
+    public static void SetActiveSafe(this Component component, bool active = true)
     {
         if (component != null)
             component.gameObject.SetActiveSafe(active);
@@ -86,12 +86,19 @@ public static class ObjectExtensions
         EventDelegate.Remove(button.onClick, callback);
     }
 
+    /// <summary>Adds the delegate to the button's click list (NGUI reports a press-and-release as a click).</summary>
+    public static void AddOnPressed(this UIButton button, EventDelegate del)
+    {
+        EventDelegate.Add(button.onClick, del);
+    }
+
     /// <summary>Starts the routine on the behaviour, stopping the one started before through the same handle.</summary>
-    public static void StartCoroutine(MonoBehaviour owner, IEnumerator routine, ref Coroutine handle)
+    public static void StartCoroutine(this MonoBehaviour owner, IEnumerator routine, ref IEnumerator handle)
     {
         if (handle != null)
             owner.StopCoroutine(handle);
-        handle = owner.StartCoroutine(routine);
+        handle = routine;
+        owner.StartCoroutine(routine);
     }
 
     /// <summary>Swaps two values (e.g. the current and next track).</summary>
@@ -107,6 +114,15 @@ public static class ObjectExtensions
         T t = list[i];
         list[i] = list[j];
         list[j] = t;
+    }
+
+    /// <summary>A copy of the array with the new length: elements kept from the start, new ones default.</summary>
+    public static T[] Resize<T>(this T[] array, int size)
+    {
+        var result = new T[size];
+        if (array != null)
+            Array.Copy(array, result, Math.Min(array.Length, size));
+        return result;
     }
 
     /// <summary>Removes and returns the last element.</summary>
@@ -143,6 +159,84 @@ public static class ObjectExtensions
     {
         float len = Mathf.Sqrt(a.x * a.x + a.z * a.z) * Mathf.Sqrt(b.x * b.x + b.z * b.z);
         return len > 0f ? a.PseudoScalarXZ(b) / len : 0f;
+    }
+    #endregion
+
+    #region animation
+    /// <summary>Length of the curve from time 0: the time of its last key, 0 when it has none.</summary>
+    public static float Duration(this AnimationCurve curve)
+    {
+        var keys = curve.keys;
+        return keys.Length > 0 ? keys[keys.Length - 1].time : 0f;
+    }
+
+    /// <summary>An independent copy of the curve (null stays null).</summary>
+    public static AnimationCurve Duplicate(this AnimationCurve curve)
+    {
+        return curve != null ? new AnimationCurve(curve.keys) : null;
+    }
+
+    /// <summary>Makes the state play forwards from its start, or backwards from its end.</summary>
+    public static void SetupAnimDirection(this AnimationState state, bool reverse)
+    {
+        if (state == null)
+            return;
+        float speed = Mathf.Abs(state.speed);
+        state.speed = reverse ? -speed : speed;
+        state.time = reverse ? state.length : 0f;
+    }
+
+    /// <summary>Plays the clip on the component from its start (from its end backwards when reverse), adding it first if missing.</summary>
+    public static void PlayExt(this Animation animation, AnimationClip clip, bool reverse = false)
+    {
+        if (animation == null || clip == null)
+            return;
+        if (animation[clip.name] == null)
+        {
+            // Assigning the default clip registers a state for it; the previous default is put back.
+            var previous = animation.clip;
+            animation.clip = clip;
+            animation.clip = previous;
+        }
+        animation.Stop(clip.name);
+        animation[clip.name].SetupAnimDirection(reverse);
+        animation.Play(clip.name);
+    }
+    #endregion
+
+    #region physics reactions
+    /// <summary>Calls enter/exit when a collider enters/leaves a trigger through the component's object.</summary>
+    public static void SetupTriggerReaction(this Component component, Action<Collider> enter, Action<Collider> exit = null)
+    {
+        var r = component.gameObject.GetOrCreate<PhysicsReaction>();
+        r.triggerEnter += enter;
+        r.triggerExit += exit;
+    }
+
+    public static void UnsetupTriggerReaction(this Component component, Action<Collider> enter, Action<Collider> exit = null)
+    {
+        var r = component != null ? component.GetComponent<PhysicsReaction>() : null;
+        if (r == null)
+            return;
+        r.triggerEnter -= enter;
+        r.triggerExit -= exit;
+    }
+
+    /// <summary>Calls start when the object begins touching another collider and stay while it keeps touching.</summary>
+    public static void SetupCollisionReaction(this Component component, Action<Collision> start, Action<Collision> stay = null)
+    {
+        var r = component.gameObject.GetOrCreate<PhysicsReaction>();
+        r.collisionEnter += start;
+        r.collisionStay += stay;
+    }
+
+    public static void UnsetupCollisionReaction(this Component component, Action<Collision> start, Action<Collision> stay = null)
+    {
+        var r = component != null ? component.GetComponent<PhysicsReaction>() : null;
+        if (r == null)
+            return;
+        r.collisionEnter -= start;
+        r.collisionStay -= stay;
     }
     #endregion
 

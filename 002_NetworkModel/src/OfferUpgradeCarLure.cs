@@ -223,9 +223,9 @@ public class OfferUpgradeCarLure : MonoBehaviour, IOffer
 			var cards = this.modsList.values(category);
 			for (var i = 0; i < cards.Count; i++)
 			{
-				// Cards with grade None are slots left empty in the list and grant nothing.
+				// Cards with grade Nothing are slots left empty in the list and grant nothing.
 				var grade = (UpgradeData2.UpgradeGrade)cards[i].Grade;
-				if (grade != UpgradeData2.UpgradeGrade.None)
+				if (grade != UpgradeData2.UpgradeGrade.Nothing)
 				{
 					// Каждая карта начисляется отдельно
 					Settings.Instance.AddUpgradeCard(this.mission.carClass, category, grade);
@@ -333,11 +333,11 @@ public class OfferUpgradeCarLure : MonoBehaviour, IOffer
 			for (var i = 0; i < cards.Count; i++)
 			{
 				var grade = (UpgradeData2.UpgradeGrade)cards[i].Grade;
-				// Rare and above are priced as platinum cards, lower non-None grades as iron.
-				if (grade >= UpgradeData2.UpgradeGrade.Rare)
+				// Race and above are priced as platinum cards, lower non-Nothing grades as iron.
+				if (grade >= UpgradeData2.UpgradeGrade.Race)
 				{
 					++numPlatinumCard;
-				} else if (grade > UpgradeData2.UpgradeGrade.None)
+				} else if (grade > UpgradeData2.UpgradeGrade.Nothing)
 				{
 					++numIronCard;
 				}

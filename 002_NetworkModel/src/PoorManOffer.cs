@@ -192,7 +192,7 @@ public class PoorManOffer : MonoBehaviour, IOffer
 			for (var i = 0; i < cards.Count; i++)
 			{
 				var grade = (UpgradeData2.UpgradeGrade)cards[i].Grade;
-				if (grade != UpgradeData2.UpgradeGrade.None)
+				if (grade != UpgradeData2.UpgradeGrade.Nothing)
 				{
 					// Каждая карта начисляется отдельно
 					Settings.Instance.AddUpgradeCard(this.mission.carClass, category, grade);
@@ -264,10 +264,10 @@ public class PoorManOffer : MonoBehaviour, IOffer
 			for (var i = 0; i < cards.Count; i++)
 			{
 				var grade = (UpgradeData2.UpgradeGrade)cards[i].Grade;
-				if (grade >= UpgradeData2.UpgradeGrade.Rare)
+				if (grade >= UpgradeData2.UpgradeGrade.Race)
 				{
 					++numPlatinumCard;
-				} else if (grade > UpgradeData2.UpgradeGrade.None)
+				} else if (grade > UpgradeData2.UpgradeGrade.Nothing)
 				{
 					++numIronCard;
 				}

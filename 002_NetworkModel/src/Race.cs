@@ -548,7 +548,7 @@ public class Race:MonoBehaviour
         var playerCar = CreateCar(myCar.Model, SplitPlayerNames[0], 0, myCar.PaintId);
 
         var updata = playerCar.GetComponent<CarUpgradeData>();
-        updata.raiting = myCar.Rating;
+        updata.raiting = (float)myCar.Rating;
         updata.ApplyPlayer();
     }
 
@@ -571,7 +571,7 @@ public class Race:MonoBehaviour
                 var myCar = Settings.Instance.GetMyCar(playerOpp.car);
                 if (myCar != null)
                 {
-                    updata.raiting = myCar.Rating;
+                    updata.raiting = (float)myCar.Rating;
                 }
             }
 

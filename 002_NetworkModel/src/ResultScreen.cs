@@ -255,7 +255,7 @@ public class ResultScreen : IScreen
 
         LevelData levelData = Settings.Instance.levelData;
         
-        string chapter = com.cyrevex.dragracing.LocaleContainer.Process(levelData.levelsSequence != null ? levelData.levelsSequence.chapterName : string.Empty);
+        string chapter = LocaleContainer.Process(levelData.levelsSequence != null ? levelData.levelsSequence.chapterName : string.Empty);
         string distance = string.Empty;
         if (levelData.raceType == LevelData.RaceType.Drag)
         {
@@ -478,7 +478,7 @@ public class ResultScreen : IScreen
         if (!warmUP && buttonUpgrade)
         {
             UpgradeData2.UpgradeGrade availableGrade = UpgradeData2.GetMaxAvailableUpgrade();
-            bool gradeFx = availableGrade != UpgradeData2.UpgradeGrade.Base && buttonUpgrade.isEnabled;
+            bool gradeFx = availableGrade != UpgradeData2.UpgradeGrade.Nothing && buttonUpgrade.isEnabled;
             // The upgrade hint animates only after a loss, and the frame shows only after a win.
             buttonUpgrade.GetComponent<Animator>().SetBool("fx", !raceResult && gradeFx);
             // Grade values map to colours from grade 1 upward, and the index is kept within the
@@ -1031,19 +1031,19 @@ public class ResultScreen : IScreen
 
     private void FillLabels(string format, UILabel descr, int descrP, UILabel value)
     {
-        descr.text = string.Format(com.cyrevex.dragracing.LocaleContainer.Process(format), descrP);
+        descr.text = string.Format(LocaleContainer.Process(format), descrP);
         // This uses integer arithmetic, so the result is truncated toward zero. For example, a
         // base of 95 at 10% shows 9, not 9.5.
         value.text = (baseValue * descrP / 100).ToString();
     }
     private void FillLabels(string format, UILabel descr, int descrP, UILabel value, int valueP)
     {
-        descr.text = string.Format(com.cyrevex.dragracing.LocaleContainer.Process(format), descrP);
+        descr.text = string.Format(LocaleContainer.Process(format), descrP);
         value.text = valueP.ToString();
     }
     private void FillLabels(string format, UILabel descr, string descrP, UILabel value, string valueP)
     {
-        descr.text = string.Format(com.cyrevex.dragracing.LocaleContainer.Process(format), descrP);
+        descr.text = string.Format(LocaleContainer.Process(format), descrP);
         value.text = valueP;
     }
 
@@ -1173,7 +1173,7 @@ public class ResultScreen : IScreen
 
         if (response.BonusPurchasedBoosterInPercent > 0)
         {
-            boosterTextLabel.text = string.Format(com.cyrevex.dragracing.LocaleContainer.Process(boosterText), response.BonusPurchasedBoosterInPercent);
+            boosterTextLabel.text = string.Format(LocaleContainer.Process(boosterText), response.BonusPurchasedBoosterInPercent);
             boosterLabel.text = Mathf.CeilToInt(backedBonus) + "";
 
             buyButton.SetActiveSafe(false);

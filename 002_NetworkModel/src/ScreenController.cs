@@ -1015,7 +1015,7 @@ public class ScreenController : MonoBehaviour
             return collider != null && collider.enabled && GetColliderInput(collider);
         }
 
-        public static void SetInput(GameObject target, bool state)
+        public static void SetInput(GameObject target, bool state = true)
         {
             var colliders = target.GetComponentsInChildren<BoxCollider>(true);
             foreach (var collider in colliders)

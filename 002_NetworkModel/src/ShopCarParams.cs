@@ -64,7 +64,7 @@ public class ShopCarParams : MonoBehaviour
             stockRaiting.rating = isRaceCar ? carData.raceRaiting.stockRaiting : carData.defaultRaiting.stockRaiting;
             if(maxRaiting)
                 maxRaiting.rating = isRaceCar ? carData.raceRaiting.maxRaiting : carData.defaultRaiting.maxRaiting;
-            yield return StartCoroutine(GameAssetLoader.Instance.LoadPelvaLixAsync(carName, (lcar) =>
+            yield return StartCoroutine(GameAssetLoader.Instance.LoadCarXAsync(carName, (lcar) =>
                                                                                {
                                                                                    if(lcar)
                                                                                    {
@@ -72,9 +72,9 @@ public class ShopCarParams : MonoBehaviour
                                                                                        // car description and is destroyed at the end of the
                                                                                        // callback.
                                                                                        var carObj = Instantiate(lcar, Vector3.zero, Quaternion.identity) as GameObject;
-                                                                                       var car = carObj ? carObj.GetComponent<PelvaLix.Car>() : null;
+                                                                                       var car = carObj ? carObj.GetComponent<CarX.Car>() : null;
                                                                                        // car is used without a null check, so the prefab
-                                                                                       // must hold a PelvaLix.Car.
+                                                                                       // must hold a CarX.Car.
                                                                                        car.name = carName;
                                                                                        if(carObj)
                                                                                            carObj.SetActive(true);
@@ -85,7 +85,7 @@ public class ShopCarParams : MonoBehaviour
                                                                                            // race upgrades applied.
                                                                                            var upgrList = new UpgradeData2.UpgradeList(false);
                                                                                            upgrList.raceMod = true;
-                                                                                           var result = UpgradeData2.ApplyUpgrades(car, upgrList);
+                                                                                           var result = UpgradeData2.ApplyUpgrades(car, upgrList, null);
                                                                                            car.SetCarDesc(result.carDescr, true);
                                                                                        }
                                                                                        carParams.newCarDesc = car;

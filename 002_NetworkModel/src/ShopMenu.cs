@@ -387,7 +387,7 @@ public class ShopMenu : IScreen
             // The bank is opened with a transition that matches the attempted action and with the
             // full price. Unlock takes priority over race mod.
             var transition = unlockCar ? ScreenController.Transition2Bank.ShopUnlock :
-                    raceMod ? ScreenController.Transition2Bank.ShopBuyRace : ScreenController.Transition2Bank.ShopBuyStock;
+                    raceMod ? ScreenController.Transition2Bank.ShopRaceMod : ScreenController.Transition2Bank.ShopCommon;
             ScreenController.instance.ShowBank(transition, money);
         }
     }

@@ -14,7 +14,7 @@ public class SplitRaceStarter:MonoBehaviour
         oppCar.DefinePaint = true;
         oppCar.PresetId = car.PaintId;
         oppCar.upgrades = new UpgradeData2.UpgradeList(car.Upgrades);
-        oppCar.RuntimeRating = car.Rating;
+        oppCar.RuntimeRating = (float)car.Rating;
         currentLevel.playerData.Add(oppCar);
     }
 

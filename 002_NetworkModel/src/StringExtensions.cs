@@ -11,6 +11,17 @@ public static class StringExtensions
         return text != null && text.Length >= 3 && text.Length <= 20 && !char.IsDigit(text[0]);
     }
 
+    public static bool IsNullOrEmpty(this string text)
+    {
+        return string.IsNullOrEmpty(text);
+    }
+
+    /// <summary>The text has got as far as an '@': from then on it is meant to be an email and is checked as one.</summary>
+    public static bool IsEmailCondidate(this string text)
+    {
+        return text != null && text.IndexOf('@') >= 0;
+    }
+
     public static bool IsEmail(this string text)
     {
         return text != null && email.IsMatch(text);

@@ -338,7 +338,7 @@ public class TagManagerEvents : SingletonMonoBehaviour<TagManagerEvents> {
         return "finish_tournament_lost";
     }
     private static string GetEventNameOptionsAccount() {
-        return  JcLogin.IsTempLogin()
+        return  JcConnectionHelper.JcLogin.IsTempLogin()
                     ?
                         "garage_sm_account_selection"
                     :
@@ -377,7 +377,7 @@ public class TagManagerEvents : SingletonMonoBehaviour<TagManagerEvents> {
         return null;
     }
     private static string GetEventNameAccountScreen() {
-        if ( GSChangeAccountScreen.currentMode == GSChangeAccountScreen.ChangeAccountMode.Switch )
+        if ( GSChangeAccountScreen.currentMode == GSChangeAccountScreenMode.ChangeAccount )
             return "account_change_account";
         return "account_creation_fill_data";
     }

@@ -23,7 +23,7 @@ public class ToggleSelector : UIInputEnable
 
     public event Action<Direction> OnEndOfToggleLoop;
 
-    [SerializeField] private int _selected = -1;
+    [SerializeField] private int _selected;
     private readonly List<EventDelegate.Callback> listeners = new List<EventDelegate.Callback>();
     private readonly Dictionary<UIToggle, EventDelegate> hooked = new Dictionary<UIToggle, EventDelegate>();
     private bool applying;

@@ -415,7 +415,7 @@ public class Tournament : MonoBehaviour
                 distIdx = 2;
                 break;
         }
-        if (gData.raceType == LevelData.RaceType.Normal) {
+        if (gData.raceType == LevelData.RaceType.Drag) {
             var bestTime = Settings.Instance.currentCar.DragTimes[distIdx];
             var playerClass = InfoCarData.instance.carInfoDict[Settings.Instance.currentCar.Model].carClass;
             yield return StartCoroutine(ComputeForBooster(bestTime, Settings.TimeType.BoostFuelNitro));

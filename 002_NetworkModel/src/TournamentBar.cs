@@ -65,7 +65,7 @@ public class TournamentBar : MonoBehaviour
 	{
 		if (racePrice.SpendIt(Money.SpendType.SkipTournamentTimer))
 		{
-			mapScreen.StartTournament(withPayment: true);
+			mapScreen.StartTournament(force: true);
 			return;
 		}
 		ScreenController.instance.ShowBank(ScreenController.Transition2Bank.BuyTournamentFromBar, racePrice);

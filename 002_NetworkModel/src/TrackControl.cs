@@ -64,7 +64,7 @@ public class TrackControl : MonoBehaviour {
     /// </summary>
     public void Register (Rearrange r) {
       if (r.trackProgress) {
-        if (r.mode == Rearrange.Mode.None) {
+        if (r.mode == Rearrange.Mode.Auto) {
           Debug.LogError("Invalid mode for progress rearrange, use FromTo or ToFrom.");
           return;
         }
@@ -110,7 +110,7 @@ public class TrackControl : MonoBehaviour {
 
         float posFrom, posTo;
         bool from_ok, to_ok;
-        if (rr.mode == Rearrange.Mode.None) {
+        if (rr.mode == Rearrange.Mode.Auto) {
           from_ok = progress.Distance (idFrom, rr.Point (rr.from), directionMul, out posFrom);
           to_ok = progress.Distance (idTo, rr.Point (rr.to), directionMul, out posTo);
         } else if (rr.mode == Rearrange.Mode.FromTo) {

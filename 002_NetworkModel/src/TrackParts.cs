@@ -237,3 +237,49 @@ namespace TrackExt
         }
     }
 }
+
+/// <summary>
+/// One end of a stretch where cars may not change from lane <see cref="from"/> to lane <see cref="to"/>: two
+/// markers with the same pair of lanes bound the stretch (TrackControl turns them into a break).
+/// </summary>
+public class TrackRestrictedZone : MonoBehaviour
+{
+    public CachedSpline from;
+    public CachedSpline to;
+}
+
+/// <summary>
+/// A piece of road surface: its renderer (whose textures and bounds others read) and its mesh as world-space
+/// vertices and triangle indices (shadow receivers are built from them).
+/// </summary>
+public class RoadCollider : MonoBehaviour
+{
+    public MeshRenderer meshRenderer;
+    public MeshFilter meshFilter;
+
+    void Awake()
+    {
+        if (!meshRenderer)
+            meshRenderer = GetComponent<MeshRenderer>();
+        if (!meshFilter)
+            meshFilter = GetComponent<MeshFilter>();
+    }
+
+    Mesh RoadMesh { get { return meshFilter ? meshFilter.sharedMesh : null; } }
+
+    public Vector3[] vertices
+    {
+        get
+        {
+            var mesh = RoadMesh;
+            if (mesh == null)
+                return new Vector3[0];
+            var v = mesh.vertices;
+            for (int i = 0; i < v.Length; i++)
+                v[i] = transform.TransformPoint(v[i]);
+            return v;
+        }
+    }
+
+    public int[] triangles { get { var mesh = RoadMesh; return mesh != null ? mesh.triangles : new int[0]; } }
+}

@@ -19,7 +19,7 @@ public class TutorialBurnout : TutorialBase
                 yield return null;
             // Only plain races outside a tournament show the hint; otherwise it polls once a
             // second.
-            if (Settings.Instance.levelData && Settings.Instance.levelData.raceType == LevelData.RaceType.Race &&
+            if (Settings.Instance.levelData && Settings.Instance.levelData.raceType == LevelData.RaceType.Drag &&
                 Tournament.current == null)
             {
                 var tipMenu = MenuTips.ShowMenuTip(MenuTips.TipType.WheelHeating);

@@ -175,7 +175,7 @@ public class TutorialController : CarController {
                     // lane, and at most two of them.
                     if(lastDesiredTrack >= 0) {
                         if(rearranges < 2) {
-                            GameEvents.Push((GameEvents.Event)(GameEvents.Event.TutorialRace1DirChange1 + rearranges));
+                            GameEvents.Push((GameEvents.Event)(GameEvents.Event.TutorialRace1Right + rearranges));
                             rearranges++;
                         }
                     }
@@ -191,7 +191,7 @@ public class TutorialController : CarController {
 
             // Gear events are capped at four, and the first gear set from 0 is skipped.
             if(gearsShift < 4 && lastGear > 0) {
-                GameEvents.Push((GameEvents.Event)(GameEvents.Event.TutorialRace1Gear1 + gearsShift));
+                GameEvents.Push((GameEvents.Event)(GameEvents.Event.TutorialRace1Shift1 + gearsShift));
                 gearsShift++;
             }
 

@@ -38,7 +38,7 @@ public class TutorialPresentAfterFirstSlalomWithBlackMarket : TutorialBase
             {
                 yield return WaitForScreen<BankScreen>();
 
-                if (screenBank.moneyType == Money.MoneyType.Common)
+                if (screenBank.moneyType == Money.Type.Common)
                 {
                     yield return null;
 

@@ -20,12 +20,15 @@ public class UIAxesList
     }
 
     /// <summary>
-    /// Case-insensitive; an empty or unknown name logs an error and gives the left stick's horizontal axis.
+    /// Case-insensitive. An unset name gives the left stick's horizontal axis; so does an unknown one,
+    /// with an error.
     /// </summary>
     public static AxesName GetAxesByName(string name)
     {
         AxesName axis;
-        if (!string.IsNullOrEmpty(name) && Enum.TryParse(name.Trim(), true, out axis) && Enum.IsDefined(typeof(AxesName), axis))
+        if (string.IsNullOrEmpty(name))
+            return AxesName.LeftStickHorizontal;
+        if (Enum.TryParse(name.Trim(), true, out axis) && Enum.IsDefined(typeof(AxesName), axis))
             return axis;
         Debug.LogError("Unknown axis name: " + name);
         return AxesName.LeftStickHorizontal;

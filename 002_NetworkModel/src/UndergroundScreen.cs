@@ -187,11 +187,11 @@ public class UndergroundScreen : IScreen {
 				StartCoroutine(OnActionAnim(action));
 			}
 
-			// If the stored choice is unset or not in the Win round state, the first opponent in
-			// that state is chosen instead.
-			if (tournament.opponentSelected < 0 || Tournament.GetRoundState(tournament.opponentSelected) != Tournament.OpponentRoundState.Win) {
+			// If the stored choice is unset or already raced, the first opponent not raced yet is
+			// chosen instead.
+			if (tournament.opponentSelected < 0 || Tournament.GetRoundState(tournament.opponentSelected) != Tournament.RoundState.NotPlayedYet) {
 				for (int i = 0; i < Tournament.current.Profile.Opponents.Count; ++i) {
-					if (Tournament.GetRoundState(i) == Tournament.OpponentRoundState.Win) {
+					if (Tournament.GetRoundState(i) == Tournament.RoundState.NotPlayedYet) {
 						Tournament.current.opponentSelected = i;
 						break;
 					}
@@ -209,11 +209,11 @@ public class UndergroundScreen : IScreen {
 	private IEnumerator OnActionAnim(int idx) {
 		ComponentsDisabler disabler = lose ? GetComponent<ComponentsDisabler>() : null;
 		if (disabler) {
-			rollBack1 = disabler.DisableAll();
+			rollBack1 = disabler.DisableAll(0, true, true);
 		}
 		yield return null;
 		if (disabler) {
-			rollBack2 = disabler.DisableAll();
+			rollBack2 = disabler.DisableAll(0, true, true);
 		}
 		if (lose) {
 			yield return null;

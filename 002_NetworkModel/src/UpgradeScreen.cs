@@ -488,7 +488,7 @@ public class UpgradeScreen : IScreen {
 		// First pass shows the car with its installed upgrades only; its nitro values are kept as
 		// the baseline for comparison.
 		var upgradeList = new UpgradeData2.UpgradeList(Settings.Instance.currentCar.Upgrades);
-		var result      = UpgradeData2.ApplyUpgrades(car._2, car._1.name, upgradeList);
+		var result      = UpgradeData2.ApplyUpgrades(car._2, car._1.name, upgradeList, null);
 		var prevNitroTorque = result.nitroTorque;
 		var prevNitroDuration = result.nitroDuration;
 		car._1.SetCarDesc(result.carDescr, true);
@@ -515,7 +515,7 @@ public class UpgradeScreen : IScreen {
 		upgradeList.nitroSystem |=
 			upgradeCategorySelector.currentCategory == UpgradeData2.UpgradeCategory.Nitro;
 
-		result = UpgradeData2.ApplyUpgrades(car._2, car._1.name, upgradeList);
+		result = UpgradeData2.ApplyUpgrades(car._2, car._1.name, upgradeList, null);
 		// The same cached Car is reused for both views, so carDesc and newCarDesc point to one
 		// object holding the last description set.
 		car._1.SetCarDesc(result.carDescr, true);

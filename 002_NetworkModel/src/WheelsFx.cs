@@ -38,7 +38,7 @@ public class WheelsFx : MonoBehaviour
             if (wheel == null)
                 continue;
             var fx = new FxContainer(wheel);
-            fx.Start(effect);
+            fx.Start(effect.gameObject);
             result.Add(fx);
         }
         return result;

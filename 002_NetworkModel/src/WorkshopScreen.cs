@@ -214,7 +214,7 @@ public class WorkshopScreen : IScreen
     {
 		Money money = GetCurrentCost();
 
-		if (money.SpendIt(Money.SpendType.SpeedUpUpgrade, null, VirtualCurrencyType.GD)) {
+		if (money.SpendIt(Money.SpendType.SpeedUpUpgrade)) {
             // A zero duration sets DoneTime to now, so the next tick sees the timer as completed.
             InitWorkShopTimer(0);
         } else {

@@ -282,7 +282,7 @@ namespace CarX
 
         public void SetRayTracer(IRayTracer tracer) => rayTracer = tracer;
 
-        public void SetSteer(float value, bool immediately) => steer = immediately ? Mathf.Clamp(value, -1f, 1f) : Mathf.Lerp(steer, Mathf.Clamp(value, -1f, 1f), 0.5f);
+        public void SetSteer(float value, bool immediately = false) => steer = immediately ? Mathf.Clamp(value, -1f, 1f) : Mathf.Lerp(steer, Mathf.Clamp(value, -1f, 1f), 0.5f);
         public float GetSteer() => steer;
 
         public void GearUp() => Shift(+1);

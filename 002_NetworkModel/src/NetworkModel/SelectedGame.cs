@@ -5,7 +5,6 @@ using Thrift;
 using Thrift.Collections;
 using Thrift.Protocol;
 using Thrift.Transport;
-using com.cyrevex.dragracing.protocol.ladder;
 
 namespace NetworkModel
 {
@@ -15,15 +14,15 @@ namespace NetworkModel
     [Serializable]
     public class SelectedGame : TBase
     {
-        private Player _player;
+        private com.cyrevex.dragracing.protocol.ladder.Player _player;
 
-        public RaceContextSigned SignedContext { get; set; }
+        public com.cyrevex.dragracing.protocol.ladder.RaceContextSigned SignedContext { get; set; }
 
         public long StartTime { get; set; }
 
-        public RaceContext Context { get; set; }
+        public com.cyrevex.dragracing.protocol.ladder.RaceContext Context { get; set; }
 
-        public Player Player
+        public com.cyrevex.dragracing.protocol.ladder.Player Player
         {
             get
             {
@@ -45,7 +44,7 @@ namespace NetworkModel
         public SelectedGame() {
         }
 
-        public SelectedGame(RaceContextSigned signedContext, long startTime, RaceContext context) : this() {
+        public SelectedGame(com.cyrevex.dragracing.protocol.ladder.RaceContextSigned signedContext, long startTime, com.cyrevex.dragracing.protocol.ladder.RaceContext context) : this() {
             this.SignedContext = signedContext;
             this.StartTime = startTime;
             this.Context = context;
@@ -68,7 +67,7 @@ namespace NetworkModel
                 {
                     case 1:
                         if (field.Type == TType.Struct) {
-                            SignedContext = new RaceContextSigned();
+                            SignedContext = new com.cyrevex.dragracing.protocol.ladder.RaceContextSigned();
                             SignedContext.Read(iprot);
                             isset_signedContext = true;
                         } else { 
@@ -85,7 +84,7 @@ namespace NetworkModel
                         break;
                     case 3:
                         if (field.Type == TType.Struct) {
-                            Context = new RaceContext();
+                            Context = new com.cyrevex.dragracing.protocol.ladder.RaceContext();
                             Context.Read(iprot);
                             isset_context = true;
                         } else { 
@@ -94,7 +93,7 @@ namespace NetworkModel
                         break;
                     case 4:
                         if (field.Type == TType.Struct) {
-                            Player = new Player();
+                            Player = new com.cyrevex.dragracing.protocol.ladder.Player();
                             Player.Read(iprot);
                         } else { 
                             TProtocolUtil.Skip(iprot, field.Type);

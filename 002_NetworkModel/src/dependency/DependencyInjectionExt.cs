@@ -80,6 +80,14 @@ namespace dependency
             return Injector.Resolve<T>(name ?? string.Empty, allowNull);
         }
 
+        /// <summary>What is registered under the name, or def when nothing is (e.g. a per-track marker falling back to the common one).</summary>
+        public static T ResolveTypeDef<T>(this object context, T def, string name = "", bool allowNull = true)
+        {
+            var result = Injector.Resolve<T>(name ?? string.Empty, allowNull);
+            var unityObject = result as UnityEngine.Object;
+            return result == null || (!ReferenceEquals(unityObject, null) && unityObject == null) ? def : result;
+        }
+
         public static void ResolveObject<T>(this object context, out T result, string name = "", bool allowNull = false)
         {
             result = Injector.Resolve<T>(name ?? string.Empty, allowNull);

@@ -359,7 +359,7 @@ public class CamerasStack : MonoBehaviour {
     private List<_Action>[] actionsForPlayer;
     private bool inited = false;
 
-    public static CameraVirtualState Push(Camera cam, int playerId, Action onActivate = null, Action onDeactivate = null, bool forceUpdate = false){
+    public static CameraVirtualState Push(Camera cam, int playerId = 0, Action onActivate = null, Action onDeactivate = null, bool forceUpdate = false){
         if(instance == null){
             instance = new GameObject("__CamerasStack").AddComponent<CamerasStack>();
             instance.Init();
@@ -385,7 +385,7 @@ public class CamerasStack : MonoBehaviour {
         }
         return cvs;
     }
-    public static void Pop(Camera cam, int playerId){
+    public static void Pop(Camera cam, int playerId = 0){
         if(instance == null){
             instance = new GameObject("__CamerasStack").AddComponent<CamerasStack>();
             instance.Init();
@@ -511,7 +511,7 @@ public class CamerasStack : MonoBehaviour {
     /// Unlike Push, Pop and SetCameraState, this does not create the instance. The stack must also
     /// hold at least one entry.
     /// </summary>
-    public static Camera Top(int playerId){
+    public static Camera Top(int playerId = 0){
         var stack = instance.stacks[playerId];
         return stack[stack.Count - 1].camera;
     }
