@@ -19,7 +19,7 @@ public class ThriftTests
             new List<Car> { car }, "car_a", new Inventory { Gas = 7.5, AdditionalGasSlots = 1 }, new Options { SoundEnabled = true, MusicEnabled = false },
             new Dictionary<string, LevelStats> { { "L1", new LevelStats("L1", true) { WinCount = 2, Time = 11.125, LastDate = long.MaxValue } } },
             career, "2026-12-13", new Dictionary<string, TournamentStats> { { "t1", new TournamentStats { Wins = 1, TournamentsPlayed = 5 } } },
-            new ProgressEvents { Tutorial = new List<int> { 1, -2, int.MinValue }, Sessions = 12, KristiCarOwned = true, Blackmarket = new BlackMarketInfo(123456789012, 2, -5, 1) },
+            new ProgressEvents { Tutorial = new List<int> { 1, -2, int.MinValue }, Sessions = 12, KristiCarOwned = true, Blackmarket = new NetworkModel.BlackMarketInfo(123456789012, 2, -5, 1) },
             new List<BoosterInfo> { new BoosterInfo(2, 3, 0.5, 77, 60) }, new Dictionary<string, string> { { "k", "v\n\"q\"" } }, "device-1", 2);
         p.Blueprints = new List<Blueprint> { new Blueprint("car_b", 5, 0) };
         p.UnlockedCars = new List<string> { "car_a", "car_b" };
@@ -111,7 +111,7 @@ public class ThriftTests
         w.WriteFieldBegin(new TField("future2", TType.Map, 201));
         w.WriteMapBegin(new TMap(TType.String, TType.Struct, 1));
         w.WriteString("k");
-        new BlackMarketInfo(1, 2, 3, 4).Write(w);
+        new NetworkModel.BlackMarketInfo(1, 2, 3, 4).Write(w);
         w.WriteMapEnd();
         byte[] newer = save.Take(save.Length - 1).Concat(extra.GetBuffer()).Concat(new byte[] { 0 }).ToArray();
 

@@ -180,7 +180,7 @@ public class BarrelCameraVolume : MonoBehaviour
         context.barrelCamera = this.cameras[UnityEngine.Random.Range(0, this.cameras.Count)];
         // The deactivation callback resets slow motion for this player when the stack deactivates
         // the camera.
-        context.camState = CamerasStack.Push(context.barrelCamera, playerId, (BaseController) null, new Action(() => this.CamDeactivated(playerId)), false);
+        context.camState = CamerasStack.Push(context.barrelCamera, playerId, (Action) null, new Action(() => this.CamDeactivated(playerId)), false);
         SloMoManager.Set(this, this.timeScale.Evaluate(0.0f), false);
         context.barrelElapsed = 0.0f;
         break;

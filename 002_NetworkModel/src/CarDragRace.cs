@@ -518,7 +518,7 @@ public class CarDragRace : MonoBehaviour {
     }
     #endregion
 
-    public void SleepCar(bool resetTransform) {
+    public void SleepCar(bool resetTransform = true) {
         if (resetTransform)
             transform.position = Vector3.one * -1000f;
         rigidbody.Sleep();

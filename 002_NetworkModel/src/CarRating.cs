@@ -171,7 +171,7 @@ public class CarRating : MonoBehaviour
             // instead of simulating.
             if (ttype == Settings.TimeType.Last && !UpgradeData2.CarHasUpgrades(carModel)) {
                 bool raceMod = carModel.Upgrades.RaceMod;
-                bool skipDist1 = carModel.Upgrades.RaceMod || GameAssetLoader.Instance.PelvaLixInfo(carModel.Model).isTC;
+                bool skipDist1 = carModel.Upgrades.RaceMod || GameAssetLoader.Instance.CarXInfo(carModel.Model).isTC;
                 var p2 = opponents.GetPlayerTime(carModel.Model, 2, 0, raceMod, skipDist1);
                 var p1 = opponents.GetPlayerTime(carModel.Model, 1, 0, raceMod, skipDist1);
                 carModel.Rating = Opponents.GetRating(p2, p1);

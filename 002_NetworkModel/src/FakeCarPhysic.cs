@@ -136,7 +136,7 @@ public class FakeCarPhysic : PhysicsHandler
         ResolveDependencies();
 
         // Without a Race instance, warm-up is disabled.
-        wheelTermEnabled = race != null ? (Race.RaceType.Speed == race.raceType || Settings.Instance.levelData.forceWarmUpWheels) : false;
+        wheelTermEnabled = race != null ? (Race.RaceType.Drag == race.raceType || Settings.Instance.levelData.forceWarmUpWheels) : false;
 
         car = GetComponent<CarDragRace>();
         rpmInter = car.rpmInterpolator;
@@ -175,7 +175,7 @@ public class FakeCarPhysic : PhysicsHandler
         // line.
         car.carX.brakeFrontBalance = isRWD ? 100 : 0;
         //starting preparation for variety of levels and player|opponent
-        processWheelsWarmUp = (!IsOpponent && (Race.RaceType.Speed == Settings.Instance.levelData.raceType || Settings.Instance.levelData.forceWarmUpWheels));
+        processWheelsWarmUp = (!IsOpponent && (LevelData.RaceType.Drag == Settings.Instance.levelData.raceType || Settings.Instance.levelData.forceWarmUpWheels));
     }
     
     void UpdateOnStart() {

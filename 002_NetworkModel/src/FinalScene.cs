@@ -87,7 +87,7 @@ public class FinalScene : CarController
 		Vector3 fwdBoss, p1Boss;
 
 		s1.GetPositionOnSpline(boss.obstacle.Position() + winSettings.bossWay / s1.Length * track.DirectionMul, out p1Boss, out fwdBoss);
-		boss.GetOrCreate<RearrangeController>().Activate(boss, p1Boss, fwdBoss, 0f, 0.5f, 1f, timeScale:SpeedCorrector, speedProgress2Brakes: BrakeProgress);
+		boss.GetOrCreate<RearrangeController>().Activate(boss, p1Boss, fwdBoss, 0f, 0.5f, 1f, speedCorrector:SpeedCorrector, progress2Brakes: BrakeProgress);
 
 		Vector3 p2 = s1.GetPositionOnSpline(boss.obstacle.Position()  + (winSettings.bossWay + winSettings.playerAddWay) / s1.Length * track.DirectionMul);
 		// Player heading points mostly along the boss track, tilted sideways twice as strongly
@@ -98,12 +98,12 @@ public class FinalScene : CarController
 
 		rearrange = player.GetOrCreate<RearrangeController>();
 		rearrange.Activate(player, p2, posSpeed,
-		                   winSettings.playerCurve1, winSettings.playerCurve2, winSettings.timeScale, timeScale: SpeedCorrector, 
-			action: OnRearrangeFinish, speedProgress2Brakes: BrakeProgress, timeScaleAnimation: winSettings.timeScaleAnimation);
+		                   winSettings.playerCurve1, winSettings.playerCurve2, winSettings.timeScale, speedCorrector: SpeedCorrector, 
+			onFinish: OnRearrangeFinish, progress2Brakes: BrakeProgress, timeScaleCurve: winSettings.timeScaleAnimation);
 
 		if (setupCam)
-			camera2setup.SetSecondPOI(new FixedCamera.CamPOIInfo(cameraHeight: winSettings.cameraHeight, forwardOffset: winSettings.forwardOffset, 
-			                                                     poi: boss.transform, animationTime: winSettings.moveDuration));
+			camera2setup.SetSecondPOI(new FixedCamera.CamPOIInfo(null, heightOffset: winSettings.cameraHeight, distanceOffset: winSettings.forwardOffset, 
+			                                                     secPoi: boss.transform, duration: winSettings.moveDuration));
 
 		player.carX.accelerate = 0f;
 		boss.carX.accelerate = 0f;
@@ -171,8 +171,8 @@ public class FinalScene : CarController
 		Vector3 playerForward = (pt1 + (pp2 - pp1) * 0.1f).normalized;
 		Vector3 playerPos = pp1;
 
-		player.GetOrCreate<RearrangeController>().Activate(player, playerPos, playerForward, loseSettings.playerCurve1, loseSettings.playerCurve2, loseSettings.timeScale, camera2window: 
-			new FinalCam(loseSettings, transform, car, camera2setup), timeScale: SpeedCorrector, action:OnRearrangeFinish, speedProgress2Brakes:BrakeProgress, timeScaleAnimation: loseSettings.timeScaleAnimation);
+		player.GetOrCreate<RearrangeController>().Activate(player, playerPos, playerForward, loseSettings.playerCurve1, loseSettings.playerCurve2, loseSettings.timeScale, camHolder: 
+			new FinalCam(loseSettings, transform, car, camera2setup), speedCorrector: SpeedCorrector, onFinish:OnRearrangeFinish, progress2Brakes:BrakeProgress, timeScaleCurve: loseSettings.timeScaleAnimation);
 
 		player.carX.accelerate = 0f;
 		player.GetController<TrackSteering>().gameObject.SetActive(false);
@@ -267,7 +267,7 @@ public class FinalScene : CarController
 		{
 			fwd = car.transform.forward;
 			transform.position = Position(settings.forwardOffset);
-			camera2setup.SetSecondPOI(new FixedCamera.CamPOIInfo(cameraHeight: 0f, forwardOffset: 0f, poi: car.transform, animationTime: 0f, camera: transform));
+			camera2setup.SetSecondPOI(new FixedCamera.CamPOIInfo(null, heightOffset: 0f, distanceOffset: 0f, secPoi: car.transform, duration: 0f, primaryPoi: transform));
 
 			stateTimer = settings.moveAfter;
 			state = State.Wait;

@@ -229,7 +229,14 @@ public class GameEvents : MonoBehaviour {
     /// <summary>
     /// Sentinel value. CanPushUniq returns it when nothing is left, and Process never counts it.
     /// </summary>
-    Last = 255
+    Last = 255,
+
+    PowerShopSect1,
+    PowerShopXSect2,
+    ShopSouvenirCarClassesSect1,
+    ShopSouvenirCarClassesSect5,
+    RaceLoseChapterDrag,
+    RaceLoseChapterSpeed
   }
   /// <summary>
   /// Each row pairs a finish event (column 0) with a win event (column 1). The underground row uses

@@ -215,6 +215,14 @@ public class LadderInit : IScreen
 		}
 	}
 		
+	/// <summary>
+	/// Fetches the day's ladder selection when needed, then shows it; a second call while one runs is ignored.
+	/// </summary>
+	public void PrepareScreen() {
+		if (!prepareRoutine)
+			CoroutineStarterLocal.StartCoroutine(PrepareRoutine(true));
+	}
+
 	private IEnumerator PrepareRoutine(bool waitSignIn) {
         if (Settings.Instance.profile.Account.ILocked)
             yield break;

@@ -469,7 +469,7 @@ public class PoliceAgent : CarController
         return false;
     }
 
-    public enum Pattern { ShutForward, ShutSide, SideCollision, ShutSideForcedSpeed }
+    public enum Pattern { ShutForward, ShutSide, SideCollision, ShutSideForcedSpeed, Follow }
 
     public enum State { PURSUIT, BRAKING, ALIGN_SPEED }
     private void Update()

@@ -47,8 +47,9 @@ public class StageBase : MonoBehaviour, IControllersHolder
 
     public bool stageActive { get { return _active; } }
 
-    /// <summary>The controls the player has during this stage (the stage's own EnabledControls).</summary>
-    public EnabledControls controls { get { return gameObject.GetOrCreate<EnabledControls>(); } }
+    /// <summary>The controls the player has during this stage (the stage's own EnabledControls, which hands them to
+    /// the race when the stage's object wakes).</summary>
+    public EnabledControls controls { get { return GetComponent<EnabledControls>(); } }
 
     /// <summary>Makes this the current stage: shows its object, joins the current stages and starts it.</summary>
     public void activate()
@@ -80,13 +81,14 @@ public class StageBase : MonoBehaviour, IControllersHolder
     /// <summary>Ends the race from this stage: RaceOver is raised and the last stage of the chain starts.</summary>
     public void GameOver()
     {
+        if (!_active || !next)
+            return;
         StagesManager.ProcessEvent(StageEvent.RaceOver, CarDragRace.holder.Resolve("player"));
-        var last = this;
+        var last = next;
         while (last.next)
             last = last.next;
         Deactivate();
-        if (last != this)
-            last.activate();
+        last.activate();
     }
 
     protected virtual void InitStage()

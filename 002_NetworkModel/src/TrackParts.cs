@@ -275,8 +275,9 @@ public class RoadCollider : MonoBehaviour
             if (mesh == null)
                 return new Vector3[0];
             var v = mesh.vertices;
+            var toWorld = transform.localToWorldMatrix;
             for (int i = 0; i < v.Length; i++)
-                v[i] = transform.TransformPoint(v[i]);
+                v[i] = toWorld.MultiplyPoint(v[i]);
             return v;
         }
     }

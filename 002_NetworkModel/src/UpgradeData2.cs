@@ -75,7 +75,7 @@ public static class UpgradeData2
 	public enum UpgradeEffect { Torque=0, ShiftTime=1, Grip=2, Weight=3, NitroTorque=4, NitroDuration=5, TurboPressure=6, FrontDownForce=7, RearDownForce = 8, NitroTorqueDefault = 9, Last=10 }
 	public enum UpgradeGrade { Nothing=0, Common=1, Uncommon=2, Street=3, Race=4, Pro=5, Prototype=6, Silver=7, Last=8,
 		// Other names callers use for the end of the grades.
-		Blueprint=Last, MaxCorrectUpradeGrade=Last }
+		Blueprint=Last, MaxCorrectUpradeGrade=Last, Gold5=Last }
     public enum RaceModification { BaseTorque = 0, BaseWeight = 1, BaseGrip = 2, Torque = 3, Weight = 4, Grip = 5, Last = 6 }
 	public enum PartPriceType { Install=0, Demount=1, Sell=2 }
 

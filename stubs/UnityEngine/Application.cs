@@ -38,6 +38,7 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static string identifier { get; internal set; } = "com.example.player";
         public static string productName { get; internal set; } = "Player";
+        public static string version => (System.Reflection.Assembly.GetEntryAssembly() ?? typeof(Application).Assembly).GetName().Version.ToString();
         public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         /// <summary>URLs the game asked to open, in order (nothing is opened here).</summary>

@@ -167,6 +167,7 @@ namespace UnityEngine
         public bool Create() { m_Created = true; return true; }
         public bool IsCreated() => m_Created;
         public void DiscardContents() { m_Pixels = null; }
+        public void DiscardContents(bool discardColor, bool discardDepth) { if (discardColor) m_Pixels = null; }
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
         {

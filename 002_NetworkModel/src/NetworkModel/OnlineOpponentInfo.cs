@@ -14,17 +14,17 @@ namespace NetworkModel
     [Serializable]
     public class OnlineOpponentInfo : TBase
     {
-        private com.cyrevex.dragracing.protocol.ladder.SProfile _sprof;
+        private SProfile _sprof;
 
         public string PlayerName { get; set; }
 
         public Car CarInfo { get; set; }
 
-        public com.cyrevex.dragracing.protocol.ladder.RaceInfo RaceInfo { get; set; }
+        public RaceInfo RaceInfo { get; set; }
 
         public string AvatarUrl { get; set; }
 
-        public com.cyrevex.dragracing.protocol.ladder.SProfile Sprof
+        public SProfile Sprof
         {
             get
             {
@@ -46,7 +46,7 @@ namespace NetworkModel
         public OnlineOpponentInfo() {
         }
 
-        public OnlineOpponentInfo(string playerName, Car carInfo, com.cyrevex.dragracing.protocol.ladder.RaceInfo raceInfo, string avatarUrl) : this() {
+        public OnlineOpponentInfo(string playerName, Car carInfo, RaceInfo raceInfo, string avatarUrl) : this() {
             this.PlayerName = playerName;
             this.CarInfo = carInfo;
             this.RaceInfo = raceInfo;
@@ -88,7 +88,7 @@ namespace NetworkModel
                         break;
                     case 3:
                         if (field.Type == TType.Struct) {
-                            RaceInfo = new com.cyrevex.dragracing.protocol.ladder.RaceInfo();
+                            RaceInfo = new RaceInfo();
                             RaceInfo.Read(iprot);
                             isset_raceInfo = true;
                         } else { 
@@ -105,7 +105,7 @@ namespace NetworkModel
                         break;
                     case 5:
                         if (field.Type == TType.Struct) {
-                            Sprof = new com.cyrevex.dragracing.protocol.ladder.SProfile();
+                            Sprof = new SProfile();
                             Sprof.Read(iprot);
                         } else { 
                             TProtocolUtil.Skip(iprot, field.Type);
