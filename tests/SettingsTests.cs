@@ -8,48 +8,12 @@ using Xunit;
 
 public class SettingsTests
 {
-    class Currencies : IStoreAssets
-    {
-        public int GetVersion() { return 1; }
-        public VirtualCurrency[] GetCurrencies()
-        {
-            return new[]
-            {
-                new VirtualCurrency("Gold", "", "currency_premium10"),
-                new VirtualCurrency("Gold_bought", "", "currency_premium10_bought"),
-                new VirtualCurrency("Dollars", "", "currency_common"),
-                new VirtualCurrency("Dollars_bought", "", "currency_common_bought"),
-            };
-        }
-        public VirtualGood[] GetGoods() { return new VirtualGood[0]; }
-        public VirtualCurrencyPack[] GetCurrencyPacks() { return new VirtualCurrencyPack[0]; }
-        public VirtualCategory[] GetCategories() { return new VirtualCategory[0]; }
-    }
-
-    // The engine stand-in finds the game's Resources folders from where the tests run; when they run
-    // outside the repository it is told where they are.
-    static void UseRepositoryResources([CallerFilePath] string testFile = "")
-    {
-        if (Environment.GetEnvironmentVariable("UNITY_STUB_RESOURCES") != null)
-            return;
-        var root = Path.GetDirectoryName(Path.GetDirectoryName(testFile));
-        var folders = Directory.GetDirectories(root, "Resources", SearchOption.AllDirectories)
-            .Where(d => !d.Contains("/bin/") && !d.Contains("/obj/"));
-        Environment.SetEnvironmentVariable("UNITY_STUB_RESOURCES", string.Join(Path.PathSeparator.ToString(), folders));
-    }
-
     // A car added with AddCar, an upgrade card, a spent card and a balance set through the game's
     // Money code are saved by SaveProfile; a new Settings loads them back from the saved file.
     [Fact]
     public void SavedProfileComesBackOnNextStart()
     {
-        UseRepositoryResources();
-        SoomlaStore.Initialize(() => false, new Currencies(), Settings.DeviceId, null, null);
-        if (Settings.WeakInstance != null)
-            UnityEngine.Object.DestroyImmediate(Settings.WeakInstance);
-        File.Delete(Settings.ProfilePath);
-
-        var settings = Settings.Instance;
+        var settings = TestGame.NewPlayer();
         Assert.Equal("compact_coupe", settings.currentCar.Model);   // a new player's starter car
         var car = settings.AddCar("street_sedan", 2);
         Assert.Equal(115, car.Rating, 3);
