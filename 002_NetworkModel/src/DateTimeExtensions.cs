@@ -1,18 +1,19 @@
 using System;
 
-/// <summary>Conversions between DateTime and the Unix (seconds) and Java (milliseconds) time stamps servers send.</summary>
+/// <summary>Conversions between DateTime and the Unix (seconds) and Java (milliseconds) time stamps servers send;
+/// stamps become UTC times (callers subtract them from UTC now, or add a fixed offset to UTC for display).</summary>
 public static class DateTimeExtensions
 {
     static readonly DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 
     public static DateTime FromUnixTimeStampSeconds(long seconds)
     {
-        return epoch.AddSeconds(seconds).ToLocalTime();
+        return epoch.AddSeconds(seconds);
     }
 
     public static DateTime FromUnixTimeStampMilliseconds(long milliseconds)
     {
-        return epoch.AddMilliseconds(milliseconds).ToLocalTime();
+        return epoch.AddMilliseconds(milliseconds);
     }
 
     public static DateTime UnixTimeStampToDateTime(this long seconds)

@@ -115,9 +115,9 @@ public class Fame : MonoBehaviour {
         {
 			GameEvents.Push(GameEvents.Event.LevelUp, new [] {"Lvl", level.ToString ()}); 
 			newLevelRewards.AddRange(defaultLevelReward);
-            // Every reward still pending in newLevelRewards is applied again, so earlier untaken
-            // rewards are applied once more.
-            LevelData.ApplyRewards(newLevelRewards);
+            // Only the new level's rewards are applied; the pending list is what the level-up
+            // screen shows.
+            LevelData.ApplyRewards(defaultLevelReward);
         }
         Settings.Instance.SaveProfile();
     }

@@ -47,6 +47,7 @@ public class Settings : MonoBehaviour
 
     static Settings _instance;
     static bool savingDisabled;
+    static bool savePending;
 
     public static bool UnsupportedSave { get; private set; }
     public static bool NoFineLocationPermission { get; set; }
@@ -281,6 +282,11 @@ public class Settings : MonoBehaviour
         FillMissing(p, 0);
         if (string.IsNullOrEmpty(p.Version.UniqSaveId))
             p.Version.UniqSaveId = Guid.NewGuid().ToString();
+        // The player's online id (support, championship) and its text form (analytics).
+        if (p.Version.OnlineUid == null || p.Version.OnlineUid.Length == 0)
+            p.Version.OnlineUid = Guid.NewGuid().ToByteArray();
+        if (string.IsNullOrEmpty(p.Version.StrId))
+            p.Version.StrId = BitConverter.ToString(p.Version.OnlineUid).Replace("-", "").ToLowerInvariant();
         if (string.IsNullOrEmpty(p.TimeStamp))
             p.TimeStamp = DateTime.UtcNow.ToString("o");
         if (p.CurrentCar == null)
@@ -303,9 +309,11 @@ public class Settings : MonoBehaviour
         }
     }
 
-    /// <summary>Writes the profile with the Thrift binary protocol; a partial write never replaces the last save.</summary>
+    /// <summary>Writes the profile with the Thrift binary protocol; a partial write never replaces the last save.
+    /// While saving is off the write waits for EnableSaving.</summary>
     public void SaveProfile()
     {
+        savePending = savingDisabled;
         if (profile == null || savingDisabled || UnsupportedSave)
             return;
         var bytes = TMemoryBuffer.Serialize(profile);
@@ -329,6 +337,8 @@ public class Settings : MonoBehaviour
     public static void EnableSaving()
     {
         savingDisabled = false;
+        if (savePending && _instance != null)
+            _instance.SaveProfile();
     }
 
     public static void SetUnsupportedSave()
@@ -691,7 +701,8 @@ public class Settings : MonoBehaviour
     }
 }
 
-/// <summary>Card counts by category and grade; every category has an entry.</summary>
+/// <summary>Card counts by category and grade; every category and grade has an entry (0 when none are held),
+/// as the part selectors index every grade.</summary>
 public class DataStore
 {
     public class PremiumCardsDict : Dictionary<UpgradeData2.UpgradeCategory, Dictionary<UpgradeData2.UpgradeGrade, int>>
@@ -699,7 +710,11 @@ public class DataStore
         public PremiumCardsDict()
         {
             for (var c = UpgradeData2.UpgradeCategory.Engine; c < UpgradeData2.UpgradeCategory.Last; c++)
+            {
                 this[c] = new Dictionary<UpgradeData2.UpgradeGrade, int>();
+                for (var g = UpgradeData2.UpgradeGrade.Common; g < UpgradeData2.UpgradeGrade.Last; g++)
+                    this[c][g] = 0;
+            }
         }
     }
 }

@@ -26,7 +26,7 @@ public class Xml2Table {
 			{
 				// The Index attribute is 1-based, so padding up to Index-1 leaves the row at
 				// position Index-1; e.g. Index 4 after 1 row adds 2 empty rows.
-				int index = row.Attribute(ss+"Index") != null? int.Parse(row.Attribute(ss+"Index").Value) : data.Count;
+				int index = row.Attribute(ss+"Index") != null? int.Parse(row.Attribute(ss+"Index").Value) - 1 : data.Count;
 				for(int iIndex = data.Count; iIndex < index; iIndex++){
 					data.Add(new List<string>());
 				}
@@ -35,7 +35,7 @@ public class Xml2Table {
 				{
 					// Same 1-based skip for cells: Index 3 on an empty row inserts 2 empty strings
 					// first.
-					index = cell.Attribute(ss+"Index") != null? int.Parse(cell.Attribute(ss+"Index").Value) : strList.Count;
+					index = cell.Attribute(ss+"Index") != null? int.Parse(cell.Attribute(ss+"Index").Value) - 1 : strList.Count;
 					for(int iIndex = strList.Count; iIndex < index; iIndex ++){
 						strList.Add (string.Empty);
 					}

@@ -6,6 +6,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.SceneManagement;
 
+// The project file's InternalsVisibleTo items are not emitted (GenerateAssemblyInfo is off): the tests' access to the
+// internal setters is granted here.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("tests")]
+
 namespace UnityEngine
 {
     /// <summary>

@@ -56,12 +56,19 @@ public class UiTests
             UnityEngine.Object.DestroyImmediate(Settings.WeakInstance);
         File.Delete(Settings.ProfilePath);
 
-        // Two special (shop) paint presets for the car.
-        var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
-        var presetA = visual.CreatePreset();
-        var presetB = visual.CreatePreset();
-        presetA.Special = presetB.Special = true;
-        Resources.Register("CarVisualSettings/street_sedan_settings", visual);
+        // The car's paint settings (the game keeps them once loaded, so an earlier test's may be used),
+        // with at least two shop presets: special ones that aren't race-only, as the preset list shows.
+        Resources.Register("CarVisualSettings/street_sedan_settings", ScriptableObject.CreateInstance<CarVisualSettings>());
+        var visual = CarVisualSettings.LoadSettingsByCarName("street_sedan");
+        var shop = visual.Presets.FindAll(p => p.Special && !p.RaceOnly);
+        while (shop.Count < 2)
+        {
+            var preset = visual.CreatePreset();
+            preset.Special = true;
+            shop.Add(preset);
+        }
+        var presetA = shop[0];
+        var presetB = shop[1];
         var fame = new GameObject("Fame");                       // the player's fame level, reported with the purchase
         fame.AddComponent<Fame>();
         Resources.Register("Fame", fame);

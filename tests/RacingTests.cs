@@ -1,0 +1,431 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Racing jobs (jobs.md D): what the game's own code computes around a race — gas, false start, skill money,
+// stats and fame saved, rewards, daily races, relay, split-screen, tutorials. The car physics and the race
+// scenes are not here, so the tests build the objects a job needs the way a scene would hold them.
+public class RacingTests
+{
+    static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    /// <summary>A new player whose money requests go nowhere but loopback.</summary>
+    static Settings NewPlayer()
+    {
+#pragma warning disable 618
+        Application.RegisterLogCallback((c, st, t) => { if (t == LogType.Exception) Console.Error.WriteLine("TRACE " + c + "\n" + st); });
+#pragma warning restore 618
+        var settings = TestGame.NewPlayer();
+        // The championship singleton stays away once destroyed, as at quit; the new world has it again.
+        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        Championship.Instance.productionAddr = "http://127.0.0.1:9/championship";
+        GasData.ResetGasSpendedState();
+        global::Money.ResetBalance(0, 0, 0, 0);   // the store's balances outlive the profile
+        return settings;
+    }
+
+    static LevelData Level(string name, LevelsSequence sequence = null)
+    {
+        var level = new GameObject(name).AddComponent<LevelData>();
+        if (sequence != null)
+        {
+            level.transform.parent = sequence.transform;
+            level.levelsSequence = sequence;
+            sequence.levelsSequence.Add(level);
+        }
+        return level;
+    }
+
+    static LevelsSequence Sequence(string name, LevelsSequence.RaceEventMode mode)
+    {
+        var seq = new GameObject(name).AddComponent<LevelsSequence>();
+        seq.mode = mode;
+        return seq;
+    }
+
+    /// <summary>A race car as the car prefabs hold it (CarX car, upgrade data, locators), registered under its driver.</summary>
+    static CarDragRace Car(string driver, string model, bool player)
+    {
+        var go = new GameObject(model);
+        go.SetActive(false);
+        go.AddComponent<CARXCar>();
+        go.AddComponent<CarUpgradeData>().enabled = false;
+        var car = go.AddComponent<CarDragRace>();
+        var locator = new GameObject("locator").transform;
+        locator.parent = go.transform;
+        car.setFrontPoint(locator);
+        car.setWheelsLocators(locator, locator, locator, locator);
+        car.DisableShading = true;
+        car.driverName = driver;
+        if (player)
+            car.notifyAsPlayerCar(0);
+        go.SetActive(true);
+        car.enabled = false;   // no physics here: its Start/Update would drive CarX
+        CarDragRace.holder.Register(car, driver);
+        return car;
+    }
+
+    /// <summary>Runs one stage of a car through RaceStats as the race stages report it.</summary>
+    static void Finish(RaceStats stats, CarDragRace car, float time, bool success = true)
+    {
+        stats.OnStageStart(car);
+        PlayerLoop.RunFor(time);
+        stats.OnStageComplete(car, success);
+    }
+
+    // Job 30: a race costs one unit of gas once (until the state is reset), the amount regenerated since the saved
+    // timestamp is kept, an empty tank refuses the race, RefillGas fills to the cap and AddTank goes above it;
+    // races before the "doNotSpendBefore" level is won are free.
+    [Fact]
+    public void GasIsSpentOncePerRaceRefilledAndAddedAsTank()
+    {
+        var settings = NewPlayer();
+        var gas = InfoCarData.instance.gasData;
+        settings.profile.Inventory.Gas = 2;
+        settings.profile.TimeStamp = DateTime.UtcNow.AddMinutes(-30).ToString("o");   // + 4.25 at 8.5 an hour
+
+        Assert.True(GasData.SpendGasForRace());
+        Assert.Equal(5.25, settings.profile.Inventory.Gas, 2);
+        Assert.True(GasData.SpendGasForRace());                 // the same race: not charged again
+        Assert.Equal(5.25, settings.profile.Inventory.Gas, 2);
+
+        GasData.ResetGasSpendedState();
+        gas.EmptyGas();
+        Assert.True(gas.isEmpty);
+        Assert.False(GasData.SpendGasForRace());
+
+        gas.RefillGas();
+        Assert.Equal(10, gas.GetAmountInt());
+        Assert.True(gas.isFull);
+        gas.AddTank();
+        Assert.Equal(20, gas.GetAmountInt());                   // above the cap: kept, not clamped
+        UnityEngine.Object.DestroyImmediate(settings);
+        Assert.Equal(20, Settings.Instance.profile.Inventory.Gas, 2);   // saved
+
+        var tutorialEnd = Level("tutorial_3");
+        SetField(gas, "doNotSpendBefore", tutorialEnd);
+        GasData.ResetGasSpendedState();
+        Assert.True(GasData.SpendGasForRace());
+        Assert.Equal(20, gas.GetAmountInt());                   // free before the tutorial is won
+        Settings.Instance.profile.Stats["tutorial_3"] = new NetworkModel.LevelStats { LevelName = "tutorial_3", IsWon = true };
+        GasData.ResetGasSpendedState();
+        Assert.True(GasData.SpendGasForRace());
+        Assert.Equal(19, gas.GetAmountInt());
+    }
+
+    /// <summary>A story level of one race (a quarter mile against one rival) with the given rewards.</summary>
+    static LevelData StoryLevel(params Reward[] rewards)
+    {
+        var seq = Sequence("Story_Chapter1", LevelsSequence.RaceEventMode.Story);
+        seq.onComplete = GameEvents.Event.LevelUp;
+        var level = Level("story_1", seq);
+        level.dragDistance = LevelData.DragDistance.mile_1_4;
+        level.winConditionals.Add(new SettingWinConditional());
+        level.opponentData.Add(new LevelData.OpponentCar("Rival", "street_sedan", "Rival") { Time = 10.05f });
+        level.rewards.AddRange(rewards);
+        Settings.Instance.levelData = level;
+        return level;
+    }
+
+    static Reward Money(float common) { return new Reward(Reward.Type.Money) { money = common }; }
+    static Reward Premium(float premium) { return new Reward(Reward.Type.Premium) { premium = premium }; }
+
+    // Job 24: at the finish RaceStats saves the level's stats (won, last time, best time of the car class and
+    // distance, the chapter-complete event), the level's rewards go to the player's money and cards, and the
+    // fame for the place and difficulty raises the level, which pays the level-up reward. A lost race counts a loss
+    // and keeps the best time.
+    [Fact]
+    public void FinishSavesStatsFameAndRewards()
+    {
+        var settings = NewPlayer();
+        settings.currentCar.DragTimes[(int)LevelData.DragDistance.mile_1_4].TypeTime[0] = 10.0;   // the car's rated time
+        var level = StoryLevel(Money(500), Premium(5),
+            new Reward(Reward.Type.UpgradeCard) { carClass = InfoCarData.CarClass.Unknown, upgradeCategory = UpgradeData2.UpgradeCategory.Engine, upgradeGrade = UpgradeData2.UpgradeGrade.Street });
+        new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();
+        new GameObject("Race").AddComponent<WinConditionalController>();
+        var stats = new GameObject("RaceStats").AddComponent<RaceStats>();
+        var fame = new GameObject("Fame").AddComponent<Fame>();
+        fame.fameData.Add(new Fame.FameData { difficulty = LevelData.RaceDifficulty.Easy, position = 0, fameValue = 20 });
+        fame.fameData.Add(new Fame.FameData { difficulty = LevelData.RaceDifficulty.Hard, position = 0, fameValue = 60 });
+        fame.defaultLevelReward.Add(Premium(3));
+        var player = Car("player", "compact_coupe", true);
+        var rival = Car("Rival", "street_sedan", false);
+        PlayerLoop.Step();
+
+        Finish(stats, player, 10f);
+        Finish(stats, rival, 11f);
+        stats.SaveStatsToProfile();
+        level.ApplyRewards();
+        fame.UpdateFame(stats.GetDriversStats(), level);
+
+        var saved = Settings.Instance.profile;
+        var levelStats = saved.Stats["story_1"];
+        Assert.True(levelStats.IsWon);
+        Assert.Equal(1, levelStats.WinCount);
+        Assert.Equal(10.0, levelStats.Time, 1);
+        var best = saved.CareerData.TimeStats.Find(t => t.CarClass == "Chapter1" && t.Distance == "mile_1_4");
+        Assert.Equal(10.0, best.BestTime, 1);
+        Assert.Contains((int)GameEvents.Event.LevelUp, saved.ProgressEvents.DelayedEvents);   // the chapter is complete
+        Assert.Equal(500, settings.fund.common);
+        Assert.Equal(5 + 3, settings.fund.premium);                                         // level reward + level-up reward
+        Assert.Equal(1, settings.GetFreeUpgradeCardsByClass("Chapter1")[UpgradeData2.UpgradeCategory.Engine][UpgradeData2.UpgradeGrade.Street]);
+        Assert.Equal(LevelData.RaceDifficulty.Hard, level.GetRaceDifficulty());
+        Assert.Equal(60, saved.CareerData.Fame, 3);
+        Assert.Equal(2, fame.level);
+        Assert.True(fame.newLevel);
+        Assert.Equal(3, Reward.GetSumReward(fame.TakeAllRewards()).premium, 3);
+
+        // A false start: lost, no fame, the best time stays.
+        stats.Reset();
+        player.isFalseStart = true;
+        stats.OnStageStart(player);
+        stats.GetCarStats(player).falseStart = true;
+        stats.OnStageComplete(player, false);
+        Finish(stats, rival, 11f);
+        stats.SaveStatsToProfile();
+        fame.UpdateFame(stats.GetDriversStats(), level);
+        Assert.False(levelStats.IsWon);
+        Assert.Equal(1, levelStats.LoseCount);
+        Assert.Equal(10.0, best.BestTime, 1);
+        Assert.Equal(60, saved.CareerData.Fame, 3);
+        UnityEngine.Object.DestroyImmediate(settings);
+        Assert.Equal(1, Settings.Instance.profile.Stats["story_1"].LoseCount);                // saved
+    }
+
+    /// <summary>The race object as a race scene holds it (its cars are built by the test, so it skips making them).</summary>
+    static Race RaceObject()
+    {
+        var go = new GameObject("Race");
+        go.SetActive(false);
+        var race = go.AddComponent<Race>();
+        race.skip = true;
+        go.AddComponent<WinConditionalController>();
+        go.SetActive(true);
+        race.enabled = false;   // its Start places the cars on the track
+        return race;
+    }
+
+    // Job 21: the skill money of a street race: near misses at the class rate, a perfect launch as its share of the
+    // class skill reward (one launch plus a shift per gear), paid with the level's reward when the race is over.
+    [Fact]
+    public void RaceOverPaysLevelRewardAndSkillMoney()
+    {
+        var settings = NewPlayer();
+        StoryLevel(Money(1000));
+        RaceObject();
+        var stats = new GameObject("RaceStats").AddComponent<RaceStats>();
+        var player = Car("player", "compact_coupe", true);
+        player.carX.gear = 4;
+        var rival = Car("Rival", "street_sedan", false);
+        var data = ScriptableObject.CreateInstance<RaceRewardsData>();
+        var rates = data.ClassRewardsData.Find(c => c.Class == InfoCarData.CarClass.Chapter1);
+        rates.SkillReward = 100;
+        rates.NearMiss = 10;
+        var go = new GameObject("RaceRewards");
+        go.SetActive(false);
+        var rewards = go.AddComponent<RaceRewardsController>();
+        SetField(rewards, "_raceRewardsData", data);
+        go.SetActive(true);
+        PlayerLoop.Step();
+
+        Finish(stats, player, 10f);
+        Finish(stats, rival, 11f);
+        for (int i = 0; i < 3; i++)
+            StagesManager.instance.OnEvent(StageBase.StageEvent.NearMiss, player);
+        StagesManager.instance.OnEvent(StageBase.StageEvent.PerfectLaunch, player);
+
+        Assert.Equal(30, rewards.GetRewardMoney(RaceReward.NearMiss), 3);
+        Assert.Equal(100f / (1 + 4), rewards.GetRewardMoney(RaceReward.PerfectLaunch), 3);
+        Assert.Equal(1050, rewards.GetTotalRewardMoney(), 3);
+        StagesManager.ProcessEvent(StageBase.StageEvent.RaceOver);
+        Assert.Equal(1050, settings.fund.common);
+    }
+
+    // Job 27: the daily-race pin opens the day's three races on first sight (timer one day ahead, shown as hours
+    // left), each race start takes the next unplayed race, the pin locks when all three are played and daily races
+    // can't be restarted; when the day's timer has run out a new day of races starts.
+    [Fact]
+    public void DailyRacesRunThreeADayAndRenewWhenTheTimerEnds()
+    {
+        var settings = NewPlayer();
+        var seq = Sequence("DailyRaces", LevelsSequence.RaceEventMode.DailyRaces);
+        for (int i = 1; i <= 3; i++)
+            Level("daily_" + i, seq);
+        var go = new GameObject("MapPinDailyRace");
+        go.SetActive(false);
+        var pin = go.AddComponent<MapPinDailyRace>();
+        pin.gameMode = MapPin.GameMode.DailyRace;
+        pin.levels = seq;
+        pin.timerGroup = new GameObject("timer");
+        pin.timeLabelHours = new GameObject("h").AddComponent<UILabel>();
+        pin.timeLabelMin = new GameObject("m").AddComponent<UILabel>();
+        pin.timeLabelSec = new GameObject("s").AddComponent<UILabel>();
+        go.SetActive(true);
+        PlayerLoop.Step();
+
+        var daily = settings.profile.ProgressEvents.DailyRace;
+        Assert.True(daily.Activated);
+        Assert.Equal(3, daily.Elements.Count);
+        Assert.Equal("23", pin.timeLabelHours.text);
+        Assert.False(pin.isLocked);
+        Assert.False(seq.levelsSequence[0].IsRestartable());
+        for (int i = 0; i < 3; i++)
+        {
+            DailyRaceController.PrepareDaily();
+            Assert.Equal(i, DailyRaceController.stage);
+        }
+        Assert.True(pin.isLocked);
+
+        daily.LastDailyRaceEnd = DateTime.UtcNow.AddSeconds(-1).Ticks;
+        Assert.False(pin.isLocked);
+        Assert.False(daily.Elements.Exists(e => e.Played));
+        Assert.InRange(new TimeSpan(daily.LastDailyRaceEnd - DateTime.UtcNow.Ticks).TotalHours, 23.9, 24);
+        UnityEngine.Object.DestroyImmediate(settings);
+        Assert.Equal(3, Settings.Instance.profile.ProgressEvents.DailyRace.Elements.Count);   // saved
+    }
+
+    // Job 25: a won story race opens the next level of the chapter, the next chapter opens when the previous one is
+    // complete, and street-race wins fill the pin's prize bar by the difficulty's points; collecting the prize
+    // moves the bar to the next stage.
+    [Fact]
+    public void CareerOpensLevelsAndChaptersAndStreetPrizesFillUp()
+    {
+        var settings = NewPlayer();
+        settings.currentCar.DragTimes[(int)LevelData.DragDistance.mile_1_4].TypeTime[0] = 10.0;
+        var level1 = StoryLevel();
+        var chapter1 = level1.levelsSequence;
+        var level2 = Level("story_2", chapter1);
+        var chapter2 = Sequence("Story_Chapter2", LevelsSequence.RaceEventMode.Story);
+        Level("story2_1", chapter2);
+        chapter2.previousSequences.Add(chapter1);
+        new GameObject("Race").AddComponent<WinConditionalController>();
+        var stats = new GameObject("RaceStats").AddComponent<RaceStats>();
+        var player = Car("player", "compact_coupe", true);
+        var rival = Car("Rival", "street_sedan", false);
+        PlayerLoop.Step();
+
+        Assert.Same(level1, chapter1.LastAvailableLevel());
+        Assert.False(chapter2.ChapterIsAvailable());
+        Finish(stats, player, 10f);
+        Finish(stats, rival, 11f);
+        stats.SaveStatsToProfile();
+        Assert.True(chapter1.LevelIsAvailable("story_2"));
+        Assert.Same(level2, chapter1.LastAvailableLevel());
+        Assert.False(chapter2.ChapterIsAvailable());
+
+        Settings.Instance.levelData = level2;
+        stats.SaveStatsToProfile();
+        Assert.True(chapter2.ChapterIsAvailable());
+        Assert.Null(chapter1.LastAvailableLevel());            // the chapter is done
+
+        var street = Sequence("StreetRaces", LevelsSequence.RaceEventMode.StreetRaces);
+        var hard = Level("street_hard", street);
+        hard.difficulty = LevelData.Difficulty.Hard;
+        var points = new GameObject("StreetRacePoints").AddComponent<StreetRacePoints>();
+        SetField(points, "_pointsByDifficulty", new List<StreetRacePoints.WinPoints> { new StreetRacePoints.WinPoints { difficulty = LevelData.Difficulty.Hard, points = 25 } });
+        points.needPointsForPrize.AddRange(new[] { 100f, 200f });
+        points.rewards.Add(Money(300));
+        var go = new GameObject("MapPinStreetRace");
+        go.SetActive(false);
+        var pin = go.AddComponent<MapPinStreetRace>();
+        pin.levels = street;
+        pin.streetRaceData = points;
+        pin.rewardBar = go.AddComponent<UISprite>();
+        go.SetActive(true);
+        Settings.Instance.levelData = hard;
+        for (int i = 0; i < 5; i++)
+            stats.SaveStatsToProfile();
+        Assert.Equal(1f, pin.progress01);                      // 125 of 100 points
+        Assert.Equal(300, pin.rewards[0].money, 3);
+        pin.OnCollected();
+        Assert.Equal(25f / 200f, pin.progress01, 3);
+    }
+
+    // Job 29: the tutorials under Career read the tips shown from the profile; stopping them switches them off,
+    // marks every tip as shown and saves it, and a new profile restarts the tutorials that are running.
+    [Fact]
+    public void StoppedTutorialsStayShownInTheProfile()
+    {
+        var settings = NewPlayer();
+        var career = new GameObject("Career").AddComponent<Career>();
+        var tutorial = new GameObject("TutorialReactionTime");
+        tutorial.transform.parent = career.transform;
+        Assert.False(Career.TipWasShowed(MenuTips.TipType.ResultScreenUpgradeButton));
+        Assert.False(Career.upgradeActive);
+
+        MenuTips.MarkAsShown(MenuTips.TipType.Bank);
+        Assert.True(MenuTips.TipIsShowed(MenuTips.TipType.Bank));
+        career.StopAllTutorials();
+
+        Assert.False(tutorial.activeSelf);
+        Assert.True(Career.TipWasShowed(MenuTips.TipType.ResultScreenUpgradeButton));
+        Assert.True(Career.upgradeActive);
+        UnityEngine.Object.DestroyImmediate(settings);
+        Assert.Contains("CustomizationMainWheels", Settings.Instance.profile.CareerData.TipsShowed);   // saved
+    }
+
+    static UIButton Button(string name, Transform parent)
+    {
+        var button = new GameObject(name).AddComponent<UIButton>();
+        button.gameObject.AddComponent<Animator>();
+        button.transform.parent = parent;
+        return button;
+    }
+
+    // Job 20: restarting from the pause screen charges the race's gas and loads the race scene again through the
+    // loading screen; during the countdown the restart button is off and a click does nothing.
+    [Fact]
+    public void PauseRestartSpendsGasAndReloadsTheRace()
+    {
+        var settings = NewPlayer();
+        LoadingScreen.loadingQueue.Clear();
+        LoadingScreen.onLoadFinish = null;
+        typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
+        var loadingPrefab = PlayerLoop.CreatePrefab("LoadingScreen2");
+        var loadingScreen = loadingPrefab.AddComponent<LoadingScreen>();
+        var loading = new GameObject("loading").AddComponent<UIWidget>();
+        loading.transform.parent = loadingPrefab.transform;
+        SetField(loadingScreen, "loading", loading);
+        Resources.Register("LoadingScreen2", loadingPrefab);
+        int built = 0;
+        SceneManager.sceneBuilders["drag_city"] = () => built++;
+        SceneManager.LoadScene("drag_city");
+        PlayerLoop.Step();
+        var level = StoryLevel();
+        level.sceneName = "drag_city";
+        settings.profile.Inventory.Gas = 3;
+        settings.SetTimeStamp();
+
+        var countdown = new GameObject("Countdown").AddComponent<Countdown>();
+        countdown.gameObject.SetActive(false);
+        countdown.activate();
+        var go = new GameObject("PauseScreen");
+        go.SetActive(false);
+        go.AddComponent<ScreenController.ScreenInput>();
+        var pause = go.AddComponent<PauseScreen>();
+        var restart = Button("restart", go.transform);
+        SetField(pause, "restartButton", restart);
+        SetField(pause, "exitButton", Button("exit", go.transform));
+        SetField(pause, "optionsBtn", Button("options", go.transform));
+        go.SetActive(true);
+        Assert.False(restart.isEnabled);
+        restart.SendMessage("OnClick");
+        PlayerLoop.Run(5);
+        Assert.Equal(1, built);
+        Assert.Equal(3, settings.profile.Inventory.Gas, 3);
+
+        go.SetActive(false);
+        UnityEngine.Object.DestroyImmediate(countdown.gameObject);
+        go.SetActive(true);
+        Assert.True(restart.isEnabled);
+        restart.SendMessage("OnClick");
+        Assert.True(PlayerLoop.RunUntil(() => built == 2 && !LoadingScreen.loadingInProgress, 300));
+        Assert.Equal(2, InfoCarData.instance.gasData.GetAmountInt());
+    }
+}
