@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -223,6 +222,48 @@ public class LibraryTests
         Assert.Equal((Color32)Color.blue, (Color32)second.GetPixels()[63 * 64 + (int)(info[2].Rect.x * 64)]);
     }
 
+    // Job 71, MaterialInstanceCreator: a car's mesh renderers get their own copies of their materials (one copy per
+    // shared material, also among renderers), other renderers and the shared assets are left alone, a material setuper
+    // is moved to its material's copy, and the copies go with the car.
+    [Fact]
+    public void CarGetsItsOwnMaterialCopies()
+    {
+        PlayerLoop.Reset();
+        var paint = new Material(Shader.Find("Car/Paint")) { name = "paint", color = Color.red };
+        var glass = new Material(Shader.Find("Car/Glass")) { name = "glass" };
+        var prefab = PlayerLoop.CreatePrefab("car");
+        prefab.AddComponent<MaterialInstanceCreator>();
+        var body = PlayerLoop.CreatePrefab("body");
+        body.transform.parent = prefab.transform;
+        body.AddComponent<MeshRenderer>().sharedMaterials = new[] { paint, glass, null };
+        body.AddComponent<MaterialSetuper>().SetTargetMaterial(paint);
+        var door = PlayerLoop.CreatePrefab("door");
+        door.transform.parent = prefab.transform;
+        door.AddComponent<MeshRenderer>().sharedMaterial = paint;
+        var smoke = PlayerLoop.CreatePrefab("smoke");
+        smoke.transform.parent = prefab.transform;
+        smoke.AddComponent<ParticleSystemRenderer>().sharedMaterial = paint;
+
+        var car = UnityEngine.Object.Instantiate(prefab);
+
+        var bodyMaterials = car.transform.Find("body").GetComponent<Renderer>().sharedMaterials;
+        var doorPaint = car.transform.Find("door").GetComponent<Renderer>().sharedMaterial;
+        Assert.NotSame(paint, bodyMaterials[0]);
+        Assert.NotSame(glass, bodyMaterials[1]);
+        Assert.Null(bodyMaterials[2]);
+        Assert.Same(bodyMaterials[0], doorPaint);                       // one copy of the shared paint
+        Assert.Equal(Color.red, doorPaint.color);
+        Assert.Same(paint, car.transform.Find("smoke").GetComponent<Renderer>().sharedMaterial);
+        Assert.Same(doorPaint, car.GetComponentInChildren<MaterialSetuper>().TargetMaterial);
+        doorPaint.color = Color.blue;
+        Assert.Equal(Color.red, paint.color);
+
+        UnityEngine.Object.DestroyImmediate(car);
+        Assert.False(doorPaint);
+        Assert.False(bodyMaterials[1]);
+        Assert.True(paint);
+    }
+
     // Job 72, Xml2Table: a spreadsheet (Excel XML) with skipped rows and cells (1-based ss:Index) gives named tables
     // found by their corner cell; an unreadable number is logged and left at 0; float tables take exponents.
     [Fact]
@@ -274,7 +315,7 @@ public class LibraryTests
         byte[] async = null;
         var host = new GameObject("host").AddComponent<ZipHost>();
         host.StartCoroutine(ZipUtil.ZipAsync(bytes, r => async = r));
-        Assert.True(PlayerLoop.RunUntil(() => async != null, 600));
+        Assert.True(PlayerLoop.RunUntil(() => { System.Threading.Thread.Sleep(1); return async != null; }, 10000));   // the worker thread's time
         Assert.Equal(bytes, ZipUtil.UnZip(async));
     }
 
@@ -371,7 +412,7 @@ public class LibraryTests
     [Fact]
     public void EncryptedFileDecryptsToItsContent()
     {
-        var dir = Path.Combine(Path.GetTempPath(), "tmisc-encryptor");
+        var dir = Path.Combine(Application.persistentDataPath, "encryptor");
         Directory.CreateDirectory(dir);
         string plain = Path.Combine(dir, "opponents.batch"), crypt = Path.Combine(dir, "opponents.bytes"), back = Path.Combine(dir, "back.batch");
         var content = Enumerable.Range(0, 1000).Select(i => (byte)(i * 31)).ToArray();

@@ -35,6 +35,8 @@ public class MiscTests
     /// <summary>The UI root's ScreenController, creating its screens from their prefabs when asked for.</summary>
     static ScreenController Controller()
     {
+        // The prefab cache is static: it starts empty, as at the program's start.
+        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         var ui = new GameObject("UI");
         ui.SetActive(false);
         var controller = ui.AddComponent<ScreenController>();
@@ -64,6 +66,83 @@ public class MiscTests
 
     static void Click(Component button) => button.SendMessage("OnClick");
 
+    /// <summary>Gives a screen what its prefab holds: every empty widget, object, component, settings asset and
+    /// serialised class field (down to `depth` levels) gets a new one, made inactive and filled before it wakes, as
+    /// the inspector's references would be.</summary>
+    static T Fill<T>(T target, int depth = 5, Dictionary<Type, Component> made = null) where T : class
+    {
+        var owner = target as Component;
+        made = made ?? new Dictionary<Type, Component>();           // one object per game type, as in one prefab
+        if (owner != null) made[owner.GetType()] = owner;
+        for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(IScreen) && t != typeof(object); t = t.BaseType)
+            foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
+            {
+                if (f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetCustomAttribute<NonSerializedAttribute>() != null)
+                    continue;
+                var ft = f.FieldType;
+                var value = f.GetValue(target);
+                if (value is UnityEngine.Object o ? o : value != null)
+                {
+                    if (depth > 0 && !(value is UnityEngine.Object) && ft.IsClass && ft.IsSerializable && ft.Assembly == typeof(Settings).Assembly)
+                        Fill(value, depth - 1, made);
+                    continue;
+                }
+                if (ft.Assembly == typeof(Settings).Assembly && made.TryGetValue(ft, out var same))
+                {
+                    f.SetValue(target, same);
+                    continue;
+                }
+                if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(IScreen).IsAssignableFrom(ft)))
+                {
+                    if (owner == null && depth <= 0) continue;
+                    var go = new GameObject(f.Name);
+                    go.SetActive(false);
+                    if (owner != null) go.transform.parent = owner.transform;
+                    object created = go;
+                    if (ft == typeof(Transform)) created = go.transform;
+                    else if (ft != typeof(GameObject)) created = go.AddComponent(ft);
+                    f.SetValue(target, created);
+                    if (created is Component c && depth > 0 && ft.Assembly == typeof(Settings).Assembly) Fill(c, depth - 1, made);
+                    go.SetActive(true);
+                }
+                else if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract)
+                    f.SetValue(target, ScriptableObject.CreateInstance(ft));
+                else if (depth > 0 && ft.IsClass && ft.IsSerializable && ft.Assembly == typeof(Settings).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    var created = Activator.CreateInstance(ft);
+                    f.SetValue(target, created);
+                    Fill(created, depth - 1, made);
+                }
+            }
+        return target;
+    }
+
+    /// <summary>The garage's daily prize manager with three days of prizes (100 money, 5 gold, 500 money) and its
+    /// screen's prefab.</summary>
+    static DailyPrizeManager DailyPrizes()
+    {
+        var manager = new GameObject("DailyPrize").AddComponent<DailyPrizeManager>();
+        var prizes = new List<Prize>();
+        foreach (var (money, gold) in new[] { (100, 0), (0, 5), (500, 0) })
+        {
+            var prize = new GameObject("day").AddComponent<Prize>();
+            Set(prize, "_money", money);
+            Set(prize, "_gold", gold);
+            prizes.Add(prize);
+        }
+        Set(manager, "_prizes", prizes);
+        ScreenPrefab<DailyPrizeScreen>(s =>
+        {
+            var day = Part<UILabel>(s, "day");
+            day.text = "DAY {0}";
+            Set(s, "dayLabel", day);
+            Set(s, "animatorReward", Part<Animator>(s, "reward"));
+            Set(s, "collectBtn", Part<UIButton>(s, "collect"));
+            Set(s, "animatorDayList", new List<Animator> { Part<Animator>(s, "d1"), Part<Animator>(s, "d2"), Part<Animator>(s, "d3") });
+        });
+        return manager;
+    }
+
     // ---------------------------------------------------------------- retention and social (H)
 
     // Job 56: the daily prize is ready a day after the last one: the prize screen shows the day, its Collect button
@@ -73,28 +152,9 @@ public class MiscTests
     public void DailyPrizeIsCollectedOncePerDayAndRestartsAfterAMissedDay()
     {
         var settings = NewPlayer(Noon);
-#pragma warning disable 618
-        Application.RegisterLogCallback((c, st, t) => { if (t == LogType.Exception) Console.WriteLine("TRACE " + st); });
         try
         {
-            var manager = new GameObject("DailyPrize").AddComponent<DailyPrizeManager>();
-            var prizes = new List<Prize>();
-            foreach (var (money, gold) in new[] { (100, 0), (0, 5), (500, 0) })
-            {
-                var prize = new GameObject("day").AddComponent<Prize>();
-                Set(prize, "_money", money);
-                Set(prize, "_gold", gold);
-                prizes.Add(prize);
-            }
-            Set(manager, "_prizes", prizes);
-            ScreenPrefab<DailyPrizeScreen>(s =>
-            {
-                Set(s, "dayLabel", Part<UILabel>(s, "day"));
-                ((UILabel)typeof(DailyPrizeScreen).GetField("dayLabel", Fields).GetValue(s)).text = "DAY {0}";
-                Set(s, "animatorReward", Part<Animator>(s, "reward"));
-                Set(s, "collectBtn", Part<UIButton>(s, "collect"));
-                Set(s, "animatorDayList", new List<Animator> { Part<Animator>(s, "d1"), Part<Animator>(s, "d2"), Part<Animator>(s, "d3") });
-            });
+            var manager = DailyPrizes();
             var controller = Controller();
             PlayerLoop.Step();
 
@@ -139,6 +199,7 @@ public class MiscTests
         try
         {
             settings.profile.CareerData.TipsShowed.Add(TutorialPresentAfterFirstSlalomWithBlackMarket.BLACK_MARKET_TIP);
+            new GameObject("Career").AddComponent<Career>();             // the tips are read from the profile
             var root = new GameObject("DailyQuests");
             root.SetActive(false);
             var manager = root.AddComponent<DailyQuestManager>();
@@ -198,17 +259,17 @@ public class MiscTests
         var root = new GameObject("Achievements");
         root.SetActive(false);
         root.AddComponent<AllAchievements>();
-        var rich = new GameObject("rich").AddComponent<AchievMoney>();
-        rich.id = "tmisc_rich";
-        rich.needCommonValue = 2000;
-        var million = new GameObject("million").AddComponent<AchievMoney>();
-        million.id = "tmisc_million";
-        million.needCommonValue = 1e6;
-        var mechanic = new GameObject("mechanic").AddComponent<AchievSpendOnUpgrades>();
-        mechanic.id = "tmisc_mechanic";
-        mechanic.common = 500;
-        foreach (var a in new Achiev[] { rich, million, mechanic })
-            a.transform.parent = root.transform;
+        T Child<T>(string name) where T : Achiev
+        {
+            var go = new GameObject(name);
+            go.transform.parent = root.transform;
+            var a = go.AddComponent<T>();
+            a.id = "tmisc_" + name;
+            return a;
+        }
+        Child<AchievMoney>("rich").needCommonValue = 2000;
+        Child<AchievMoney>("million").needCommonValue = 1e6;
+        Child<AchievSpendOnUpgrades>("mechanic").common = 500;
         root.SetActive(true);
         PlayerLoop.Step();
         var reported = (Dictionary<string, double>)typeof(GooglePlayGames.PlayGamesPlatform).GetField("achievementProgress", Fields).GetValue(GooglePlayGames.PlayGamesPlatform.Instance);
@@ -321,7 +382,7 @@ public class MiscTests
     public void FollowUsRewardIsPaidOnceAndLinksOpen()
     {
         var settings = NewPlayer(Noon);
-        ScreenPrefab<GetBonusScreen>(s => Set(s, "slots", new GameObject[0]));
+        ScreenPrefab<GetBonusScreen>(s => s.slots = new GiftSlots[0]);
         var controller = Controller();
         var follow = new GameObject("Facebook").AddComponent<FollowSocialReward>();
         follow.url = "https://social.example/game";
@@ -337,8 +398,9 @@ public class MiscTests
         PlayerLoop.RunFor(1.2f);
         Assert.Equal(premium + 10, (double)settings.fund.premium, 3);
         Assert.True(controller.IsTop<GetBonusScreen>());
-        follow.OpenUrl();
+        follow.OpenUrl();                                               // the page opens again, the reward doesn't
         PlayerLoop.RunFor(1.2f);
+        Assert.Equal(2, Application.openedURLs.Count);
         Assert.Equal(premium + 10, (double)settings.fund.premium, 3);
 
         new GameObject("more").AddComponent<MoreGamesButton>().SendMessage("OnClick");
@@ -346,8 +408,367 @@ public class MiscTests
         policy.urlButton = new GameObject("url").AddComponent<UIButton>();
         PlayerLoop.Step();
         Click(policy.urlButton);
-        Assert.Equal(3, Application.openedURLs.Count);
-        Assert.StartsWith("https://links.example/", Application.openedURLs[1]);
-        Assert.Contains("privacy-policy", Application.openedURLs[2]);
+        Assert.Equal(4, Application.openedURLs.Count);
+        Assert.StartsWith("https://links.example/", Application.openedURLs[2]);
+        Assert.Contains("privacy-policy", Application.openedURLs[3]);
+    }
+
+    // ---------------------------------------------------------------- menus (C)
+
+    /// <summary>An options toggle as the prefab holds it: its animator and collider beside it.</summary>
+    static UIToggle Toggle(Component screen, string name)
+    {
+        var toggle = Part<UIToggle>(screen, name);
+        toggle.gameObject.AddComponent<Animator>();
+        toggle.gameObject.AddComponent<BoxCollider>();
+        return toggle;
+    }
+
+    // Job 18: the options screen opened over the garage shows the saved settings; its toggles switch the sound (and
+    // the listener's volume), the music, the vibration and the units, each kept for the next start; the language
+    // toggles can't leave the locale this build pins (TRICOLOR), so choosing another reloads nothing.
+    [Fact]
+    public void OptionsSwitchSoundMusicVibrationUnitsAndKeepTheLocale()
+    {
+        var settings = NewPlayer(Noon);
+        settings.soundEnabled = true;
+        settings.musicEnabled = true;
+        settings.vibraEnabled = true;
+        settings.metric = true;
+        var controller = Controller();
+        var desk = new GameObject("TopInfoDesk");
+        desk.SetActive(false);
+        Fill(desk.AddComponent<CarInfoDesk>());
+        desk.SetActive(true);
+        var locale = new GameObject("Locale");
+        locale.SetActive(false);
+        var container = locale.AddComponent<LocaleContainer>();
+        container.lang = LocaleContainer.Lang.ENG;
+        container.keys.Add(new LocaleContainer.Key { text = "Sound" });
+        container.translation.Add(new LocaleContainer.Locale { lang = "TRICOLOR", translates = { "Звук" } });
+        locale.SetActive(true);
+        ScreenPrefab<GarageMenu>();
+        ScreenPrefab<OptionsScreen>(s =>
+        {
+            foreach (var label in new[] { "titleLabel", "version" })
+                Set(s, label, Part<UILabel>(s, label));
+            foreach (var toggle in new[] { "sound", "music", "vibration", "metric", "imperial", "settings", "languages" })
+                Set(s, toggle, Toggle(s, toggle));
+            Set(s, "moreGameButton", Part<UIButton>(s, "more"));
+            Set(s, "settingsGroup", Part<Transform>(s, "settingsGroup").gameObject);
+            Set(s, "languagesGroup", Part<Transform>(s, "languagesGroup").gameObject);
+            s.langTouggles = new List<OptionsScreen.LangToggle>
+            {
+                new OptionsScreen.LangToggle { lang = LocaleContainer.Lang.ENG, button = Toggle(s, "eng") },
+                new OptionsScreen.LangToggle { lang = LocaleContainer.Lang.TRICOLOR, button = Toggle(s, "tricolor") },
+            };
+            foreach (var t in s.langTouggles) t.button.group = 3;
+        });
+        controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+        PlayerLoop.Step();
+        UIToggle Field(OptionsScreen o, string name) => (UIToggle)typeof(OptionsScreen).GetField(name, Fields).GetValue(o);
+
+        var options = controller.PushScreen<OptionsScreen>(false);
+        PlayerLoop.Run(2);
+        Assert.True(Field(options, "sound").value && Field(options, "music").value && Field(options, "vibration").value && Field(options, "metric").value);
+        Assert.False(Field(options, "imperial").value);
+        Assert.True(options.langTouggles[1].button.value);               // the locale in use
+
+        Click(Field(options, "sound"));
+        Click(Field(options, "music"));
+        Click(Field(options, "vibration"));
+        Click(Field(options, "imperial"));
+        Assert.False(settings.soundEnabled);
+        Assert.Equal(0f, AudioListener.volume);
+        Assert.False(settings.musicEnabled);
+        Assert.False(settings.vibraEnabled);
+        Assert.False(settings.metric);
+        Assert.False(Field(options, "metric").value);
+
+        Click(options.langTouggles[0].button);                          // another language...
+        PlayerLoop.RunFor(1.2f);
+        Assert.Equal(LocaleContainer.Lang.TRICOLOR, LocaleContainer.Instance.Current);
+        Assert.Equal("Звук", LocaleContainer.Process("Sound"));
+        Assert.Equal(0, settings.profile.LangSelected);                  // ...isn't taken: nothing saved or reloaded
+
+        controller.PopScreen();
+        var again = controller.PushScreen<OptionsScreen>(false);
+        Assert.Same(options, again);
+        Assert.Equal(settings.soundEnabled, Field(again, "sound").value);
+        Assert.False(Field(again, "music").value);
+        Assert.True(Field(again, "imperial").value);
+    }
+
+    // ---------------------------------------------------------------- device and platform (J)
+
+    // Job 64: a button press plays a built-in effect (on this x86 machine through Handheld.Vibrate); race effects are
+    // kept out of the menus, and nothing plays with vibration switched off in the options.
+    [Fact]
+    public void HapticsFollowTheVibrationSettingAndTheRaceMode()
+    {
+        var settings = NewPlayer(Noon);
+        settings.vibraEnabled = true;
+        var go = new GameObject("Haptic");
+        go.SetActive(false);
+        var haptic = go.AddComponent<HapticIntegration>();
+        foreach (var pattern in new[] { haptic.nitroPattern, haptic.slippingPattern, haptic.redzonePattern, haptic.rpmPattern })
+        {
+            pattern.millisHi = pattern.millisHi ?? new int[0];            // as serialised: empty arrays, not null
+            pattern.millis_restart = pattern.millis_restart ?? new int[0];
+            pattern.millisHi_restart = pattern.millisHi_restart ?? new int[0];
+        }
+        go.SetActive(true);
+        PlayerLoop.Step();
+        int count = Handheld.VibrateCount;
+
+        HapticIntegration.PlayBuiltinEffect(HapticIntegration.GameEvent.ButtonPress);
+        HapticIntegration.SetEvent(HapticIntegration.GameEvent.UpgradePut, true);
+        Assert.Equal(count + 2, Handheld.VibrateCount);
+        HapticIntegration.PlayBuiltinEffect(HapticIntegration.GameEvent.Collision);   // a race effect, in the garage
+        Assert.Equal(count + 2, Handheld.VibrateCount);
+
+        settings.vibraEnabled = false;
+        HapticIntegration.PlayBuiltinEffect(HapticIntegration.GameEvent.ButtonPress);
+        Assert.Equal(count + 2, Handheld.VibrateCount);
+        settings.vibraEnabled = true;
+    }
+
+    // Job 65: the music of the topmost controller plays, fading in; a controller of higher priority crossfades to its
+    // own music and, when it goes, the one below comes back; with music off in the options the tracks are silent;
+    // sound effects start muted when sound is off and keep their level for later.
+    [Fact]
+    public void MusicFollowsTheControllerStackAndTheSettings()
+    {
+        var settings = NewPlayer(Noon);
+        settings.musicEnabled = true;
+        typeof(MusicPlayer).GetField("_exiting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        ((List<MusicController>)typeof(MusicPlayer).GetField("stack", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+        AudioClip Clip(string name) => new AudioClip { name = name, samples = 44100 * 60 };
+        MusicController Controller(string name, int priority)
+        {
+            var asset = ScriptableObject.CreateInstance<MusicControllerAsset>();
+            asset.musicClips = new List<AudioClip> { Clip(name + "_track") };
+            Resources.Register("Tricolor/" + name, asset);
+            var go = new GameObject(name);
+            go.SetActive(false);
+            var c = go.AddComponent<MusicController>();
+            c.assetName = name;
+            c.priority = priority;
+            go.SetActive(true);
+            return c;
+        }
+        AudioSource Loudest() => MusicPlayer.Instance.GetComponentsInChildren<AudioSource>().OrderBy(a => a.isPlaying ? a.volume : -1).Last();
+
+        Controller("garage", 100);
+        PlayerLoop.RunFor(1.2f);
+        Assert.Equal("garage_track", Loudest().clip.name);
+        Assert.Equal(1f, Loudest().volume, 2);
+        var race = Controller("race", 200);
+        PlayerLoop.RunFor(0.5f);
+        Assert.InRange(Loudest().volume, 0.3f, 0.7f);                   // crossfading
+        PlayerLoop.RunFor(0.7f);
+        Assert.Equal("race_track", Loudest().clip.name);
+        Assert.Equal(1f, Loudest().volume, 2);
+        race.gameObject.SetActive(false);
+        PlayerLoop.RunFor(1.2f);
+        Assert.Equal("garage_track", Loudest().clip.name);
+
+        settings.musicEnabled = false;
+        PlayerLoop.Step();
+        Assert.All(MusicPlayer.Instance.GetComponentsInChildren<AudioSource>(), a => Assert.Equal(0f, a.volume));
+
+        settings.soundEnabled = false;
+        var horn = new GameObject("horn");
+        horn.SetActive(false);
+        horn.AddComponent<AudioSource>().volume = 0.7f;
+        horn.AddComponent<SoundSettingChecker>();
+        horn.SetActive(true);
+        Assert.Equal(0f, horn.GetComponent<AudioSource>().volume);
+        SoundSettingChecker.SetSound(true);
+        Assert.Equal(0.7f, horn.GetComponent<AudioSource>().volume, 3);
+        settings.soundEnabled = true;
+    }
+
+    // Job 66: on TV the text field opens the on-screen keyboard with its text; keys type (shift for capitals,
+    // backspace, space) and Enter closes the keyboard, giving the field its new text and telling its listeners.
+    [Fact]
+    public void OnScreenKeyboardTypesIntoTheFieldOnTv()
+    {
+        NewPlayer(Noon);
+        var platform = Application.platform;
+        try
+        {
+            Application.platform = RuntimePlatform.tvOS;
+            ScreenPrefab<GSOnScreenKeyboard>(s =>
+            {
+                Set(s, "input", Part<UIInput>(s, "input"));
+                foreach (var layout in new[] { "keyboardAlphabetLowerCase", "keyboardAlphabetUpperCase", "keyboardSymbols" })
+                    Set(s, layout, Part<Transform>(s, layout).gameObject);
+            });
+            var controller = Controller();
+            ScreenPrefab<GarageMenu>();
+            controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+            var field = new GameObject("nick");
+            field.SetActive(false);
+            var input = field.AddComponent<UIInput>();
+            input.value = "Ace";
+            field.AddComponent<GSInputGamepad>();
+            string changed = null;
+            input.onChange.Add(new EventDelegate(() => changed = input.value));
+            field.SetActive(true);
+            PlayerLoop.Step();
+            GSOnScreenKeyboardKey Key(string label, GSOnScreenKeyboardKey.Code code = GSOnScreenKeyboardKey.Code.FromLabel)
+            {
+                var go = new GameObject("key " + label);
+                go.SetActive(false);
+                var key = go.AddComponent<GSOnScreenKeyboardKey>();
+                Set(key, "_code", code);
+                var text = new GameObject("label").AddComponent<UILabel>();
+                text.text = label;
+                text.transform.parent = go.transform;
+                go.SetActive(true);
+                return key;
+            }
+
+            Click(field.GetComponent<GSInputGamepad>());
+            Assert.True(controller.IsTop<GSOnScreenKeyboard>());
+            var screen = controller.GetScreen<GSOnScreenKeyboard>();
+            Assert.True(((GameObject)typeof(GSOnScreenKeyboard).GetField("keyboardAlphabetLowerCase", Fields).GetValue(screen)).activeSelf);
+            foreach (var key in new[] { Key("x"), Key("", GSOnScreenKeyboardKey.Code.Backspace), Key("", GSOnScreenKeyboardKey.Code.Space),
+                                        Key("", GSOnScreenKeyboardKey.Code.Shift), Key("7") })
+                Click(key);
+            Assert.True(((GameObject)typeof(GSOnScreenKeyboard).GetField("keyboardAlphabetUpperCase", Fields).GetValue(screen)).activeSelf);
+            Assert.Null(changed);
+            Click(Key("", GSOnScreenKeyboardKey.Code.Enter));
+
+            Assert.False(controller.IsTop<GSOnScreenKeyboard>());
+            Assert.Equal("Ace 7", input.value);
+            Assert.Equal("Ace 7", changed);
+        }
+        finally { Application.platform = platform; }
+    }
+
+    // Job 67: a screenshot is saved as a JPG once the write permission is known (a probe file written and removed),
+    // and the caller is told it succeeded.
+    [Fact]
+    public void ScreenshotIsSavedAsJpg()
+    {
+        NewPlayer(Noon);
+        var path = System.IO.Path.Combine(Application.persistentDataPath, "shot.jpg");
+        System.IO.File.Delete(path);
+        bool? saved = null;
+
+        Screenshot.SaveOnDisk(path, new Rect(0, 0, 64, 48), ok => saved = ok);
+        Assert.True(PlayerLoop.RunUntil(() => saved != null, 30));
+
+        Assert.True(saved);
+        var jpg = System.IO.File.ReadAllBytes(path);
+        Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<WriteFilePermission>());   // the probe is gone
+    }
+
+    // Job 15: the garage starts on its start screen, destroys what other scenes left for it, restores the screen the
+    // player left (kept in the shared data) and, the daily prize being due, shows the prize screen over it; once
+    // collected the player is back on the restored screen.
+    [Fact]
+    public void GarageStartRestoresTheScreenAndShowsTheDueDailyPrize()
+    {
+        var settings = NewPlayer(Noon);
+        try
+        {
+            settings.profile.DailyPrize.LastPrizeCollectedTime = Noon.AddHours(-30).Ticks;
+            settings.SharedData.Push("Screen", "TRICOLOR_customization");
+            var left = new GameObject("left from the race");
+            GarageInitializer.destroyOnLoad.Add(left);
+            DailyPrizes();
+            ScreenPrefab<GarageMenu>();
+            Resources.Register("TRICOLOR_customization", PlayerLoop.CreatePrefab("TRICOLOR_customization").AddComponent<IScreen>().gameObject);
+            var controller = Controller();
+            var garage = new GameObject("Garage");
+            garage.SetActive(false);
+            var init = garage.AddComponent<GarageInitializer>();
+            init.screenController = controller;
+            init.startScreen = new GameObject(ScreenController.GetName<GarageMenu>());
+            init.carViewScreen = new GameObject("CarView");
+            garage.SetActive(true);
+            double common = settings.fund.common;
+
+            Assert.True(PlayerLoop.RunUntil(() => controller.IsTop<DailyPrizeScreen>(), 600));
+            Assert.True(init.IsInited);
+            Assert.False(left);
+            Assert.Equal(new[] { "GarageScreen", "TRICOLOR_customization", "TRICOLOR_dailyreward" },
+                typeof(ScreenController).GetField("screenStack", Fields).GetValue(controller) is List<IScreen> stack ? stack.Select(x => x.name).ToArray() : null);
+            Assert.False(settings.SharedData.Contains("Screen"));
+
+            Click((UIButton)typeof(DailyPrizeScreen).GetField("collectBtn", Fields).GetValue(controller.GetScreen<DailyPrizeScreen>()));
+            PlayerLoop.Run(3);
+            Assert.Equal("TRICOLOR_customization", controller.currentScreen);
+            Assert.Equal(common + 100, (double)settings.fund.common, 3);
+        }
+        finally { UnbiasedTime.Instance.SetServerTime(DateTime.Now); }
+    }
+
+    // Job 17: the car list shows the player's cars with the current one selected; tapping another car centres it
+    // and, half a second later, makes it the current car and closes the list.
+    [Fact]
+    public void CarPickedInTheCarListBecomesTheCurrentCar()
+    {
+        var settings = NewPlayer(Noon);
+        int sedanPaint = 0;
+        foreach (var car in new[] { "compact_coupe", "street_sedan" })
+        {
+            // The cars' paint settings with a shop paint (the game keeps them once loaded, so an earlier test's may be used).
+            if (Resources.Load("CarVisualSettings/" + car + "_settings") == null)
+                Resources.Register("CarVisualSettings/" + car + "_settings", ScriptableObject.CreateInstance<CarVisualSettings>());
+            var visual = CarVisualSettings.LoadSettingsByCarName(car);
+            var shop = visual.Presets.Find(p => p.UseInRandom && !p.RaceOnly);
+            if (shop == null)
+            {
+                shop = visual.CreatePreset();
+                shop.UseInRandom = true;
+            }
+            sedanPaint = shop.Id;
+        }
+        settings.AddCar("street_sedan", sedanPaint);
+        settings.profile.CurrentCar = "compact_coupe";
+        ScreenPrefab<GarageMenu>();
+        ScreenPrefab<CarListScreen>(s =>
+        {
+            var list = s.carList = Part<CarList>(s, "list");
+            var scroll = Part<UIPanel>(list, "scroll");
+            scroll.gameObject.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Horizontal;
+            var grid = Part<UIGrid>(scroll, "grid");
+            Set(list, "grid", grid);
+            Set(list, "centerOnChild", grid.gameObject.AddComponent<UICenterOnChild>());
+            var proto = Part<CarListElement>(list, "carIcon");
+            proto.gameObject.AddComponent<UIToggle>();
+            proto.gameObject.AddComponent<UICenterOnClick>();
+            proto.icon = Part<UITexture>(proto, "icon");
+            proto.iconSelect = Part<UISprite>(proto, "selected");
+            proto.carNameLabel = Part<UILabel>(proto, "name");
+            Set(list, "childProto", proto.gameObject);
+            var mode = typeof(CarList).GetField("updateSelectionMode", Fields);
+            mode.SetValue(list, Enum.Parse(mode.FieldType, "OnStart"));   // the selection follows the centring as it starts
+        });
+        var controller = Controller();
+        controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+        PlayerLoop.Step();
+
+        var screen = controller.PushScreen<CarListScreen>(true);
+        PlayerLoop.Run(5);
+        Assert.Equal(2, screen.carList.cars.Count);
+        Assert.Equal("compact_coupe", screen.carList.currentCar.name);
+        var icons = screen.carList.GetComponentsInChildren<CarListElement>().Where(e => e.carInstaData != null).ToList();
+        var sedanIcon = icons.Single(e => e.carInstaData.name == "street_sedan");
+        Assert.False(sedanIcon.iconSelectShow);
+
+        Click(sedanIcon);                                               // the tap reaches the icon's toggle, centring and element
+        PlayerLoop.Run(3);
+        Assert.Equal("street_sedan", screen.carList.currentCar.name);
+        Assert.Equal("compact_coupe", settings.profile.CurrentCar);        // not yet: the choice waits half a second
+        PlayerLoop.RunFor(0.6f);
+        Assert.Equal("street_sedan", settings.profile.CurrentCar);
+        Assert.Equal("street_sedan", settings.currentCar.Model);
+        Assert.False(controller.IsTop<CarListScreen>());
     }
 }

@@ -10,6 +10,8 @@ using System.Threading;
 using com.cyrevex.dragracing.protocol.championship;
 using com.cyrevex.dragracing.protocol.common;
 using GT = com.cyrevex.dragracing.protocol.grouptournament;
+using Jc = com.selsario.services;
+using Ladder = com.cyrevex.dragracing.protocol.ladder;
 using Thrift;
 using Thrift.Protocol;
 using Thrift.Transport;
@@ -97,8 +99,9 @@ public class OnlineTests
                     output.Position = 0;
                     output.CopyTo(ctx.Response.OutputStream);
                 }
-                catch (Exception e) { Error = Error ?? e; ctx.Response.StatusCode = 500; }
-                finally { ctx.Response.Close(); }
+                catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is IOException) { }   // the client went
+                catch (Exception e) { if (listener.IsListening) { Error = Error ?? e; Console.Error.WriteLine("double: " + e); } }
+                try { ctx.Response.Close(); } catch (Exception) { }
             }
         }
 
@@ -132,16 +135,19 @@ public class OnlineTests
     static Settings SignedIn()
     {
         var settings = TestGame.NewPlayer();
-        Application.RegisterLogCallback((t, st, ty) => { if (ty == LogType.Exception) Console.Error.WriteLine(st); });
         var save = ScriptableObject.CreateInstance<JcSaveServiceSettings>();
         save.RSAB64PublicKey = Cert;
         Resources.Register("JCServices/JcSaveServiceSettings", save);
         Set(typeof(JcSaveServiceSettings), "_instance", save);
         var worker = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();
         Set(worker, "_userUUID", "uuid-7");
+        Set(worker, "_accessToken", "token-7");
         Set(worker, "__userNickName", "Racer");
         Set(worker, "_isConnected", true);
         Set(typeof(JcLoginServiceWorker), "_isPing", true);
+        Set(typeof(Championship), "_exit", false);      // a fresh run: the singletons of the last test are gone,
+        Set(typeof(OnlineLadder), "_exit", false);      // not shutting down
+        Tournament.ResetData();                         // and no tournament running
         return settings;
     }
 
@@ -166,19 +172,24 @@ public class OnlineTests
             new GT.GroupTournamentDay { BonusCars = new List<string>(), BonusCarClass = "Chapter1" },
             new GT.GroupTournamentDay { BonusCars = new List<string> { "street_sedan" }, BonusCarClass = "Chapter2" },
         },
-        SettingsList = Enumerable.Range(1, 3).Select(g => new GT.GroupTournamentGroupsSettings { GroupNumber = g, BottomBoundary = 300 * (3 - g) }).ToList(),
+        SettingsList = Enumerable.Range(1, 3).Select(g => new GT.GroupTournamentGroupsSettings
+        {
+            GroupNumber = g, BottomBoundary = 500 * (3 - g), EnterPrize = new GT.GroupTournamentPrize { PremiumMoney = g == 2 ? 25 : 0, IronCrates = g == 2 ? 1 : 0 }
+        }).ToList(),
         WinnersPrizes = Enumerable.Range(1, 3).Select(g => new GT.GroupTournamentWinnersPrize { GroupNumber = g, PrizeByPlace = new List<GT.GroupTournamentPrize>() }).ToList(),
     };
 
+    static T With<T>(T value, Action<T> change) { change?.Invoke(value); return value; }
+
     // The group tournament service: the player's state (league 3 of 3, 250 VP) and whatever a test adds.
-    static HttpDouble TournamentServer(int vp = 250) => new HttpDouble()
+    static HttpDouble TournamentServer(int vp = 250, List<GT.GroupTournamentUserReward> rewards = null, Action<GT.GroupTournamentCurrent> final = null) => new HttpDouble()
         .On<GT.GroupTournamentService.getState_args>("getState", a => new GT.GroupTournamentService.getState_result
         {
             Success = new GT.GetStateResponse
             {
-                GroupTournamentCurrent = a.Request.PlayerId.Uuid == "uuid-7" ? RunningTournament() : null,
+                GroupTournamentCurrent = a.Request.PlayerId.Uuid == "uuid-7" ? With(RunningTournament(), final) : null,
                 User = new GT.GroupTournamentUser { GroupNumber = 3, VictoryPoints = vp, CurrentPlace = 4 },
-                UserList = new GT.GroupTournamentUserList(),
+                UserList = new GT.GroupTournamentUserList(), RewardList = rewards,
             }
         });
 
@@ -234,7 +245,7 @@ public class OnlineTests
             Until(() => champ.TicketsCount == 4 && leagues.inited);
             Assert.Equal("Bronze", leagues.current.name);
             Assert.Equal("Silver", leagues.next.name);
-            Assert.Equal(50, leagues.VpToNextLeague());
+            Assert.Equal(250, leagues.VpToNextLeague());
             Assert.True(champ.Connected);
             Assert.True(champ.Started);
             Assert.InRange(champ.DayEndsInSeconds, 4 * 3600 - 60, 4 * 3600);
@@ -251,7 +262,7 @@ public class OnlineTests
 
     // Gives a prefab's component what the inspector holds: every empty widget/object field (public or
     // [SerializeField]) gets a child object, and empty lists an empty list.
-    static void Widgets(Component c)
+    static void Widgets(Component c, int depth = 1)
     {
         for (var t = c.GetType(); t != typeof(IScreen) && t != typeof(MonoBehaviour); t = t.BaseType)
             foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -264,6 +275,7 @@ public class OnlineTests
                 var go = PlayerLoop.CreatePrefab(f.Name);
                 go.transform.parent = c.transform;
                 f.SetValue(c, ft == typeof(GameObject) ? (object)go : ft == typeof(Transform) ? go.transform : go.AddComponent(ft));
+                if (depth > 0 && ft.Assembly == typeof(Settings).Assembly) Widgets((Component)f.GetValue(c), depth - 1);   // a game part's own widgets
             }
     }
 
@@ -284,6 +296,7 @@ public class OnlineTests
         ui.SetActive(false);
         var controller = ui.AddComponent<ScreenController>();
         controller.lazyInitialization = true;
+        Set(controller, "_preloadList", new List<string>());
         controller.linked_prefabs_screens.Add(ScreenPrefab<IScreen>(name: "Garage"));
         controller.linked_prefabs_screens.AddRange(prefabs);
         ui.SetActive(true);
@@ -367,28 +380,659 @@ public class OnlineTests
         }
     }
 
-    // Job 31: an underground tournament needs a server ticket: with none, StartNewTournament starts nothing
-    // and asks nothing of the servers.
+    // Job 31: an underground tournament needs a server ticket: with none, StartNewTournament starts nothing and
+    // asks nothing of the servers; with one, it spends it (enterChampionship, the server's count then kept) and
+    // tells the group tournament a new stage began.
     [Fact]
-    public void UndergroundTournamentWithoutTicketDoesNotStart()
+    public void UndergroundTournamentSpendsAServerTicketToStart()
     {
         SignedIn();
+        int tickets = 0;
         using (var gt = TournamentServer())
         using (var server = ChampionshipServer())
         {
             server.On<ChampionshipService.championshipTicketsStatus_args>("championshipTicketsStatus", a => new ChampionshipService.championshipTicketsStatus_result
             {
-                Success = new ChampionshipTicketsStatusResponse { RequestResult = true, TicketsCount = 0, NextTicketTTL = 60000 }
+                Success = new ChampionshipTicketsStatusResponse { RequestResult = true, TicketsCount = tickets, NextTicketTTL = 60000 }
+            });
+            server.On<ChampionshipService.enterChampionship_args>("enterChampionship", a => new ChampionshipService.enterChampionship_result
+            {
+                Success = new EnterChampionshipResponse { RequestResult = true, TicketsCount = --tickets, NextTicketTTL = 60000 }
+            });
+            gt.On<GT.GroupTournamentService.startNewStage_args>("startNewStage", a => new GT.GroupTournamentService.startNewStage_result
+            {
+                Success = new GT.GroupTournamentStartNewStageResponse()
             });
             var champ = OnlineWorld(gt, server);
             Until(() => server.Count("championshipTicketsStatus") == 1 && LeaguesManager.instance.inited);
+            var level = PlayerLoop.CreatePrefab("Underground_level").AddComponent<LevelData>();
             var data = PlayerLoop.CreatePrefab("Underground_1").AddComponent<TournamentData>();
+            data.tournamentLevel = level;
 
             Assert.Null(Tournament.StartNewTournament(data, null, false));
             Assert.Null(Tournament.current);
             PlayerLoop.Run(10);
             Assert.Equal(0, server.Count("enterChampionship"));
             Assert.Equal(0, gt.Count("startNewStage"));
+
+            tickets = 3;
+            champ.Connect(false);                                           // the next status poll
+            Until(() => champ.TicketsCount == 3);
+            Assert.NotNull(Tournament.StartNewTournament(data, null, false));
+            Assert.Equal(2, champ.TicketsCount);
+            Assert.Equal("Underground_1", Settings.Instance.profile.CurrentTournament.Tournament);
+            Until(() => server.Count("enterChampionship") == 1 && gt.Count("startNewStage") == 1);
+            Until(() => champ.TicketsCount == 2);
         }
+    }
+
+    // Job 31 (check): in a final week open to the last winners only, the map refuses the underground
+    // tournament to other players with the server's reason, before any ticket is spent.
+    [Fact]
+    public void FinalTournamentIsRefusedToPlayersNotAllowed()
+    {
+        SignedIn();
+        using (var gt = TournamentServer(final: t => { t.Avaliable = false; t.AllowedPlayersOnly = true; t.PlayerIdAllowed = false; }))
+        using (var server = ChampionshipServer())
+        {
+            OnlineWorld(gt, server);
+            var controller = Controller(ScreenPrefab<MsgBox>());
+            Until(() => LeaguesManager.instance.inited);
+            var mapGo = new GameObject("Map");
+            mapGo.SetActive(false);                                             // the map screen, not shown
+            var map = mapGo.AddComponent<MapScreen>();
+
+            map.StartTournament(false);
+            var box = Assert.IsType<MsgBox>(controller.current);
+            Assert.Equal("Идет финал!", box.title.text);
+            Assert.Equal(LeaguesManager.instance.userNotAllowedMessage, box.label.text);
+            PlayerLoop.Run(5);
+            Assert.Equal(0, server.Count("enterChampionship"));
+            Assert.Null(Tournament.current);
+        }
+    }
+
+    // ---------------------------------------------------------------- dealer bonus (36)
+
+    // Job 36: the abonent-ID screen sends the typed device code with the player's UUID to activateDeviceCode
+    // and shows the server's verdict; an empty code is refused without asking. Only a success marks the
+    // screen as done. The dealer prize is then granted once: the received flag closes its screen after.
+    [Fact]
+    public void DeviceCodeIsValidatedByTheServerAndTheDealerPrizeIsGrantedOnce()
+    {
+        var settings = SignedIn();
+        var codes = new List<string>();
+        using (var gt = TournamentServer())
+        using (var server = ChampionshipServer())
+        {
+            server.On<ChampionshipService.activateDeviceCode_args>("activateDeviceCode", a =>
+            {
+                lock (codes) codes.Add(a.Request.Code + "/" + a.Request.UserId);
+                return new ChampionshipService.activateDeviceCode_result
+                {
+                    Success = new DeviceCodeActivationResponse { Result = a.Request.Code == "5551234" ? DeviceCodeActivationResult.SUCCESS : DeviceCodeActivationResult.CODE_ALLREADY_ACTIVATE }
+                };
+            });
+            OnlineWorld(gt, server);
+            var controller = Controller(ScreenPrefab<GSEnterAbonentIDScreen>(), ScreenPrefab<GSDealerPrizeScreen>(p =>
+            {
+                var prize = Field<Prize>(p, "prize");
+                Set(prize, "_gold", 15);
+                Set(prize, "_ironCrates", 2);
+            }));
+            var screen = controller.PushScreen<GSEnterAbonentIDScreen>();
+            var input = Field<UIInput>(screen, "idInput");
+
+            screen.onSendClick();                                         // nothing typed
+            Assert.True(Field<GameObject>(screen, "errorStatusGO").activeSelf);
+            input.value = "1112222";
+            Click(Field<UIButton>(screen, "againButton"));
+            Until(() => Field<GameObject>(screen, "alreadyActivatedStatusGO").activeSelf);
+            Assert.False(settings.IsGameKitEnterDeviceIdScreenShowed);
+            Assert.False(Field<UIButton>(screen, "getPrizeButton").gameObject.activeSelf);
+            input.value = "5551234";
+            Click(Field<UIButton>(screen, "againButton"));
+            Until(() => Field<GameObject>(screen, "okStatusGO").activeSelf);
+            Assert.True(settings.IsGameKitEnterDeviceIdScreenShowed);
+            Assert.True(Field<UIButton>(screen, "getPrizeButton").gameObject.activeSelf);
+            Assert.Equal(new[] { "1112222/uuid-7", "5551234/uuid-7" }, codes);
+
+            double gold = settings.fund.premium;
+            var prizeScreen = controller.PushScreen<GSDealerPrizeScreen>();
+            Assert.Equal("x2", Field<UILabel>(prizeScreen, "ironCratesLabel").text);
+            Click(Field<UIButton>(prizeScreen, "getBtn"));
+            Assert.Equal(gold + 15, settings.fund.premium, 3);
+            Assert.Equal(2, settings.profile.ProgressEvents.ChampResult.IronCrates);
+            Assert.True(settings.profile.ProgressEvents.IsRecieveGSBonus);
+            controller.PushScreen<GSDealerPrizeScreen>();                  // a second visit grants nothing
+            Assert.False(prizeScreen.isCurrent);
+            Assert.Equal("0", Field<UILabel>(prizeScreen, "goldLabel").text);
+            Assert.Equal(gold + 15, settings.fund.premium, 3);
+        }
+    }
+
+    // ---------------------------------------------------------------- resources from the server (37)
+
+    // Job 37: the championship polls addResourceToPlayerCheck while connected; granted gold and cash are
+    // credited (and the new balance reported with sendBalanceInfo), then one screen per grant shows its
+    // comment, the next after the player closes the first.
+    [Fact]
+    public void ResourcesGrantedByTheServerAreCreditedAndShown()
+    {
+        var settings = SignedIn();
+        var balances = new List<com.selsario.analytics.BalanceInfo>();
+        int checks = 0;
+        using (var gt = TournamentServer())
+        using (var server = ChampionshipServer())
+        {
+            server.On<ChampionshipService.addResourceToPlayerCheck_args>("addResourceToPlayerCheck", a => new ChampionshipService.addResourceToPlayerCheck_result
+            {
+                Success = Interlocked.Increment(ref checks) > 1 ? new AddResourceToPlayerCheckResponse { ContainsResource = false } : new AddResourceToPlayerCheckResponse
+                {
+                    ContainsResource = true, CareerStatus = CareerStatus.NONE,
+                    ResourceList = new List<AddingResource>
+                    {
+                        new AddingResource { ResourceType = ResourceType.HARD, Count = 5, Comment = "Gold from support" },
+                        new AddingResource { ResourceType = ResourceType.SOFT, Count = 300, Comment = "Cash from support" },
+                    }
+                }
+            });
+            server.On<ChampionshipService.sendBalanceInfo_args>("sendBalanceInfo", a =>
+            {
+                lock (balances) balances.Add(a.Request.BalanceInfo);
+                return new ChampionshipService.sendBalanceInfo_result { Success = new BalanceInfoResponse() };
+            });
+            var controller = Controller(ScreenPrefab<GSResourcesGettingScreen>());
+            double gold = settings.fund.premium, cash = settings.fund.common;
+            OnlineWorld(gt, server);
+
+            Until(() => controller.current is GSResourcesGettingScreen);
+            var screen = (GSResourcesGettingScreen)controller.current;
+            Assert.Equal(gold + 5, settings.fund.premium, 3);
+            Assert.Equal(cash + 300, settings.fund.common, 3);
+            Assert.Equal("Gold from support", Field<UILabel>(screen, "_commentLabel").text);
+            screen.PopMe();
+            Until(() => controller.current is GSResourcesGettingScreen);
+            Assert.Equal("Cash from support", Field<UILabel>(screen, "_commentLabel").text);
+            Until(() => { lock (balances) return balances.Any(b => b.HardGain >= 5 && b.SoftGain >= 300); });
+        }
+    }
+
+    // ---------------------------------------------------------------- jackpot (38)
+
+    // A double of the jackpot service: raw TCP, binary Thrift, one call per connection.
+    sealed class JackpotDouble : IDisposable
+    {
+        readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        readonly Thread thread;
+        public int Calls;
+        volatile bool stopped;
+        public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
+
+        public JackpotDouble(Func<string, Jc.JackpotServiceInfoResponse> answer)
+        {
+            listener.Start();
+            thread = new Thread(() =>
+            {
+                while (true)
+                {
+                    try
+                    {
+                        using (var client = listener.AcceptTcpClient())
+                        {
+                            var stream = client.GetStream();
+                            var prot = new TBinaryProtocol(new TStreamTransport(stream, stream));
+                            var msg = prot.ReadMessageBegin();
+                            var args = new Jc.JackpotService.GetJackpotInfo_args();
+                            args.Read(prot);
+                            prot.ReadMessageEnd();
+                            Interlocked.Increment(ref Calls);
+                            prot.WriteMessageBegin(new TMessage(msg.Name, TMessageType.Reply, msg.SeqID));
+                            new Jc.JackpotService.GetJackpotInfo_result { Success = answer(args.AccessToken) }.Write(prot);
+                            prot.WriteMessageEnd();
+                            prot.Transport.Flush();
+                        }
+                    }
+                    catch (Exception) { if (stopped) return; }
+                }
+            }) { IsBackground = true };
+            thread.Start();
+        }
+
+        public void Dispose() { stopped = true; listener.Stop(); thread.Join(2000); }
+    }
+
+    // Job 38: after login the jackpot helper asks the jackpot service with the session's access token and
+    // shows a value growing from the start value; when it reaches the end value it is announced and asked
+    // for again. A failed answer reports false (the login then fails).
+    [Fact]
+    public void JackpotIsFetchedWithTheAccessTokenAndRefetchedAtItsEnd()
+    {
+        SignedIn();
+        double start = 1000;
+        using (var server = new JackpotDouble(token => new Jc.JackpotServiceInfoResponse
+        {
+            Result = token == "token-7" ? Jc.JackpotServiceResult.Success : Jc.JackpotServiceResult.Fail,
+            JackpotStartValue = start, JackpotPerday = 240, JackpotEndValue = 5000,
+        }))
+        {
+            var settings = ScriptableObject.CreateInstance<JcJackpotServiceSettings>();
+            settings.RSAB64PublicKey = Cert;
+            Set(settings, "productionServerUrl", "127.0.0.1");
+            Set(settings, "productionServerPort", server.Port);
+            Set(typeof(JcJackpotServiceSettings), "_instance", settings);
+            Set(typeof(JcJackpotServiceManager), "serverAddress", null);    // as at start-up
+
+            bool? ok = null;
+            CoroutineStarter.StartCoroutine(JcJackpotServiceHelper.Init(r => ok = r));
+            Until(() => ok != null);
+            Assert.True(ok);
+            Assert.InRange(JcJackpotServiceHelper.Jackpot, 1000m, 1001m);
+
+            var announced = new List<decimal>();
+            JcServiceContainer.GameObject.GetComponentInChildren<JcJackpotServiceHelper>().OnJackpot.AddListener(v => announced.Add(v));
+            start = 5000;                                                   // the next answer starts at the end
+            ok = null;
+            CoroutineStarter.StartCoroutine(JcJackpotServiceHelper.Init(r => ok = r));
+            Until(() => ok != null && announced.Count > 0 && server.Calls >= 3);   // announced, then asked again
+            Assert.Equal(5000m, announced[0]);
+
+            Set(JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>(), "_accessToken", "expired");
+            ok = null;
+            CoroutineStarter.StartCoroutine(JcJackpotServiceHelper.Init(r => ok = r));
+            Until(() => ok != null);
+            Assert.False(ok);
+        }
+    }
+
+    // ---------------------------------------------------------------- online ladder (39)
+
+    static byte[] Compact(TBase s) => TMemoryBuffer.SerializeCompact(s);
+
+    // A recorded run (gear changes) as OnlineLadderController keeps it; empty here.
+    static NetworkModel.RaceInfo Run() => new NetworkModel.RaceInfo { Gears = new List<NetworkModel.RaceOpperation>() };
+
+    static Ladder.RaceContextSigned LadderContext(long time, NetworkModel.Car car) => new Ladder.RaceContextSigned
+    {
+        RaceContext = Compact(new Ladder.RaceContext
+        {
+            Time = time,
+            Opponents = new List<Ladder.Opponent>
+            {
+                new Ladder.Opponent
+                {
+                    Id = new byte[] { 9, 9 }, Rank = 16, DailyReward = 3, NextReward = 4,
+                    RaceDetails = new Ladder.RaceDetails
+                    {
+                        RaceTimeInMillis = 11800,
+                        Payload = Compact(new NetworkModel.OnlineOpponentInfo("Rival", car, Run(), "")),
+                    }
+                }
+            }
+        })
+    };
+
+    // Job 39: the ladder screen asks racePrepare for the player's day (rank, attempts, the opponents' recorded
+    // runs) and shows it, paying the collected daily reward once (rewards are given x5); buying a pack of
+    // attempts spends its premium price and purchaseAttempts returns the new attempt count; new opponents cost
+    // cash; a finished race is reported with raceEnd (time, defeated opponent, the player's car) and pays
+    // 4 - place premium.
+    [Fact]
+    public void LadderDayIsPreparedAttemptsBoughtAndRaceResultReported()
+    {
+        var settings = SignedIn();
+        var oldLadder = UpgradeData2.onlineLadder;
+        var now = Notifications.GetGlobalTime();
+        Ladder.RaceEndRequest ended = null;
+        int purchased = 0;
+        var ladderServer = new HttpDouble()
+            .On<Ladder.OnlineLadderService.racePrepare_args>("racePrepare", a => new Ladder.OnlineLadderService.racePrepare_result
+            {
+                Success = new Ladder.RacePrepareResponse
+                {
+                    RaceContextSigned = LadderContext(now * 1000 + 3600 * 1000, settings.currentCar),
+                    Player = new Ladder.Player
+                    {
+                        Rank = a.Request.PlayerId.Uuid == "uuid-7" ? 17 : 0, AttemptsLeftThisDay = 0, DailyReward = 2, NextReward = 3, NextRewardRank = 10,
+                        TimeDayStarted = now * 1000, CollectedDailyReward = new Ladder.CollectedDailyReward { Time = now, Reward = 4, Rank = 3 },
+                    }
+                }
+            })
+            .On<Ladder.OnlineLadderService.purchaseAttempts_args>("purchaseAttempts", a =>
+            {
+                purchased = a.Request.Attempts;
+                return new Ladder.OnlineLadderService.purchaseAttempts_result
+                {
+                    Success = new Ladder.PurchaseAttemptsResponse
+                    {
+                        Player = new Ladder.Player { Rank = 17, AttemptsLeftThisDay = a.Request.Attempts, AttemptsPurchasesThisDay = 1 }
+                    }
+                };
+            })
+            .On<Ladder.OnlineLadderService.raceEnd_args>("raceEnd", a =>
+            {
+                ended = a.Request;
+                return new Ladder.OnlineLadderService.raceEnd_result
+                {
+                    Success = new Ladder.RaceEndResponse
+                    {
+                        RaceContextSigned = LadderContext(now * 1000, settings.currentCar), Player = new Ladder.Player { Rank = 12, AttemptsLeftThisDay = 2, DailyReward = 6 }
+                    }
+                };
+            });
+        using (ladderServer)
+        {
+            try
+            {
+                UpgradeData2.onlineLadder = Table<int>("OnlineLadder,1,2", "SinglePrices,20,30", "PacketPrices,45,60", "Attemps,3,3");
+                Money.ResetBalance(0, 50, 0, 1500);
+                var ladder = Create<OnlineLadder>(l => l.productionAddr_ol = ladderServer.Url);
+                var controller = Controller(ScreenPrefab<ProgressPopup>(), ScreenPrefab<MsgBox>(), ScreenPrefab<LadderDailyRewardScreen>(),
+                    ScreenPrefab<LadderInit>(l =>
+                    {
+                        foreach (var w in new Component[] { l.lastPlace, l.racesLost })   // each sits in its own group
+                        {
+                            var group = PlayerLoop.CreatePrefab(w.name + "Group");
+                            group.transform.parent = l.transform;
+                            w.transform.parent = group.transform;
+                        }
+                    }));
+                var screen = controller.GetScreen<LadderInit>();
+
+                screen.PrepareScreen();
+                Until(() => controller.current is LadderDailyRewardScreen);
+                var info = settings.profile.ProgressEvents.OnlineLadder;
+                Assert.Equal(17, info.Selected.Player.Rank);
+                Assert.Equal(10, info.Selected.Player.DailyReward);                   // x5
+                Assert.Equal(15, info.Selected.Context.Opponents[0].DailyReward);
+                Assert.Equal("20", ((LadderDailyRewardScreen)controller.current).reward.text);
+                Assert.Equal(70, settings.fund.premium, 3);                           // the day's reward paid
+                Assert.Equal("17", screen.place.text);
+                Assert.False(screen.raceButton.gameObject.activeSelf);               // no attempts left
+                Assert.Equal("45", screen.buyPackLabel.text);
+                controller.PopScreen();
+
+                Click(screen.buyPack);
+                Assert.Equal(25, settings.fund.premium, 3);
+                Until(() => purchased == 3 && info.Selected.Player.AttemptsLeftThisDay == 3);
+                Until(() => controller.current == screen);
+                Assert.True(screen.raceButton.gameObject.activeSelf);
+                Assert.Equal("3", screen.attemptsLeftLabel.text);
+
+                Click(screen.refresh);                                               // new opponents for 1000 cash
+                Assert.Equal(500, settings.fund.common, 3);
+                Until(() => ladderServer.Count("racePrepare") == 2 && info.Selected != null && controller.current == screen);
+                Assert.Equal(25, settings.fund.premium, 3);                           // the day's reward is not paid twice
+
+                var context = info.Selected.SignedContext;
+                ladder.StartCoroutine(ladder.FinishRequest(1, new byte[] { 9, 9 }, 12.3456f, context, Run()));
+                Until(() => !ladder.inFinishRequest && ended != null);
+                Assert.Equal(12345, ended.RaceDetails.RaceTimeInMillis);
+                Assert.Equal(new byte[] { 9, 9 }, ended.DefeatedOpponentId);
+                Assert.Equal(context.RaceContext, ended.RaceContextSigned.RaceContext);
+                Assert.Equal(settings.currentCar.Model, TMemoryBuffer.DeSerializeCompact<NetworkModel.OnlineOpponentInfo>(ended.RaceDetails.Payload).CarInfo.Model);
+                Assert.Equal(28, settings.fund.premium, 3);                           // 4 - place 1
+                Assert.Equal(12, info.Selected.Player.Rank);
+                Assert.Null(ladderServer.Error);
+            }
+            finally { UpgradeData2.onlineLadder = oldLadder; }
+        }
+    }
+
+    // ---------------------------------------------------------------- leagues (33)
+
+    // Job 33: a player with the VP of the next league is asked to move up: declining keeps the league and asks
+    // nothing; confirming sends moveToNextGroup, and the new league's entry reward is paid and shown. Without
+    // enough VP nobody is asked.
+    [Fact]
+    public void PlayerWithEnoughVpMovesToTheNextLeagueAndGetsItsEntryReward()
+    {
+        var settings = SignedIn();
+        using (var gt = TournamentServer(vp: 650))
+        using (var server = ChampionshipServer())
+        {
+            gt.On<GT.GroupTournamentService.moveToNextGroup_args>("moveToNextGroup", a => new GT.GroupTournamentService.moveToNextGroup_result
+            {
+                Success = new GT.MoveToNextGroupResponse
+                {
+                    MoveResult = a.Request.PlayerId.Uuid == "uuid-7",
+                    User = new GT.GroupTournamentUser { GroupNumber = 2, VictoryPoints = 650, CurrentPlace = 40 }, UserList = new GT.GroupTournamentUserList()
+                }
+            });
+            OnlineWorld(gt, server);
+            var controller = Controller(ScreenPrefab<ConfirmMoveToNextLeagueScreen>(),
+                ScreenPrefab<LeagueEntryRewardScreen>(r => r.positions.AddRange(Enumerable.Range(0, 3).Select(n =>
+                {
+                    var slot = PlayerLoop.CreatePrefab("slot" + n);
+                    slot.transform.parent = r.transform;
+                    return slot.transform;
+                }))));
+            var leagues = LeaguesManager.instance;
+            Until(() => leagues.inited);
+            double gold = settings.fund.premium;
+            int done = 0;
+
+            leagues.CheckAndAskUserAboutNextLeague(() => done++);
+            Until(() => controller.current is ConfirmMoveToNextLeagueScreen);
+            var confirm = (ConfirmMoveToNextLeagueScreen)controller.current;
+            Assert.Equal("Silver", Field<UILeaguePrize>(confirm, "nextLeague").title.text);
+            Click(Field<UIButton>(confirm, "cancelButton"));
+            Until(() => done == 1);
+            Assert.Equal("Bronze", leagues.current.name);
+            Assert.Equal(0, gt.Count("moveToNextGroup"));
+
+            leagues.CheckAndAskUserAboutNextLeague(() => done++);
+            Until(() => controller.current is ConfirmMoveToNextLeagueScreen);
+            Click(Field<UIButton>(confirm, "confirmButton"));
+            Until(() => controller.current is LeagueEntryRewardScreen);
+            Assert.Equal("Silver", leagues.current.name);
+            Assert.Equal(gold + 25, settings.fund.premium, 3);
+            Assert.Equal(1, settings.profile.ProgressEvents.ChampResult.IronCrates);
+            var reward = (LeagueEntryRewardScreen)controller.current;
+            Assert.True(reward.gold.activeSelf);
+            Assert.False(reward.money.activeSelf);
+            reward.PopMe();
+            Until(() => done == 2);
+
+            leagues.CheckAndAskUserAboutNextLeague(() => done++);          // Gold needs 1000 VP
+            Assert.Equal(3, done);
+            Assert.False(controller.current is ConfirmMoveToNextLeagueScreen);
+            Assert.Equal(1, gt.Count("moveToNextGroup"));
+        }
+    }
+
+    // Job 33 (race): a race of the underground tournament is reported with processRaceResult (tournament and
+    // day, the player's car, the opponent's rating, win); the league then keeps the VP and place the server
+    // returns and tells its one-time listener.
+    [Fact]
+    public void UndergroundRaceIsReportedToTheGroupTournament()
+    {
+        var settings = SignedIn();
+        GT.ProcessRaceResultRequest reported = null;
+        using (var gt = TournamentServer())
+        using (var server = ChampionshipServer())
+        {
+            gt.On<GT.GroupTournamentService.startNewStage_args>("startNewStage", a => new GT.GroupTournamentService.startNewStage_result { Success = new GT.GroupTournamentStartNewStageResponse() });
+            gt.On<GT.GroupTournamentService.processRaceResult_args>("processRaceResult", a =>
+            {
+                reported = a.Request;
+                return new GT.GroupTournamentService.processRaceResult_result
+                {
+                    Success = new GT.ProcessRaceResultResponse { User = new GT.GroupTournamentUser { GroupNumber = 3, VictoryPoints = 290, CurrentPlace = 2 }, ScoreEearnedWithBonus = 40 }
+                };
+            });
+            OnlineWorld(gt, server);
+            var leagues = LeaguesManager.instance;
+            Until(() => leagues.inited);
+            var level = PlayerLoop.CreatePrefab("Underground_level").AddComponent<LevelData>();
+            level.opponentData.Add(new LevelData.OpponentCar("opponent1", "street_sedan", "Rival") { RuntimeRating = 131.7f });
+            var data = PlayerLoop.CreatePrefab("Underground_1").AddComponent<TournamentData>();
+            data.tournamentLevel = level;
+            Assert.NotNull(Tournament.StartNewTournament(data, null, true));
+            settings.levelData = level;
+            GT.ProcessRaceResultResponse told = null;
+            leagues.onRaceProcessed = r => told = r;
+
+            leagues.ProcessRace(true);
+            Until(() => told != null);
+            Assert.Equal("gt-1", reported.GroupTournamentId);
+            Assert.Equal(1, reported.GroupTournamentDay);
+            Assert.True(reported.IsRaceWin);
+            Assert.Equal(131, reported.OpponentCarRating);
+            Assert.Equal(settings.currentCar.Model, reported.CarId);
+            Assert.Equal("uuid-7", reported.PlayerId.Uuid);
+            Assert.Equal(290, leagues.currentVp);
+            Assert.Equal(3, leagues.currentPlace);
+            Assert.False(leagues.raceProcessing);
+            Assert.Null(leagues.onRaceProcessed);
+        }
+    }
+
+    // ---------------------------------------------------------------- leaderboard (34)
+
+    // Job 34: the results table asks the group tournament for the player's row and the top rows, then shows
+    // the player's league and place, the VP still needed for the next league and one row per leader; rows the
+    // server did not send are hidden.
+    [Fact]
+    public void LeaderboardShowsThePlayersPlaceAndTheLeaders()
+    {
+        SignedIn();
+        using (var gt = TournamentServer())
+        using (var server = ChampionshipServer())
+        {
+            GT.GroupTournamentLeaderboardPlayerInfo Row(int rank, string nick, int vp) =>
+                new GT.GroupTournamentLeaderboardPlayerInfo { Rank = rank, NickName = nick, VictoryPoints = vp, CarRank = 120, Boosters = new List<GT.BoosterType>() };
+            gt.On<GT.GroupTournamentService.leaderboardPlayer_args>("leaderboardPlayer", a => new GT.GroupTournamentService.leaderboardPlayer_result
+            {
+                Success = new GT.GroupTournamentLeaderboardGetPlayerResponse { PlayerInfo = Row(a.Request.GroupTournamentId == "gt-1" ? 4 : 99, "Racer", 250) }
+            });
+            gt.On<GT.GroupTournamentService.leaderboard_args>("leaderboard", a => new GT.GroupTournamentService.leaderboard_result
+            {
+                Success = new GT.GroupTournamentLeaderboardResponse { PlayerInfoList = new[] { Row(1, "Leader", 900), Row(2, "Second", 700) }.Take(a.Request.Count).ToList() }
+            });
+            OnlineWorld(gt, server);
+            var controller = Controller(ScreenPrefab<GSResultTableScreen>(t =>
+                Set(t, "items", Enumerable.Range(0, 3).Select(n =>
+                {
+                    var row = PlayerLoop.CreatePrefab("row" + n);
+                    row.transform.parent = t.transform;
+                    var item = row.AddComponent<GSResultTableItem>();
+                    Widgets(item);
+                    return item;
+                }).ToArray())));
+            Until(() => LeaguesManager.instance.inited);
+
+            var screen = controller.PushScreen<GSResultTableScreen>();
+            Until(() => !Field<GameObject>(screen, "loadingRoot").activeSelf);
+            Assert.Equal("Bronze", Field<UILabel>(screen, "currentLeagueLabel").text);
+            Assert.Equal("5", Field<UILabel>(screen, "myPlaceLabel").text);
+            Assert.EndsWith("250", Field<UILabel>(screen, "nextLeagueVPLabel").text);
+            Assert.False(Field<UIButton>(screen, "enterIntoNextLeagueButton").gameObject.activeSelf);
+            var items = Field<GSResultTableItem[]>(screen, "items");
+            Assert.Equal("Leader", Field<UILabel>(items[0], "nickname").text);
+            Assert.Equal("700", Field<UILabel>(items[1], "vpScore").text);
+            Assert.False(items[2].gameObject.activeSelf);
+            Assert.Equal(3, gt.Calls.Count(c => c == "getState" || c == "leaderboard" || c == "leaderboardPlayer"));
+        }
+    }
+
+    // Jobs 32, 39 (checks): a profile locked as modified gets no championship status and no ladder day; a
+    // ladder player the server flags as a cheater is told so and gets no selection.
+    [Fact]
+    public void ModifiedProfilesAreRefusedTheOnlineModes()
+    {
+        var settings = SignedIn();
+        bool cheater = false;
+        using (var gt = TournamentServer())
+        using (var server = ChampionshipServer())
+        using (var ladderServer = new HttpDouble().On<Ladder.OnlineLadderService.racePrepare_args>("racePrepare", a =>
+            new Ladder.OnlineLadderService.racePrepare_result
+            {
+                Success = new Ladder.RacePrepareResponse
+                {
+                    RaceContextSigned = LadderContext(Notifications.GetGlobalTime() * 1000, settings.currentCar),
+                    Player = new Ladder.Player { Rank = 5, Cheater = cheater },
+                }
+            }))
+        {
+            var oldLadder = UpgradeData2.onlineLadder;
+            try
+            {
+                UpgradeData2.onlineLadder = Table<int>("OnlineLadder,1", "SinglePrices,20", "PacketPrices,45", "Attemps,3");
+                settings.profile.Account.ILocked = true;
+                var champ = OnlineWorld(gt, server);
+                Create<OnlineLadder>(l => l.productionAddr_ol = ladderServer.Url);
+                var controller = Controller(ScreenPrefab<ProgressPopup>(), ScreenPrefab<MsgBox>(), ScreenPrefab<LadderInit>());
+                var ladder = controller.GetScreen<LadderInit>();
+                ladder.PrepareScreen();
+                Until(() => LeaguesManager.instance.inited && !champ.Connecting);
+                PlayerLoop.Run(20);
+                Assert.Null(champ.Status);
+                Assert.Equal(0, server.Count("status") + server.Count("championshipTicketsStatus"));
+                Assert.Empty(ladderServer.Calls);
+
+                settings.profile.Account.ILocked = false;
+                cheater = true;
+                ladder.PrepareScreen();
+                Until(() => controller.current is MsgBox);
+                Assert.Equal(ladder.modifiedSaveText, ((MsgBox)controller.current).label.text);
+                Assert.Null(settings.profile.ProgressEvents.OnlineLadder.Selected);
+                Assert.False(controller.ScreenInStack<LadderInit>());
+            }
+            finally { UpgradeData2.onlineLadder = oldLadder; }
+        }
+    }
+
+    // ---------------------------------------------------------------- prizes (32)
+
+    // Job 32 (prizes): a finished tournament's reward from the server is shown once the state is loaded and
+    // paid when the player closes the screen, then counts as collected (not shown or paid again); the start
+    // bonuses checkExtraBonus reports are credited.
+    [Fact]
+    public void TournamentPrizeIsPaidOnceAndStartBonusesAreCredited()
+    {
+        var settings = SignedIn();
+        var rewards = new List<GT.GroupTournamentUserReward>
+        {
+            new GT.GroupTournamentUserReward { GroupTournamentId = "gt-0", Prize = new GT.GroupTournamentPrize { PremiumMoney = 100, CommonMoney = 5000 } }
+        };
+        using (var gt = TournamentServer(rewards: rewards))
+        using (var server = ChampionshipServer())
+        {
+            server.On<ChampionshipService.checkExtraBonus_args>("checkExtraBonus", a => new ChampionshipService.checkExtraBonus_result
+            {
+                Success = new GetExtraBonusOnStartResponse { BonusList = new List<ExtraBonus> { new ExtraBonus { Cash = 200, Gold = 2 }, new ExtraBonus { Cash = 0, Gold = 3 } } }
+            });
+            OnlineWorld(gt, server);
+            var controller = Controller(ScreenPrefab<GSChampionshipEndScreen>());
+            Until(() => LeaguesManager.instance.inited);
+            Assert.False(Championship.IsCollectedPrize);
+            double gold = settings.fund.premium, cash = settings.fund.common;
+
+            CoroutineStarter.StartCoroutine(ChampionshipPrizeManager.ShowChampPrizeScreenEnumerator());
+            Until(() => controller.current is GSChampionshipEndScreen);
+            var screen = (GSChampionshipEndScreen)controller.current;
+            Assert.Equal(Money.ToStringPremium(100), Field<UILabel>(screen, "champWinnerGoldLabel").text);
+            screen.PopMe();
+            Assert.Equal(gold + 100, settings.fund.premium, 3);                  // only the premium part is paid
+            Assert.Equal(cash, settings.fund.common, 3);
+            Assert.True(Championship.IsCollectedPrize);
+            Assert.Equal(new[] { "gt-0" }, settings.profile.ProgressEvents.ChampResult.TakeRewardsFromTournaments);
+
+            bool ended = false;
+            CoroutineStarter.StartCoroutine(Then(ChampionshipPrizeManager.ShowChampPrizeScreenEnumerator(), () => ended = true));
+            Until(() => ended);
+            Assert.False(controller.ScreenInStack<GSChampionshipEndScreen>());
+
+            CoroutineStarter.StartCoroutine(ChampionshipPrizeManager.CheckExtraBonusEnumerator());
+            Until(() => settings.fund.premium >= gold + 105);
+            Assert.Equal(cash + 200, settings.fund.common, 3);
+        }
+    }
+
+    static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, Action done)
+    {
+        yield return routine;
+        done();
     }
 }

@@ -1,15 +1,31 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Racing jobs (jobs.md D): what the game's own code computes around a race — gas, false start, skill money,
-// stats and fame saved, rewards, daily races, relay, split-screen, tutorials. The car physics and the race
-// scenes are not here, so the tests build the objects a job needs the way a scene would hold them.
-public class RacingTests
+// Racing jobs (jobs.md D): what the game's own code computes around a race — gas, false start and restart, skill
+// money, stats and fame saved, rewards, career, daily races, tutorials. The car physics and the race scenes are not
+// here, so the tests build the objects a job needs the way a scene would hold them.
+public class RacingTests : IDisposable
 {
+    /// <summary>The championship and fame singletons stay away once destroyed, as at quit; a new world has them again.</summary>
+    static void ReviveSingletons()
+    {
+        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        typeof(Fame).GetField("enable", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+    }
+
+    /// <summary>Leaves an empty world with no money whose singletons can come back, for the tests that follow.</summary>
+    public void Dispose()
+    {
+        global::Money.ResetBalance(0, 0, 0, 0);
+        PlayerLoop.Reset();
+        ReviveSingletons();
+    }
+
     static void SetField(object target, string name, object value)
     {
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
@@ -18,12 +34,8 @@ public class RacingTests
     /// <summary>A new player whose money requests go nowhere but loopback.</summary>
     static Settings NewPlayer()
     {
-#pragma warning disable 618
-        Application.RegisterLogCallback((c, st, t) => { if (t == LogType.Exception) Console.Error.WriteLine("TRACE " + c + "\n" + st); });
-#pragma warning restore 618
         var settings = TestGame.NewPlayer();
-        // The championship singleton stays away once destroyed, as at quit; the new world has it again.
-        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        ReviveSingletons();
         Championship.Instance.productionAddr = "http://127.0.0.1:9/championship";
         GasData.ResetGasSpendedState();
         global::Money.ResetBalance(0, 0, 0, 0);   // the store's balances outlive the profile
@@ -72,11 +84,11 @@ public class RacingTests
     }
 
     /// <summary>Runs one stage of a car through RaceStats as the race stages report it.</summary>
-    static void Finish(RaceStats stats, CarDragRace car, float time, bool success = true)
+    static void Finish(RaceStats stats, CarDragRace car, float time)
     {
         stats.OnStageStart(car);
         PlayerLoop.RunFor(time);
-        stats.OnStageComplete(car, success);
+        stats.OnStageComplete(car, true);
     }
 
     // Job 30: a race costs one unit of gas once (until the state is reset), the amount regenerated since the saved
@@ -88,7 +100,7 @@ public class RacingTests
         var settings = NewPlayer();
         var gas = InfoCarData.instance.gasData;
         settings.profile.Inventory.Gas = 2;
-        settings.profile.TimeStamp = DateTime.UtcNow.AddMinutes(-30).ToString("o");   // + 4.25 at 8.5 an hour
+        settings.profile.TimeStamp = UnbiasedTime.Instance.Now().ToUniversalTime().AddMinutes(-30).ToString("o");   // + 4.25 at 8.5 an hour
 
         Assert.True(GasData.SpendGasForRace());
         Assert.Equal(5.25, settings.profile.Inventory.Gas, 2);
@@ -282,10 +294,10 @@ public class RacingTests
         }
         Assert.True(pin.isLocked);
 
-        daily.LastDailyRaceEnd = DateTime.UtcNow.AddSeconds(-1).Ticks;
+        daily.LastDailyRaceEnd = UnbiasedTime.Instance.Now().ToUniversalTime().AddSeconds(-1).Ticks;
         Assert.False(pin.isLocked);
         Assert.False(daily.Elements.Exists(e => e.Played));
-        Assert.InRange(new TimeSpan(daily.LastDailyRaceEnd - DateTime.UtcNow.Ticks).TotalHours, 23.9, 24);
+        Assert.InRange(new TimeSpan(daily.LastDailyRaceEnd - UnbiasedTime.Instance.Now().ToUniversalTime().Ticks).TotalHours, 23.9, 24);
         UnityEngine.Object.DestroyImmediate(settings);
         Assert.Equal(3, Settings.Instance.profile.ProgressEvents.DailyRace.Elements.Count);   // saved
     }
@@ -370,6 +382,28 @@ public class RacingTests
         Assert.Contains("CustomizationMainWheels", Settings.Instance.profile.CareerData.TipsShowed);   // saved
     }
 
+    /// <summary>The race scene "drag_city" of a story level, loaded; loads again go through the "LoadingScreen2"
+    /// prefab as the inspector sets it. Gives the count of times the scene was built.</summary>
+    static int[] RaceScene()
+    {
+        LoadingScreen.loadingQueue.Clear();
+        LoadingScreen.onLoadFinish = null;
+        typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
+        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        var loadingPrefab = PlayerLoop.CreatePrefab("LoadingScreen2");
+        var loadingScreen = loadingPrefab.AddComponent<LoadingScreen>();
+        var loading = new GameObject("loading").AddComponent<UIWidget>();
+        loading.transform.parent = loadingPrefab.transform;
+        SetField(loadingScreen, "loading", loading);
+        Resources.Register("LoadingScreen2", loadingPrefab);
+        var built = new int[1];
+        SceneManager.sceneBuilders["drag_city"] = () => built[0]++;
+        SceneManager.LoadScene("drag_city");
+        PlayerLoop.Step();
+        StoryLevel().sceneName = "drag_city";
+        return built;
+    }
+
     static UIButton Button(string name, Transform parent)
     {
         var button = new GameObject(name).AddComponent<UIButton>();
@@ -384,21 +418,7 @@ public class RacingTests
     public void PauseRestartSpendsGasAndReloadsTheRace()
     {
         var settings = NewPlayer();
-        LoadingScreen.loadingQueue.Clear();
-        LoadingScreen.onLoadFinish = null;
-        typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
-        var loadingPrefab = PlayerLoop.CreatePrefab("LoadingScreen2");
-        var loadingScreen = loadingPrefab.AddComponent<LoadingScreen>();
-        var loading = new GameObject("loading").AddComponent<UIWidget>();
-        loading.transform.parent = loadingPrefab.transform;
-        SetField(loadingScreen, "loading", loading);
-        Resources.Register("LoadingScreen2", loadingPrefab);
-        int built = 0;
-        SceneManager.sceneBuilders["drag_city"] = () => built++;
-        SceneManager.LoadScene("drag_city");
-        PlayerLoop.Step();
-        var level = StoryLevel();
-        level.sceneName = "drag_city";
+        var built = RaceScene();
         settings.profile.Inventory.Gas = 3;
         settings.SetTimeStamp();
 
@@ -417,7 +437,7 @@ public class RacingTests
         Assert.False(restart.isEnabled);
         restart.SendMessage("OnClick");
         PlayerLoop.Run(5);
-        Assert.Equal(1, built);
+        Assert.Equal(1, built[0]);
         Assert.Equal(3, settings.profile.Inventory.Gas, 3);
 
         go.SetActive(false);
@@ -425,7 +445,92 @@ public class RacingTests
         go.SetActive(true);
         Assert.True(restart.isEnabled);
         restart.SendMessage("OnClick");
-        Assert.True(PlayerLoop.RunUntil(() => built == 2 && !LoadingScreen.loadingInProgress, 300));
+        Assert.True(PlayerLoop.RunUntil(() => built[0] == 2 && !LoadingScreen.loadingInProgress, 300));
         Assert.Equal(2, InfoCarData.instance.gasData.GetAmountInt());
+    }
+
+    /// <summary>A screen prefab named as the game's screen table names it, its widget fields filled as in the inspector.</summary>
+    static GameObject ScreenPrefab<T>() where T : IScreen
+    {
+        var go = PlayerLoop.CreatePrefab(ScreenController.GetName<T>());
+        var screen = go.AddComponent<T>();
+        for (var t = typeof(T); t != typeof(IScreen); t = t.BaseType)
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                var ft = f.FieldType;
+                if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(screen) != null)
+                    continue;
+                if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    f.SetValue(screen, Activator.CreateInstance(ft));
+                else if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract))
+                {
+                    var part = PlayerLoop.CreatePrefab(f.Name);
+                    part.transform.parent = go.transform;
+                    f.SetValue(screen, ft == typeof(GameObject) ? (object)part : ft == typeof(Transform) ? part.transform : part.AddComponent(ft));
+                }
+            }
+        return go;
+    }
+
+    // Job 20: after a false start in a tournament with no free false start left, the popup offers a relaunch at the
+    // booster table's "StartInsuranceInRace" premium price; paying it spends the premium, marks the relaunch and
+    // loads the race again. Without the premium nothing is spent and the race isn't relaunched.
+    [Fact]
+    public void FalseStartRelaunchCostsTheBoosterPrice()
+    {
+        var settings = NewPlayer();
+        var built = RaceScene();
+        global::Money.ResetBalance(0, 10, 0, 0);
+        var famePrefab = PlayerLoop.CreatePrefab("Fame");
+        famePrefab.AddComponent<Fame>();
+        Resources.Register("Fame", famePrefab);
+        var tables = new[] { "boosterData", "share", "parts", "quota" }.Select(n => typeof(UpgradeData2).GetField(n)).ToArray();
+        var old = tables.Select(f => f.GetValue(null)).ToArray();
+        try
+        {
+            var xml = "<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>"
+                + "<Row><Cell><Data>BoosterData</Data></Cell><Cell><Data>PremiumPrice</Data></Cell></Row>"
+                + "<Row><Cell><Data>StartInsuranceInRace</Data></Cell><Cell><Data>15</Data></Cell></Row></Table></Worksheet></Workbook>";
+            var table = Xml2Table.GetTable<float>(Xml2Table.LoadXmlFromString(xml), "BoosterData");   // UpgradeDataXml isn't shipped
+            foreach (var f in tables)
+                f.SetValue(null, table);
+            var tournament = new GameObject("Tournament").AddComponent<Tournament>();
+            tournament.tournamentData = new GameObject("Underground_1").AddComponent<TournamentData>();
+            settings.profile.CurrentTournament = new NetworkModel.TournamentInfo { Opponents = new List<NetworkModel.TournamentOpponent>(), FalseStartCount = 1 };
+            typeof(Tournament).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, tournament);
+            var ui = new GameObject("UI");
+            ui.SetActive(false);
+            var controller = ui.AddComponent<ScreenController>();
+            controller.lazyInitialization = true;
+            SetField(controller, "_preloadList", new List<string>());
+            var garage = PlayerLoop.CreatePrefab("Garage");
+            garage.AddComponent<IScreen>();
+            controller.linked_prefabs_screens.AddRange(new[] { garage, ScreenPrefab<FalseStartScreen>(), ScreenPrefab<ResultScreen>() });
+            ui.SetActive(true);
+            controller.PushScreen("Garage");
+            PlayerLoop.Step();
+
+            controller.PushScreen<FalseStartScreen>(true, true);
+            PlayerLoop.Step();
+            var popup = controller.GetScreen<FalseStartScreen>();
+            Assert.Equal("15", popup.priceText.text);
+            Assert.True(popup.payAndRelaunch.gameObject.activeSelf);
+            Assert.False(popup.useBooster.gameObject.activeSelf);
+            popup.payAndRelaunch.SendMessage("OnClick");              // 10 premium: short (the bank it opens needs the HUD)
+            Assert.Equal(10, settings.fund.premium);
+            Assert.False(tournament.LaunchRestart);
+            Assert.Equal(1, built[0]);
+
+            global::Money.ResetBalance(0, 20, 0, 0);
+            popup.payAndRelaunch.SendMessage("OnClick");
+            Assert.Equal(5, settings.fund.premium);
+            Assert.True(tournament.LaunchRestart);
+            Assert.True(PlayerLoop.RunUntil(() => built[0] == 2 && !LoadingScreen.loadingInProgress, 300));
+        }
+        finally
+        {
+            for (int i = 0; i < tables.Length; i++)
+                tables[i].SetValue(null, old[i]);
+        }
     }
 }

@@ -321,7 +321,8 @@ public class Tournament : MonoBehaviour
         EventsServer.onStartTournament.Invoke();
         if (LeaguesManager.featureEnabled)
         {
-            SingletonMonoBehaviour<GroupTournament>.instance.StartNewStageRequest((response) => { });
+            var groupTournament = SingletonMonoBehaviour<GroupTournament>.instance;
+            groupTournament.StartCoroutine(groupTournament.StartNewStageRequest((response) => { }));
         }
         else
         {

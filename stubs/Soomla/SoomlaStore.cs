@@ -65,7 +65,7 @@ namespace Soomla.Store
         public static void StopIabServiceInBg() => IabServiceStarted = false;
 
         /// <summary>Lets the next market purchase of this product complete; only tests call this.</summary>
-        public static void SetTestPurchase(string productId) => testPurchases.Add(productId);
+        internal static void SetTestPurchase(string productId) => testPurchases.Add(productId);
 
         internal static void BuyMarketItem(PurchasableVirtualItem item, string productId, string payload)
         {

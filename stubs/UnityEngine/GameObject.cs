@@ -210,11 +210,14 @@ namespace UnityEngine
             DestroyTreeNoDisable();
             tr.SetParentRaw(null);
         }
+        // Parent first, as Unity does: a script's OnDestroy still reaches its children.
         void DestroyTreeNoDisable()
         {
-            foreach (var ch in transform.ChildrenSnapshot()) if (!ch.m_Destroyed) ch.gameObject.DestroyTreeNoDisable();
+            var children = transform.ChildrenSnapshot();
             var comps = ComponentsSnapshot();
-            for (int i = comps.Count - 1; i >= 0; i--) if (!comps[i].m_Destroyed) comps[i].DestroyComponentState();
+            for (int i = comps.Count - 1; i >= 0; i--) if (!comps[i].m_Destroyed && !(comps[i] is Transform)) comps[i].DestroyComponentState();
+            foreach (var ch in children) if (!ch.m_Destroyed) ch.gameObject.DestroyTreeNoDisable();
+            transform.DestroyComponentState();
             m_Destroyed = true;
             lock (s_All) s_All.Remove(this);
         }

@@ -6,8 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.SceneManagement;
 
-// The project file's InternalsVisibleTo items are not emitted (GenerateAssemblyInfo is off): the tests' access to the
-// internal setters is granted here.
+// The tests reach the stand-ins' internal setters (input, GUI clicks, platform, test purchases); the game does not.
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("tests")]
 
 namespace UnityEngine

@@ -14,7 +14,9 @@ namespace UnityEngine
         public static float realtimeSinceStartup => s_UnscaledTime;
         public static float deltaTime => s_InFixed ? fixedDeltaTime : s_DeltaTime;
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        static float s_FixedDeltaTime = 0.02f;
+        /// <summary>As in Unity, never below 0.0001 (a pause that scales it to 0 must not stall the fixed steps).</summary>
+        public static float fixedDeltaTime { get => s_FixedDeltaTime; set => s_FixedDeltaTime = System.Math.Max(value, 0.0001f); }
         public static float fixedTime => s_FixedTime;
         public static int frameCount { get; private set; }
         public static int renderedFrameCount => frameCount;

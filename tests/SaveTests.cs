@@ -1,0 +1,720 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Xml.Serialization;
+using com.selsario.services;
+using NetworkModel;
+using NetworkModel.Support;
+using Thrift.Protocol;
+using Thrift.Transport;
+using UnityEngine;
+using Soomla.Store;
+using Xunit;
+
+/// <summary>Cloud save, support service and analytics jobs, against test doubles of the servers on 127.0.0.1.</summary>
+public class SaveTests : IDisposable
+{
+    // ---------- server doubles ----------
+
+    /// <summary>Accepts any number of connections on 127.0.0.1, each served on its own thread.</summary>
+    sealed class Server
+    {
+        readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
+        public Action<Stream> Serve;
+        public volatile Exception Error;
+
+        public Server()
+        {
+            listener.Start();
+            new System.Threading.Thread(() =>
+            {
+                while (true)
+                {
+                    var client = listener.AcceptTcpClient();
+                    new System.Threading.Thread(() =>
+                    {
+                        using (client)
+                            try { Serve(client.GetStream()); }
+                            catch (Exception e) when (!(e is IOException || e is TTransportException)) { Error = e; }
+                    }) { IsBackground = true }.Start();
+                }
+            }) { IsBackground = true }.Start();
+        }
+    }
+
+    // The login and save services: Thrift RPC calls, binary protocol, answered until the client hangs up.
+    class Cloud
+    {
+        public byte[] Data;                       // what PullSaveData returns (zlib of a binary GoogleSave)
+        public SaveServiceResult PullResult = SaveServiceResult.Success;
+        public readonly List<byte[]> Pushes = new List<byte[]>();
+
+        public void Serve(Stream stream)
+        {
+            var prot = new TBinaryProtocol(new TStreamTransport(stream, stream));
+            while (true)
+            {
+                TMessage msg;
+                try { msg = prot.ReadMessageBegin(); } catch (Exception) { return; }
+                TBase result;
+                switch (msg.Name)
+                {
+                    case "Login":
+                        new LoginService.Login_args().Read(prot);
+                        result = new LoginService.Login_result { Success = new LoginServiceResponse(LoginServiceResult.Success, true) { AccessToken = "token-1", UUID = "uuid-1", NickName = "Racer", ServerTimeStamp = 1700000000000L } };
+                        break;
+                    case "PingV2":
+                        new LoginService.PingV2_args().Read(prot);
+                        result = new LoginService.PingV2_result { Success = new PingResponse(PingResult.SUCCESS) };
+                        break;
+                    case "PullSaveData":
+                        var pull = new SaveService.PullSaveData_args();
+                        pull.Read(prot);
+                        var response = new PullSaveResponse { Result = pull.AccessToken == "token-1" ? PullResult : SaveServiceResult.Fail };
+                        if (Data != null) response.SaveData = Data;
+                        result = new SaveService.PullSaveData_result { Success = response };
+                        break;
+                    case "PushSaveData":
+                        var push = new SaveService.PushSaveData_args();
+                        push.Read(prot);
+                        lock (Pushes) Pushes.Add(push.SaveData);
+                        Data = push.SaveData;
+                        result = new SaveService.PushSaveData_result { Success = push.AccessToken == "token-1" ? SaveServiceResult.Success : SaveServiceResult.Fail };
+                        break;
+                    default:
+                        throw new InvalidOperationException("unexpected call " + msg.Name);
+                }
+                prot.ReadMessageEnd();
+                prot.WriteMessageBegin(new TMessage(msg.Name, TMessageType.Reply, msg.SeqID));
+                result.Write(prot);
+                prot.WriteMessageEnd();
+                prot.Transport.Flush();
+            }
+        }
+    }
+
+    // The support service: one 4-byte big-endian framed compact MessageWrap in, one framed compact answer out.
+    static Action<Stream> Support(Func<MessageWrap, TBase> answer) => stream =>
+    {
+        var request = new MessageWrap();
+        request.Read(new TCompactProtocol(new TStreamTransport(new MemoryStream(ReadFrame(stream)), null)));
+        var body = new MemoryStream();
+        answer(request).Write(new TCompactProtocol(new TStreamTransport(null, body)));
+        var len = body.Length;
+        stream.Write(new[] { (byte)(len >> 24), (byte)(len >> 16), (byte)(len >> 8), (byte)len }, 0, 4);
+        stream.Write(body.ToArray(), 0, (int)len);
+    };
+
+    static byte[] ReadFrame(Stream s)
+    {
+        var head = ReadExact(s, 4);
+        return ReadExact(s, (head[0] << 24) | (head[1] << 16) | (head[2] << 8) | head[3]);
+    }
+
+    static byte[] ReadExact(Stream s, int n)
+    {
+        var buf = new byte[n];
+        for (int read = 0, r; read < n; read += r)
+            if ((r = s.Read(buf, read, n - read)) == 0) throw new IOException("closed");
+        return buf;
+    }
+
+    // The address caches of the game's service code are static, so all tests share these servers.
+    static readonly Server saveServer = new Server();
+    static readonly Server supportServer = new Server();
+    // The support service's key pair; the game gets the public half as its `public_rsa` resource.
+    static readonly RSACryptoServiceProvider supportKey = new RSACryptoServiceProvider(1024);
+
+    // ---------- set-up ----------
+
+    /// <summary>Leaves an empty world for the next test: no service settings or key of these tests, no cached
+    /// service address, and the Championship that spending and earning created gone (its OnDestroy marks the
+    /// game as exiting, which is undone).</summary>
+    public void Dispose()
+    {
+        foreach (var path in new[] { "JCServices/JcLoginServiceSettings", "JCServices/JcSaveServiceSettings", "public_rsa" })
+            Resources.Register(path, null);
+        PlayerLoop.Reset();
+        SetStatic(typeof(Championship), "_exit", false);
+        SetStatic(typeof(JcSaveServiceManagerAbstract), "serverAddress", null);
+        SetStatic(typeof(SupportRequest), "tcpRequest", null);
+    }
+
+    /// <summary>A new player with the game's own store currencies (the old premium ones included, which a
+    /// restored profile clears).</summary>
+    static Settings NewPlayer()
+    {
+        TestGame.NewPlayer();
+        SetStatic(typeof(Championship), "_exit", false);   // set when an earlier world's Championship was destroyed
+        SoomlaStore.Initialize(() => false, new ShopDescription.StoreAssetsImpl(new VirtualCurrencyPack[0], new Soomla.Store.VirtualGood[0]), Settings.DeviceId, null, null);
+        return Settings.Instance;
+    }
+
+    /// <summary>Service settings as the Jc*ServiceSettings assets give them, pointing at the save server double.</summary>
+    static Cloud UseCloud()
+    {
+        var cloud = new Cloud();
+        saveServer.Error = null;
+        saveServer.Serve = cloud.Serve;
+        var login = ScriptableObject.CreateInstance<JcLoginServiceSettings>();
+        SetField(login, "productionServerUrl", "127.0.0.1");
+        SetField(login, "productionServerPort", saveServer.Port);
+        Resources.Register("JCServices/JcLoginServiceSettings", login);
+        var save = ScriptableObject.CreateInstance<JcSaveServiceSettings>();
+        SetField(save, "productionServerUrl", "127.0.0.1");
+        SetField(save, "productionServerPort", saveServer.Port);
+        save.RSAB64PublicKey = Convert.ToBase64String(SelfSignedCertificate());
+        Resources.Register("JCServices/JcSaveServiceSettings", save);
+        SetStatic(typeof(JcLoginServiceSettings), "_instance", null);   // the code loads them again from Resources
+        SetStatic(typeof(JcSaveServiceSettings), "_instance", null);
+        SetStatic(typeof(JcSaveServiceManagerAbstract), "serverAddress", null);
+        return cloud;
+    }
+
+    /// <summary>Logs in through the login worker, as the ConnectToServer scene does before the save is pulled.</summary>
+    static void SignIn()
+    {
+        LoginServiceResult? result = null;
+        CoroutineStarter.StartCoroutine(JcLoginServiceWorker.Login("player@example", "secret", r => result = r));
+        Assert.True(Wait(() => result != null));
+        Assert.Equal(LoginServiceResult.Success, result);
+        Assert.True(JcLoginServiceWorker.IsConnected);
+    }
+
+    /// <summary>The scene's SessionInfo (service address in its inspector fields) and the `public_rsa` resource.</summary>
+    static void UseSupport(Func<MessageWrap, TBase> answer)
+    {
+        supportServer.Error = null;
+        supportServer.Serve = Support(answer);
+        Resources.Register("public_rsa", new TextAsset(PublicKeyXml()));
+        var session = new GameObject("SessionInfo").AddComponent<SessionInfo>();
+        SetField(session, "serviceAddr", "127.0.0.1");
+        SetField(session, "servicePort", supportServer.Port);
+        SetStatic(typeof(SupportRequest), "tcpRequest", null);
+    }
+
+    static string PublicKeyXml()
+    {
+        var text = new MemoryStream();
+        new XmlSerializer(typeof(RSAParameters)).Serialize(text, supportKey.ExportParameters(false));
+        return System.Text.Encoding.UTF8.GetString(text.ToArray());
+    }
+
+    /// <summary>A self-signed X.509 certificate (DER) for a fresh key: the save service settings must hold one.</summary>
+    static byte[] SelfSignedCertificate()
+    {
+        using (var rsa = new RSACryptoServiceProvider(1024))
+        {
+            var k = rsa.ExportParameters(false);
+            byte[] nul = { 5, 0 };
+            var alg = Der(0x30, Der(6, 0x2a, 0x86, 0x48, 0x86, 0xf7, 0x0d, 1, 1, 11), nul);
+            var name = Der(0x30, Der(0x31, Der(0x30, Der(6, 0x55, 4, 3), Der(0x0c, (byte)'t'))));
+            var time = Der(0x17, System.Text.Encoding.ASCII.GetBytes("250101000000Z"));
+            var key = Der(0x30, Der(0x30, Der(6, 0x2a, 0x86, 0x48, 0x86, 0xf7, 0x0d, 1, 1, 1), nul),
+                Der(3, new byte[] { 0 }.Concat(Der(0x30, Int(k.Modulus), Int(k.Exponent))).ToArray()));
+            var tbs = Der(0x30, Int(new byte[] { 1 }), alg, name, Der(0x30, time, time), name, key);
+            return Der(0x30, tbs, alg, Der(3, new byte[] { 0 }.Concat(rsa.SignData(tbs, "SHA256")).ToArray()));
+        }
+    }
+
+    static byte[] Der(byte tag, params byte[] body) => Der(tag, new[] { body });
+    static byte[] Der(byte tag, params byte[][] parts)
+    {
+        var body = parts.SelectMany(p => p).ToArray();
+        var len = body.Length < 128 ? new[] { (byte)body.Length } : body.Length < 256 ? new byte[] { 0x81, (byte)body.Length } : new byte[] { 0x82, (byte)(body.Length >> 8), (byte)body.Length };
+        return new[] { tag }.Concat(len).Concat(body).ToArray();
+    }
+    static byte[] Int(byte[] v) => Der(2, v[0] >= 0x80 ? new byte[] { 0 }.Concat(v).ToArray() : v);
+
+    // zlib (RFC 1950) written and read with the framework's deflate, apart from the game's ZipUtil.
+    static byte[] Zlib(byte[] data)
+    {
+        var ms = new MemoryStream();
+        ms.WriteByte(0x78); ms.WriteByte(0x9C);
+        using (var d = new DeflateStream(ms, CompressionMode.Compress, true)) d.Write(data, 0, data.Length);
+        uint a = 1, b = 0;
+        foreach (var x in data) { a = (a + x) % 65521; b = (b + a) % 65521; }
+        uint sum = (b << 16) | a;
+        ms.Write(new[] { (byte)(sum >> 24), (byte)(sum >> 16), (byte)(sum >> 8), (byte)sum }, 0, 4);
+        return ms.ToArray();
+    }
+
+    static byte[] Unzlib(byte[] z)
+    {
+        Assert.Equal(0x78, z[0]);
+        var output = new MemoryStream();
+        using (var d = new DeflateStream(new MemoryStream(z, 2, z.Length - 6), CompressionMode.Decompress)) d.CopyTo(output);
+        return output.ToArray();
+    }
+
+    static T Clone<T>(T value) where T : TBase, new() => TMemoryBuffer.DeSerialize<T>(TMemoryBuffer.Serialize(value));
+
+    /// <summary>Plays frames (letting the service threads run) until the condition holds or 10 s pass.</summary>
+    static bool Wait(Func<bool> condition)
+    {
+        var end = DateTime.UtcNow.AddSeconds(10);
+        while (!condition())
+        {
+            if (DateTime.UtcNow > end) return false;
+            PlayerLoop.Step();
+            System.Threading.Thread.Sleep(1);
+        }
+        return true;
+    }
+
+    static void Play(IEnumerator routine)
+    {
+        bool done = false;
+        CoroutineStarter.StartCoroutine(Then(routine, () => done = true));
+        Assert.True(Wait(() => done));
+    }
+    static IEnumerator Then(IEnumerator routine, Action after) { yield return routine; after(); }
+
+    static void SetField(object target, string name, object value) =>
+        target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+    static void SetStatic(Type type, string name, object value) =>
+        type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+
+    static Profile SavedProfile() => TMemoryBuffer.DeSerialize<Profile>(File.ReadAllBytes(Settings.ProfilePath));
+
+    // ---------- job 8: cloud save over the save service ----------
+
+    // After login, InitSaveData pulls the cloud save (zlib of a binary GoogleSave) and it replaces the
+    // local profile and balances; SaveToCloud then pushes the profile back, and the MD5 of what was sent
+    // is kept in PlayerPrefs for the account switch check.
+    [Fact]
+    public void CloudSaveReplacesProfileOnConnectAndIsPushedBack()
+    {
+        var settings = NewPlayer();
+        var cloud = UseCloud();
+        settings.AddCar("street_sedan", 2);
+        var cloudProfile = Clone(settings.profile);
+        cloudProfile.CurrentCar = "street_sedan";
+        cloudProfile.Account.CurrencyConversion = 1;
+        settings.profile.Cars.RemoveAll(c => c.Model == "street_sedan");
+        cloud.Data = Zlib(TMemoryBuffer.Serialize(new GoogleSave { DeviceId = "other-device", Profile = cloudProfile, PremiumMoney = 7, PremiumMoney_bought = 3, CommonMoney = 1000, CommonMoney_bought = 500 }));
+        GSGroupSaveUploader.allowPush = false;
+        try
+        {
+            SignIn();
+            Play(GSGroupSaveManager.InitSaveData());
+
+            var profile = Settings.Instance.profile;
+            Assert.True(Settings.Instance.HasCar("street_sedan"));
+            Assert.Equal("street_sedan", Settings.Instance.currentCar.Model);
+            Assert.Equal(10, Settings.Instance.fund.premium);
+            Assert.Equal(1500, Settings.Instance.fund.common);
+            Assert.True(profile.Account.ConnectToGooglePlus);
+            Assert.True(SavedProfile().Cars.Any(c => c.Model == "street_sedan"));
+            Assert.Empty(cloud.Pushes);   // a save that came from the cloud is not sent back at once
+
+            Money.ResetBalance(3, 7, 500, 4000);
+            Play(GSGroupSaveManager.SaveToCloud(false));
+
+            var sent = Assert.Single(cloud.Pushes);
+            var save = TMemoryBuffer.DeSerialize<GoogleSave>(Unzlib(sent));
+            Assert.Equal(4000, save.CommonMoney);
+            Assert.Equal(500, save.CommonMoney_bought);
+            Assert.Equal(Settings.DeviceId, save.DeviceId);
+            Assert.Contains(save.Profile.Cars, c => c.Model == "street_sedan");
+            using (var md5 = MD5.Create())
+                Assert.Equal(Convert.ToBase64String(md5.ComputeHash(sent)), PlayerPrefs.GetString("GameKitSocial_lastSaveMD5"));
+        }
+        finally { JcLoginServiceWorker.Disconnect(); }
+        Assert.Null(saveServer.Error);
+    }
+
+    // An empty cloud gets the local profile at once; a failed pull blocks every push (allowPush), so an
+    // empty profile cannot overwrite a cloud save not yet seen; a cloud profile not yet converted gets
+    // its premium money scaled by 10 once; with an unsupported save nothing is replaced.
+    [Fact]
+    public void CloudSaveRules()
+    {
+        var settings = NewPlayer();
+        var cloud = UseCloud();
+        try
+        {
+            SignIn();
+            GSGroupSaveUploader.allowPush = false;
+            Play(GSGroupSaveManager.InitSaveData());
+            var first = TMemoryBuffer.DeSerialize<GoogleSave>(Unzlib(Assert.Single(cloud.Pushes)));
+            Assert.Equal(settings.profile.Version.UniqSaveId, first.Profile.Version.UniqSaveId);
+
+            GSGroupSaveUploader.allowPush = false;
+            cloud.PullResult = SaveServiceResult.Fail;
+            Play(GSGroupSaveManager.InitSaveData());
+            Play(GSGroupSaveManager.SaveToCloud(true));
+            Assert.Single(cloud.Pushes);
+
+            var old = Clone(settings.profile);
+            old.Account.CurrencyConversion = 0;
+            old.CurrentCar = "not-converted";
+            Play(SocialBase.CheckAndSetProfileForceStatic(new GoogleSave { DeviceId = "d", Profile = old, PremiumMoney = 25, PremiumMoney_bought = 2, CommonMoney = 300, CommonMoney_bought = 0 }, false));
+            Assert.Equal(270, Settings.Instance.fund.premium);
+            Assert.Equal(300, Settings.Instance.fund.common);
+            Assert.Equal(1, Settings.Instance.profile.Account.CurrencyConversion);
+
+            Settings.SetUnsupportedSave();
+            var newer = Clone(settings.profile);
+            newer.CurrentCar = "from-newer-build";
+            Play(SocialBase.CheckAndSetProfileForceStatic(new GoogleSave { DeviceId = "d", Profile = newer, PremiumMoney = 1 }, false));
+            Assert.Equal("not-converted", Settings.Instance.profile.CurrentCar);
+            Assert.Equal(270, Settings.Instance.fund.premium);
+        }
+        finally
+        {
+            typeof(Settings).GetProperty("UnsupportedSave").SetValue(null, false);
+            JcLoginServiceWorker.Disconnect();
+        }
+        Assert.Null(saveServer.Error);
+    }
+
+    // ---------- job 9: Google Play saved games ----------
+
+    /// <summary>The garage's UI root: a lazy ScreenController with a first screen, and the screens' prefabs
+    /// registered under the names it loads them by.</summary>
+    static ScreenController Screens(params IScreen[] prefabs)
+    {
+        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        var first = PlayerLoop.CreatePrefab("GarageMenu").AddComponent<IScreen>();
+        foreach (var prefab in prefabs.Concat(new[] { first }))
+            Resources.Register(prefab.name, prefab.gameObject);
+        var ui = new GameObject("UI");
+        ui.SetActive(false);
+        var controller = ui.AddComponent<ScreenController>();
+        controller.lazyInitialization = true;
+        SetField(controller, "_preloadList", new List<string>());
+        ui.SetActive(true);
+        controller.SelectScreen("GarageMenu");
+        return controller;
+    }
+
+    static T Part<T>(GameObject parent, string name) where T : Component
+    {
+        var go = PlayerLoop.CreatePrefab(name);
+        go.transform.parent = parent.transform;
+        return go.AddComponent<T>();
+    }
+
+    static SaveDataConflictScreen.StateGroup Group(GameObject prefab, SaveDataConflictScreen.State state) => new SaveDataConflictScreen.StateGroup
+    {
+        state = state,
+        group = Part<Transform>(prefab, state + "Group").gameObject,
+        yes = Part<UIButton>(prefab, state + "Yes"),
+        no = Part<UIButton>(prefab, state + "No"),
+    };
+
+    static void Click(Component button) => button.SendMessage("OnClick");
+
+    static GoogleSave PlayGamesSave(byte[] write = null)
+    {
+        var client = GooglePlayGames.PlayGamesPlatform.Instance.SavedGame;
+        byte[] read = null;
+        client.OpenWithAutomaticConflictResolution(Settings.saveName, GooglePlayGames.BasicApi.DataSource.ReadNetworkOnly,
+            GooglePlayGames.BasicApi.SavedGame.ConflictResolutionStrategy.UseLongestPlaytime, (status, meta) =>
+            {
+                if (write != null) client.CommitUpdate(meta, new GooglePlayGames.BasicApi.SavedGame.SavedGameMetadataUpdate.Builder().Build(), write, (s, m) => { });
+                else client.ReadBinaryData(meta, (s, data) => read = data);
+            });
+        return read == null ? null : TMemoryBuffer.DeSerialize<GoogleSave>(read);
+    }
+
+    // Linking Play Games finds a cloud save from another device: the conflict dialog asks which to keep
+    // (each answer asks for a confirmation, whose "no" goes back to the question); keeping the device's
+    // save writes it over the cloud one, and the link is saved in the profile.
+    [Fact]
+    public void PlayGamesConflictDialogKeepsDeviceSave()
+    {
+        var settings = NewPlayer();
+        GooglePlayGames.PlayGamesPlatform.InitializeInstance(new GooglePlayGames.BasicApi.PlayGamesClientConfiguration.Builder().EnableSavedGames().Build());
+        GooglePlayGames.PlayGamesPlatform.Instance.Authenticate(ok => { }, true);   // signed in on the other device
+        var other = Clone(settings.profile);
+        other.Version.UniqSaveId = "other-profile";
+        PlayGamesSave(TMemoryBuffer.Serialize(new GoogleSave { DeviceId = "other-device", Profile = other, PremiumMoney = 99 }));
+
+        var prefab = PlayerLoop.CreatePrefab(ScreenController.GetName<SaveDataConflictScreen>());
+        var dialog = prefab.AddComponent<SaveDataConflictScreen>();
+        dialog.saveConflictQuestion = Group(prefab, SaveDataConflictScreen.State.Question);
+        dialog.saveFromCloud = Group(prefab, SaveDataConflictScreen.State.ConfirmationRestore);
+        dialog.saveFromDevice = Group(prefab, SaveDataConflictScreen.State.ConfirmationOverwrite);
+        dialog.deviceSaveDate = Part<UILabel>(prefab, "deviceDate");
+        dialog.iCloudSaveDate = Part<UILabel>(prefab, "cloudDate");
+        var screens = Screens(dialog);
+        // The garage scene has finished starting (GarageInitializer.Init, job 15, is not run here).
+        var garage = new GameObject("Garage");
+        garage.SetActive(false);
+        garage.AddComponent<GarageInitializer>().enabled = false;
+        garage.SetActive(true);
+        SetField(GarageInitializer.Instance, "inited", true);
+
+        var social = new GameObject("Social");
+        social.AddComponent<GooglePlay>();
+        social.AddComponent<SocialHelper>().AssociateWithGameNetwork();
+        Assert.True(Wait(() => screens.current is SaveDataConflictScreen));
+        var shown = (SaveDataConflictScreen)screens.current;
+        Assert.True(shown.saveConflictQuestion.group.activeSelf);
+        Click(shown.saveConflictQuestion.no);
+        Assert.Equal(SaveDataConflictScreen.State.ConfirmationOverwrite, shown.state);
+        Assert.True(shown.saveFromDevice.group.activeSelf);
+        Assert.False(shown.saveConflictQuestion.group.activeSelf);
+        Click(shown.saveFromDevice.no);
+        Assert.Equal(SaveDataConflictScreen.State.Question, shown.state);
+        Click(shown.saveConflictQuestion.no);
+        Click(shown.saveFromDevice.yes);
+        Assert.True(Wait(() => !SocialHelper.instance.busy));
+
+        Assert.IsNotType<SaveDataConflictScreen>(screens.current);
+        var cloud = PlayGamesSave();
+        Assert.Equal(Settings.DeviceId, cloud.DeviceId);
+        Assert.Equal(settings.profile.Version.UniqSaveId, cloud.Profile.Version.UniqSaveId);
+        Assert.Equal(settings.profile.Version.UniqSaveId, Settings.Instance.profile.Version.UniqSaveId);
+        Assert.True(SavedProfile().Account.ConnectToGooglePlus);
+    }
+
+    // ---------- job 10: local profile versions ----------
+
+    // A profile saved by a newer build is kept untouched on disk and the garage keeps asking for an
+    // update (the dialog comes back each time it is closed); one from an older build raises the
+    // legacy warning.
+    [Fact]
+    public void ProfileFromNewerBuildIsKeptAndUpdateIsAsked()
+    {
+        var settings = NewPlayer();
+        var newer = Clone(settings.profile);
+        newer.Version.SaverVersion = Settings.saverVersion + 1;
+        var bytes = TMemoryBuffer.Serialize(newer);
+        File.WriteAllBytes(Settings.ProfilePath, bytes);
+        UnityEngine.Object.DestroyImmediate(settings);
+        try
+        {
+            settings = Settings.Instance;
+            Assert.True(Settings.UnsupportedSave);
+            Money.ResetBalance(0, 5, 0, 5);
+            settings.SaveProfile();
+            Assert.Equal(bytes, File.ReadAllBytes(Settings.ProfilePath));
+
+            var prefab = PlayerLoop.CreatePrefab(ScreenController.GetName<CongratDialog>());
+            var dialog = prefab.AddComponent<CongratDialog>();
+            dialog.label = Part<UILabel>(prefab, "label");
+            dialog.title = Part<UILabel>(prefab, "title");
+            dialog.button = Part<UIButton>(prefab, "button");
+            var screens = Screens(dialog);
+            screens.StartCoroutine(GarageInitializer.CheckUnsupportedSave(screens));
+            Assert.True(Wait(() => screens.current is CongratDialog));
+            Assert.Equal("ATTENTION!", ((CongratDialog)screens.current).title.text);
+            Assert.Contains("update", ((CongratDialog)screens.current).label.text);
+            screens.PopScreen();
+            PlayerLoop.Run(3);
+            Assert.IsType<CongratDialog>(screens.current);
+        }
+        finally { typeof(Settings).GetProperty("UnsupportedSave").SetValue(null, false); }
+
+        var older = Clone(settings.profile);
+        older.Version.SaverVersion = 1;
+        older.Version.UnsupportedOldBuildWarning = false;
+        File.WriteAllBytes(Settings.ProfilePath, TMemoryBuffer.Serialize(older));
+        UnityEngine.Object.DestroyImmediate(settings);
+        Assert.True(Settings.Instance.ShowLeagcyWarning);
+        Assert.False(Settings.UnsupportedSave);
+    }
+
+    // ---------- job 11: support ticket and its answer ----------
+
+    // The support button sends the profile with the RSA-encrypted online id; the service's ticket id
+    // is saved and shown on the button, which stays disabled until its timeout passes.
+    [Fact]
+    public void SupportButtonSendsTicketAndShowsItsCode()
+    {
+        var settings = NewPlayer();
+        MessageWrap received = null;
+        UseSupport(m => { received = m; return new SupportRequestAnswer { Uid = "T-42" }; });
+
+        var go = new GameObject("SupportRequestButton");
+        go.SetActive(false);
+        var button = go.AddComponent<SupportRequestButton>();
+        var request = new GameObject("request").AddComponent<UIButton>();
+        var code = new GameObject("code").AddComponent<UILabel>();
+        var codeRoot = new GameObject("codeRoot");
+        SetField(button, "request", request);
+        SetField(button, "supportCode", code);
+        SetField(button, "supportCodeRoot", codeRoot);
+        SetField(button, "timeout_mins", 60);
+        go.SetActive(true);
+        Assert.False(codeRoot.activeSelf);
+        Assert.True(request.enabled);
+
+        request.SendMessage("OnClick");
+        Assert.True(Wait(() => settings.profile.ServiceData.RequestId != null));
+
+        Assert.Equal(ServiceOpp.SupportRequest, received.Opp);
+        Assert.Equal(1, received.Env);
+        Assert.Equal(settings.profile.Version.OnlineUid, supportKey.Decrypt(received.Uid, false));
+        var sentSave = TMemoryBuffer.DeSerializeCompact<GoogleSave>(received.Profile.Save);
+        Assert.Equal(settings.profile.Version.UniqSaveId, sentSave.Profile.Version.UniqSaveId);
+        Assert.Equal("T-42", settings.profile.ServiceData.RequestId);
+        Assert.Equal("T-42", SavedProfile().ServiceData.RequestId);
+        Assert.Equal("T-42", code.text);
+        Assert.True(codeRoot.activeSelf);
+        Assert.False(request.enabled);
+        Assert.Null(supportServer.Error);
+    }
+
+    // With a ticket open, CheckForSolution sends a fresh AES session key under the service's RSA key;
+    // the answer's Solution, AES-encrypted under it, is kept until the garage asks (CheckSolution),
+    // and a forced one is applied: money deltas, the lock flag, the ticket closed. One not forced is
+    // shown in the confirmation popup with its message and applied on OK. A solution for another
+    // ticket is dropped with the stored id.
+    [Fact]
+    public void SupportSolutionIsDecryptedAndApplied()
+    {
+        var settings = NewPlayer();
+        Money.ResetBalance(0, 10, 0, 1000);
+        string solutionFor = "T-42";
+        bool forced = true;
+        UseSupport(m =>
+        {
+            Assert.Equal(ServiceOpp.SolutionCheck, m.Opp);
+            var solution = new Solution
+            {
+                RequestUid = solutionFor, Forced = forced, Message = "Refund",
+                Actions = new List<SolutionAction> { new SolutionAction { PremiumDelta = 5 }, new SolutionAction { CommonDelta = -100 }, new SolutionAction { ILocked = true } }
+            };
+            var body = new MemoryStream();
+            solution.Write(new TCompactProtocol(new TStreamTransport(null, body)));
+            using (var aes = new AesCryptoServiceProvider())
+            using (var enc = aes.CreateEncryptor(supportKey.Decrypt(m.Session.Key, false), m.Session.IV))
+                return new SupportRequestAnswer { Uid = m.RequestUid, Solution = enc.TransformFinalBlock(body.ToArray(), 0, (int)body.Length) };
+        });
+
+        settings.profile.ServiceData.RequestId = "T-42";
+        SupportRequest.CheckForSolution();
+        Assert.True(Wait(() => { SupportRequest.CheckSolution(); return settings.profile.ServiceData.RequestId == null; }));
+        Assert.Equal(15, settings.fund.premium);
+        Assert.Equal(900, settings.fund.common);
+        Assert.True(settings.profile.Account.ILocked);
+        Assert.True(SavedProfile().Account.ILocked);
+
+        var prefab = PlayerLoop.CreatePrefab(ScreenController.GetName<ConfirmSolutionScreen>());
+        var popup = prefab.AddComponent<ConfirmSolutionScreen>();
+        SetField(popup, "ok", Part<UIButton>(prefab, "ok"));
+        SetField(popup, "cancel", Part<UIButton>(prefab, "cancel"));
+        SetField(popup, "message", Part<UILabel>(prefab, "message"));
+        var screens = Screens(popup);
+        forced = false;
+        settings.profile.ServiceData.RequestId = "T-42";
+        settings.profile.Account.ILocked = false;
+        SupportRequest.CheckForSolution();
+        Assert.True(Wait(() => SupportRequest.CheckSolution()));
+        var shown = Assert.IsType<ConfirmSolutionScreen>(screens.current);
+        Assert.Equal("Refund", ((UILabel)typeof(ConfirmSolutionScreen).GetField("message", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shown)).text);
+        Assert.Equal(15, settings.fund.premium);
+        Click((UIButton)typeof(ConfirmSolutionScreen).GetField("ok", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shown));
+        Assert.Equal(20, settings.fund.premium);
+        Assert.Null(settings.profile.ServiceData.RequestId);
+        Assert.IsNotType<ConfirmSolutionScreen>(screens.current);
+
+        settings.profile.ServiceData.RequestId = "T-43";
+        settings.profile.Account.ILocked = false;
+        SupportRequest.CheckForSolution();
+        Assert.True(Wait(() => settings.profile.ServiceData.RequestId == null));
+        Assert.False(SupportRequest.CheckSolution());
+        Assert.Equal(20, settings.fund.premium);
+        Assert.False(settings.profile.Account.ILocked);
+        Assert.Null(supportServer.Error);
+    }
+
+    // ---------- job 12: automatic anti-cheat report ----------
+
+    // A profile within the limits is not reported; one with more than 2,000,000 common money is sent
+    // as a StatusCheck and flagged (ProfileCheck) once the service answers; a flagged one is not sent again.
+    [Fact]
+    public void ProfileOverLimitsIsReportedOnce()
+    {
+        var settings = NewPlayer();
+        int requests = 0;
+        MessageWrap received = null;
+        UseSupport(m => { requests++; received = m; return new SupportRequestAnswer { Uid = "S-1" }; });
+
+        SupportRequest.ValidateProfile();
+        PlayerLoop.Run(5);
+        System.Threading.Thread.Sleep(100);
+        Assert.Equal(0, requests);
+
+        Money.ResetBalance(0, 0, 0, 2000001);
+        SupportRequest.ValidateProfile();
+        Assert.True(Wait(() => settings.profile.ServiceData.ProfileCheck));
+        Assert.Equal(ServiceOpp.StatusCheck, received.Opp);
+        Assert.Equal(1, received.Env);
+        Assert.Equal(2000001, TMemoryBuffer.DeSerializeCompact<GoogleSave>(received.Profile.Save).CommonMoney);
+        Assert.True(SavedProfile().ServiceData.ProfileCheck);
+
+        SupportRequest.ValidateProfile();
+        PlayerLoop.Run(5);
+        System.Threading.Thread.Sleep(100);
+        Assert.Equal(1, requests);
+        Assert.Null(supportServer.Error);
+    }
+
+    // ---------- job 13: advertising id and purchase counters ----------
+
+    // Each purchase counts in its slot (the list grows as needed, a count stops at 255), and the
+    // counters are marked for a new submission and saved.
+    [Fact]
+    public void PurchaseCountersGrowAndSaturate()
+    {
+        var settings = NewPlayer();
+        var service = settings.profile.ServiceData;
+        service.AdIdRegistred = true;
+        AdvertisingInfo.UpdateInfo(2);
+        AdvertisingInfo.UpdateInfo(2);
+        AdvertisingInfo.UpdateInfo(0);
+        Assert.Equal(new byte[] { 1, 0, 2 }, service.AdInfo.Purchases);
+        Assert.False(service.AdIdRegistred);
+        Assert.Equal(new byte[] { 1, 0, 2 }, SavedProfile().ServiceData.AdInfo.Purchases);
+
+        service.AdInfo.Purchases[0] = 255;
+        AdvertisingInfo.UpdateInfo(4);
+        AdvertisingInfo.UpdateInfo(0);
+        Assert.Equal(new byte[] { 255, 0, 2, 0, 1 }, service.AdInfo.Purchases);
+    }
+
+    // ---------- job 63: analytics ----------
+
+    // JAnalytics sends only to its fixed host, so it is not started here (its Start opens the connection);
+    // the events it builds while offline are kept in the profile: money events in a list, other events
+    // only the last one, each with the player's id, event number and parameters; LevelStats is not kept.
+    [Fact]
+    public void AnalyticsEventsAreKeptInProfileWhileOffline()
+    {
+        var settings = NewPlayer();
+        var go = new GameObject("JAnalytics");
+        go.SetActive(false);
+        var analytics = go.AddComponent<JAnalytics>();
+        typeof(JAnalytics).GetProperty("Instance").SetValue(null, analytics);
+        try
+        {
+            var storage = settings.profile.Analytics;
+            JAnalytics.SendEvent(GameEvents.Event.SpendGold, "item", "50");
+            JAnalytics.SendEvent(GameEvents.Event.TutorialDialog1);
+            JAnalytics.SendEvent(GameEvents.Event.AccountCreate, "email");
+            JAnalytics.SendEvent(GameEvents.Event.LevelStats, "Level", "x");
+
+            var spend = Assert.Single(storage.MonetizationAction);
+            Assert.Equal((int)GameEvents.Event.SpendGold, spend.Action);
+            Assert.Equal(new[] { "item", "50" }, spend.Params);
+            Assert.Equal(settings.profile.Version.StrId, spend.StrId);
+            Assert.False(string.IsNullOrEmpty(spend.StrId));
+            Assert.Equal((int)GameEvents.Event.AccountCreate, storage.LastAction.Action);
+            Assert.Equal(new[] { "email" }, storage.LastAction.Params);
+        }
+        finally { typeof(JAnalytics).GetProperty("Instance").SetValue(null, null); }
+    }
+}
