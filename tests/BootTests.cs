@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using com.cyrevex.dragracing.protocol.championship;
 using com.selsario.services;
 using Soomla;
 using Thrift.Protocol;
@@ -17,14 +19,20 @@ public class BootTests
 {
     // ---------- set-up shared by these tests ----------
 
-    // A new player in an empty world; the loading path's static state (queue, flag, prefab cache) starts empty,
-    // as at the program's start.
+    // A new player in an empty world; the static state of the loading and connecting path (queue, flags, prefab
+    // cache) is as at the program's start.
     static Settings NewGame()
     {
+        AfterQuit();
         var settings = TestGame.NewPlayer();
         LoadingScreen.loadingQueue.Clear();
         LoadingScreen.onLoadFinish = null;
         typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
+        foreach (var flag in new[] { "_isTryConnectingToServer", "_forceLoadConnectToServerScreen" })
+            typeof(LoadingScreen).GetField(flag, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        foreach (var flag in new[] { "_showErrorDisconnectAsap", "_needShowingConfirmEmailScreen" })
+            typeof(GSServerConnectionSceneManager).GetField(flag, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        GSServerConnectionSceneManager.StopTrackDisconnect();
         ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         SceneManager.sceneBuilders.Clear();
         return settings;
@@ -63,6 +71,36 @@ public class BootTests
         PlayerLoop.Run(5);
         Assert.Equal(1, startBuilt);
         Assert.Null(UnityEngine.Object.FindObjectOfType<LoadingScreen>());
+    }
+
+    // Job 1, asset-bundle builds: the boot loader asks for the Start scene's bundles; while one is missing it shows
+    // the error with a Retry button; once the bundles are there, Retry loads them and the Start scene follows.
+    [Fact]
+    public void BundleBootRetriesUntilBundlesLoadThenStarts()
+    {
+        NewGame();
+        var required = new[] { "resources_shared.bundle", "resources_common0.bundle", "scenes_common.bundle", "scenes_tutorial.bundle" };
+        foreach (var bundle in required) File.Delete(Path.Combine(Application.streamingAssetsPath, bundle));
+        new GameObject("AssetBundleLoader").AddComponent<AssetBundleLoader>();
+        var boot = new GameObject("ODRLoader");
+        boot.SetActive(false);
+        var loader = (ODRLoader)Fill(boot.AddComponent<ODRLoader>());
+        boot.SetActive(true);
+        int startBuilt = 0;
+        SceneManager.sceneBuilders["Start"] = () => startBuilt++;
+
+        PlayerLoop.Run(10);
+        Assert.True(Get<GameObject>(loader, "errorRoot").activeSelf);
+        Assert.Equal("Bundle not found: resources_shared.bundle", Get<UILabel>(loader, "msgTxt").text);
+        Assert.Equal(0, startBuilt);
+
+        foreach (var bundle in required) File.WriteAllBytes(Path.Combine(Application.streamingAssetsPath, bundle), new byte[] { 1 });
+        Get<UIButton>(loader, "retryBtn").SendMessage("OnClick");
+        PlayerLoop.Run(10);
+        Assert.Equal(1, startBuilt);
+        Assert.Equal("Start", SceneManager.GetActiveScene().name);
+        Assert.Equal(1f, Get<UIProgressBar>(loader, "progressBar").value);
+        Assert.True(AssetBundleLoader.instance.IsLoaded("scenes_tutorial.bundle"));
     }
 
     // Job 2: a race button loads the level's scene under its comics screen; activation is held until the race button
@@ -116,6 +154,30 @@ public class BootTests
         Assert.Null(UnityEngine.Object.FindObjectOfType<LoadingScreen>());
     }
 
+    // Job 2, checks: loads asked for while one runs are queued behind it and done in order by the same loading
+    // screen; a second loading screen starting meanwhile is refused.
+    [Fact]
+    public void LoadsAskedDuringALoadAreQueuedAndASecondScreenRefused()
+    {
+        NewGame();
+        RegisterLoadingScreenPrefab();
+        var loaded = new List<string>();
+        foreach (var name in new[] { "Garage", "Drag1" }) SceneManager.sceneBuilders[name] = () => loaded.Add(name);
+
+        ActionButton.LoadGarage();
+        PlayerLoop.Step();
+        ActionButton.LoadScene("Drag1");
+        Assert.True(LoadingScreen.loadingInProgress);
+        Assert.False(LoadingScreen.LoadingPermitted("second loading screen"));
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<LoadingScreen>());
+
+        Assert.True(PlayerLoop.RunUntil(() => loaded.Count == 2 && !LoadingScreen.loadingInProgress, 600));
+        PlayerLoop.Run(15);
+        Assert.Equal(new[] { "Garage", "Drag1" }, loaded);
+        Assert.Equal("Drag1", SceneManager.GetActiveScene().name);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<LoadingScreen>());
+    }
+
     static T Get<T>(object target, string field) => (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 
     static T Find<T>(Component root, string name) where T : Component
@@ -130,7 +192,7 @@ public class BootTests
     const string Certificate = "MIIBbjCCARWgAwIBAgIUUTzFyLqkt/lhTMzvnwd5xoywmiEwCgYIKoZIzj0EAwIwDDEKMAgGA1UEAwwBbDAgFw0yNjEyMTMxMTE2MDNaGA8yMTI2MTExOTExMTYwM1owDDEKMAgGA1UEAwwBbDBZMBMGByqGSM49AgEGCCqGSM49AwEHA0IABPvBC7eunHmY34HTM9uZSBhH2cZ4dcOQB3e2d4ADtpOELo3IhUrzvYdGQzNWjbVgawI7+XLQmGSIxSZeTVlxfmajUzBRMB0GA1UdDgQWBBTOgV2L1Nvbw31YxXw8z/xOn+IoazAfBgNVHSMEGDAWgBTOgV2L1Nvbw31YxXw8z/xOn+IoazAPBgNVHRMBAf8EBTADAQH/MAoGCCqGSM49BAMCA0cAMEQCIBqhv+RRupWLaDD9s+muCLAPQQoKxB0eHUDnsJXxsHsfAiAX4JXKdHNRhekf96x3+P+tYIz1o+Obz7wh1rDzUvKdnA==";
 
     // Answers each binary-protocol call on any number of connections with answer(name, protocol) (which reads the
-    // call's args and returns the result struct) and records the call names in order.
+    // call's args and returns the result struct, or throws to hang up) and records the call names in order.
     sealed class Services : IDisposable
     {
         readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
@@ -161,7 +223,8 @@ public class BootTests
                     TMessage msg;
                     try { msg = prot.ReadMessageBegin(); } catch (Exception) { return; }
                     lock (Calls) Calls.Add(msg.Name);
-                    var result = answer(msg.Name, prot);
+                    TBase result;
+                    try { result = answer(msg.Name, prot); } catch (Exception) { return; } // hangs up
                     prot.WriteMessageBegin(new TMessage(msg.Name, TMessageType.Reply, msg.SeqID));
                     result.Write(prot);
                     prot.WriteMessageEnd();
@@ -172,8 +235,14 @@ public class BootTests
 
         public string[] CallsSoFar() { lock (Calls) return Calls.ToArray(); }
 
-        // Ping threads stop and the connection closes before the double goes.
-        public void Dispose() { JcLoginServiceWorker.LogOut(); listener.Stop(); }
+        // Ping threads stop and the connection closes before the double goes; the server time the logins set is
+        // forgotten (the next program run starts on the device clock).
+        public void Dispose()
+        {
+            JcLoginServiceWorker.LogOut();
+            listener.Stop();
+            typeof(UnbiasedTime).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
     }
 
     // Plays frames until the condition holds, giving the service threads real time (at most 10 s).
@@ -246,17 +315,24 @@ public class BootTests
     {
         RegisterLoadingScreenPrefab();
         var career = PlayerLoop.CreatePrefab("Career");
+        BuildUi();
+        var manager = new GameObject("ConnectToServer");
+        manager.SetActive(false);
+        Set(manager.AddComponent<GSServerConnectionSceneManager>(), "CareerPrefab", career);
+        manager.SetActive(true);
+        return manager;
+    }
+
+    // A scene's UI: a ScreenController that creates its screens when first asked for.
+    static ScreenController BuildUi()
+    {
         var ui = new GameObject("UI");
         ui.SetActive(false);
         var controller = ui.AddComponent<ScreenController>();
         controller.lazyInitialization = true;
         Set(controller, "_preloadList", new List<string>());
         ui.SetActive(true);
-        var manager = new GameObject("ConnectToServer");
-        manager.SetActive(false);
-        Set(manager.AddComponent<GSServerConnectionSceneManager>(), "CareerPrefab", career);
-        manager.SetActive(true);
-        return manager;
+        return controller;
     }
 
     // Job 3: on the first start there is no account: the generated temporary login is refused, so the game registers
@@ -300,24 +376,32 @@ public class BootTests
         }
     }
 
-    // A screen prefab registered under its name, with every serialized widget/object field set to a child of the
-    // prefab as the inspector sets them.
+    // A screen prefab registered under its name, set up as the inspector sets it (see Fill).
     static Component ScreenPrefab(Type type, string name)
     {
         var prefab = PlayerLoop.CreatePrefab(name);
-        var screen = prefab.AddComponent(type);
-        for (var t = type; t != typeof(IScreen); t = t.BaseType)
+        var screen = Fill(prefab.AddComponent(type));
+        Resources.Register(name, prefab);
+        return screen;
+    }
+
+    // Every serialized widget/object field of the script set to a child object, and serialized plain classes and
+    // lists made, as the inspector does.
+    static Component Fill(Component script)
+    {
+        for (var t = script.GetType(); t != typeof(IScreen) && t != typeof(MonoBehaviour); t = t.BaseType)
             foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
             {
                 bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized;
                 bool widget = f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract;
-                if (!serialized || !widget || f.GetValue(screen) as UnityEngine.Object) continue;
+                if (serialized && f.GetValue(script) == null && f.FieldType.IsClass && f.FieldType.IsSerializable && !f.FieldType.IsArray && f.FieldType != typeof(string))
+                    f.SetValue(script, Activator.CreateInstance(f.FieldType));
+                if (!serialized || !widget || f.GetValue(script) as UnityEngine.Object) continue;
                 var child = new GameObject(f.Name);
-                child.transform.parent = prefab.transform;
-                f.SetValue(screen, f.FieldType == typeof(GameObject) ? (object)child : child.AddComponent(f.FieldType));
+                child.transform.parent = script.transform;
+                f.SetValue(script, f.FieldType == typeof(GameObject) ? (object)child : child.AddComponent(f.FieldType));
             }
-        Resources.Register(name, prefab);
-        return screen;
+        return script;
     }
 
     static Func<string, TProtocol, TBase> LoginAnswers(LoginServiceResponse response)
@@ -390,10 +474,11 @@ public class BootTests
         }
     }
 
-    // Job 4: the keep-alive ping runs on the login connection; when it answers BANNED in the garage, the player is
-    // disconnected and gets the disconnect and ban screens; Retry reloads ConnectToServer, which logs in again.
+    // Job 4: the keep-alive ping runs on the login connection. When the server drops it, the player in the garage gets
+    // the disconnect screen, whose Retry reloads ConnectToServer and logs in again; a later ping answered BANNED
+    // disconnects again and shows the ban screen with the server's reason.
     [Fact]
-    public void BannedPingDisconnectsAndRetryConnectsAgain()
+    public void LostPingOffersReconnectAndBannedPingShowsBan()
     {
         NewGame();
         int pings = 0;
@@ -402,29 +487,342 @@ public class BootTests
         {
             if (call != "PingV2") return login(call, prot);
             Args<LoginService.PingV2_args>(prot);
-            return new LoginService.PingV2_result { Success = new PingResponse(++pings == 1 ? PingResult.SUCCESS : PingResult.BANNED) { BanInfo = new BanInfo { BanDescription = "cheating" } } };
+            if (++pings == 2) throw new System.IO.IOException("server gone");
+            return new LoginService.PingV2_result { Success = new PingResponse(pings == 1 ? PingResult.SUCCESS : PingResult.BANNED) { BanInfo = new BanInfo { BanDescription = "cheating" } } };
         }))
         {
             UseServices(services);
-            var disconnect = (GSDisconnectScreen)ScreenPrefab(typeof(GSDisconnectScreen), "TRICOLOR_disconect_popup");
-            ScreenPrefab(Type.GetType("GSBannedScreen, Assembly-CSharp"), "TRICOLOR_banned_popup");
+            ScreenPrefab(typeof(GSDisconnectScreen), "TRICOLOR_disconect_popup");
+            var banned = Type.GetType("GSBannedScreen, Assembly-CSharp");
+            ScreenPrefab(banned, "TRICOLOR_banned_popup");
             int connectScenes = 0;
             SceneManager.sceneBuilders["ConnectToServer"] = () => { connectScenes++; BuildConnectScene(); };
-            SceneManager.sceneBuilders["Garage"] = () => new GameObject("UI").AddComponent<ScreenController>().lazyInitialization = true;
-            BuildConnectScene();
-            Assert.True(Wait(() => JcConnectionHelper.IsConnected() && !LoadingScreen.loadingInProgress));
+            SceneManager.sceneBuilders["Garage"] = () => BuildUi();
+            var manager = BuildConnectScene().GetComponent<GSServerConnectionSceneManager>();
+            Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject")?.activeSelf == true));
             SceneManager.LoadScene("Garage");
 
-            Assert.True(Wait(() => ScreenController.instance?.current?.GetType().Name == "GSBannedScreen"));
+            Assert.True(Wait(() => ScreenController.instance.current is GSDisconnectScreen));
             Assert.False(JcConnectionHelper.IsConnected());
-            Assert.True(ScreenController.instance.ScreenInStack<GSDisconnectScreen>());
-            Assert.Equal("cheating", JcConnectionHelper.BanInfo.BanDescription);
-
-            var retry = Get<UIButton>(ScreenController.instance.GetScreen<GSDisconnectScreen>(), "buttonRetry");
-            retry.SendMessage("OnClick");
+            PlayerLoop.Step();
+            Get<UIButton>(ScreenController.instance.current, "buttonRetry").SendMessage("OnClick");
             Assert.True(Wait(() => connectScenes == 1 && JcConnectionHelper.IsConnected()));
             Assert.Equal("ConnectToServer", SceneManager.GetActiveScene().name);
             Assert.Equal(2, services.CallsSoFar().Count(c => c == "Login"));
+
+            Assert.True(Wait(() => ScreenController.instance.current?.GetType() == banned));
+            Assert.False(JcConnectionHelper.IsConnected());
+            Assert.Equal("cheating", JcConnectionHelper.BanInfo.BanDescription);
+        }
+    }
+
+    // Presses a key in the frame after it is asked, before the screens' scripts update (it is made before them).
+    sealed class Keyboard : MonoBehaviour
+    {
+        public KeyCode? press;
+        void Update() { if (press != null) Input.SetKey(press.Value, true); press = null; }
+    }
+
+    // A screen prefab whose back button (with its collider) pops the screen and answers the Escape key.
+    static void BackScreenPrefab(string name)
+    {
+        var prefab = PlayerLoop.CreatePrefab(name);
+        prefab.AddComponent<IScreen>();
+        var back = new GameObject("back");
+        back.transform.parent = prefab.transform;
+        back.AddComponent<BoxCollider>();
+        back.AddComponent<ActionButton>().action = ActionButton.Action.PopScreen;
+        back.AddComponent<BackButton>().button = back.AddComponent<UIButton>();
+        Resources.Register(name, prefab);
+    }
+
+    static ActionButton Button(ActionButton.Action action, string argument = null)
+    {
+        var button = new GameObject(action.ToString()).AddComponent<ActionButton>();
+        button.action = action;
+        button.actionArgument = argument;
+        return button;
+    }
+
+    // Job 14: action buttons push a screen (hiding the one below), push a popup over it (which stays visible but
+    // takes the input), pop, and replace the top screen; Escape clicks the back button of the screen that has the
+    // input only; a URL opens on press; quit stops the player.
+    [Fact]
+    public void ActionButtonsAndBackKeyWorkTheScreenStack()
+    {
+        NewGame();
+        var keyboard = new GameObject("keyboard").AddComponent<Keyboard>();
+        foreach (var name in new[] { "Main", "Shop", "Popup", "Options" }) BackScreenPrefab(name);
+        var ui = BuildUi();
+        PlayerLoop.Step();
+        ui.SelectScreen("Main");
+        var push = Button(ActionButton.Action.PushScreen, "Shop");
+        var popup = Button(ActionButton.Action.PushPopup, "Popup");
+        var replace = Button(ActionButton.Action.PopAndPushScreen, "Options");
+        var url = Button(ActionButton.Action.OpenURL, "https://links.example/more-games");
+        var quit = Button(ActionButton.Action.ApplicationQuit);
+        PlayerLoop.Step();
+        Func<string, bool> visible = name => ui.GetScreenByName(name).gameObject.activeSelf;
+
+        push.SendMessage("OnClick");
+        popup.SendMessage("OnClick");
+        Assert.Equal(new[] { "Main", "Shop", "Popup" }, Stack(ui));
+        Assert.False(visible("Main"));
+        Assert.True(visible("Shop") && visible("Popup"));
+        PlayerLoop.Step();
+
+        keyboard.press = KeyCode.Escape;
+        PlayerLoop.Step();
+        Assert.Equal(new[] { "Main", "Shop" }, Stack(ui));
+        Assert.False(visible("Popup"));
+
+        replace.SendMessage("OnClick");
+        Assert.Equal(new[] { "Main", "Options" }, Stack(ui));
+        PlayerLoop.Step();
+        keyboard.press = KeyCode.Escape;
+        PlayerLoop.Step();
+        Assert.Equal(new[] { "Main" }, Stack(ui));
+        Assert.True(visible("Main"));
+
+        int opened = Application.openedURLs.Count;
+        url.SendMessage("OnClick");
+        Assert.Equal(opened, Application.openedURLs.Count);
+        url.SendMessage("OnPress", true, SendMessageOptions.RequireReceiver);
+        Assert.Equal("https://links.example/more-games", Assert.Single(Application.openedURLs.Skip(opened)));
+        try
+        {
+            quit.SendMessage("OnClick");
+            Assert.True(PlayerLoop.quitRequested);
+        }
+        finally { AfterQuit(); }
+    }
+
+    // A quit leaves Settings refusing to make a new instance; the next run of the program starts without that.
+    static void AfterQuit() => typeof(Settings).GetProperty("Exiting").SetValue(null, false);
+
+    static string[] Stack(ScreenController ui)
+    {
+        var stack = Get<List<IScreen>>(ui, "screenStack");
+        return stack.Select(s => s.name).ToArray();
+    }
+
+    // The player connected with a temporary account is in the garage (after the Career loaded it).
+    static void ConnectAndGoToGarage(Services services)
+    {
+        UseServices(services);
+        SceneManager.sceneBuilders["ConnectToServer"] = () => BuildConnectScene();
+        SceneManager.sceneBuilders["Garage"] = () => BuildUi();
+        var manager = BuildConnectScene().GetComponent<GSServerConnectionSceneManager>();
+        Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject")?.activeSelf == true));
+        SceneManager.LoadScene("Garage");
+        PlayerLoop.Step();
+    }
+
+    static void Click(Component screen, string button) => Get<UIButton>(screen, button).SendMessage("OnClick");
+
+    // Job 5: from the options, the player confirms the warning and signs in with an email account; the game logs in
+    // with it, keeps it as the stored login and reloads ConnectToServer, which connects with that account.
+    [Fact]
+    public void SwitchAccountSignsInWithEmailAndReconnects()
+    {
+        NewGame();
+        var logins = new List<string>();
+        using (var services = new Services((call, prot) =>
+        {
+            if (call != "Login") return AnswerJackpotAndSave(call, prot);
+            var args = Args<LoginService.Login_args>(prot);
+            lock (logins) logins.Add(args.UserName);
+            bool known = args.UserName.EndsWith("@fake.nns") || args.UserName == "racer@example.com" && args.PasswordHash == JcConnectionHelper.ComputeHash("secret1");
+            return new LoginService.Login_result { Success = new LoginServiceResponse(known ? LoginServiceResult.Success : LoginServiceResult.NotCorrectUserNameOrPassword, true) { AccessToken = "t-" + args.UserName, UUID = "u-" + args.UserName } };
+        }))
+        {
+            ConnectAndGoToGarage(services);
+            ScreenPrefab(typeof(DialogBox), "TRICOLOR_WarningPopup");
+            ScreenPrefab(typeof(GSChangeAccountScreen), "TRICOLOR_changeAccount_popup");
+            ScreenPrefab(typeof(GSOptionsScreen), "TRICOLOR_options_popup");
+            var options = ScreenController.instance.PushScreen<GSOptionsScreen>();
+            PlayerLoop.Step();
+
+            options.OnButtonAccountChangeClick();
+            PlayerLoop.Step();
+            Click(Assert.IsType<DialogBox>(ScreenController.instance.current), "_doneButton");
+            var change = Assert.IsType<GSChangeAccountScreen>(ScreenController.instance.current);
+            Assert.Equal(GSChangeAccountScreenMode.ChangeAccount, GSChangeAccountScreen.currentMode);
+            Get<UIInput>(change, "EmailInputField").value = "racer@example.com";
+            Get<UIInput>(change, "PasswordInputField").value = "secret1";
+            Click(change, "ButtonDone");
+
+            Assert.True(Wait(() => SceneManager.GetActiveScene().name == "ConnectToServer" && JcConnectionHelper.IsConnected() && !LoadingScreen.loadingInProgress));
+            Assert.Equal("racer@example.com", KeyValueStorage.GetValue("JcConnectionHelper.Login"));
+            Assert.Equal(new[] { "racer@example.com", "racer@example.com" }, logins.Skip(1));
+            Assert.Equal("u-racer@example.com", JcConnectionHelper.JcUUID);
+        }
+    }
+
+    // The championship server double: Thrift compact calls posted over HTTP to 127.0.0.1, answered like Services.
+    sealed class ChampionshipServer : IDisposable
+    {
+        readonly HttpListener http = new HttpListener();
+        public readonly string Url;
+
+        public ChampionshipServer(Func<string, TProtocol, TBase> answer)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/championship/";
+            probe.Stop();
+            http.Prefixes.Add(Url);
+            http.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext context;
+                    try { context = http.GetContext(); } catch (Exception) { return; }
+                    var output = new MemoryStream();
+                    var prot = new TCompactProtocol(new TStreamTransport(context.Request.InputStream, output));
+                    try
+                    {
+                        var msg = prot.ReadMessageBegin();
+                        var result = answer(msg.Name, prot);
+                        prot.WriteMessageBegin(new TMessage(msg.Name, TMessageType.Reply, msg.SeqID));
+                        result.Write(prot);
+                        prot.WriteMessageEnd();
+                        context.Response.OutputStream.Write(output.ToArray(), 0, (int)output.Length);
+                    }
+                    catch (Exception) { context.Response.StatusCode = 500; }
+                    context.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Dispose() => http.Close();
+    }
+
+    // Job 6: the player creates an email account: the email is reserved, a new account is registered under a fresh
+    // temporary login, the championship server is asked to mail the confirmation, the reservation is released and the
+    // game reconnects showing the confirm-mail screen; when a ping reports the email confirmed, the game switches to
+    // the email login and shows that registration is complete.
+    [Fact]
+    public void NewEmailAccountIsConfirmedThroughPing()
+    {
+        NewGame();
+        var calls = new List<TBase>();
+        bool confirmed = false;
+        using (var champ = new ChampionshipServer((call, prot) =>
+        {
+            if (call != "sendLoginToConfirm") throw new NotSupportedException(call);
+            var args = Args<ChampionshipService.sendLoginToConfirm_args>(prot);
+            lock (calls) calls.Add(args.Request);
+            return new ChampionshipService.sendLoginToConfirm_result { Success = new SendLoginToConfirmResponse { Result = SendLoginToConfirmResult.SUCCESS } };
+        }))
+        using (var services = new Services((call, prot) =>
+        {
+            TBase args = null;
+            switch (call)
+            {
+                case "Login": args = Args<LoginService.Login_args>(prot); break;
+                case "Registration": args = Args<LoginService.Registration_args>(prot); break;
+                case "ReserveUserName": args = Args<LoginService.ReserveUserName_args>(prot); break;
+                case "ReleaseUserName": args = Args<LoginService.ReleaseUserName_args>(prot); break;
+                case "PingV2":
+                    Args<LoginService.PingV2_args>(prot);
+                    return new LoginService.PingV2_result { Success = confirmed ? new PingResponse(PingResult.USE_CONFIRM_LOGIN) { ConfirmedLogin = "racer@example.com", ConfirmedNickName = "Racer" } : new PingResponse(PingResult.SUCCESS) };
+                default: return AnswerJackpotAndSave(call, prot);
+            }
+            lock (calls) calls.Add(args);
+            var response = new LoginServiceResponse(LoginServiceResult.Success, false) { AccessToken = "t", UUID = "u" };
+            var result = (TBase)Activator.CreateInstance(typeof(LoginService).GetNestedType(call + "_result"));
+            result.GetType().GetProperty("Success").SetValue(result, response);
+            return result;
+        }))
+        {
+            ConnectAndGoToGarage(services);
+            var firstLogin = JcConnectionHelper.JcLogin.Login;
+            new GameObject("Championship").AddComponent<Championship>().productionAddr = champ.Url;
+            ScreenPrefab(typeof(GSChangeAccountScreen), "TRICOLOR_changeAccount_popup");
+            ScreenPrefab(typeof(GSConfirmMailScreen), "TRICOLOR_email_confirm");
+            ScreenPrefab(typeof(GSRegistrationCompleteScreen), "TRICOLOR_registration_complete");
+            GSChangeAccountScreen.Setup(GSChangeAccountScreenMode.CreateNewAccount);
+            var screen = ScreenController.instance.PushScreen<GSChangeAccountScreen>();
+            Get<UIInput>(screen, "EmailInputField").value = "racer@example.com";
+            Get<UIInput>(screen, "NickNameInputField").value = "Racer";
+            Get<UIInput>(screen, "PasswordInputField").value = "secret12";
+            Get<UIInput>(screen, "PasswordConfirmInputField").value = "secret12";
+            lock (calls) calls.Clear();
+            Click(screen, "ButtonDone");
+
+            Assert.True(Wait(() => ScreenController.instance?.current is GSConfirmMailScreen));
+            var hash = JcConnectionHelper.ComputeHash("secret12");
+            TBase[] sent;
+            lock (calls) sent = calls.ToArray();
+            var reserve = Assert.IsType<LoginService.ReserveUserName_args>(sent[0]);
+            Assert.Equal(("racer@example.com", hash), (reserve.UserName, reserve.PasswordHash));
+            var registration = Assert.IsType<LoginService.Registration_args>(sent[1]);
+            Assert.EndsWith("@fake.nns", registration.UserName);
+            Assert.NotEqual(firstLogin, registration.UserName);
+            Assert.Equal("Racer", registration.NickName);
+            var mail = Assert.IsType<SendLoginToConfirmRequest>(sent[2]);
+            Assert.Equal((registration.UserName, "racer@example.com", hash, "Racer"), (mail.TempLogin, mail.Login, mail.LoginPassHash, mail.UserName));
+            Assert.Equal("racer@example.com", Assert.IsType<LoginService.ReleaseUserName_args>(sent[3]).UserName);
+            Assert.Equal(registration.UserName, Assert.IsType<LoginService.Login_args>(sent[4]).UserName);
+            Assert.Equal("racer@example.com", JcConnectionHelper.JcLogin.GetLastAddedLoginToCofirm());
+
+            confirmed = true;
+            Assert.True(Wait(() => ScreenController.instance.current is GSRegistrationCompleteScreen));
+            Assert.False(ScreenController.instance.ScreenInStack<GSConfirmMailScreen>());
+            Assert.Equal("racer@example.com", KeyValueStorage.GetValue("JcConnectionHelper.Login"));
+            Assert.Equal("secret12", KeyValueStorage.GetValue("JcConnectionHelper.Pass"));
+        }
+    }
+
+    // Job 5, checks: a wrong password leaves the player on the screen with the error; Cancel logs the previous
+    // account back in and closes the screen only if the server's last save is the one this game uploaded (same MD5);
+    // otherwise ConnectToServer reloads.
+    [Fact]
+    public void CancelledSwitchKeepsAccountOnlyIfServerSaveIsOurs()
+    {
+        NewGame();
+        string serverMd5 = null;
+        using (var services = new Services((call, prot) =>
+        {
+            switch (call)
+            {
+                case "Login":
+                    var args = Args<LoginService.Login_args>(prot);
+                    var ok = args.UserName.EndsWith("@fake.nns") ? LoginServiceResult.Success : LoginServiceResult.NotCorrectUserNameOrPassword;
+                    return new LoginService.Login_result { Success = new LoginServiceResponse(ok, true) { AccessToken = "t", UUID = "u" } };
+                case "GetMD5LastSave":
+                    Args<SaveService.GetMD5LastSave_args>(prot);
+                    return new SaveService.GetMD5LastSave_result { Success = new GetMD5Response { Result = SaveServiceResult.Success, MD5 = serverMd5 } };
+            }
+            return AnswerJackpotAndSave(call, prot);
+        }))
+        {
+            ConnectAndGoToGarage(services);
+            ScreenPrefab(typeof(GSChangeAccountScreen), "TRICOLOR_changeAccount_popup");
+            int reloads = 0;
+            SceneManager.sceneBuilders["ConnectToServer"] = () => { reloads++; BuildConnectScene(); };
+            foreach (var ours in new[] { true, false })
+            {
+                serverMd5 = ours ? GSGroupSaveUploader.SubmitedMD5Cache : "another device's save";
+                GSChangeAccountScreen.Setup(GSChangeAccountScreenMode.ChangeAccount);
+                var screen = ScreenController.instance.PushScreen<GSChangeAccountScreen>();
+                PlayerLoop.Step();
+                Get<UIInput>(screen, "EmailInputField").value = "racer@example.com";
+                Get<UIInput>(screen, "PasswordInputField").value = "wrong1";
+                var warning = Get<UILabel>(screen, "WarningLabel");
+                Assert.False(warning.gameObject.activeSelf);
+                Click(screen, "ButtonDone");
+                Assert.True(Wait(() => warning.gameObject.activeSelf));
+                Assert.Equal("INCORRECT EMAIL ADDRESS OR PASSWORD", warning.text);
+                Assert.False(JcConnectionHelper.IsConnected());
+
+                Click(screen, "ButtonCancel");
+                Assert.True(Wait(() => services.CallsSoFar().Count(c => c == "GetMD5LastSave") == (ours ? 1 : 2)), "md5 " + ours);
+                Assert.True(Wait(() => ours ? !ScreenController.instance.ScreenInStack<GSChangeAccountScreen>() : reloads == 1 && JcConnectionHelper.IsConnected()), "closed " + ours);
+                Assert.Equal(ours ? "Garage" : "ConnectToServer", SceneManager.GetActiveScene().name);
+            }
         }
     }
 }

@@ -299,6 +299,10 @@ public class Settings : MonoBehaviour
             events = Math.Max(events, e + 1);
         while (tutorial.Count < events)
             tutorial.Add(0);
+        // The map keeps the completed levels of every race mode before RuntimeLast, by index.
+        var modeProgress = p.CareerData.CurrentChapter.ModeProgress;
+        while (modeProgress.Count < (int)LevelsSequence.RaceEventMode.RuntimeLast)
+            modeProgress.Add(0);
         foreach (var car in p.Cars)
         {
             if (car.DragTimes == null)

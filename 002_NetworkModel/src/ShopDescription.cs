@@ -286,6 +286,8 @@ public class ShopDescription : MonoBehaviour
             SoomlaStore.OnAndroidPurchaseValidated += OnAndroidPurchaseValidated;
             SoomlaStore.OnItunesPurchaseValidated += OnItunesPurchaseValidated;
             SoomlaStore.OnAndroidPurchaseValidationRequired += OnAndroidPurchaseValidationRequired;
+            StoreEvents.OnMarketPurchase += OnMarketPurchase;
+            StoreEvents.OnMarketPurchaseCancelled += OnMarketPurchaseCanceled;
         }
     }
 

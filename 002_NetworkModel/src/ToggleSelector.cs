@@ -194,9 +194,18 @@ public class ToggleSelector : UIInputEnable
                 if (toggle == null)
                     continue;
                 bool on = i == _selected;
-                // A grouped toggle is switched off by switching another of its group on.
+                // A grouped toggle is switched off by switching another of its group on; one left on while it was
+                // inactive (off its group's list, e.g. when the selection is set in this object's OnEnable before
+                // its children's) is switched off alone.
                 if (on || toggle.group == 0)
                     toggle.value = on;
+                else if (toggle.value)
+                {
+                    int group = toggle.group;
+                    toggle.group = 0;
+                    toggle.value = false;
+                    toggle.group = group;
+                }
                 if (disableCollidersIfSelected)
                 {
                     var col = toggle.GetComponent<Collider>();

@@ -388,7 +388,11 @@ namespace CarX
         internal void PostFixedTick(float dt)
         {
             velocity = transform.forward * speed + movingPlatform.velocity;
-            if (positionIntegration) transform.position += velocity * dt;
+            // The SDK drives the car's body; with no physics engine here, the body takes the car's velocity and moves.
+            var body = GetComponent<Rigidbody>();
+            bool driven = body != null && !body.isKinematic;
+            if (driven) body.velocity = velocity;
+            if (positionIntegration || driven) transform.position += velocity * dt;
         }
     }
 

@@ -38,7 +38,7 @@ namespace Soomla.Store
 
     public static class SoomlaStore
     {
-        static readonly HashSet<string> testPurchases = new HashSet<string>();
+        static readonly Dictionary<string, Dictionary<string, string>> testPurchases = new Dictionary<string, Dictionary<string, string>>();
 
         internal static bool Initialized { get; private set; }
         internal static string DeviceId { get; private set; }
@@ -64,19 +64,30 @@ namespace Soomla.Store
         public static void StartIabServiceInBg() => IabServiceStarted = true;
         public static void StopIabServiceInBg() => IabServiceStarted = false;
 
-        /// <summary>Lets the next market purchase of this product complete; only tests call this.</summary>
-        internal static void SetTestPurchase(string productId) => testPurchases.Add(productId);
+        /// <summary>Lets the next market purchase of this product complete, with the receipt fields the market hands
+        /// on (orderId, JSON, signature...); only tests call this.</summary>
+        internal static void SetTestPurchase(string productId, Dictionary<string, string> extra = null) =>
+            testPurchases[productId] = extra ?? new Dictionary<string, string>();
 
         internal static void BuyMarketItem(PurchasableVirtualItem item, string productId, string payload)
         {
             if (!Initialized) throw new InvalidOperationException("SoomlaStore is not initialized");
-            if (!testPurchases.Remove(productId))
+            if (!testPurchases.TryGetValue(productId, out var extra))
             {
                 Debug.Log("SoomlaStore: billing unavailable, purchase of " + productId + " not paid");
                 return;
             }
+            testPurchases.Remove(productId);
             item.Give(1);
+            StoreEvents.OnMarketPurchase(item, payload, extra);
         }
+    }
+
+    /// <summary>The store's events: a market purchase paid (with the market's receipt fields), or cancelled.</summary>
+    public static class StoreEvents
+    {
+        public static Action<PurchasableVirtualItem, string, Dictionary<string, string>> OnMarketPurchase = delegate { };
+        public static Action<PurchasableVirtualItem> OnMarketPurchaseCancelled = delegate { };
     }
 
     /// <summary>The fork's WebGL store message: which item a web purchase is for, and its payload.</summary>

@@ -1,0 +1,1060 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Net;
+using System.Threading;
+using com.cyrevex.dragracing.protocol.store;
+using Soomla;
+using Soomla.Store;
+using Thrift.Protocol;
+using UnityEngine;
+using Xunit;
+
+// The car economy and the store (jobs.md sections F and G) through the game's own code. The billing stand-in
+// answers unpaid: a market purchase completes only when the test itself sets it there (SetTestPurchase, with the
+// receipt the market hands on); the store's market-purchase event then runs the game's purchase check.
+public class ShopTests
+{
+    const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    static void Set(object target, string field, object value)
+    {
+        var t = target.GetType();
+        FieldInfo f = null;
+        for (; f == null && t != null; t = t.BaseType) f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+        f.SetValue(target, value);
+    }
+
+    static object Get(object target, string field)
+    {
+        var t = target.GetType();
+        FieldInfo f = null;
+        for (; f == null && t != null; t = t.BaseType) f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+        return f.GetValue(target);
+    }
+
+    /// <summary>A new player with empty balances and no pending store records; Fame as the scene gives it.</summary>
+    static Settings NewPlayer()
+    {
+        var settings = TestGame.NewPlayer();
+        // A new start: the singletons that refuse to come back once destroyed (at quit) are allowed again.
+        typeof(Fame).GetField("enable", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        var fame = PlayerLoop.CreatePrefab("Fame");
+        fame.AddComponent<Fame>();
+        Resources.Register("Fame", fame);
+        KeyValueStorage.DeleteKeyValue("INTERNAL_PURCHASES");
+        return settings;
+    }
+
+
+    /// <summary>Gives a screen what its prefab holds: every empty widget, object, component, settings asset and
+    /// serialised class field (down to `depth` levels) gets a new one, made inactive and filled before it wakes, as
+    /// the inspector's references would be.</summary>
+    static T Fill<T>(T target, int depth = 5, Dictionary<Type, Component> made = null) where T : class
+    {
+        var owner = target as Component;
+        bool top = made == null;
+        made = made ?? new Dictionary<Type, Component>();           // the screen's own parts, which nested parts refer to
+        if (owner != null && top) made[owner.GetType()] = owner;
+        var later = new List<object>();                              // filled once the screen's own parts exist
+        for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(IScreen) && t != typeof(object); t = t.BaseType)
+            foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
+            {
+                if (f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetCustomAttribute<NonSerializedAttribute>() != null)
+                    continue;
+                var ft = f.FieldType;
+                var value = f.GetValue(target);
+                if (value is UnityEngine.Object o ? o : value != null)
+                {
+                    if (depth > 0 && !(value is UnityEngine.Object) && ft.IsClass && ft.IsSerializable && ft.Assembly == typeof(Settings).Assembly)
+                        Fill(value, depth - 1, made);
+                    continue;
+                }
+                if (!top && !typeof(ToggleSelector).IsAssignableFrom(ft) && made.TryGetValue(ft, out var same))
+                {
+                    f.SetValue(target, same);
+                    continue;
+                }
+                if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(IScreen).IsAssignableFrom(ft)))
+                {
+                    if (owner == null && depth <= 0) continue;
+                    var go = new GameObject(f.Name);
+                    go.SetActive(false);
+                    if (owner != null) go.transform.parent = owner.transform;
+                    object created = go;
+                    if (ft == typeof(Transform)) created = go.transform;
+                    else if (ft != typeof(GameObject)) created = go.AddComponent(ft);
+                    f.SetValue(target, created);
+                    if (top && created is Component part && ft.Assembly == typeof(Settings).Assembly && !made.ContainsKey(ft)) made[ft] = part;
+                    if (created is Component c && depth > 0 && ft.Assembly == typeof(Settings).Assembly)
+                    {
+                        if (top) later.Add(c);
+                        else Fill(c, depth - 1, made);
+                    }
+                    if (top) later.Add(go);
+                    else go.SetActive(true);
+                }
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    f.SetValue(target, Activator.CreateInstance(ft));        // an empty list
+                else if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract)
+                    f.SetValue(target, ScriptableObject.CreateInstance(ft));
+                else if (depth > 0 && ft.IsClass && ft.IsSerializable && ft.Assembly == typeof(Settings).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    var created = Activator.CreateInstance(ft);
+                    f.SetValue(target, created);
+                    Fill(created, depth - 1, made);
+                }
+            }
+        foreach (var part in later)
+        {
+            if (part is GameObject go) go.SetActive(true);
+            else Fill(part, depth - 1, made);
+        }
+        return target;
+    }
+
+    /// <summary>The UI root's ScreenController, creating screens when asked for (their prefabs are registered by
+    /// the tests that need them).</summary>
+    static ScreenController Controller()
+    {
+        var ui = new GameObject("UI");
+        ui.SetActive(false);
+        var controller = ui.AddComponent<ScreenController>();
+        controller.lazyInitialization = true;
+        ui.SetActive(true);
+        return controller;
+    }
+
+    /// <summary>A screen made inactive under the UI root, filled, then woken.</summary>
+    static T Screen<T>(ScreenController controller, Action<T> setUp = null) where T : IScreen
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        go.transform.parent = controller.transform;
+        var screen = go.AddComponent<T>();
+        go.AddComponent<ScreenController.ScreenInput>();
+        Fill(screen);
+        setUp?.Invoke(screen);
+        go.SetActive(true);
+        return screen;
+    }
+
+
+    /// <summary>A screen prefab as the game's Resources hold it (name as in GarageUI_types): made inactive, filled
+    /// and registered; the controller makes its live copy when the screen is asked for.</summary>
+    static T Prefab<T>(string name, Action<T> setUp = null) where T : IScreen
+    {
+        var loaded = (Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        loaded.Remove(name);                                          // the controller's cache of an earlier test's prefab
+        var go = new GameObject(name);
+        go.SetActive(false);
+        var screen = go.AddComponent<T>();
+        go.AddComponent<ScreenController.ScreenInput>();
+        Fill(screen);
+        setUp?.Invoke(screen);
+        Resources.Register(name, go);
+        return screen;
+    }
+
+    /// <summary>The garage scene's objects the shop screens lean on: the main camera with its fader, the car
+    /// shower, the info desk, and the garage, bank and lack-of-money screens.</summary>
+    static ScreenController Garage()
+    {
+        var camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.SetActive(false);
+        camera.AddComponent<Camera>();
+        Fill(camera.AddComponent<ScreenFade>());
+        camera.SetActive(true);
+        var shower = new GameObject("CarShower");
+        shower.SetActive(false);
+        Fill(shower.AddComponent<CarShowerTwoCars>());
+        shower.SetActive(true);
+        var desk = new GameObject("CarInfoDesk");
+        desk.SetActive(false);
+        Fill(desk.AddComponent<CarInfoDesk>());
+        desk.SetActive(true);
+        var controller = Controller();
+        Prefab<GarageMenu>("GarageScreen");
+        Prefab<MapScreen>("MapScreen_3dmap");
+        Prefab<GoToBank>("LackOfMoneyPopup");
+        Prefab<BankScreen>("Bank", bank =>
+        {
+            var list = (MultiPage)Get(bank, "list");
+            for (int i = 0; i < 2; i++)
+            {
+                var page = new GameObject("page" + i).AddComponent<UIWidget>();
+                page.transform.parent = list.transform;
+                list.pages.Add(page);
+            }
+        });
+        controller.PushScreen<GarageMenu>();
+        return controller;
+    }
+
+    /// <summary>The data the game ships for each car of the catalogue: a paint set (a special street preset and a race-only one),
+    /// the CarX physics prefab, and the opponents tables' player times (9 s on the quarter mile, 14 s on the
+    /// half, 30 s elsewhere, whatever the nitro and turbo).</summary>
+    static void CarData()
+    {
+        var cars = InfoCarData.instance.carInfo.Select(c => c.id).ToList();
+        ((System.Collections.IDictionary)typeof(CarVisualSettings).GetField("visualSettings", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+        foreach (var field in new[] { "_instance", "_instanceRace" })
+            typeof(Opponents).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        var street = ScriptableObject.CreateInstance<Opponents>();
+        var race = ScriptableObject.CreateInstance<Opponents>();
+        street.Cars = new List<Opponents.Car>();
+        race.Cars = new List<Opponents.Car>();
+        foreach (var car in cars)
+        {
+            var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
+            visual.CreatePreset().Special = true;
+            visual.CreatePreset().RaceOnly = true;
+            Resources.Register("CarVisualSettings/" + car + "_settings", visual);
+            var carX = PlayerLoop.CreatePrefab(car);
+            carX.AddComponent<CarX.Car>();
+            Resources.Register("CarX/" + car, carX);
+            foreach (var table in new[] { street, race })
+            {
+                var entry = new Opponents.Car { Name = car };
+                for (int d = 0; d < entry.RaceData.Count; d++)
+                    foreach (var nitro in new[] { false, true })
+                        foreach (var turbo in new[] { false, true })
+                            entry.RaceData[d].playerBaseStats.Add(new Opponents.StatsPair
+                            {
+                                info = new Opponents.QuotaStat(d == Opponents.Distance.Quart ? 9f : d == Opponents.Distance.Half ? 14f : 30f) { forcedNitro = nitro, forcedTurbo = turbo },
+                            });
+                table.Cars.Add(entry);
+            }
+        }
+        Resources.Register("Opponents/Opponents", street);
+        Resources.Register("Opponents/RaceOpponents", race);
+    }
+
+    // ---------------------------------------------------------------- store (G)
+
+    static MoneyPack goldPack;
+    static ShopProduct offerProduct;
+
+    /// <summary>The scene's ShopDescription with one gold pack (100 gold for 1.99) and one product (an offer, 4.99):
+    /// it sets up the store and its purchase check once per run, as the first scene does; later tests give its
+    /// catalogue to the store again.</summary>
+    static MoneyPack Store()
+    {
+        if (ShopDescription.IsInited())
+        {
+            SoomlaStore.Initialize(() => false, ShopDescription.StoreAssets, Settings.DeviceId, null, null);
+        }
+        else
+        {
+            var packGo = PlayerLoop.CreatePrefab("gold_100");
+            Resources.Register("ShopTests/gold_100", packGo);
+            goldPack = packGo.AddComponent<MoneyPack>();
+            goldPack.packName = "gold_100";
+            goldPack.defaultPrice = 1.99f;
+            goldPack.currencyType = Money.Type.Premium;
+            goldPack.currencyAmount = 100;
+            goldPack.uniqItemId = 7;
+            Set(goldPack, "productMarketId_google_play", "com.game.gold100");
+            var productGo = PlayerLoop.CreatePrefab("offer_1");
+            Resources.Register("ShopTests/offer_1", productGo);
+            offerProduct = productGo.AddComponent<ShopProduct>();
+            offerProduct.packName = "offer_1";
+            offerProduct.defaultPrice = 4.99f;
+            offerProduct.uniqItemId = 9;
+            Set(offerProduct, "productMarketId_gamekit", "com.game.offer1");
+            var go = new GameObject("Shop");
+            go.SetActive(false);
+            var shop = go.AddComponent<ShopDescription>();
+            Set(shop, "moneyPacks", new List<MoneyPack> { goldPack });
+            Set(shop, "products", new List<ShopProduct> { offerProduct });
+            Set(shop, "specialMoneyProducts", new List<ShopProduct>());
+            go.SetActive(true);
+        }
+        foreach (var id in new[] { "currency_premium_unchecked", "currency_common_unchecked", "com.game.offer1", "com.game.offer1_unchecked" })
+            StoreInfo.GetItemByItemId(id).ResetBalance(0);
+        Money.ResetBalance(0, 10, 0, 500);
+        return goldPack;
+    }
+
+    /// <summary>Runs frames until the condition holds or 10 s have passed (the purchase check runs on a thread).</summary>
+    static void RunUntil(Func<bool> condition)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!condition() && clock.ElapsedMilliseconds < 10000)
+        {
+            PlayerLoop.Step();
+            System.Threading.Thread.Sleep(1);
+        }
+    }
+
+    /// <summary>The purchases recorded for checking (KeyValueStorage INTERNAL_PURCHASES, ids joined by ';').</summary>
+    static string Pending() => KeyValueStorage.GetValue("INTERNAL_PURCHASES") ?? "";
+
+    /// <summary>What the billing hands the store's market-purchase callback with a paid order.</summary>
+    static Dictionary<string, string> Receipt() => new Dictionary<string, string>
+    {
+        ["orderId"] = "GPA.1", ["originalJson"] = "{\"productId\":\"com.game.gold100\"}", ["signature"] = "c2ln",
+    };
+
+    // Job 51: the player buys the gold pack. Unpaid at the billing nothing is credited and no listener hears of it;
+    // paid (the test's own call), the market callback runs the purchase check, which moves the pack's 100 gold from
+    // the unchecked currency into the bought one: the fund grows, the listener is told, the payment is recorded and
+    // no purchase is left pending.
+    [Fact]
+    public void GoldPackIsCreditedOnlyAfterAPaidPurchasePassesTheCheck()
+    {
+        var settings = NewPlayer();
+        var pack = Store();
+        var item = pack.GetItem();
+        int heard = 0;
+
+        Assert.True(ShopDescription.Purchase(item, "p1", vg => heard++, (id, reason) => { }));
+        PlayerLoop.Run(5);
+        Assert.Equal(10, settings.UpdateAndGetFund().premium);
+        Assert.Equal(0, StoreInfo.GetItemByItemId("currency_premium_unchecked").GetBalance());
+        Assert.Equal(0, heard);
+
+        SoomlaStore.SetTestPurchase("com.game.gold100", Receipt());
+        Assert.True(ShopDescription.Purchase(item, "p2", vg => heard++, (id, reason) => { }));
+        Assert.Equal(10, settings.UpdateAndGetFund().premium);     // paid, not yet checked
+        RunUntil(() => heard > 0 && Pending() == "");
+
+        Assert.Equal(1, heard);
+        Assert.Equal(110, settings.UpdateAndGetFund().premium);
+        Assert.Equal(100, StoreInfo.GetItemByItemId("currency_premium10_bought").GetBalance());
+        Assert.Equal(0, StoreInfo.GetItemByItemId("currency_premium_unchecked").GetBalance());
+        Assert.Empty(Pending());
+        Assert.Equal(1, settings.profile.Analytics.PaymentBase.Pay_number);
+        Assert.Equal(1, settings.profile.ProgressEvents.PurchaseNumber);
+        Assert.Equal(100, settings.profile.Analytics.ExtProfile.Total_premium.Bought);
+    }
+
+    // Job 51, the check's guards: a market callback without the order's JSON and signature is not checked and
+    // credits nothing; a pack whose unchecked currency doesn't hold the amount (a replayed or forged callback)
+    // is refused by ConsumeInternal.
+    [Fact]
+    public void PurchaseWithoutReceiptOrPaymentIsNotCredited()
+    {
+        var settings = NewPlayer();
+        var item = Store().GetItem();
+
+        ShopDescription.OnMarketPurchase(item, "p", new Dictionary<string, string> { ["orderId"] = "GPA.2" });
+        PlayerLoop.Run(20);
+        Assert.Empty(Pending());
+        Assert.Equal(10, settings.UpdateAndGetFund().premium);
+
+        ShopDescription.OnMarketPurchase(item, "p", Receipt());    // nothing was paid at the billing
+        Assert.NotEmpty(Pending());
+        RunUntil(() => Pending() == "");
+        Assert.Equal(10, settings.UpdateAndGetFund().premium);
+        Assert.Empty(Pending());
+    }
+
+    // Job 52: a purchase recorded before the app stopped (INTERNAL_PURCHASES) is checked on the next start by
+    // StartDelayedCheck and credited; a record missing its signature is dropped without crediting.
+    [Fact]
+    public void PendingPurchaseIsCheckedAndCreditedOnNextStart()
+    {
+        var settings = NewPlayer();
+        var item = Store().GetItem();
+        SoomlaStore.SetTestPurchase("com.game.gold100");
+        ShopDescription.Purchase(item, "p3", null, null);           // paid, then the app stopped before the check
+        PurchaseCheck.AddInternal("{\"productId\":\"com.game.gold100\"}", "c2ln", item.ID, "p3");
+        var broken = PurchaseCheck.AddInternal("{}", "c2ln", item.ID, "p4");
+        KeyValueStorage.DeleteKeyValue(broken + "SIGN");
+        Assert.Equal(2, Pending().Split(';').Length);
+
+        ShopDescription.StartDelayedCheck();
+        RunUntil(() => Pending() == "");
+
+        Assert.Empty(Pending());
+        Assert.Equal(110, settings.UpdateAndGetFund().premium);
+        Assert.Null(KeyValueStorage.GetValue(broken + "ID"));
+    }
+
+    // Job 54: the poor-man offer (a Street Engine card, a turbo and 5000 for 4.99) started for the current car.
+    // Its purchase unpaid at the billing grants nothing and the offer waits in its purchase window; paid (the
+    // test's own call) and checked, the offer's product is consumed and the offer is applied and accepted.
+    [Fact]
+    public void OfferIsGrantedOnlyWhenItsPurchaseIsPaidAndChecked()
+    {
+        var settings = NewPlayer();
+        CarData();
+        Store();
+        var offers = new GameObject("offers").AddComponent<PoorManOfferContainer>();
+        var offerGo = new GameObject("poor_man_1");
+        offerGo.SetActive(false);
+        offerGo.transform.parent = offers.transform;
+        var offer = offerGo.AddComponent<PoorManOffer>();
+        offer.product = offerProduct;
+        offer.mission = new GameObject("level_1_3").AddComponent<LevelData>();
+        offer.mission.carClass = InfoCarData.CarClass.Chapter1;
+        offer.modsList.SetUpgrade(UpgradeData2.UpgradeCategory.Engine, UpgradeData2.UpgradeGrade.Street, 0);
+        offer.modsList.turboCharged = true;
+        offer.addMoney = new Money(5000, 0);
+        offerGo.SetActive(true);
+        offer.StartOffer();
+
+        Assert.True(offer.TryBuyOffer());
+        PlayerLoop.Run(5);
+        Assert.True(offer.WaitPurchase());
+        Assert.False(offer.GetOfferData().Accept);
+        Assert.Equal(500, settings.fund.common);
+
+        SoomlaStore.SetTestPurchase("com.game.offer1", Receipt());
+        Assert.True(offer.TryBuyOffer());
+        var paid = (PurchasableVirtualItem)StoreInfo.GetItemByItemId("com.game.offer1_unchecked");
+        RunUntil(() => offer.GetOfferData().Accept && Pending() == "");
+
+        Assert.True(offer.GetOfferData().Accept);
+        Assert.Equal(5500, settings.fund.common);
+        Assert.Equal(1, settings.GetFreeUpgradeCardsByClass("Chapter1")[UpgradeData2.UpgradeCategory.Engine][UpgradeData2.UpgradeGrade.Street]);
+        Assert.True(settings.GetMyCar("compact_coupe").Upgrades.TurboCharged);
+        Assert.Equal(0, offerProduct.GetItem().GetBalance());
+        Assert.Equal(0, paid.GetBalance());
+        Assert.Contains("", settings.profile.ProgressEvents.VirtualGoods["com.game.offer1"].Payloads);
+    }
+
+    // A self-signed test certificate: the Jc service managers build an X509 from the key in their settings.
+    const string Certificate = "MIICAjCCAWugAwIBAgIUA6xGyVqy0jFw3QicHP/aZoTjGCswDQYJKoZIhvcNAQELBQAwEzERMA8GA1UEAwwIbG9vcGJhY2swHhcNMjYxMjEzMTE0NjE1WhcNMzYxMjEwMTE0NjE1WjATMREwDwYDVQQDDAhsb29wYmFjazCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAvm5F6iOYqqH+Qp4pNrk+zwoePtOBrH4GNCj3TEaLdF+rF9/PDJVQPha8vcnimG41LJn61uMzNvZ/l7VHgUno9GLkiDc9gnxyTYxbKUoJhWuIlO7c4aaObrFSz/sXUr1HK4J25x5O6K48EGxcOSfqdDK5nPIP4cFlvAuPxAUAgL0CAwEAAaNTMFEwHQYDVR0OBBYEFJeJ3X8CYRml91+sRUyqmQf0XWH0MB8GA1UdIwQYMBaAFJeJ3X8CYRml91+sRUyqmQf0XWH0MA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADgYEAccS85X5b9b4ZBbuLbMP343RyllBX830C7JWeNwta3HhvdZl4TmeJGx+rd/2pwol+ofDrf9dHsFyGP/xMhB2J3qVoPBF9uQ2SdvhlEy99scQnFY70lanmGys7H1qfjegROJ1Q8qf4wb8z4sv6nhAAjuJS8TaidjyRQmLusOSI5wk=";
+
+    // Job 53: on the web build the gold pack is bought on the store's payment page. The store loader asks the
+    // store server (JSON Thrift over HTTP, here a double on 127.0.0.1) for the page of the product, with the
+    // player's UUID; the pay popup asks for an e-mail and opens the page with it as the customer's contact. A
+    // server status other than SUCCESS gives no page but the status as the error.
+    [Fact]
+    public void WebStorePaymentPageOpensWithThePlayersEmail()
+    {
+        var settings = NewPlayer();
+        var save = ScriptableObject.CreateInstance<JcSaveServiceSettings>();
+        save.RSAB64PublicKey = Certificate;
+        Resources.Register("JCServices/JcSaveServiceSettings", save);
+        typeof(JcSaveServiceSettings).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, save);
+        var worker = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();
+        Set(worker, "_userUUID", "uuid-7");                          // signed in
+
+        var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);    // a free loopback port
+        probe.Start();
+        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        var requests = new List<WebGlStoreGetPurchaseUrlRequest>();
+        var status = WebGlStoreStatus.SUCCESS;
+        using (var listener = new HttpListener())
+        {
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/store/");
+            listener.Start();
+            var server = new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var context = listener.GetContext();
+                        var body = new System.IO.MemoryStream();
+                        context.Request.InputStream.CopyTo(body);
+                        var input = new TJSONProtocol(new Thrift.Transport.TMemoryBuffer(body.ToArray()));
+                        var call = input.ReadMessageBegin();
+                        var args = new StoreService.getWebGlPurchaseUrl_args();
+                        args.Read(input);
+                        input.ReadMessageEnd();
+                        lock (requests) requests.Add(args.Request);
+                        var output = new Thrift.Transport.TMemoryBuffer();
+                        var reply = new TJSONProtocol(output);
+                        reply.WriteMessageBegin(new TMessage(call.Name, TMessageType.Reply, call.SeqID));
+                        new StoreService.getWebGlPurchaseUrl_result
+                        {
+                            Success = new WebGlStoreGetPurchaseUrlResponse { Status = status, PurchaseUrl = "https://pay.example/order?id=41" },
+                        }.Write(reply);
+                        reply.WriteMessageEnd();
+                        var bytes = output.GetBuffer();
+                        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                        context.Response.Close();
+                    }
+                }
+                catch (HttpListenerException) { }
+                catch (ObjectDisposedException) { }
+            }) { IsBackground = true };
+            server.Start();
+            var serverSettings = ScriptableObject.CreateInstance<WebGlServerSettings>();
+            Set(serverSettings, "productionAddr", "http://127.0.0.1:" + port + "/store/");
+            Set(serverSettings, "delaySecondsByTypeList", new List<WebGlDelaySecondsByType>());
+            Resources.Register("WebGlServer/WebGlServerSettingss", serverSettings);
+            typeof(WebGlServerSettings).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            var controller = Controller();
+            Prefab<ConfirmPayScreen>("Confirm_pay");
+
+            var loader = new WebGlStoreLoader();
+            SoomlaStoreWebGlLoaderResultBase<string> page = null;
+            loader.GetStoreUrl("com.game.gold100", "p5", r => page = r);
+            RunUntil(() => page != null);
+            Assert.Null(page.ErrorMessage);
+            Assert.Equal("https://pay.example/order?id=41", page.Data);
+            Assert.Equal("uuid-7", requests[0].UserUUID);
+            Assert.Equal("com.game.gold100", requests[0].ItemStoreId);
+            Assert.Equal("p5", requests[0].Payload);
+
+            loader.OpenUrl(page.Data);
+            var popup = controller.GetScreen<ConfirmPayScreen>();
+            Assert.True(controller.IsTop<ConfirmPayScreen>());
+            ((UIInput)Get(popup, "_email")).value = "racer@mail.example";
+            ((UIButton)Get(popup, "_confirmButton")).SendMessage("OnClick");
+            Assert.Equal("https://pay.example/order?id=41&customerContact=racer@mail.example", Application.openedURLs.Last());
+            Assert.False(controller.IsTop<ConfirmPayScreen>());
+
+            status = WebGlStoreStatus.ERROR;
+            page = null;
+            loader.GetStoreUrl("com.game.gold100", "p6", r => page = r);
+            RunUntil(() => page != null);
+            Assert.Null(page.Data);
+            Assert.Equal("ERROR", page.ErrorMessage);
+            listener.Stop();
+        }
+    }
+
+    // Job 55: a spend takes the bought currency first and the earned rest, and is logged by spend type; a price
+    // the fund can't cover changes nothing; AddIt credits the earned balance.
+    [Fact]
+    public void SpendTakesBoughtMoneyFirstAndRefusesWhatTheFundCannotCover()
+    {
+        var settings = NewPlayer();
+        Money.ResetBalance(5, 20, 300, 1000);
+
+        Assert.True(new Money(400, 10).SpendIt(Money.SpendType.Fuel));
+        Assert.Equal(0, StoreInfo.GetItemByItemId("currency_common_bought").GetBalance());
+        Assert.Equal(900, StoreInfo.GetItemByItemId("currency_common").GetBalance());
+        Assert.Equal(0, StoreInfo.GetItemByItemId("currency_premium10_bought").GetBalance());
+        Assert.Equal(15, StoreInfo.GetItemByItemId("currency_premium10").GetBalance());
+        var ext = settings.profile.Analytics.ExtProfile;
+        Assert.Equal(400, ext.Spend_common.Single(s => s.SpendType == (int)Money.SpendType.Fuel).Amount);
+        Assert.Equal(300, ext.BalanceInfo.SoftConsume);             // only the bought part counts as consumed
+        Assert.Equal(5, ext.BalanceInfo.HardConsume);
+
+        Assert.False(new Money(100, 16).SpendIt(Money.SpendType.Car));
+        Assert.Equal(900, settings.fund.common);
+        Assert.Equal(15, settings.fund.premium);
+
+        Assert.True(Money.AddIt(new Money(50, 2)));
+        Assert.Equal(950, settings.fund.common);
+        Assert.Equal(17, settings.fund.premium);
+        Assert.Equal(950, StoreInfo.GetItemByItemId("currency_common").GetBalance());
+    }
+
+    // ---------------------------------------------------------------- car economy (F)
+
+    /// <summary>A balance table of the upgrade data (UpgradeDataXml, not shipped) as its spreadsheet holds it:
+    /// "Table,column..." then "row,value...".</summary>
+    static Xml2Table.XmlTable<float> Table(params string[] rows)
+    {
+        var xml = new System.Text.StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>");
+        foreach (var r in rows)
+            xml.Append("<Row>").Append(string.Concat(r.Split(',').Select(c => "<Cell><Data>" + c + "</Data></Cell>"))).Append("</Row>");
+        var data = Xml2Table.LoadXmlFromString(xml.Append("</Table></Worksheet></Workbook>").ToString());
+        return Xml2Table.GetTable<float>(data, rows[0].Split(',')[0]);
+    }
+
+    /// <summary>The car shop (ShopListScreen2) over the garage, its list showing every car on sale, with
+    /// `select` picked.</summary>
+    static ShopMenu Shop(ScreenController controller, string select)
+    {
+        if (controller.GetScreen<ShopMenu>(false) == null)
+            Prefab<ShopMenu>("ShopListScreen2", shop =>
+        {
+            var all = new GameObject("all").AddComponent<UIToggle>();
+            all.transform.parent = shop.transform;
+            all.value = true;
+            shop.carClasses.Add(new ShopMenu.CarClassToggle { toggle = all, carClass = InfoCarData.CarClass.All });
+            foreach (var button in new[] { shop.blueprintGetRace, shop.blueprintUpgradeRace, shop.blueprintGetStreet })
+                button.AddComponent<UIButton>();
+            foreach (var pin in new[] { shop.blackMarketStreet, shop.blackMarketRace })
+                Fill(pin.AddComponent<MapPinShop>(), 1);
+            foreach (var panel in new[] { shop.blueprintPanelStreet, shop.blueprintPanelRace })
+                new GameObject("count").AddComponent<UILabel>().transform.parent = panel.transform;
+            var proto = (GameObject)Get(shop.carList, "childProto");
+            Fill(proto.AddComponent<CarListElement>());
+            for (int i = 0; i < 6; i++)
+                foreach (var selector in new[] { shop.carColorMobile, shop.carRacePresetMobile })
+                {
+                    var toggle = new GameObject("t" + i).AddComponent<UIToggle>();
+                    toggle.transform.parent = selector.transform;
+                    toggle.gameObject.AddComponent<AnimatedColor>();
+                    selector.toggles.Add(toggle);
+                }
+        });
+        var screen = controller.PushScreen<ShopMenu>();
+        PlayerLoop.RunUntil(() =>
+        {
+            screen.carList.SelectCar(select);                        // the player picks the car in the list
+            return screen.carList.currentCar?.name == select && screen.currentCar?.name == select;
+        }, 30);
+        return screen;
+    }
+
+    // Job 40: the player buys the street sedan (22 000) in the car shop: the price is spent, the car joins the
+    // profile in the shop's street paint and becomes the current car, and the shop goes back to the garage.
+    // Its race version (90 gold) is then more than the player's gold: nothing is bought and the bank is offered
+    // (the lack-of-money popup, on the gold tab) for the race-mod purchase.
+    [Fact]
+    public void CarBoughtInTheShopJoinsTheProfileAndTheBankOpensWhenGoldIsShort()
+    {
+        var settings = NewPlayer();
+        Money.ResetBalance(0, 10, 0, 30000);
+        CarData();
+        var controller = Garage();
+        var shop = Shop(controller, "street_sedan");
+        Assert.Equal("street_sedan", shop.currentCar.name);
+
+        shop.buyButtonCommon.SendMessage("OnClick");
+        Assert.Equal(8000, settings.fund.common);
+        var car = settings.GetMyCar("street_sedan");
+        Assert.NotNull(car);
+        Assert.False(car.Upgrades.RaceMod);
+        Assert.Equal(CarVisualSettings.LoadSettingsByCarName("street_sedan").Presets.Find(p => p.Special).Id, car.PaintId);
+        Assert.Equal("street_sedan", settings.profile.CurrentCar);
+        Assert.True(controller.IsTop<GarageMenu>());
+
+        shop = Shop(controller, "ford_mustang_boss_302");
+        shop.buyButtonPremium.SendMessage("OnClick");
+        Assert.False(settings.HasCar("ford_mustang_boss_302"));
+        Assert.Equal(10, settings.fund.premium);
+        Assert.True(controller.IsTop<GoToBank>());
+        Assert.Equal("ShopRaceMod", BankScreen.Transition);
+        Assert.Equal(Money.Type.Premium, controller.GetScreen<BankScreen>().moneyType);
+    }
+
+    // Jobs 40 and 44: the blueprint-only muscle car can't be bought; once its 40 street blueprints are collected
+    // the shop's Get button unlocks it for free; with its race blueprints the shop offers the race upgrade
+    // (UpgradeIt), which turns the owned car into its race version.
+    [Fact]
+    public void BlueprintCarIsUnlockedWithItsBlueprintsThenRaceModded()
+    {
+        var settings = NewPlayer();
+        Money.ResetBalance(0, 150, 0, 1000);
+        CarData();
+        var controller = Garage();
+        Assert.False(CarBlueprints.AddBlueprintPart("muscle_gt", 39));
+        Assert.True(CarBlueprints.AddBlueprintPart("muscle_gt"));     // the 40th street part completes it
+        var shop = Shop(controller, "muscle_gt");
+        Assert.True(shop.blueprintGetStreet.activeSelf);
+
+        shop.blueprintGetStreet.SendMessage("OnClick");
+        Assert.True(settings.HasCar("muscle_gt"));
+        Assert.Contains("muscle_gt", settings.profile.UnlockedCars);
+        Assert.Equal(1000, settings.fund.common);
+        Assert.Equal(0, CarBlueprints.GetBlueprintPartsCollected("muscle_gt")); // now counting race parts
+
+        CarBlueprints.FillAllBlueprintParts("muscle_gt");
+        shop = Shop(controller, "muscle_gt");
+        Assert.True(shop.blueprintUpgradeRace.activeSelf);
+        shop.blueprintUpgradeRace.SendMessage("OnClick");
+        var car = settings.GetMyCar("muscle_gt");
+        Assert.True(car.Upgrades.RaceMod);
+        Assert.Equal(CarVisualSettings.LoadSettingsByCarName("muscle_gt").Presets.Find(p => p.RaceOnly).Id, car.PaintId);
+        Assert.Equal(InfoCarData.instance.CarInfoByName("muscle_gt").raceRaiting.stockRaiting, car.Rating, 3);
+    }
+
+    // Job 44: race blueprints won in multiplayer for a multiplayer-only car first fill its street blueprints;
+    // once full, the garage's start-up gives the player the car.
+    [Fact]
+    public void MultiplayerBlueprintsGiveTheCarWhenComplete()
+    {
+        var settings = NewPlayer();
+        CarData();
+        settings.profile.Blueprints.Add(new NetworkModel.Blueprint("track_proto", 50, 15));
+        CarBlueprints.CheckMultiplayerBlueprints();
+        var bp = settings.profile.Blueprints.Single(b => b.Car == "track_proto");
+        Assert.Equal(60, bp.StreetParts);
+        Assert.Equal(5, bp.RaceParts);
+
+        CarBlueprints.ProcessMultiplayerBlueprints();
+        Assert.True(settings.HasCar("track_proto"));
+        Assert.False(settings.GetMyCar("track_proto").Upgrades.RaceMod);
+        Assert.Empty(CarBlueprints.carsToGive);
+    }
+
+    // Job 45: a stock car's rating and drag times come from the opponents table (no simulated race): its
+    // quarter- and half-mile times give the rating, and every distance's time is stored, then the profile saved.
+    [Fact]
+    public void StockCarRatingComesFromTheOpponentsTimes()
+    {
+        var settings = NewPlayer();
+        CarData();
+        var car = settings.AddCar("street_sedan", 1);
+        car.Rating = 0;
+
+        settings.UpdateRating(car, Settings.TimeType.Last, -1f, false);
+        RunUntil(() => !settings.IsRatingUpdating);
+
+        Assert.Equal(Opponents.GetRating(9f, 14f), car.Rating, 3);
+        Assert.Equal(9.0, car.DragTimes[Opponents.Distance.Quart].TypeTime[0], 3);
+        Assert.Equal(14.0, car.DragTimes[Opponents.Distance.Half].TypeTime[0], 3);
+        Assert.Equal(30.0, car.DragTimes[Opponents.Distance.Mile].TypeTime[0], 3);
+        UnityEngine.Object.DestroyImmediate(settings);              // the saved profile holds it
+        Assert.Equal(car.Rating, Settings.Instance.GetMyCar("street_sedan").Rating, 3);
+    }
+
+    /// <summary>A balance table of zeros with a row for each value of R and a column for each value of C.</summary>
+    static Xml2Table.XmlTable<float> Zeros<R, C>(string name)
+    {
+        var columns = Enum.GetNames(typeof(C)).Distinct().ToList();
+        return Table(new[] { name + "," + string.Join(",", columns) }
+            .Concat(Enum.GetNames(typeof(R)).Distinct().Select(r => r + string.Concat(columns.Select(_ => ",0")))).ToArray());
+    }
+
+    /// <summary>A car's garage model (CarGarage/...): its visual with body, windows and wheel nodes.</summary>
+    static GameObject GarageModel(string car)
+    {
+        var model = PlayerLoop.CreatePrefab(car);
+        var visual = Fill(model.AddComponent<CarVisual>());
+        Fill(visual.carWindows.GetComponent<MaterialSetuper>());          // the windows' required shader setup
+        visual.carWheels.gameObject.AddComponent<MeshRenderer>();
+        foreach (var node in CarWheels.wheelToNodeName)
+            new GameObject(node).transform.parent = model.transform;
+        Resources.Register("CarGarage/" + car, model);
+        return model;
+    }
+
+    /// <summary>The garage scene's thumbnail render rig: where the car stands, the camera, the wheel poser.</summary>
+    static CarThumbnails ThumbnailRig()
+    {
+        var thumbnails = InfoCarData.instance.carThumbnails;
+        thumbnails.rendPosition = new GameObject("rendPosition").transform;
+        thumbnails.rendCamera = new GameObject("rendCamera").AddComponent<Camera>();
+        thumbnails.wheelRotation = new GameObject("wheels").AddComponent<WheelRotation>();
+        return thumbnails;
+    }
+
+    /// <summary>The garage's car shower with the player's current car (the compact coupe, in the shop's street
+    /// paint) on show, its paint set holding the car's custom preset.</summary>
+    static CarShower ShowCurrentCar(Settings settings)
+    {
+        var showerGo = new GameObject("CarShower");
+        showerGo.SetActive(false);
+        var shower = Fill(showerGo.AddComponent<CarShower>());
+        shower.resetOnStart = false;
+        showerGo.SetActive(true);
+        shower.car = (GameObject)UnityEngine.Object.Instantiate(GarageModel("compact_coupe"));
+        var shipped = (CarVisualSettings)Resources.Load("CarVisualSettings/compact_coupe_settings");
+        settings.currentCar.PaintId = shipped.Presets.Find(p => p.Special).Id;
+        shower.carVisual.carPaint.Settings = CarVisualSettings.LoadSettingsByCarName("compact_coupe");
+        return shower;
+    }
+
+    // Job 41: an Engine card of the Common grade is put in the first Engine slot of the current car (the compact
+    // coupe) and installed: the part's price (class base price x category mod x max rating / class rating) is
+    // spent, the card is used and the part is in the car's saved upgrades. A second card the money can't pay for
+    // stays in the inventory, the slot stays empty and the bank is offered.
+    [Fact]
+    public void UpgradePartIsInstalledAndPaidForOrTheBankOpens()
+    {
+        var settings = NewPlayer();
+        CarData();
+        var saved = new[] { UpgradeData2.share, UpgradeData2.parts, UpgradeData2.quota, UpgradeData2.upgradeBasePrice, UpgradeData2.upgradeModPrice };
+        try
+        {
+            UpgradeData2.upgradeBasePrice = Table("UpgradeBasePrice,Common,Uncommon", "Chapter1,400,900");
+            UpgradeData2.upgradeModPrice = Table("UpgradeModPrice,Mod", "Engine,1.5", "Tires,1");
+            UpgradeData2.share = Zeros<UpgradeData2.UpgradeCategory, UpgradeData2.UpgradeEffect>("UpgradeShare");   // parts change
+            UpgradeData2.parts = Zeros<UpgradeData2.UpgradeCategory, UpgradeData2.UpgradeGrade>("UpgradePartEffect"); // nothing in
+            UpgradeData2.quota = Table(new[] { "UpgradeQuota," + string.Join(",", Enum.GetNames(typeof(UpgradeData2.UpgradeEffect))) }   // these
+                .Concat(InfoCarData.instance.carInfo.Select(c => c.id + string.Concat(Enum.GetNames(typeof(UpgradeData2.UpgradeEffect)).Select(_ => ",0")))).ToArray());
+            const UpgradeData2.UpgradeCategory engine = UpgradeData2.UpgradeCategory.Engine;
+            settings.AddUpgradeCard(InfoCarData.CarClass.Chapter1, engine, UpgradeData2.UpgradeGrade.Common);
+            settings.AddUpgradeCard(InfoCarData.CarClass.Chapter1, engine, UpgradeData2.UpgradeGrade.Uncommon);
+            Money.ResetBalance(0, 0, 0, 1000);
+            var car = settings.currentCar;
+            Assert.Equal("compact_coupe", car.Model);
+            var controller = Garage();
+            Prefab<UpgradeScreen>("UpgradeScreen4", screen =>
+            {
+                screen.upgradeCategorySelector.categories.AddRange(new[] { engine, UpgradeData2.UpgradeCategory.Tires });
+                var view = screen.carParamsView;
+                foreach (var bar in new[] { view.powerBar, view.weightBar, view.gripBar, view.shiftTimeBar, view.nitroBarTorque, view.nitroBarDuration })
+                    bar.format = "{0:0}";
+            });
+            var upgrade = controller.PushScreen<UpgradeScreen>();
+            PlayerLoop.Run(2);
+            upgrade.upgradeCategorySelector.currentCategory = engine;
+
+            upgrade.carUpgradeSlots.PutPart(0, UpgradeData2.UpgradeGrade.Common);
+            Assert.Equal(600, upgrade.GetCurrentUpgradesCost().common, 3);   // 400 x 1.5 x 180 / 180
+            upgrade.installButton.SendMessage("OnClick");
+
+            Assert.Equal(400, settings.fund.common);
+            Assert.Equal((int)UpgradeData2.UpgradeGrade.Common, settings.currentCar.Upgrades.Engine[0].Grade);
+            Assert.Equal(0, settings.GetFreeUpgradeCardsByClass("Chapter1")[engine][UpgradeData2.UpgradeGrade.Common]);
+
+            upgrade.carUpgradeSlots.PutPart(1, UpgradeData2.UpgradeGrade.Uncommon);   // 1350: more than the 400 left
+            upgrade.installButton.SendMessage("OnClick");
+            Assert.Equal(400, settings.fund.common);
+            Assert.Equal((int)UpgradeData2.UpgradeGrade.Nothing, settings.currentCar.Upgrades.Engine[1].Grade);
+            Assert.Equal(1, settings.GetFreeUpgradeCardsByClass("Chapter1")[engine][UpgradeData2.UpgradeGrade.Uncommon]);
+            Assert.True(controller.IsTop<GoToBank>());
+            Assert.Equal("InstallUpgrade", BankScreen.Transition);
+        }
+        finally
+        {
+            UpgradeData2.share = saved[0]; UpgradeData2.parts = saved[1]; UpgradeData2.quota = saved[2];
+            UpgradeData2.upgradeBasePrice = saved[3]; UpgradeData2.upgradeModPrice = saved[4];
+        }
+    }
+
+    // Job 50: an iron crate (500) from the black market: the price is spent and the next reward of the crate
+    // table is granted (the drop position kept in the profile moves on), then the reward screen shows it. A
+    // platinum crate the player's gold can't pay for grants nothing and offers the bank.
+    [Fact]
+    public void BlackMarketCrateIsPaidAndGrantsTheNextRewardOrTheBankOpens()
+    {
+        var settings = NewPlayer();
+        CarData();
+        Money.ResetBalance(0, 10, 0, 800);
+        var controller = Garage();
+        Prefab<BlackMarketRewardScreen>("black_market_reward", reward =>
+        {
+            var box = new GameObject("box");
+            box.SetActive(false);
+            box.transform.parent = reward.transform;
+            var prize = Fill(box.AddComponent<UndegroundPrizeBox>());
+            box.SetActive(true);
+            reward.rewardList.Add(new BlackMarketRewardScreen.RewardList { root = box, boxList = new List<UndegroundPrizeBox> { prize } });
+        });
+        var card = new Reward(Reward.Type.UpgradeCard)
+        {
+            carClass = InfoCarData.CarClass.Chapter1, upgradeCategory = UpgradeData2.UpgradeCategory.Tires, upgradeGrade = UpgradeData2.UpgradeGrade.Street,
+        };
+        var cash = new Reward(Reward.Type.Money) { money = 300 };
+        Prefab<BlackMarketScreen>("black_market", market =>
+        {
+            var packs = (BlackMarketPacks)Get(market, "blackMarketPacks");
+            packs.ironX1.price = new Money(500, 0);
+            packs.platinumX1.price = new Money(0, 50);
+            foreach (var table in new[] { "blackMarketRewards", "blackMarketRewardsPlatinum" })
+                ((BlackMarketRewards)Get(market, table)).rewards.AddRange(new[] { cash, card });
+        });
+        var screen = controller.PushScreen<BlackMarketScreen>();
+        PlayerLoop.Run(2);
+
+        screen.ironX1Pack.button.SendMessage("OnClick");
+        Assert.Equal(300, settings.fund.common);
+        Assert.Equal(1, settings.GetFreeUpgradeCardsByClass("Chapter1")[UpgradeData2.UpgradeCategory.Tires][UpgradeData2.UpgradeGrade.Street]);
+        Assert.Equal(1, settings.profile.ProgressEvents.Blackmarket.DropItemIndex);
+        Assert.True(controller.IsTop<BlackMarketRewardScreen>());
+
+        controller.PopScreen();
+        screen.platinumX1Pack.button.SendMessage("OnClick");
+        Assert.Equal(10, settings.fund.premium);
+        Assert.Equal(300, settings.fund.common);
+        Assert.Equal(1, settings.profile.ProgressEvents.Blackmarket.DropItemIndex);
+        Assert.True(controller.IsTop<GoToBank>());
+        Assert.Equal("BlackMarketCrate", BankScreen.Transition);
+    }
+
+    // Job 43: the Street upgrade pack (30 gold) of the current car's class is bought in the upgrade shop: the gold
+    // is spent, the pack's cards (two Engine cards of the Street grade) are the player's, and the pack's reveal
+    // screen shows them.
+    [Fact]
+    public void UpgradePackIsPaidAndItsCardsAreGranted()
+    {
+        var settings = NewPlayer();
+        CarData();
+        Money.ResetBalance(0, 50, 0, 0);
+        var controller = Garage();
+        var show = Prefab<UpgradeShopShow>("street_race_reward");
+        Prefab<UpgradeShop>("upgrade_shop", shop =>
+        {
+            var packGo = new GameObject("street");
+            packGo.transform.parent = shop.transform;
+            var pack = packGo.AddComponent<UpgradePack>();
+            pack.title = "Street";
+            pack.priceType = Money.Type.Premium;
+            pack.price = new Money(0, 30);
+            var card = new Reward(Reward.Type.UpgradeCard)
+            {
+                carClass = InfoCarData.CarClass.Chapter1, upgradeCategory = UpgradeData2.UpgradeCategory.Engine, upgradeGrade = UpgradeData2.UpgradeGrade.Street,
+            };
+            pack.packList.Add(new UpgradePack.PackList { possibleRewards = { new UpgradePack.PossibleReward { reward = card, count = 2 } } });
+            shop.packs.packs.Add(new UpgradePacks.PackRef { carClass = InfoCarData.CarClass.Chapter1, packs = new List<UpgradePack> { pack } });
+            shop.classList.Add(InfoCarData.CarClass.Chapter1);
+            shop.carClasses.toggles.Add(new GameObject("chapter1").AddComponent<UIToggle>());
+            var button = new GameObject("buy").AddComponent<UIButton>();
+            new GameObject("price").AddComponent<UILabel>().transform.parent = button.transform;
+            var title = new GameObject("title").AddComponent<UILabel>();
+            foreach (var part in new Component[] { button, title })
+                part.transform.parent = shop.transform;
+            shop.uiPacks.Add(new UpgradeShop.UiPack { title = title, button = button, root = button.gameObject });
+            shop.upgradeShopShow = show;
+        });
+        var upgradeShop = controller.PushScreen<UpgradeShop>();
+        PlayerLoop.Run(2);
+
+        upgradeShop.uiPacks[0].button.SendMessage("OnClick");
+        Assert.Equal(20, settings.fund.premium);
+        Assert.Equal(2, settings.GetFreeUpgradeCardsByClass("Chapter1")[UpgradeData2.UpgradeCategory.Engine][UpgradeData2.UpgradeGrade.Street]);
+        Assert.True(controller.IsTop<UpgradeShopShow>());
+        Assert.Equal(2, controller.GetScreen<UpgradeShopShow>().rewards.Count);
+    }
+
+    // Job 46: the player paints the current car (the compact coupe) in the custom paint shop: a colour from the
+    // picker and the metallic finish, for the custom price plus the finish's price. The gold is spent, the paint
+    // is saved as the car's custom paint and preset, and the car's custom thumbnail is rendered again.
+    [Fact]
+    public void CustomPaintIsPaidSavedAndItsThumbnailRendered()
+    {
+        var settings = NewPlayer();
+        CarData();
+        Money.ResetBalance(0, 40, 0, 0);
+        var png = System.IO.Path.Combine(CarThumbnails.APP_THUMBNAILS_PATH, CarThumbnails.ToTexName("compact_coupe", Settings.customPresetId) + ".png");
+        System.IO.File.Delete(png);
+        ThumbnailRig();
+        var location = new GameObject("location");
+        location.SetActive(false);
+        location.AddComponent<LocationRenderSettings>().useGarageCubemap = true;
+        location.SetActive(true);
+        ShowCurrentCar(settings);
+        var controller = Garage();
+        Prefab<CustomizationCustomScreen>("Customisation_custom", paint =>
+        {
+            var price = new PaintPrice.PaintPriceData("compact_coupe") { customPrice = new Money(0, 20) };
+            price.materialPrices.Add(new PaintPrice.PaintPriceData.MaterialPrice(ClearCoatType.METALLIC) { price = new Money(0, 5) });
+            paint.paintPrice.paintPrices.Add(price);
+            foreach (var finish in new[] { ClearCoatType.NORMAL, ClearCoatType.METALLIC })
+            {
+                paint.materialSelector.materials.Add(finish);
+                var toggle = new GameObject(finish.ToString()).AddComponent<UIToggle>();
+                toggle.transform.parent = paint.materialSelector.transform;
+                paint.materialSelector.toggles.Add(toggle);
+            }
+        });
+        var screen = controller.PushScreen<CustomizationCustomScreen>();
+        PlayerLoop.Run(2);
+
+        screen.colorPicker.color = new Color(1f, 0f, 0f, 1f);
+        screen.materialSelector.currentMaterial = ClearCoatType.METALLIC;
+        PlayerLoop.Run(2);
+        screen.buyButton.SendMessage("OnClick");
+
+        Assert.Equal(15, settings.fund.premium);
+        var paid = settings.currentCar;
+        Assert.Equal(Settings.customPresetId, paid.PaintId);
+        Assert.Equal(1.0, paid.CustomPaint.R, 3);
+        Assert.Equal(0.0, paid.CustomPaint.G, 3);
+        Assert.Equal((int)ClearCoatType.METALLIC, paid.CustomPaint.Coat);
+        Assert.False(controller.IsTop<CustomizationCustomScreen>());
+        PlayerLoop.RunUntil(() => System.IO.File.Exists(png), 100);
+        Assert.True(System.IO.File.Exists(png));
+        Assert.False(paid.CustomPresetInfo.NeedGenerateThumbnail);
+    }
+
+    // Job 48: the player picks a sport rim (30 gold) in the wheel shop's rim list and buys it: the gold is spent
+    // and the rim is fitted as the car's custom wheel paint, which the car now wears (custom preset).
+    [Fact]
+    public void RimBoughtInTheWheelShopIsFittedToTheCar()
+    {
+        var settings = NewPlayer();
+        CarData();
+        Money.ResetBalance(0, 50, 0, 0);
+        ShowCurrentCar(settings);
+        foreach (var field in new[] { "_instance", "_libraryPrefab" })
+            typeof(CarRimsLibrary).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        var library = PlayerLoop.CreatePrefab("RimsLibrary");
+        Set(library.AddComponent<CarRimsLibrary>(), "_rims", new[] { new CarRimsLibrary.CarRimItem { rimId = "Rim_sport", price = new Money(0, 30) } });
+        Resources.Register("Rims/RimsLibrary", library);
+        var controller = Garage();
+        Prefab<CustomizationWheelsScreen>("Customisation_wheels", wheels =>
+        {
+            var stock = new GameObject("rimIcon_Stock");                 // the list's stock rim icon and its icon prototype
+            stock.transform.parent = ((UIGrid)Get(wheels.rimList, "grid")).transform;
+            foreach (var icon in new[] { stock, (GameObject)Get(wheels.rimList, "childProto") })
+            {
+                Fill(icon.AddComponent<RimListElement>());
+                icon.AddComponent<UIToggle>();
+                icon.AddComponent<UIWidget>();
+                icon.AddComponent<Animator>();
+            }
+        });
+        var screen = controller.PushScreen<CustomizationWheelsScreen>();
+        PlayerLoop.Run(3);
+
+        screen.rimList.SelectItem("Rim_sport");
+        Assert.True(screen.buyButton.isEnabled);
+        screen.buyButton.SendMessage("OnClick");
+
+        Assert.Equal(20, settings.fund.premium);
+        var car = settings.currentCar;
+        Assert.Equal("Rim_sport", car.CustomWheelPaint.RimId);
+        Assert.Equal(Settings.customPresetId, car.PaintId);
+        Assert.False(controller.IsTop<CustomizationWheelsScreen>());
+    }
+
+    // Job 49: the shop's icon of a car and paint is rendered once (the car's garage model under the render
+    // camera) and kept as a PNG under the persistent data path; asking again loads that PNG instead of
+    // rendering the car again.
+    [Fact]
+    public void CarThumbnailIsRenderedOnceAndKeptAsPng()
+    {
+        NewPlayer();
+        CarData();
+        var preset = CarVisualSettings.LoadSettingsByCarName("street_sedan").Presets.Find(p => p.Special).Id;
+        var png = System.IO.Path.Combine(CarThumbnails.APP_THUMBNAILS_PATH, CarThumbnails.ToTexName("street_sedan", preset) + ".png");
+        System.IO.File.Delete(png);
+        GarageModel("street_sedan");
+        var thumbnails = ThumbnailRig();
+
+        Texture icon = null;
+        thumbnails.GetThumbnailForCar("street_sedan", preset, t => icon = t);
+        PlayerLoop.RunUntil(() => icon != null, 20000);
+        Assert.NotNull(icon);
+        Assert.True(System.IO.File.Exists(png));
+        var written = System.IO.File.GetLastWriteTimeUtc(png);
+        Assert.Equal(CarThumbnails.ToTexName("street_sedan", preset), icon.name);
+
+        Resources.Register("CarGarage/street_sedan", null);            // no model to render now
+        Texture again = null;
+        thumbnails.GetThumbnailForCar("street_sedan", preset, t => again = t);
+        PlayerLoop.RunUntil(() => again != null, 20000);
+        Assert.Equal(icon.width, again.width);
+        Assert.Equal(written, System.IO.File.GetLastWriteTimeUtc(png));
+    }
+
+    // Job 42: five Engine cards of the Common grade are merged in the workshop. Starting the merge spends the
+    // cards and saves a running upgrade whose end is the global time plus the grade's time; gold bought time
+    // (one gold per 300 s left) finishes it at once; collecting gives one Engine card of the next grade.
+    [Fact]
+    public void WorkshopMergesCardsIntoTheNextGradeAndGoldFinishesTheTimer()
+    {
+        var settings = NewPlayer();
+        Money.ResetBalance(0, 50, 0, 0);
+        const UpgradeData2.UpgradeCategory engine = UpgradeData2.UpgradeCategory.Engine;
+        var chapter1 = InfoCarData.CarClass.Chapter1;
+        for (int i = 0; i < 5; i++)
+            settings.AddUpgradeCard(chapter1, engine, UpgradeData2.UpgradeGrade.Common);
+        var controller = Controller();
+        var workshop = Screen<WorkshopScreen>(controller);
+        var slots = workshop.workShopSlots;
+        slots.workShopElement = new NetworkModel.WorkshopInfo { UpgradingElement = new NetworkModel.UpgradeCard((int)engine, (int)UpgradeData2.UpgradeGrade.Common) };
+        for (int i = 0; i < 5; i++)                                   // the cards the player put on the slots
+            slots.stackCards.Push(new NetworkModel.UpgradeCard((int)engine, (int)UpgradeData2.UpgradeGrade.Common));
+        PlayerLoop.RunUntil(() => workshop.menuUpButton.gameObject.activeSelf, 20);
+
+        long start = Notifications.GetGlobalTime();
+        workshop.menuUpButton.SendMessage("OnClick");
+        var running = settings.profile.ProgressEvents.Workshop;
+        Assert.NotNull(running);
+        long duration = UpgradeData2.GetTimeForUpgrade(chapter1, UpgradeData2.UpgradeGrade.Common);
+        Assert.InRange(running.DoneTime, start + duration, Notifications.GetGlobalTime() + duration);
+        Assert.Equal(0, settings.GetFreeUpgradeCardsByClass("Chapter1")[engine][UpgradeData2.UpgradeGrade.Common]);
+
+        PlayerLoop.Run(5);
+        int price = WorkshopScreen.GetGoldForBoostUpgrade(duration - 1);
+        Assert.Equal(price, (int)workshop.GetCurrentCost().premium);
+        workshop.timeGoldButton.SendMessage("OnClick");
+        Assert.Equal(50 - price, settings.fund.premium);
+        PlayerLoop.RunUntil(() => workshop.completeBtn.gameObject.activeSelf, 20);
+
+        workshop.completeBtn.SendMessage("OnClick");
+        Assert.Null(settings.profile.ProgressEvents.Workshop);
+        Assert.Equal(1, settings.GetFreeUpgradeCardsByClass("Chapter1")[engine][UpgradeData2.UpgradeGrade.Uncommon]);
+    }
+}
