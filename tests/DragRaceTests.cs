@@ -1,0 +1,320 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using dependency;
+using UnityEngine;
+using Xunit;
+
+// Job 19: a drag race against an AI opponent run through the game's own Race in the engine stand-in's player loop.
+// The race scene, the car prefabs and the data tables aren't shipped, so the test builds what the scene holds
+// (track, markers, road, stages with their controllers) and registers car prefabs and tables where the game loads them.
+public class DragRaceTests : IDisposable
+{
+    const string PlayerModel = "compact_coupe", RivalModel = "street_sedan";
+    readonly object[] savedTables;
+    static readonly FieldInfo[] Tables = new[] { "share", "parts", "quota" }.Select(n => typeof(UpgradeData2).GetField(n)).ToArray();
+
+    public DragRaceTests()
+    {
+        savedTables = Tables.Select(f => f.GetValue(null)).ToArray();
+    }
+
+    public void Dispose()
+    {
+        for (int i = 0; i < Tables.Length; i++)
+            Tables[i].SetValue(null, savedTables[i]);
+        ((System.Collections.IDictionary)typeof(UpgradeData2).GetField("cars_quota", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+        SetStatic(typeof(Opponents), "_instance", null);
+        PlayerLoop.Reset();
+    }
+
+    static void SetField(object target, string name, object value)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new MissingFieldException(name);
+    }
+
+    static void SetStatic(Type type, string name, object value)
+    {
+        type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
+    }
+
+    static AnimationCurve Flat(float v) => new AnimationCurve(new Keyframe { time = 0f, value = v }, new Keyframe { time = 1000f, value = v });
+
+    /// <summary>The upgrade tables (UpgradeDataXml isn't shipped): no upgrade effects, a zero quota per car.</summary>
+    static void UpgradeTables()
+    {
+        var effects = Enum.GetNames(typeof(UpgradeData2.UpgradeEffect)).Where(n => n != "Last").ToArray();
+        var xml = new StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table><Row><Cell><Data>Quota</Data></Cell>");
+        foreach (var e in effects)
+            xml.Append("<Cell><Data>" + e + "</Data></Cell>");
+        xml.Append("</Row>");
+        foreach (var car in new[] { PlayerModel, RivalModel })
+            xml.Append("<Row><Cell><Data>" + car + "</Data></Cell>" + string.Concat(effects.Select(e => "<Cell><Data>0</Data></Cell>")) + "</Row>");
+        xml.Append("</Table></Worksheet></Workbook>");
+        var table = Xml2Table.GetTable<float>(Xml2Table.LoadXmlFromString(xml.ToString()), "Quota");
+        foreach (var f in Tables)
+            f.SetValue(null, table);
+        ((System.Collections.IDictionary)typeof(UpgradeData2).GetField("cars_quota", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+    }
+
+    /// <summary>The opponents' race tables: quarter and half mile times against quota for the rival's model.</summary>
+    static void OpponentTables()
+    {
+        var opponents = ScriptableObject.CreateInstance<Opponents>();
+        var car = new Opponents.Car { Name = RivalModel };
+        foreach (var d in new[] { Opponents.Distance.Quart, Opponents.Distance.Half })
+        {
+            float slow = d == Opponents.Distance.Quart ? 16f : 26f, fast = d == Opponents.Distance.Quart ? 12f : 20f;
+            car.RaceData[d].raceCache.Add(new Opponents.QuotaStat(slow) { overallValue = 0f, upgradesValue = 0f });
+            car.RaceData[d].raceCache.Add(new Opponents.QuotaStat(fast) { overallValue = 1f, upgradesValue = 1f });
+        }
+        opponents.Cars = new List<Opponents.Car> { car };
+        opponents.CarsRaitingData = new List<Opponents.CarRaitingData>();
+        SetStatic(typeof(Opponents), "_instance", null);
+        Resources.Register(Opponents.ResourcesPath + Opponents.FileName, opponents);
+    }
+
+    /// <summary>A car prefab as CarDragRace/&lt;model&gt; holds it: CarX car, body, upgrade data, the race car with its
+    /// locators, tachometer, start physics and paint (one preset).</summary>
+    static void CarPrefab(string model, float maxTorque)
+    {
+        var go = PlayerLoop.CreatePrefab(model);
+        go.AddComponent<CARXCar>().GetCarDescRef().engine.maxTorque = maxTorque;
+        go.AddComponent<Rigidbody>().mass = 1300f;
+        go.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.4f, 4.4f);
+        go.AddComponent<CarUpgradeData>();
+        var car = go.AddComponent<CarDragRace>();
+        Transform Locator(string name, Vector3 at)
+        {
+            var t = new GameObject(name).transform;
+            t.parent = go.transform;
+            t.localPosition = at;
+            return t;
+        }
+        car.setFrontPoint(Locator("front", new Vector3(0f, 0f, 2.2f)));
+        car.setWheelsLocators(Locator("fl", new Vector3(-0.8f, 0f, 1.4f)), Locator("fr", new Vector3(0.8f, 0f, 1.4f)),
+            Locator("rl", new Vector3(-0.8f, 0f, -1.4f)), Locator("rr", new Vector3(0.8f, 0f, -1.4f)));
+        car.DisableShading = true;
+        go.AddComponent<CarRpmInterpolator>();
+        var fake = go.AddComponent<FakeCarPhysic>();
+        fake.frictionByWheelTerm = Flat(1f);
+        var paint = new GameObject("body").AddComponent<CarPaint>();
+        paint.transform.parent = go.transform;
+        var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
+        visual.Presets.Add(new CarVisualPreset());
+        SetField(paint, "_settings", visual);
+        Resources.Register("CarDragRace/" + model, go);
+    }
+
+    /// <summary>Two straight lanes along +x from the start line (x = 0), the markers, the flat road and the progress.</summary>
+    static TrackControl Track()
+    {
+        var root = new GameObject("Track");
+        root.SetActive(false);
+        var lanes = new CachedSpline[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var lane = new GameObject("lane" + i);
+            lane.transform.parent = root.transform;
+            var spline = lane.AddComponent<Spline>();
+            foreach (var x in new[] { -30f, 200f, 450f, 700f })
+            {
+                var node = new GameObject("node").AddComponent<SplineNode>();
+                node.transform.parent = lane.transform;
+                node.transform.position = new Vector3(x, 0f, i * 4f - 2f);
+                spline.splineNodesArray.Add(node);
+            }
+            lanes[i] = lane.AddComponent<CachedSpline>();
+            lanes[i].spline = spline;
+        }
+        var obstacles = new GameObject("TrackObstacles");
+        obstacles.transform.parent = root.transform;
+        obstacles.RegisterDependency<GameObject>("TrackObstacles");
+        var start = new GameObject("Start");
+        start.transform.parent = root.transform;
+        start.AddComponent<StartMarker>().fromStart = true;
+        var end = new GameObject("End");
+        end.transform.parent = root.transform;
+        end.AddComponent<EndMarker>();
+        root.AddComponent<TrackProgress>();
+        root.AddComponent<TrackEffects>();
+        root.AddComponent<RoadCollision>().flat = true;
+        var track = root.AddComponent<TrackControl>();
+        track.tracks = lanes;
+        track.tracksSurface = new TrackControl.TrackSurface[2];
+        root.SetActive(true);
+        return track;
+    }
+
+    static T Stage<T>(string name) where T : StageBase
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    static T Controller<T>(StageBase stage, string driver, bool raceCtrl) where T : CarController
+    {
+        var go = new GameObject(typeof(T).Name + "_" + driver);
+        go.SetActive(false);
+        go.transform.parent = stage.transform;
+        var c = go.AddComponent<T>();
+        c.carName = driver;
+        c.raceCtrl = raceCtrl;
+        stage.controllers.Add(c);
+        return c;
+    }
+
+    static void Steering(StageBase stage, string driver)
+    {
+        var s = Controller<TrackSteering>(stage, driver, false);
+        s.poiOffset = s.poiOffsetForced = Flat(10f);
+        s.additionalSteeringSpeed = s.retreatRemoval = Flat(0f);
+    }
+
+    /// <summary>The race scene: both car prefabs and the tables, the level (the rival drives as "opponent1", the
+    /// name the launch looks for), the track, the player's input events, the stats, the screens and the stage chain
+    /// Welcome -> Countdown (warm-up controllers) -> RaceStage (player input, AI, steering) -> RaceOver.</summary>
+    static RaceOver Scene(Settings settings, LevelData.StartType start)
+    {
+        UpgradeTables();
+        OpponentTables();
+        CarPrefab(PlayerModel, 300f);
+        CarPrefab(RivalModel, 380f);
+        var crash = PlayerLoop.CreatePrefab("CrashController");
+        var fragments = new CrashFragmentsParams();   // no debris
+        foreach (var f in new[] { "_fragments", "_paints", "_sparkles" })
+            SetField(fragments, f, new GameObject[0]);
+        foreach (var f in new[] { "_fragMaxCount", "_paintsMaxCount", "_sparklesMaxCount" })
+            SetField(fragments, f, 0);
+        SetField(crash.AddComponent<CrashController>(), "_crashFragmentsParams", fragments);
+        Resources.Register("CrashController", crash);
+        settings.profile.CurrentCar = PlayerModel;
+
+        var level = new GameObject("quarter").AddComponent<LevelData>();
+        level.raceType = LevelData.RaceType.Drag;
+        level.dragDistance = LevelData.DragDistance.mile_1_4;
+        level.startType = start;
+        level.opponentData.Add(new LevelData.OpponentCar("opponent1", RivalModel, "Rival") { Time = 13f });
+        settings.levelData = level;
+
+        Track();
+        var proxy = new GameObject("EventsProxy");   // the player's input events
+        proxy.SetActive(false);
+        proxy.AddComponent<EventsProxy>().proxyName = "player";
+        proxy.SetActive(true);
+        new GameObject("RaceStats").AddComponent<RaceStats>();
+        var ui = new GameObject("UI");   // the race's screens (no HUD widgets here)
+        ui.SetActive(false);
+        var screens = ui.AddComponent<ScreenController>();
+        screens.lazyInitialization = true;
+        SetField(screens, "_preloadList", new List<string>());
+        ui.SetActive(true);
+        var lights = new GameObject("Svetofor").AddComponent<Svetofor>();   // the start lights of the HUD
+        lights.red = new GameObject("red");
+        lights.green = new GameObject("green");
+        lights.RegisterDependency<Svetofor>();
+
+        var welcome = Stage<Welcome>("Welcome");
+        var countdown = Stage<Countdown>("Countdown");
+        countdown.counerInitialValue = 2;
+        Controller<WarmUp>(countdown, "player", false);
+        Controller<AiWarmUp>(countdown, "opponent1", false);
+        var raceStage = Stage<RaceStage>("Race");
+        Controller<CarInputController>(raceStage, "player", true);
+        Steering(raceStage, "player");
+        Controller<AiDrag>(raceStage, "opponent1", true);
+        Steering(raceStage, "opponent1");
+        var over = Stage<RaceOver>("RaceOver");
+        welcome.next = countdown; countdown.next = raceStage; raceStage.next = over;
+        foreach (var stage in new StageBase[] { countdown, raceStage, over })
+            stage.gameObject.AddComponent<EnabledControls>();
+
+        var go = new GameObject("Race");
+        go.SetActive(false);
+        go.AddComponent<WinConditionalController>();
+        var race = go.AddComponent<Race>();
+        race.stage = welcome;
+        race.startTracks = new[] { 0, 1 };
+        race.raceMaterials = new PhysicMaterial[0];
+        go.SetActive(true);
+        Assert.Equal(2, race.cars.Count);
+        return over;
+    }
+
+    // Job 19: Race.Awake builds both cars from their prefabs, counts the race and saves the profile; Race.Start puts
+    // them on the start line and starts the stages: the countdown warms them up, the race stage launches them, the
+    // AI shifts its own gears and the player shifts with the gear button; both cross the finish, their times go to
+    // RaceStats by place and the race is over.
+    [Fact]
+    public void DragRaceAgainstAiRunsToTheFinish()
+    {
+        var settings = TestGame.NewPlayer();
+        int races = settings.profile.Account.TotalRaceCount;
+        var over = Scene(settings, LevelData.StartType.Normal);
+        Assert.Equal(races + 1, settings.profile.Account.TotalRaceCount);
+
+        var player = CarDragRace.holder.Resolve("player");
+        var rival = CarDragRace.holder.Resolve("opponent1");
+        var events = EventsProxy.holder.Resolve("player");
+        int shifts = 0;
+        for (int i = 0; i < 3000 && !over.stageActive; i++)
+        {
+            // The player presses the gear button when the tachometer reaches the shift zone.
+            var rpm = player.rpmInterpolator;
+            if (!player.onStart && !player.carX.isShifting && rpm.rpm >= rpm.optimal - rpm.greenZoneWidth && player.carX.gear < player.carX.numGears - 1)
+            {
+                events.OnPress(EventIds.GEAR, true);
+                shifts++;
+            }
+            PlayerLoop.Step();
+        }
+        Assert.True(over.stageActive);
+
+        var times = RaceStats.Instance.GetDriversStats();   // by place
+        Assert.Equal(new[] { "opponent1", "player" }, times.Select(t => t.driverName));
+        Assert.All(times, t => Assert.True(t.success));
+        Assert.InRange(times[0].raceTime, 8f, times[1].raceTime - 0.1f);
+        Assert.InRange(times[1].raceTime, 8f, 20f);
+        Assert.InRange(player.transform.position.x + player.frontPointOffset, 402f, 406f);   // the finish line crossed
+        Assert.True(rival.transform.position.x > player.transform.position.x);
+        Assert.True(shifts >= 3);
+        Assert.True(rival.carX.gear >= 4);                                                 // the AI shifted its own gears
+        UnityEngine.Object.DestroyImmediate(settings);
+        Assert.Equal(races + 1, Settings.Instance.profile.Account.TotalRaceCount);   // saved
+    }
+
+    // Job 19 (launch start): with the level's start type Launch the countdown puts the launch controller in; launching
+    // before the lights turn green is a false start: red light, the player's stage fails with a false start, the car
+    // rolls out and stops and the race ends with RaceOver.
+    [Fact]
+    public void LaunchBeforeTheGreenLightIsAFalseStartThatEndsTheRace()
+    {
+        var settings = TestGame.NewPlayer();
+        var over = Scene(settings, LevelData.StartType.Launch);
+        var player = CarDragRace.holder.Resolve("player");
+        var lights = UnityEngine.Object.FindObjectOfType<Svetofor>();
+        bool raceOver = false;
+        StagesManager.SetupProcessor((car, e) => { raceOver = true; return false; }, StageBase.StageEvent.RaceOver);
+        Assert.True(PlayerLoop.RunUntil(() => StagesManager.CurrentStages().Exists(s => s is Countdown), 100));
+        PlayerLoop.RunFor(0.5f);
+
+        EventsProxy.holder.Resolve("player").OnPress(EventIds.LAUNCH, true);
+        Assert.True(lights.red.activeSelf);
+        Assert.True(player.isFalseStart);
+        Assert.True(PlayerLoop.RunUntil(() => over.stageActive, 500));
+        Assert.True(raceOver);
+        var stats = RaceStats.Instance.GetCarStats(player);
+        Assert.True(stats.falseStart);
+        Assert.False(RaceStats.Instance.GetDriverStats("player").success);
+        Assert.Equal(1f, player.carX.brake);
+        Assert.InRange(player.transform.position.x, 1f, 60f);   // rolled out over the line, then stopped
+    }
+}
