@@ -28,6 +28,7 @@ public class DragRaceTests : IDisposable
         ((System.Collections.IDictionary)typeof(UpgradeData2).GetField("cars_quota", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         SetStatic(typeof(Opponents), "_instance", null);
         PlayerLoop.Reset();
+        SetStatic(typeof(Fame), "enable", true);
     }
 
     static void SetField(object target, string name, object value)
@@ -203,7 +204,13 @@ public class DragRaceTests : IDisposable
         level.dragDistance = LevelData.DragDistance.mile_1_4;
         level.startType = start;
         level.opponentData.Add(new LevelData.OpponentCar("opponent1", RivalModel, "Rival") { Time = 13f });
+        level.winConditionals.Add(new SettingWinConditional());   // beat the opponent
         settings.levelData = level;
+        new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the difficulty ranges
+        SetStatic(typeof(Fame), "enable", true);                               // gone with the last world, as at quit
+        var fame = PlayerLoop.CreatePrefab("Fame");                            // fame for second place in a hard race
+        fame.AddComponent<Fame>().fameData.Add(new Fame.FameData { difficulty = LevelData.RaceDifficulty.Hard, position = 1, fameValue = 30 });
+        Resources.Register("Fame", fame);
 
         Track();
         var proxy = new GameObject("EventsProxy");   // the player's input events
@@ -252,7 +259,8 @@ public class DragRaceTests : IDisposable
     // Job 19: Race.Awake builds both cars from their prefabs, counts the race and saves the profile; Race.Start puts
     // them on the start line and starts the stages: the countdown warms them up, the race stage launches them, the
     // AI shifts its own gears and the player shifts with the gear button; both cross the finish, their times go to
-    // RaceStats by place and the race is over.
+    // RaceStats by place and the race is over. Job 24: the last stage saves the player's level stats (a lost race)
+    // and adds the fame for second place in a hard race (the car's rated time near the rival's) to the profile.
     [Fact]
     public void DragRaceAgainstAiRunsToTheFinish()
     {
@@ -260,6 +268,7 @@ public class DragRaceTests : IDisposable
         int races = settings.profile.Account.TotalRaceCount;
         var over = Scene(settings, LevelData.StartType.Normal);
         Assert.Equal(races + 1, settings.profile.Account.TotalRaceCount);
+        settings.currentCar.DragTimes[(int)LevelData.DragDistance.mile_1_4].TypeTime[0] = 12.95;
 
         var player = CarDragRace.holder.Resolve("player");
         var rival = CarDragRace.holder.Resolve("opponent1");
@@ -287,8 +296,15 @@ public class DragRaceTests : IDisposable
         Assert.True(rival.transform.position.x > player.transform.position.x);
         Assert.True(shifts >= 3);
         Assert.True(rival.carX.gear >= 4);                                                 // the AI shifted its own gears
+        var levelStats = settings.profile.Stats["quarter"];
+        Assert.False(levelStats.IsWon);
+        Assert.Equal(1, levelStats.LoseCount);
+        Assert.Equal(times[1].raceTime, levelStats.Time, 3);
+        Assert.Equal(30, settings.profile.CareerData.Fame, 3);
         UnityEngine.Object.DestroyImmediate(settings);
         Assert.Equal(races + 1, Settings.Instance.profile.Account.TotalRaceCount);   // saved
+        Assert.Equal(1, Settings.Instance.profile.Stats["quarter"].LoseCount);
+        Assert.Equal(30, Settings.Instance.profile.CareerData.Fame, 3);
     }
 
     // Job 19 (launch start): with the level's start type Launch the countdown puts the launch controller in; launching

@@ -1,0 +1,316 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// World map (jobs.md C, job 16): the map screen as its prefab holds it (a page of pins, each on a chapter's
+// LevelsSequence and LevelData), opened through the game's ScreenController; picking a pin and pressing race.
+public class MapTests : IDisposable
+{
+    const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+    static readonly string[] tables = { "boosterData", "share", "parts", "quota" };
+    readonly object[] oldTables = tables.Select(n => typeof(UpgradeData2).GetField(n).GetValue(null)).ToArray();
+
+    /// <summary>Leaves an empty world with no money, the game's tables as found, and singletons that can come back
+    /// (destroyed, the championship and fame stay away as at quit).</summary>
+    public void Dispose()
+    {
+        for (int i = 0; i < tables.Length; i++)
+            typeof(UpgradeData2).GetField(tables[i]).SetValue(null, oldTables[i]);
+        Money.ResetBalance(0, 0, 0, 0);
+        PlayerLoop.Reset();
+        ReviveSingletons();
+    }
+
+    static void ReviveSingletons()
+    {
+        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        typeof(Fame).GetField("enable", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        FieldInfo f = null;
+        for (var t = target.GetType(); f == null && t != null; t = t.BaseType) f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+        f.SetValue(target, value);
+    }
+
+    static void Click(Component c) => c.SendMessage("OnClick");
+
+    /// <summary>A new player (compact_coupe, class Chapter1) with the given gas, in an empty world: the map's
+    /// first-start state, the loading screen prefab and the race scene "drag_city" (the count of its loads is given).</summary>
+    static int[] NewPlayer(float gas)
+    {
+        var settings = TestGame.NewPlayer();
+        ReviveSingletons();
+        Championship.Instance.productionAddr = "http://127.0.0.1:9/championship";   // money spent is reported there
+        Money.ResetBalance(0, 0, 0, 0);
+        GasData.ResetGasSpendedState();
+        Set(InfoCarData.instance.gasData, "doNotSpendBefore", null);
+        settings.profile.Inventory.Gas = gas;
+        settings.SetTimeStamp();
+        MapScreen.prevMapIdx = -1;
+        MapScreen.initialSwipe = true;
+        MapLevelSelector.firstLaunch = true;
+        MapScreen.CachePin(MapPin.GameMode.Story);
+        // The booster table TournamentBar reads (UpgradeDataXml isn't shipped).
+        var xml = "<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>"
+            + "<Row><Cell><Data>BoosterData</Data></Cell><Cell><Data>PremiumPrice</Data></Cell></Row>"
+            + "<Row><Cell><Data>SkipTournamentTimer</Data></Cell><Cell><Data>20</Data></Cell></Row></Table></Worksheet></Workbook>";
+        var table = Xml2Table.GetTable<float>(Xml2Table.LoadXmlFromString(xml), "BoosterData");
+        foreach (var n in tables)
+            typeof(UpgradeData2).GetField(n).SetValue(null, table);
+
+        LoadingScreen.loadingQueue.Clear();
+        LoadingScreen.onLoadFinish = null;
+        typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
+        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        var loadingPrefab = PlayerLoop.CreatePrefab("LoadingScreen2");
+        var loadingScreen = loadingPrefab.AddComponent<LoadingScreen>();
+        var loading = new GameObject("loading").AddComponent<UIWidget>();
+        loading.transform.parent = loadingPrefab.transform;
+        Set(loadingScreen, "loading", loading);
+        Resources.Register("LoadingScreen2", loadingPrefab);
+        new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the levels' difficulty ranges
+        var built = new int[1];
+        SceneManager.sceneBuilders["drag_city"] = () => built[0]++;
+        return built;
+    }
+
+    static LevelsSequence Sequence(string name, LevelsSequence.RaceEventMode mode, params string[] levels)
+    {
+        var seq = new GameObject(name).AddComponent<LevelsSequence>();
+        seq.mode = mode;
+        seq.chapterName = name.ToUpper();
+        foreach (var n in levels)
+        {
+            var level = new GameObject(n).AddComponent<LevelData>();
+            level.transform.parent = seq.transform;
+            level.levelsSequence = seq;
+            level.sceneName = "drag_city";
+            level.carClass = InfoCarData.CarClass.Chapter1;
+            level.winConditionals.Add(new SettingWinConditional { type = WinConditionalController.Type.Time, arg = 12 });
+            seq.levelsSequence.Add(level);
+        }
+        return seq;
+    }
+
+    /// <summary>Gives a prefab part what the inspector holds: each empty object, component and list field gets a
+    /// new one (inactive parts, so nothing wakes), and the game's own parts made so are filled too.</summary>
+    static T Fill<T>(T target, int depth = 2) where T : Component
+    {
+        for (var t = target.GetType(); t != typeof(MonoBehaviour) && t != typeof(IScreen); t = t.BaseType)
+            foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
+            {
+                var ft = f.FieldType;
+                if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.IsInitOnly || f.GetValue(target) is object v && (!(v is UnityEngine.Object o) || o))
+                    continue;
+                if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    f.SetValue(target, Activator.CreateInstance(ft));
+                else if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(IScreen).IsAssignableFrom(ft)
+                    && ft != typeof(MusicController) && !typeof(MapPin).IsAssignableFrom(ft)))
+                {
+                    var go = new GameObject(f.Name);
+                    go.transform.parent = target.transform;
+                    var part = ft == typeof(GameObject) ? go : ft == typeof(Transform) ? (object)go.transform : go.AddComponent(ft);
+                    f.SetValue(target, part);
+                    if (part is Component c && depth > 0 && ft.Assembly == typeof(Settings).Assembly)
+                        Fill(c, depth - 1);
+                }
+            }
+        return target;
+    }
+
+    /// <summary>A screen prefab under the name the ScreenController loads it by (an inactive object, as in Resources).</summary>
+    static T ScreenPrefab<T>(bool fill = true) where T : IScreen
+    {
+        var root = new GameObject(ScreenController.GetName<T>());
+        root.SetActive(false);
+        var screen = root.AddComponent<T>();
+        if (fill)
+            Fill(screen);
+        Resources.Register(root.name, root);
+        return screen;
+    }
+
+    /// <summary>The map screen's prefab: one map page holding a pin (toggle and widget) per sequence, in that order.</summary>
+    static void MapPrefab(params (LevelsSequence levels, MapPin.GameMode mode)[] pins)
+    {
+        var screen = ScreenPrefab<MapScreen>(false);
+        var selector = new GameObject("maps").AddComponent<MapSelector>();
+        selector.transform.parent = screen.transform;
+        selector.gameObject.AddComponent<UIWidget>().width = 1000;
+        var page = new GameObject("map_1").AddComponent<UIWidget>();
+        page.transform.parent = selector.transform;
+        page.width = 1000;
+        selector.pages.Add(page);
+        var map = page.gameObject.AddComponent<MapLevelSelector>();
+        foreach (var (levels, mode) in pins)
+        {
+            var go = new GameObject("pin_" + levels.name);
+            go.transform.parent = page.transform;
+            go.AddComponent<UIWidget>();
+            go.AddComponent<UIToggle>().group = 3;
+            var pin = go.AddComponent<MapPin>();
+            pin.levels = levels;
+            pin.gameMode = mode;
+            map.pins.Add(pin);
+        }
+        screen.mapSelector = selector;
+        Fill(screen);
+        foreach (var counter in new[] { screen.levelsCounter, screen.levelsCounterBkg })   // a strip tiled by its material
+            counter.texture.material = new Material((Shader)null) { mainTexture = new Texture2D(64, 8) };
+    }
+
+    /// <summary>The UI root's ScreenController on the garage screen, then the map pushed over it.</summary>
+    static (ScreenController, MapScreen) OpenMap()
+    {
+        ScreenPrefab<GarageMenu>(false);
+        var ui = new GameObject("UI");
+        ui.SetActive(false);
+        var controller = ui.AddComponent<ScreenController>();
+        controller.lazyInitialization = true;
+        Set(controller, "_preloadList", new List<string>());
+        ui.SetActive(true);
+        controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+        var map = controller.PushScreen<MapScreen>();
+        PlayerLoop.Run(3);
+        return (controller, map);
+    }
+
+    /// <summary>The car list's prefab (a centred grid of car icons) and the paint settings of the given cars.</summary>
+    static void CarListPrefab(params string[] cars)
+    {
+        foreach (var car in cars)
+            if (Resources.Load("CarVisualSettings/" + car + "_settings") == null)   // kept by the game once loaded
+                Resources.Register("CarVisualSettings/" + car + "_settings", ScriptableObject.CreateInstance<CarVisualSettings>());
+        var screen = ScreenPrefab<CarListScreen>(false);
+        T Part<T>(Component parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            return go.GetComponent<T>() ?? go.AddComponent<T>();
+        }
+        var list = screen.carList = Part<CarList>(screen, "list");
+        var scroll = Part<UIPanel>(list, "scroll");
+        scroll.gameObject.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Horizontal;
+        var grid = Part<UIGrid>(scroll, "grid");
+        Set(list, "grid", grid);
+        Set(list, "centerOnChild", grid.gameObject.AddComponent<UICenterOnChild>());
+        var icon = Part<CarListElement>(list, "carIcon");
+        icon.gameObject.AddComponent<UIToggle>();
+        icon.gameObject.AddComponent<UICenterOnClick>();
+        icon.icon = Part<UITexture>(icon, "icon");
+        icon.iconSelect = Part<UISprite>(icon, "selected");
+        icon.carNameLabel = Part<UILabel>(icon, "name");
+        Set(list, "childProto", icon.gameObject);
+    }
+
+    static MapPin Pin(MapScreen map, string levels) => map.mapSelector.currentMap.pins.Single(p => p.levels.name == levels);
+
+    // Job 16: on the map the first story pin is selected; picking another pin shows its chapter, and the race button
+    // starts that pin's race: the level is set in Settings with its sequence, a unit of gas is spent, the race type
+    // kept for stats, and the race scene loads through the loading screen.
+    [Fact]
+    public void PickedPinLoadsItsRace()
+    {
+        var built = NewPlayer(3);
+        var story = Sequence("Story_Chapter1", LevelsSequence.RaceEventMode.Story, "story_1", "story_2");
+        var division = Sequence("Division_1", LevelsSequence.RaceEventMode.Division, "division_1");
+        MapPrefab((story, MapPin.GameMode.Story), (division, MapPin.GameMode.Ladder));
+        var progress = Settings.Instance.profile.CareerData.CurrentChapter;
+        Settings.Instance.profile.Stats["story_1"] = new NetworkModel.LevelStats { LevelName = "story_1", IsWon = true };
+        var (controller, map) = OpenMap();
+
+        Assert.True(controller.IsTop<MapScreen>());
+        Assert.Same(story, map.currentPin.levels);
+        Assert.Equal("STORY_CHAPTER1", map.title.text);
+        Assert.Equal("2/2", map.levelsCounterLabel.text);
+        Assert.Equal(1, progress.Chapter);
+        Assert.Equal(1, progress.ModeProgress[(int)LevelsSequence.RaceEventMode.Story]);   // kept for the career's reports
+
+        Click(Pin(map, "Division_1"));
+        PlayerLoop.Step();
+        Assert.Same(division, map.currentPin.levels);
+        Assert.Equal("DIVISION_1", map.title.text);
+        Assert.True(map.raceButton.gameObject.activeSelf && map.raceButton.isEnabled);
+
+        Click(map.raceButton);
+        var level = division.levelsSequence[0];
+        Assert.Same(level, Settings.Instance.levelData);
+        Assert.Same(division, Settings.Instance.levelData.levelsSequence);
+        Assert.Equal(2, InfoCarData.instance.gasData.GetAmountInt());
+        Assert.Equal("Ladder", Settings.Instance.profile.GetInfo("LastRaceType"));
+        Assert.True(PlayerLoop.RunUntil(() => built[0] == 1 && !LoadingScreen.loadingInProgress, 300));
+        Assert.Equal("drag_city", SceneManager.GetActiveScene().name);
+    }
+
+    // Job 16 (checks): the unlock rules hold (the debug bypass is off): a pin whose chapter needs an unfinished one
+    // is hidden, and a lost first level is raced again rather than the locked next one. A pin of another car class
+    // can't be raced: the button is off, the class is named, and the garage button sends to the car list with that
+    // class (the player owns such a car). With an empty tank the race stops at the gas popup; paying for a refill
+    // starts the race.
+    [Fact]
+    public void LockedLevelsWrongCarClassAndNoGasAreRefused()
+    {
+        var built = NewPlayer(0);
+        Assert.False(CheatMenu.unlockAll);
+        var settings = Settings.Instance;
+        settings.AddCar("ford_mustang_boss_302", 0);                            // a Chapter2 car
+        settings.profile.Stats["story_1"] = new NetworkModel.LevelStats { LevelName = "story_1", IsWon = false };
+        var story = Sequence("Story_Chapter1", LevelsSequence.RaceEventMode.Story, "story_1", "story_2");
+        var boss = Sequence("Boss_1", LevelsSequence.RaceEventMode.StoryBoss, "boss_1");
+        boss.previousSequences.Add(story);
+        var pro = Sequence("ProStreet_2", LevelsSequence.RaceEventMode.ProStreet, "pro_1");
+        pro.levelsSequence[0].carClass = InfoCarData.CarClass.Chapter2;
+        MapPrefab((story, MapPin.GameMode.Story), (boss, MapPin.GameMode.StoryBoss), (pro, MapPin.GameMode.Ladder));
+        ScreenPrefab<GasPopup>();
+        CarListPrefab("compact_coupe", "ford_mustang_boss_302");
+        var (controller, map) = OpenMap();
+
+        // Locked: the boss chapter waits for chapter 1.
+        Assert.False(Pin(map, "Boss_1").gameObject.activeSelf);
+        Assert.False(boss.ChapterIsAvailable());
+
+        // Wrong car class.
+        Click(Pin(map, "ProStreet_2"));
+        PlayerLoop.Step();
+        Assert.Same(pro, map.currentPin.levels);
+        Assert.False(map.carClassCheck);
+        Assert.False(map.raceButton.isEnabled);
+        Assert.True(map.wrongCarClassLabel.gameObject.activeSelf);
+        Assert.Equal(string.Format("{0} REQUIRED", InfoCarData.CarClassToShotName(InfoCarData.CarClass.Chapter2).ToUpper()), map.wrongCarClassLabel.text);
+        Assert.True(map.garageButton.gameObject.activeSelf);
+        Assert.False(map.shopButton.gameObject.activeSelf);
+        Click(map.raceButton);
+        Assert.Null(settings.levelData);
+        Assert.True(controller.IsTop<MapScreen>());
+        Click(map.garageButton);
+        Assert.True(controller.IsTop<CarListScreen>());
+        PlayerLoop.Run(5);
+        Assert.Equal("ford_mustang_boss_302", controller.GetScreen<CarListScreen>().carList.currentCar.name);   // the class's car picked
+        controller.PopScreen();
+        PlayerLoop.Step();
+        Assert.Same(pro, map.currentPin.levels);                                  // back on the map, on the pin left
+
+        // The lost first level is offered again; no gas: the popup, no race.
+        Click(Pin(map, "Story_Chapter1"));
+        PlayerLoop.Step();
+        Assert.True(map.carClassCheck && map.raceButton.isEnabled);
+        Click(map.raceButton);
+        Assert.Same(story.levelsSequence[0], settings.levelData);
+        Assert.True(controller.IsTop<GasPopup>());
+        PlayerLoop.Run(3);
+        Assert.Equal(0, built[0]);
+        Assert.False(LoadingScreen.loadingInProgress);
+
+        Money.ResetBalance(0, 10, 0, 0);
+        Click(controller.GetScreen<GasPopup>().refillButton);
+        Assert.Equal(0, (double)settings.fund.premium, 3);
+        Assert.Equal(9, InfoCarData.instance.gasData.GetAmountInt());
+        Assert.True(PlayerLoop.RunUntil(() => built[0] == 1 && !LoadingScreen.loadingInProgress, 300));
+    }
+}
