@@ -35,7 +35,7 @@ public class ShopTests
     }
 
     /// <summary>A new player with empty balances and no pending store records; Fame as the scene gives it.</summary>
-    static Settings NewPlayer()
+    internal static Settings NewPlayer()
     {
         var settings = TestGame.NewPlayer();
         // A new start: the singletons that refuse to come back once destroyed (at quit) are allowed again.
@@ -52,7 +52,7 @@ public class ShopTests
     /// <summary>Gives a screen what its prefab holds: every empty widget, object, component, settings asset and
     /// serialised class field (down to `depth` levels) gets a new one, made inactive and filled before it wakes, as
     /// the inspector's references would be.</summary>
-    static T Fill<T>(T target, int depth = 5, Dictionary<Type, Component> made = null) where T : class
+    internal static T Fill<T>(T target, int depth = 5, Dictionary<Type, Component> made = null) where T : class
     {
         var owner = target as Component;
         bool top = made == null;
@@ -160,7 +160,7 @@ public class ShopTests
 
     /// <summary>The garage scene's objects the shop screens lean on: the main camera with its fader, the car
     /// shower, the info desk, and the garage, bank and lack-of-money screens.</summary>
-    static ScreenController Garage()
+    internal static ScreenController Garage()
     {
         var camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
@@ -197,7 +197,7 @@ public class ShopTests
     /// <summary>The data the game ships for each car of the catalogue: a paint set (a special street preset and a race-only one),
     /// the CarX physics prefab, and the opponents tables' player times (9 s on the quarter mile, 14 s on the
     /// half, 30 s elsewhere, whatever the nitro and turbo).</summary>
-    static void CarData()
+    internal static void CarData()
     {
         var cars = InfoCarData.instance.carInfo.Select(c => c.id).ToList();
         ((System.Collections.IDictionary)typeof(CarVisualSettings).GetField("visualSettings", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
@@ -728,7 +728,7 @@ public class ShopTests
 
     /// <summary>The garage's car shower with the player's current car (the compact coupe, in the shop's street
     /// paint) on show, its paint set holding the car's custom preset.</summary>
-    static CarShower ShowCurrentCar(Settings settings)
+    internal static CarShower ShowCurrentCar(Settings settings)
     {
         var showerGo = new GameObject("CarShower");
         showerGo.SetActive(false);
