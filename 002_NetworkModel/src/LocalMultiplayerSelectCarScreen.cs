@@ -144,9 +144,12 @@ public class LocalMultiplayerSelectCarScreen : IScreen
         playerCar.upgrades = new UpgradeData2.UpgradeList(false);
         foreach (var upgrade in selected.categories)
         {
+            // Each grade takes count slots, filled in order from the first.
+            int slot = 0;
             foreach (var lvl in upgrade.upgrades)
             {
-                playerCar.upgrades.SetUpgrade(upgrade.cat, lvl.grade, lvl.count);
+                for (int i = 0; i < lvl.count; i++)
+                    playerCar.upgrades.SetUpgrade(upgrade.cat, lvl.grade, slot++);
             }
         }
 

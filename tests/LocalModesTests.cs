@@ -1,0 +1,553 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Local modes (jobs.md D, jobs 26 and 28): the relay (two-car team) race's car picker, and split-screen play from the
+// map's pin to the race scene. The screens are built as their prefabs hold them, with each car's paint set, the
+// precached ratings and the upgrade price tables as the inspector and the game's (unshipped) assets give them.
+public class LocalModesTests : IDisposable
+{
+    const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+    static readonly string[] tables = { "share", "parts", "quota", "upgradeBasePrice", "upgradeModPrice" };
+    readonly object[] oldTables = tables.Select(n => typeof(UpgradeData2).GetField(n).GetValue(null)).ToArray();
+
+    public void Dispose()
+    {
+        for (int i = 0; i < tables.Length; i++)
+            typeof(UpgradeData2).GetField(tables[i]).SetValue(null, oldTables[i]);
+        Money.ResetBalance(0, 0, 0, 0);
+        SecondCarSelect.currentLevel = null;
+        PlayerLoop.Reset();
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        FieldInfo f = null;
+        for (var t = target.GetType(); f == null && t != null; t = t.BaseType) f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+        f.SetValue(target, value);
+    }
+
+    static object Get(object target, string field)
+    {
+        FieldInfo f = null;
+        for (var t = target.GetType(); f == null && t != null; t = t.BaseType) f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+        return f.GetValue(target);
+    }
+
+    static void Click(Component c) => c.SendMessage("OnClick");
+
+    /// <summary>A balance table as the upgrade data's spreadsheet holds it: "Table,column..." then "row,value...".</summary>
+    static Xml2Table.XmlTable<float> Table(params string[] rows)
+    {
+        var xml = new System.Text.StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>");
+        foreach (var r in rows)
+            xml.Append("<Row>").Append(string.Concat(r.Split(',').Select(c => "<Cell><Data>" + c + "</Data></Cell>"))).Append("</Row>");
+        var data = Xml2Table.LoadXmlFromString(xml.Append("</Table></Worksheet></Workbook>").ToString());
+        return Xml2Table.GetTable<float>(data, rows[0].Split(',')[0]);
+    }
+
+    /// <summary>A new player (compact_coupe) with the given gas, no money, in an empty world with the loading screen,
+    /// the race scene "drag_city" (count of its loads given), each car's paint set (a street preset and two race-only
+    /// ones), the opponents tables and the upgrade price tables.</summary>
+    static int[] NewPlayer(float gas)
+    {
+        var settings = TestGame.NewPlayer();
+        typeof(Fame).GetField("enable", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        var fame = PlayerLoop.CreatePrefab("Fame");
+        fame.AddComponent<Fame>();
+        Resources.Register("Fame", fame);
+        Championship.Instance.productionAddr = "http://127.0.0.1:9/championship";
+        Money.ResetBalance(0, 0, 0, 0);
+        GasData.ResetGasSpendedState();
+        Set(InfoCarData.instance.gasData, "doNotSpendBefore", null);
+        settings.profile.Inventory.Gas = gas;
+        settings.SetTimeStamp();
+        settings.LocalMultiplayerCars = null;
+
+        var zeros = Table("T,Common", "Engine,0");
+        UpgradeData2.share = UpgradeData2.parts = UpgradeData2.quota = zeros;
+        UpgradeData2.upgradeBasePrice = Table("UpgradeBasePrice,Common", "Chapter1,100", "Chapter2,200");
+        UpgradeData2.upgradeModPrice = Table("UpgradeModPrice,Mod", "Engine,1", "Induction,1", "Drivetrain,1", "Intake,1", "Nitro,1", "Tires,1", "Weight,1");
+
+        ((System.Collections.IDictionary)typeof(CarVisualSettings).GetField("visualSettings", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+        foreach (var field in new[] { "_instance", "_instanceRace" })
+            typeof(Opponents).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        var street = ScriptableObject.CreateInstance<Opponents>();
+        var race = ScriptableObject.CreateInstance<Opponents>();
+        street.Cars = new List<Opponents.Car>();
+        race.Cars = new List<Opponents.Car>();
+        foreach (var car in InfoCarData.instance.carInfo.Select(c => c.id))
+        {
+            var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
+            visual.CreatePreset();
+            visual.CreatePreset().RaceOnly = true;
+            visual.CreatePreset().RaceOnly = true;
+            Resources.Register("CarVisualSettings/" + car + "_settings", visual);
+            foreach (var table in new[] { street, race })
+            {
+                var entry = new Opponents.Car { Name = car };
+                for (int d = 0; d < entry.RaceData.Count; d++)
+                {
+                    // The AI's times by quota: 16 s at the bottom of the range, 10 s at the top.
+                    entry.RaceData[d].raceCache.Add(new Opponents.QuotaStat(16f) { overallValue = 0 });
+                    entry.RaceData[d].raceCache.Add(new Opponents.QuotaStat(10f) { overallValue = 1 });
+                    foreach (var nitro in new[] { false, true })
+                        foreach (var turbo in new[] { false, true })
+                            entry.RaceData[d].playerBaseStats.Add(new Opponents.StatsPair { info = new Opponents.QuotaStat(14f) { forcedNitro = nitro, forcedTurbo = turbo } });
+                }
+                table.Cars.Add(entry);
+            }
+        }
+        Resources.Register("Opponents/Opponents", street);
+        Resources.Register("Opponents/RaceOpponents", race);
+
+        LoadingScreen.loadingQueue.Clear();
+        LoadingScreen.onLoadFinish = null;
+        typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
+        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        foreach (var name in new[] { "LoadingScreen2", "LoadingScreenLocalMultiplayer_split" })
+        {
+            var loadingPrefab = PlayerLoop.CreatePrefab(name);
+            var loading = new GameObject("loading").AddComponent<UIWidget>();
+            loading.transform.parent = loadingPrefab.transform;
+            Set(loadingPrefab.AddComponent<LoadingScreen>(), "loading", loading);
+            Resources.Register(name, loadingPrefab);
+        }
+        new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();
+        var built = new int[1];
+        SceneManager.sceneBuilders["drag_city"] = () => built[0]++;
+        return built;
+    }
+
+    /// <summary>Gives a screen what its prefab holds: every empty object, component, list, settings asset and
+    /// serialised class field gets a new one (made inactive, filled, then woken), as the inspector's references would.</summary>
+    static T Fill<T>(T target, int depth = 3) where T : class
+    {
+        var owner = target as Component;
+        var later = new List<object>();
+        for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(IScreen) && t != typeof(object); t = t.BaseType)
+            foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
+            {
+                if (f.IsInitOnly || f.IsStatic || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetCustomAttribute<NonSerializedAttribute>() != null)
+                    continue;
+                var ft = f.FieldType;
+                var value = f.GetValue(target);
+                if (value is UnityEngine.Object o ? o : value != null)
+                    continue;
+                if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(IScreen).IsAssignableFrom(ft)))
+                {
+                    if (owner == null && depth <= 0) continue;
+                    var go = new GameObject(f.Name);
+                    go.SetActive(false);
+                    if (owner != null) go.transform.parent = owner.transform;
+                    object created = ft == typeof(GameObject) ? go : ft == typeof(Transform) ? (object)go.transform : go.AddComponent(ft);
+                    f.SetValue(target, created);
+                    if (created is Component c && depth > 0 && ft.Assembly == typeof(Settings).Assembly)
+                        Fill(c, depth - 1);
+                    later.Add(go);
+                }
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    f.SetValue(target, Activator.CreateInstance(ft));
+                else if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract)
+                    f.SetValue(target, ScriptableObject.CreateInstance(ft));
+                else if (depth > 0 && ft.IsClass && ft.IsSerializable && ft.Assembly == typeof(Settings).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    var created = Activator.CreateInstance(ft);
+                    f.SetValue(target, created);
+                    Fill(created, depth - 1);
+                }
+            }
+        foreach (GameObject go in later)
+            go.SetActive(true);
+        return target;
+    }
+
+    /// <summary>A screen prefab (an asset, outside the scene) under the name the ScreenController loads it by: parts
+    /// the test gives first, the rest filled, then registered.</summary>
+    static T Prefab<T>(Action<T> setUp = null) where T : IScreen
+    {
+        var go = PlayerLoop.CreatePrefab(ScreenController.GetName<T>());
+        var screen = go.AddComponent<T>();
+        go.AddComponent<ScreenController.ScreenInput>();
+        setUp?.Invoke(screen);
+        Fill(screen);
+        Resources.Register(go.name, go);
+        return screen;
+    }
+
+    static T Part<T>(Component parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go.GetComponent<T>() ?? go.AddComponent<T>();
+    }
+
+    /// <summary>The UI root's ScreenController (screens made from their prefabs when asked for) on the garage, with
+    /// the garage's info desk.</summary>
+    static ScreenController Controller()
+    {
+        var desk = new GameObject("CarInfoDesk");                       // the garage's info desk the bank turns on
+        desk.SetActive(false);
+        Fill(desk.AddComponent<CarInfoDesk>());
+        desk.SetActive(true);
+        Prefab<GarageMenu>();
+        Prefab<GoToBank>();
+        Prefab<BankScreen>(bank =>
+        {
+            var list = Part<MultiPage>(bank, "list");
+            Set(bank, "list", list);
+            for (int i = 0; i < 2; i++)
+                list.pages.Add(Part<UIWidget>(list, "page" + i));
+        });
+        Prefab<GasPopup>();
+        var ui = new GameObject("UI");
+        ui.SetActive(false);
+        var controller = ui.AddComponent<ScreenController>();
+        controller.lazyInitialization = true;
+        Set(controller, "_preloadList", new List<string>());
+        ui.SetActive(true);
+        controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+        return controller;
+    }
+
+    /// <summary>A car list as its prefab holds it: a centred grid of car icons.</summary>
+    static CarList CarListPart(Component parent)
+    {
+        var list = Part<CarList>(parent, "list");
+        var scroll = Part<UIPanel>(list, "scroll");
+        scroll.gameObject.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Horizontal;
+        var grid = Part<UIGrid>(scroll, "grid");
+        Set(list, "grid", grid);
+        Set(list, "centerOnChild", grid.gameObject.AddComponent<UICenterOnChild>());
+        var icon = Part<CarListElement>(list, "carIcon");
+        icon.gameObject.AddComponent<UICenterOnClick>();
+        icon.icon = Part<UITexture>(icon, "icon");
+        icon.iconSelect = Part<UISprite>(icon, "selected");
+        icon.carNameLabel = Part<UILabel>(icon, "name");
+        Set(list, "childProto", icon.gameObject);
+        return list;
+    }
+
+    static LevelData Level(string name, params (string car, float time)[] opponents)
+    {
+        var level = new GameObject(name).AddComponent<LevelData>();
+        level.sceneName = "drag_city";
+        level.carClass = InfoCarData.CarClass.Chapter1;
+        foreach (var (car, time) in opponents)
+            level.opponentData.Add(new LevelData.OpponentCar("opp_" + car, car, "Rival " + car) { Time = time });
+        return level;
+    }
+
+    // ---------------------------------------------------------------- relay race (job 26)
+
+    /// <summary>A test certificate for the login service's settings (the shipped key is left out).</summary>
+    const string Cert = "MIICAjCCAWugAwIBAgIUZaqq4CzUGk5g2UKfKwa5LtTjrVUwDQYJKoZIhvcNAQELBQAwEzERMA8GA1UEAwwIbG9vcGJhY2swHhcNMjYxMjEzMTExNTEyWhcNMzYxMjEwMTExNTEyWjATMREwDwYDVQQDDAhsb29wYmFjazCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAyQiMRa8lX2E5qcEd5fSQlGu4JF87imgk+zrpJgMdIM3BP4mCl0WPwE2B78X4H4bBhauFVBjbA0vBrFqhEIF1kW7FzffYWP+ywnS8oqLWLfv7GH2H47IIi11/DAJsBqURcr0L9jR1c6ww1Qyn1LFafLe6elFD2bRwjiLwJ5Givq8CAwEAAaNTMFEwHQYDVR0OBBYEFD8hX1UVeGfxGQP/7SUPZv5hP2i9MB8GA1UdIwQYMBaAFD8hX1UVeGfxGQP/7SUPZv5hP2i9MA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADgYEAXUSlo+5sq/hQSSr/xv2dKAJiDSq5CbZyadnujAyFL1jQv36Xa2I/uBCo3BKmbXXJNGVR18YsiSCxKaEZj9pnOBNZUOyJwyF5NStc1WGxO5QpodaKWb/JlaahLamabHPxHV97VpwPqYGoQ4wUenNSmN4AJa2QOdtlmBRbv/aEQpA=";
+
+    static CarInfoPrecache Precache(UpgradeData2.UpgradeGrade grade, params string[] cars)
+    {
+        var precache = ScriptableObject.CreateInstance<CarInfoPrecache>();
+        precache.installUpgrades = grade;
+        foreach (var car in cars)
+            precache.cache.Add(new CarInfoPrecache.Item { carId = car, rating = 300, raceTimes = { 13f, 12f, 11f } });
+        return precache;
+    }
+
+    /// <summary>The player owns compact_coupe (current) and street_sedan; the relay screen's prefab holds the loaner
+    /// (track_proto, a car outside the chapter lists) at 5 gold; the map opens it for a two-car level.</summary>
+    static (ScreenController, SecondCarSelect, LevelData) OpenRelay()
+    {
+        var settings = Settings.Instance;
+        if (InfoCarData.instance.driverNames.fixedNames.Count == 0)
+            InfoCarData.instance.driverNames.fixedNames.Add("Kristi");        // the team mate's name, as the asset holds it
+        // Signed in to the login service as "Racer" (the relay names the player's car by the nickname).
+        var save = ScriptableObject.CreateInstance<JcSaveServiceSettings>();
+        save.RSAB64PublicKey = Cert;
+        Resources.Register("JCServices/JcSaveServiceSettings", save);
+        typeof(JcSaveServiceSettings).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, save);
+        var worker = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();
+        Set(worker, "__userNickName", "Racer");
+        Set(worker, "_isConnected", true);
+        typeof(JcLoginServiceWorker).GetField("_isPing", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+        settings.AddCar("street_sedan", 0);
+        settings.profile.CurrentCar = "compact_coupe";
+        var controller = Controller();
+        Prefab<SecondCarSelect>(s =>
+        {
+            s.availableCars = CarListPart(s);
+            s.switchCars = Part<UIButton>(Part<UIWidget>(s, "switchGroup"), "switchCars");   // shown with the group
+            s.kristiCar = "track_proto";
+            s.kristiPaint = CarVisualSettings.LoadSettingsByCarName("track_proto").Presets[1].Id;
+            s.kristiCarPrice = 5;
+            s.precache = Precache(UpgradeData2.UpgradeGrade.Common, "ford_mustang_boss_302", "muscle_gt");
+            s.kristiPrecache = Precache(UpgradeData2.UpgradeGrade.Common, "track_proto");
+            s.playerCars = Part<UILabel>(s, "playerCars");
+            s.playerCars.text = "{0} & {1}";
+            s.opponentCars = Part<UILabel>(s, "opponentCars");
+            s.opponentCars.text = "{0} & {1}";
+        });
+        var level = Level("relay_1", ("street_sedan", 12.5f), ("compact_coupe", 13f));
+        level.requirePlayerCars = 2;
+        // As MapScreen.OnRaceButtonClick opens it for a level needing two player cars.
+        settings.levelData = level;
+        var screen = controller.GetScreen<SecondCarSelect>();
+        SecondCarSelect.currentLevel = level;
+        controller.PushScreen(screen);
+        PlayerLoop.Run(5);
+        return (controller, screen, level);
+    }
+
+    // Job 26: the relay screen pairs the current car with the player's other car; a shop car picked in the list is
+    // bought there for its gold price and becomes the second car; the race starts on a copy of the level holding
+    // both cars (names, paints, upgrades, ratings), spends gas and loads the race scene.
+    [Fact]
+    public void RelayBuysTheSecondCarAndRacesBothCars()
+    {
+        var built = NewPlayer(3);
+        var (controller, relay, level) = OpenRelay();
+        var list = relay.availableCars;
+        Assert.Equal(new[] { "compact_coupe", "street_sedan", "track_proto", "ford_mustang_boss_302", "muscle_gt" }, list.cars.Select(c => c.name));
+        Assert.Equal("street_sedan", list.currentCar.name);
+        Assert.True(relay.raceGroup.activeSelf);
+
+        list.SelectCar("ford_mustang_boss_302");
+        PlayerLoop.Step();
+        Assert.True(relay.buyCarGroup.activeSelf && !relay.raceGroup.activeSelf);
+        Assert.Equal("90", relay.price.text);
+        Assert.Equal("7000$", relay.saveOnUpgradesLabed.text);         // 5 Common parts in each of 7 categories, 200 each
+
+        Money.ResetBalance(0, 100, 0, 0);
+        Click(relay.buyButton);
+        var bought = Settings.Instance.GetMyCar("ford_mustang_boss_302");
+        Assert.NotNull(bought);
+        Assert.Equal(10, (double)Settings.Instance.fund.premium, 3);
+        Assert.Equal(new[] { "compact_coupe", "street_sedan", "ford_mustang_boss_302", "track_proto", "muscle_gt" }, list.cars.Select(c => c.name));
+        Assert.True(relay.raceGroup.activeSelf);
+
+        Click(relay.raceButton);
+        var raced = Settings.Instance.levelData;
+        Assert.NotSame(level, raced);
+        Assert.Same(raced, SecondCarSelect.currentLevel);
+        Assert.Equal(2, InfoCarData.instance.gasData.GetAmountInt());
+        Assert.Equal(new[] { "compact_coupe", "ford_mustang_boss_302" }, raced.playerData.Select(p => p.car));
+        Assert.Equal(new[] { "Racer", "Kristi" }, raced.playerData.Select(p => p.storyName));
+        Assert.Equal(bought.PaintId, raced.playerData[1].PresetId);
+        Assert.Equal(5, raced.playerData[1].upgrades.Count(UpgradeData2.UpgradeCategory.Engine, UpgradeData2.UpgradeGrade.Common));   // bought with its kit
+        Assert.Equal((float)bought.Rating, raced.playerData[1].RuntimeRating, 3);
+        Assert.Empty(level.playerData);                                  // the level asset itself is left as it was
+        Assert.True(PlayerLoop.RunUntil(() => built[0] == 1 && !LoadingScreen.loadingInProgress, 300));
+        Assert.Equal("drag_city", SceneManager.GetActiveScene().name);
+    }
+
+    // Job 26 (checks): with no gold the car isn't bought and the loaner isn't rented (the bank opens); renting the
+    // loaner with gold makes it the second car for one race; with an empty tank the race waits at the gas popup.
+    [Fact]
+    public void RelayRefusedWithoutMoneyOrGasAndTheLoanerLastsOneRace()
+    {
+        var built = NewPlayer(0);
+        var (controller, relay, level) = OpenRelay();
+        var list = relay.availableCars;
+
+        list.SelectCar("ford_mustang_boss_302");
+        PlayerLoop.Step();
+        Click(relay.buyButton);
+        Assert.Null(Settings.Instance.GetMyCar("ford_mustang_boss_302"));
+        Assert.True(controller.IsTop<GoToBank>());
+        controller.PopScreen();
+
+        list.SelectCar("track_proto", relay.kristiPaint);
+        PlayerLoop.Step();
+        Assert.True(relay.buyRaceGroup.activeSelf);
+        Click(relay.oneRaceButton);
+        Assert.False(Settings.Instance.profile.ProgressEvents.KristiCarOwned);
+        Assert.True(controller.IsTop<GoToBank>());
+        controller.PopScreen();
+
+        Money.ResetBalance(0, 5, 0, 0);
+        Click(relay.oneRaceButton);
+        Assert.True(Settings.Instance.profile.ProgressEvents.KristiCarOwned);
+        Assert.Equal(0, (double)Settings.Instance.fund.premium, 3);
+        Assert.True(relay.raceGroup.activeSelf);
+
+        Click(relay.raceButton);
+        Assert.True(controller.IsTop<GasPopup>());
+        PlayerLoop.Run(3);
+        Assert.Equal(0, built[0]);
+        Assert.Empty(level.playerData);
+
+        Settings.Instance.profile.Inventory.Gas = 3;
+        controller.PopScreen();
+        Click(relay.raceButton);
+        Assert.Equal(new[] { "compact_coupe", "track_proto" }, Settings.Instance.levelData.playerData.Select(p => p.car));
+        Assert.False(Settings.Instance.profile.ProgressEvents.KristiCarOwned);
+        Assert.True(PlayerLoop.RunUntil(() => built[0] == 1 && !LoadingScreen.loadingInProgress, 300));
+    }
+
+    // ---------------------------------------------------------------- split screen (job 28)
+
+    /// <summary>The split-screen cars the prefab's inspector holds: three per chapter (Chapter1: the two coupes and
+    /// the Mustang, its first with an engine kit), each chapter's level.</summary>
+    static SplitCars SplitCarsPart(Component parent, LevelData level1)
+    {
+        var split = Part<SplitCars>(parent, "splitCars");
+        var names = new[] { "compact_coupe", "street_sedan", "ford_mustang_boss_302" };
+        foreach (var f in typeof(SplitCars).GetFields().Where(f => f.FieldType == typeof(LocalMultiplayerCarSettings.CarInfo)))
+        {
+            var info = new LocalMultiplayerCarSettings.CarInfo { carName = names[int.Parse(f.Name.Substring(3, 1)) - 1], rating = 200 + f.Name[3] };
+            f.SetValue(split, info);
+        }
+        split.car1_8.categories.Add(new LocalMultiplayerCarSettings.UpgradeInfo
+        {
+            cat = UpgradeData2.UpgradeCategory.Engine,
+            upgrades = { new LocalMultiplayerCarSettings.CategoryInfo { grade = UpgradeData2.UpgradeGrade.Street, count = 2 } },
+        });
+        split.level_1 = level1;
+        split.level_2 = split.level_3 = split.level_4 = split.level_5 = Level("other_chapter");
+        return split;
+    }
+
+    // Job 28: the map's split-screen pin opens the two-player setup (class, wins, AI opponents); race leads to the car
+    // picker, where each player confirms a car; after the countdown the chapter's level is copied with both players'
+    // cars (paints, upgrades, ratings) and the chosen number of AI opponents, and the race scene loads.
+    [Fact]
+    public void SplitScreenPlayersPickCarsAndTheRaceLoads()
+    {
+        var built = NewPlayer(0);
+        var level = Level("split_1", ("compact_coupe", 13f), ("street_sedan", 12f), ("compact_coupe", 11f));
+        var controller = Controller();
+        var classes = new List<ShopMenu.CarClassToggle>();
+        Prefab<LocalMultiplayerMainScreen>(s =>
+        {
+            Set(s, "splitCars", SplitCarsPart(s, level));
+            var filter = Part<ToggleSelector>(s, "classes");
+            Set(s, "classesFilter", filter);
+            foreach (var cls in new[] { InfoCarData.CarClass.Chapter1, InfoCarData.CarClass.Chapter2 })
+            {
+                var toggle = Part<UIToggle>(filter, cls.ToString());
+                toggle.group = 7;
+                filter.toggles.Add(toggle);
+                s.carClasses.Add(new ShopMenu.CarClassToggle { toggle = toggle, carClass = cls });
+            }
+            Set(s, "opponentSelector", Part<ToggleSelector>(s, "opponents"));
+        });
+        Prefab<LocalMultiplayerSelectCarScreen>(s =>
+        {
+            Set(s, "splitCars", SplitCarsPart(s, level));
+            Set(s, "levels", new GameObject("split").AddComponent<LevelsSequence>());
+        });
+
+        var pin = new GameObject("splitPin");
+        pin.SetActive(false);
+        Click(pin.AddComponent<MapPinSplitScreen>());
+        var main = controller.GetScreen<LocalMultiplayerMainScreen>();
+        Assert.True(controller.IsTop<LocalMultiplayerMainScreen>());
+        PlayerLoop.Run(2);
+        Assert.True(((UIButton)Get(main, "raceBtn")).gameObject.activeSelf);
+        ((ToggleSelector)Get(main, "opponentSelector")).selected = 1;
+        Click((UIButton)Get(main, "raceBtn"));
+        Assert.Equal(1, SplitCarsTexturesHolder.Instance.wins);
+        Assert.Equal(1, SplitCarsTexturesHolder.Instance.aiOpponents);
+        Assert.Equal(InfoCarData.CarClass.Chapter1, SplitCarsTexturesHolder.Instance.carClass);
+
+        var pick = controller.GetScreen<LocalMultiplayerSelectCarScreen>();
+        Assert.True(controller.IsTop<LocalMultiplayerSelectCarScreen>());
+        PlayerLoop.Run(2);
+        Assert.Equal("compact_coupe", pick.playerLeft.selected.name);
+        Assert.Equal("street_sedan", pick.playerRight.selected.name);
+        var left = (List<CarList.CarData>)Get(pick.playerLeft, "_carDataList");
+        var right = (List<CarList.CarData>)Get(pick.playerRight, "_carDataList");
+        Assert.All(left.Concat(right), c => Assert.True(c.paintData.Presets[c.presetIdx].RaceOnly));
+        Assert.NotEqual(left[0].presetIdx, right[0].presetIdx);            // each side its own race paint
+        Click((CarListElement)Get(pick.playerRight, "opponent3"));
+        Assert.Equal("ford_mustang_boss_302", pick.playerRight.selected.name);
+
+        Click((UIButton)Get(pick.playerLeft, "selectBtn"));
+        Click((UIButton)Get(pick.playerRight, "selectBtn"));
+        Assert.True(pick.playerLeft.isCarSelected && pick.playerRight.isCarSelected);
+        Assert.True(PlayerLoop.RunUntil(() => built[0] == 1 && !LoadingScreen.loadingInProgress, 1200));
+
+        var raced = Settings.Instance.levelData;
+        Assert.NotSame(level, raced);
+        Assert.True(raced.SplitScreen && Settings.SplitScreen);
+        Assert.Equal(new[] { "compact_coupe", "ford_mustang_boss_302" }, raced.playerData.Select(p => p.car));
+        Assert.Equal(new[] { "player1", "player2" }, raced.playerData.Select(p => p.storyName));
+        Assert.Equal(pick.playerRight.selected.presetId, raced.playerData[1].PresetId);
+        Assert.Equal(2, raced.playerData[0].upgrades.Count(UpgradeData2.UpgradeCategory.Engine, UpgradeData2.UpgradeGrade.Street));
+        Assert.Single(raced.opponentData);
+        Assert.Equal(3, level.opponentData.Count);
+        Assert.Equal("Mustang Boss 302", SplitCarsTexturesHolder.Instance.carNameRight);
+        Assert.Equal("drag_city", SceneManager.GetActiveScene().name);
+    }
+
+    /// <summary>The race's stats as the race scene leaves them: the left player ("player") and the right ("player1"),
+    /// each finished in the given time or crashed (null).</summary>
+    static void RaceResult(float? left, float? right)
+    {
+        UnityEngine.Object.Destroy(RaceStats.Instance?.gameObject);
+        var stats = new GameObject("RaceStats").AddComponent<RaceStats>();
+        foreach (var (driver, time) in new[] { (Race.SplitPlayerNames[0], left), (Race.SplitPlayerNames[1], right) })
+        {
+            var go = new GameObject("compact_coupe");
+            go.SetActive(false);
+            var car = go.AddComponent<CarDragRace>();
+            go.AddComponent<CarUpgradeData>();
+            car.driverName = driver;
+            var carStats = new RaceStats.CarStats(car) { crashed = time == null };
+            typeof(RaceStats.CarStats).GetField("_raceTime", Fields).SetValue(carStats, time ?? 0f);
+            stats.stats[car] = carStats;
+        }
+    }
+
+    // Job 28 (checks): after each race the faster finisher scores a win and a crashed car none; the next button
+    // waits for the countdown; once a player reaches the wins set, the garage opens on the final result screen,
+    // which names the winner with the score and ends the match.
+    [Fact]
+    public void SplitScreenWinsAreCountedAndTheMatchEndsOnTheFinalResult()
+    {
+        NewPlayer(0);
+        var garage = new ScreenController[1];
+        SceneManager.sceneBuilders["Garage"] = () => garage[0] = Controller();
+        var holder = SplitCarsTexturesHolder.GetInstance();
+        UnityEngine.Object.DontDestroyOnLoad(holder);                      // kept over the races, as the car picker does
+        holder.wins = 2;
+        holder.carNameLeft = "Compact Coupe";
+        holder.carNameRight = "Street Sedan";
+        holder.carTextureLeft = new Texture2D(4, 4);
+        var level = Level("split_race");
+        level.SplitScreen = true;
+        UnityEngine.Object.DontDestroyOnLoad(level);
+        Settings.Instance.levelData = level;
+        Settings.Instance.SharedData.Push("Screen", ScreenController.GetName<LocalMultiplayerSelectCarScreen>());
+        var controller = Controller();
+        Prefab<LocalMultiplayerResultScreen>();
+        Prefab<LocalMultiplayerFinalResultScreen>();
+
+        RaceResult(11.5f, 12f);
+        var result = controller.PushScreen<LocalMultiplayerResultScreen>();
+        Assert.Equal((1, 0), (holder.winsLeft, holder.winsRight));
+        Assert.False(result.nextBtn.gameObject.activeSelf);
+        Assert.True(PlayerLoop.RunUntil(() => result.nextBtn.gameObject.activeSelf, 600));   // after the countdown
+        controller.PopScreen();
+
+        RaceResult(11.5f, null);                                          // the right car crashed
+        controller.PushScreen<LocalMultiplayerResultScreen>();
+        Assert.Equal((2, 0), (holder.winsLeft, holder.winsRight));
+        Assert.True(holder.isCompleted && holder.isLeftWinner);
+        Click(result.nextBtn);
+        Assert.Equal(ScreenController.GetName<LocalMultiplayerFinalResultScreen>(), Settings.Instance.SharedData.Pop<string>("Screen"));
+        Assert.True(PlayerLoop.RunUntil(() => garage[0] != null && !LoadingScreen.loadingInProgress, 300));
+
+        var final = garage[0].PushScreen<LocalMultiplayerFinalResultScreen>();    // as the garage opens the screen left
+        Assert.True(((GameObject)Get(final, "player1LabelGO")).activeSelf);
+        Assert.False(((GameObject)Get(final, "player2LabelGO")).activeSelf);
+        Assert.Equal("2", ((UILabel)Get(final, "leftScoreTxt")).text);
+        Assert.Equal("0", ((UILabel)Get(final, "rightScoreTxt")).text);
+        Assert.Same(holder.carTextureLeft, ((CarTextureWinScreen)Get(final, "winnerCarTexture")).GetTexture());
+        PlayerLoop.Step();
+        Assert.Null(SplitCarsTexturesHolder.Instance);                   // the match is over
+    }
+}
