@@ -111,7 +111,8 @@ public class Svetofor : MonoBehaviour
 
 /// <summary>
 /// Sight of the shooting mini-game: it trails the target on screen; the zone the target is in (0 = centre) says
-/// how good a shot is. A shot throws the sight off by a recoil it then recovers from.
+/// how good a shot is. A shot throws the sight off by a recoil (from the next frame, so the shot itself is judged
+/// where it was aimed) it then recovers from.
 /// </summary>
 public class TargetSight : MonoBehaviour
 {
@@ -125,7 +126,7 @@ public class TargetSight : MonoBehaviour
     public float follow = 4f;
     public float recoil = 40f;
 
-    Vector2 sight;
+    Vector2 sight, kick;
 
     Vector2 TargetOnScreen()
     {
@@ -140,13 +141,15 @@ public class TargetSight : MonoBehaviour
     {
         if (backsight)
             backsight.SetActive(showBacksight);
+        sight += kick;
+        kick = Vector2.zero;
         sight += (TargetOnScreen() - sight) * Mathf.Clamp01(follow * Time.deltaTime);
     }
 
     public void OnShot()
     {
         float a = Random.Range(0f, 2f * Mathf.PI);
-        sight += new Vector2(Mathf.Cos(a), Mathf.Sin(a)) * recoil;
+        kick += new Vector2(Mathf.Cos(a), Mathf.Sin(a)) * recoil;
     }
 
     /// <summary>Index of the zone the target is in, or the zone count when it is outside them all (or there is none).</summary>

@@ -1,0 +1,519 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using dependency;
+using UnityEngine;
+using Xunit;
+
+// Jobs 22 and 23: a time-limited race and quick-time events with slow motion, run in a race scene built as in
+// DragRaceTests (the race scene, car prefabs and tables aren't shipped): two cars, two lanes, road, stages and the
+// game's own Race moving them through the CarX stand-in.
+public class StuntTests : IDisposable
+{
+    const string PlayerModel = "compact_coupe", RivalModel = "street_sedan";
+    readonly object[] savedTables;
+    static readonly FieldInfo[] Tables = new[] { "share", "parts", "quota" }.Select(n => typeof(UpgradeData2).GetField(n)).ToArray();
+
+    public StuntTests()
+    {
+        savedTables = Tables.Select(f => f.GetValue(null)).ToArray();
+    }
+
+    public void Dispose()
+    {
+        for (int i = 0; i < Tables.Length; i++)
+            Tables[i].SetValue(null, savedTables[i]);
+        ((System.Collections.IDictionary)typeof(UpgradeData2).GetField("cars_quota", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+        SetStatic(typeof(Opponents), "_instance", null);
+        TimeLimit.mainTimeLimit = null;
+        global::Money.ResetBalance(0, 0, 0, 0);
+        PlayerLoop.Reset();
+        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        SetStatic(typeof(Fame), "enable", true);
+    }
+
+    static void SetField(object target, string name, object value)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new MissingFieldException(name);
+    }
+
+    static void SetStatic(Type type, string name, object value)
+    {
+        type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
+    }
+
+    static AnimationCurve Flat(float v) => new AnimationCurve(new Keyframe { time = 0f, value = v }, new Keyframe { time = 1000f, value = v });
+
+    /// <summary>Upgrade tables with no effects, opponents' race times for the rival, both car prefabs, the crash prefab.</summary>
+    static void Assets()
+    {
+        var effects = Enum.GetNames(typeof(UpgradeData2.UpgradeEffect)).Where(n => n != "Last").ToArray();
+        var xml = new StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table><Row><Cell><Data>Quota</Data></Cell>");
+        xml.Append(string.Concat(effects.Select(e => "<Cell><Data>" + e + "</Data></Cell>"))).Append("</Row>");
+        foreach (var car in new[] { PlayerModel, RivalModel })
+            xml.Append("<Row><Cell><Data>" + car + "</Data></Cell>" + string.Concat(effects.Select(e => "<Cell><Data>0</Data></Cell>")) + "</Row>");
+        xml.Append("</Table></Worksheet></Workbook>");
+        var table = Xml2Table.GetTable<float>(Xml2Table.LoadXmlFromString(xml.ToString()), "Quota");
+        foreach (var f in Tables)
+            f.SetValue(null, table);
+        ((System.Collections.IDictionary)typeof(UpgradeData2).GetField("cars_quota", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
+
+        var opponents = ScriptableObject.CreateInstance<Opponents>();
+        var rival = new Opponents.Car { Name = RivalModel };
+        foreach (var d in new[] { Opponents.Distance.Quart, Opponents.Distance.Half })
+        {
+            rival.RaceData[d].raceCache.Add(new Opponents.QuotaStat(d == Opponents.Distance.Quart ? 16f : 26f) { overallValue = 0f, upgradesValue = 0f });
+            rival.RaceData[d].raceCache.Add(new Opponents.QuotaStat(d == Opponents.Distance.Quart ? 12f : 20f) { overallValue = 1f, upgradesValue = 1f });
+        }
+        opponents.Cars = new List<Opponents.Car> { rival };
+        opponents.CarsRaitingData = new List<Opponents.CarRaitingData>();
+        SetStatic(typeof(Opponents), "_instance", null);
+        Resources.Register(Opponents.ResourcesPath + Opponents.FileName, opponents);
+
+        CarPrefab(PlayerModel, 300f);
+        CarPrefab(RivalModel, 380f);
+        var crash = PlayerLoop.CreatePrefab("CrashController");
+        var fragments = new CrashFragmentsParams();   // no debris
+        foreach (var f in new[] { "_fragments", "_paints", "_sparkles" })
+            SetField(fragments, f, new GameObject[0]);
+        foreach (var f in new[] { "_fragMaxCount", "_paintsMaxCount", "_sparklesMaxCount" })
+            SetField(fragments, f, 0);
+        SetField(crash.AddComponent<CrashController>(), "_crashFragmentsParams", fragments);
+        Resources.Register("CrashController", crash);
+    }
+
+    static void CarPrefab(string model, float maxTorque)
+    {
+        var go = PlayerLoop.CreatePrefab(model);
+        go.AddComponent<CARXCar>().GetCarDescRef().engine.maxTorque = maxTorque;
+        go.AddComponent<Rigidbody>().mass = 1300f;
+        go.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.4f, 4.4f);
+        go.AddComponent<CarUpgradeData>();
+        var car = go.AddComponent<CarDragRace>();
+        Transform Locator(string name, Vector3 at)
+        {
+            var t = new GameObject(name).transform;
+            t.parent = go.transform;
+            t.localPosition = at;
+            return t;
+        }
+        car.setFrontPoint(Locator("front", new Vector3(0f, 0f, 2.2f)));
+        car.setWheelsLocators(Locator("fl", new Vector3(-0.8f, 0f, 1.4f)), Locator("fr", new Vector3(0.8f, 0f, 1.4f)),
+            Locator("rl", new Vector3(-0.8f, 0f, -1.4f)), Locator("rr", new Vector3(0.8f, 0f, -1.4f)));
+        car.DisableShading = true;
+        go.AddComponent<CarRpmInterpolator>();
+        go.AddComponent<FakeCarPhysic>().frictionByWheelTerm = Flat(1f);
+        var paint = new GameObject("body").AddComponent<CarPaint>();
+        paint.transform.parent = go.transform;
+        var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
+        visual.Presets.Add(new CarVisualPreset());
+        SetField(paint, "_settings", visual);
+        Resources.Register("CarDragRace/" + model, go);
+    }
+
+    /// <summary>Two straight lanes along +x, start and end markers, the flat road and the progress.</summary>
+    static void Track()
+    {
+        var root = new GameObject("Track");
+        root.SetActive(false);
+        var lanes = new CachedSpline[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var lane = new GameObject("lane" + i);
+            lane.transform.parent = root.transform;
+            var spline = lane.AddComponent<Spline>();
+            foreach (var x in new[] { -30f, 200f, 450f, 700f })
+            {
+                var node = new GameObject("node").AddComponent<SplineNode>();
+                node.transform.parent = lane.transform;
+                node.transform.position = new Vector3(x, 0f, i * 4f - 2f);
+                spline.splineNodesArray.Add(node);
+            }
+            lanes[i] = lane.AddComponent<CachedSpline>();
+            lanes[i].spline = spline;
+        }
+        var obstacles = new GameObject("TrackObstacles");
+        obstacles.transform.parent = root.transform;
+        obstacles.RegisterDependency<GameObject>("TrackObstacles");
+        var start = new GameObject("Start");
+        start.transform.parent = root.transform;
+        start.AddComponent<StartMarker>().fromStart = true;
+        var end = new GameObject("End");
+        end.transform.parent = root.transform;
+        end.AddComponent<EndMarker>();
+        root.AddComponent<TrackProgress>();
+        root.AddComponent<TrackEffects>();
+        root.AddComponent<RoadCollision>().flat = true;
+        var track = root.AddComponent<TrackControl>();
+        track.tracks = lanes;
+        track.tracksSurface = new TrackControl.TrackSurface[2];
+        root.SetActive(true);
+    }
+
+    static T Stage<T>(string name) where T : StageBase
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    static T Controller<T>(StageBase stage, string driver, bool raceCtrl) where T : CarController
+    {
+        var go = new GameObject(typeof(T).Name + "_" + driver);
+        go.SetActive(false);
+        go.transform.parent = stage.transform;
+        var c = go.AddComponent<T>();
+        c.carName = driver;
+        c.raceCtrl = raceCtrl;
+        stage.controllers.Add(c);
+        return c;
+    }
+
+    /// <summary>The race scene with the level's win conditions; <paramref name="raceControllers"/> adds the level's
+    /// own controllers to the race stage. Stages: Welcome -> Countdown -> RaceStage -> RaceOver.</summary>
+    static (RaceStage race, RaceOver over) Scene(Settings settings, SettingWinConditional win, Action<RaceStage> raceControllers = null)
+    {
+        Assets();
+        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        Championship.Instance.productionAddr = "http://127.0.0.1:9/championship";   // its reports go to loopback
+        settings.profile.CurrentCar = PlayerModel;
+        var level = new GameObject("quarter").AddComponent<LevelData>();
+        level.raceType = LevelData.RaceType.Drag;
+        level.dragDistance = LevelData.DragDistance.mile_1_4;
+        level.opponentData.Add(new LevelData.OpponentCar("opponent1", RivalModel, "Rival") { Time = 13f });
+        level.winConditionals.Add(win);
+        settings.levelData = level;
+        new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();
+        var fame = PlayerLoop.CreatePrefab("Fame");
+        fame.AddComponent<Fame>();
+        Resources.Register("Fame", fame);
+
+        Track();
+        var proxy = new GameObject("EventsProxy");
+        proxy.SetActive(false);
+        proxy.AddComponent<EventsProxy>().proxyName = "player";
+        proxy.SetActive(true);
+        new GameObject("RaceStats").AddComponent<RaceStats>();
+        var ui = new GameObject("UI");
+        ui.SetActive(false);
+        var screens = ui.AddComponent<ScreenController>();
+        screens.lazyInitialization = true;
+        SetField(screens, "_preloadList", new List<string>());
+        ui.SetActive(true);
+        var lights = new GameObject("Svetofor").AddComponent<Svetofor>();
+        lights.red = new GameObject("red");
+        lights.green = new GameObject("green");
+        lights.RegisterDependency<Svetofor>();
+
+        var welcome = Stage<Welcome>("Welcome");
+        var countdown = Stage<Countdown>("Countdown");
+        countdown.counerInitialValue = 2;
+        Controller<WarmUp>(countdown, "player", false);
+        Controller<AiWarmUp>(countdown, "opponent1", false);
+        var raceStage = Stage<RaceStage>("Race");
+        Controller<CarInputController>(raceStage, "player", true);
+        Controller<AiDrag>(raceStage, "opponent1", true);
+        foreach (var driver in new[] { "player", "opponent1" })
+        {
+            var s = Controller<TrackSteering>(raceStage, driver, false);
+            s.poiOffset = s.poiOffsetForced = Flat(10f);
+            s.additionalSteeringSpeed = s.retreatRemoval = Flat(0f);
+        }
+        raceControllers?.Invoke(raceStage);
+        var over = Stage<RaceOver>("RaceOver");
+        welcome.next = countdown; countdown.next = raceStage; raceStage.next = over;
+        foreach (var stage in new StageBase[] { countdown, raceStage, over })
+            stage.gameObject.AddComponent<EnabledControls>();
+
+        var go = new GameObject("Race");
+        go.SetActive(false);
+        go.AddComponent<WinConditionalController>();
+        var race = go.AddComponent<Race>();
+        race.stage = welcome;
+        race.startTracks = new[] { 0, 1 };
+        race.raceMaterials = new PhysicMaterial[0];
+        go.SetActive(true);
+        Assert.Equal(2, race.cars.Count);
+        return (raceStage, over);
+    }
+
+    // Job 22 (TimeLimit): a level whose only win condition is a time puts the main time limit on the race stage
+    // (Race.Awake); when the time runs out before the player reaches the finish, TimeEnded fails the player and
+    // the race is over, lost.
+    [Fact]
+    public void TimeLimitEndsTheRaceWhenTheTimeRunsOut()
+    {
+        var settings = TestGame.NewPlayer();
+        var (raceStage, over) = Scene(settings, new SettingWinConditional { type = WinConditionalController.Type.Time, arg = 3f });
+        var limit = raceStage.GetComponent<TimeLimit>();
+        Assert.NotNull(limit);
+        Assert.True(limit.isMainTimeLimit);
+        bool timeEnded = false;
+        StagesManager.SetupProcessor((car, e) => { timeEnded = car != null && car.isPlayerCar; return false; }, StageBase.StageEvent.TimeEnded);
+
+        Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
+        PlayerLoop.RunFor(2.5f);
+        Assert.False(timeEnded);
+        Assert.InRange(limit.GetTime(), 0.1f, 1f);
+        Assert.True(PlayerLoop.RunUntil(() => over.stageActive, 200));
+        Assert.True(timeEnded);
+        Assert.False(limit.enabled);
+        var player = CarDragRace.holder.Resolve("player");
+        Assert.True(player.transform.position.x < 200f);   // far from the finish line
+        Assert.False(RaceStats.Instance.GetDriverStats("player").success);
+        Assert.False(UnityEngine.Object.FindObjectOfType<WinConditionalController>().CheckWinConditionals());
+    }
+
+    static QteAction Action(float time, float duration, float timeScale, Race.Controls control) =>
+        new QteAction { mode = QteAction.Mode.Simple, time = time, duration = duration, timeScale = timeScale, controls = { control } };
+
+    // Job 23 (QteManager, SloMoManager): the level's quick-time events start by the race timer; each slows time to
+    // its scale (the physics step with it) and enables its control. The player's right button (through the QTE
+    // input) ends the action at once and time runs at normal speed again; a wrong button does nothing. An action
+    // left unanswered fails when its time is over: with no skipping allowed the QTE chain stops (the later action
+    // never starts) and time is restored.
+    [Fact]
+    public void QuickTimeEventSlowsTimeSucceedsOnTheRightButtonAndFailsWhenMissed()
+    {
+        var settings = TestGame.NewPlayer();
+        QteManager qte = null;
+        QteAction jump = Action(0.5f, 1f, 0.25f, Race.Controls.NITRO), roll = Action(2.5f, 0.5f, 0.5f, Race.Controls.TURBO),
+            landing = Action(4f, 1f, 0.2f, Race.Controls.DRIFT);
+        var (raceStage, _) = Scene(settings, new SettingWinConditional(), stage =>
+        {
+            qte = Controller<QteManager>(stage, "player", false);
+            qte.actions = new List<QteAction> { landing, jump, roll };
+            qte.rearranges = new List<RearrangeInfo>();
+            Controller<QteInputController>(stage, "player", false);
+        });
+        float fixedStep = Time.fixedDeltaTime;
+        var input = EventsProxy.holder.Resolve("player");
+        var controls = Race.Instance.enabledControls;
+        Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
+        Assert.False(qte.InAction);
+
+        Assert.True(PlayerLoop.RunUntil(() => qte.InAction, 100));
+        Assert.Same(jump, qte.Action);
+        Assert.Equal(0.25f, Time.timeScale);
+        Assert.Equal(fixedStep * 0.25f, Time.fixedDeltaTime, 5);
+        Assert.True(controls.Contains(Race.Controls.NITRO));
+        input.OnPress(EventIds.TURBO, true);   // wrong button
+        PlayerLoop.Step();
+        Assert.Same(jump, qte.Action);
+        input.OnPress(EventIds.NITRO, true);
+        Assert.False(qte.InAction);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(fixedStep, Time.fixedDeltaTime, 5);
+        Assert.False(controls.Contains(Race.Controls.NITRO));
+
+        Assert.True(PlayerLoop.RunUntil(() => qte.InAction, 1000));
+        Assert.Same(roll, qte.Action);
+        Assert.Equal(0.5f, Time.timeScale);
+        Assert.True(PlayerLoop.RunUntil(() => !qte.InAction, 1000));   // missed
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(controls.Contains(Race.Controls.TURBO));
+        PlayerLoop.RunFor(3f);
+        Assert.False(qte.InAction);   // the landing never starts
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    // Job 23 (JumpBalancer) and the jump money of job 21 (RaceRewardsController): the player's car leaves the road
+    // (set 2 m above it as off a ramp's lip; the CarX stand-in has no vertical motion of its own); after the
+    // no-contact threshold the balancer counts a jump and pushes the car down by its fade curve until the wheels
+    // touch again, which ends the jump. At race over the finished player is paid the airtime at the class's jump rate.
+    [Fact]
+    public void JumpIsBalancedBackToTheRoadAndPaidByAirtimeAtRaceOver()
+    {
+        var settings = TestGame.NewPlayer();
+        JumpBalancer balancer = null;
+        var (raceStage, over) = Scene(settings, new SettingWinConditional(), stage =>
+        {
+            balancer = Controller<JumpBalancer>(stage, "player", false);
+            balancer.jumpFade = Flat(4f);
+            balancer.torque = Flat(0f);
+        });
+        var data = ScriptableObject.CreateInstance<RaceRewardsData>();
+        var rates = data.ClassRewardsData.Find(c => c.Class == InfoCarData.instance.CarInfoByName(PlayerModel).carClass);
+        rates.Jump = 100;
+        rates.SkillReward = 0;   // only the jump pays
+        var go = new GameObject("RaceRewards");
+        go.SetActive(false);
+        var rewards = go.AddComponent<RaceRewardsController>();
+        SetField(rewards, "_raceRewardsData", data);
+        go.SetActive(true);
+        global::Money.ResetBalance(0, 0, 0, 0);   // the store's balances outlive the profile
+        var player = CarDragRace.holder.Resolve("player");
+
+        Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
+        PlayerLoop.RunFor(2f);
+        Assert.Empty(player.Jumps);
+        player.transform.position += Vector3.up * 2f;
+        PlayerLoop.RunFor(0.1f);
+        Assert.Empty(player.Jumps);   // not yet a jump, maybe a bump
+        Assert.True(PlayerLoop.RunUntil(() => player.Jumps.Count == 1, 50));
+        PlayerLoop.Step();
+        Assert.True(player.transform.position.y < 2f);   // pushed down while in the air
+        Assert.True(PlayerLoop.RunUntil(() => player.wheelsWithCollision == 4 && player.JumpDuration == 0f, 200));
+        float airtime = player.Jumps[0].duration;
+        Assert.InRange(airtime, 0.3f, 0.6f);   // counted from the threshold: ~1.6 m down at 4 m/s
+        Assert.InRange(player.transform.position.y, 0f, 0.5f);   // the wheels on the road
+        Assert.Equal(airtime * 100f, rewards.GetRewardMoney(RaceReward.Jump), 3);
+
+        var events = EventsProxy.holder.Resolve("player");
+        for (int i = 0; i < 3000 && !over.stageActive; i++)
+        {
+            var rpm = player.rpmInterpolator;
+            if (!player.carX.isShifting && rpm.rpm >= rpm.optimal - rpm.greenZoneWidth && player.carX.gear < player.carX.numGears - 1)
+                events.OnPress(EventIds.GEAR, true);
+            PlayerLoop.Step();
+        }
+        Assert.True(over.stageActive);
+        Assert.True(RaceStats.Instance.GetDriverStats("player").success);
+        Assert.Equal(Math.Floor(airtime * 100f), settings.fund.common);   // paid in whole money
+    }
+
+    // Job 22 (boss race, BulletBar): the rival ("opponent1") is the boss; each charge moves the player's sight
+    // around a target on the boss, closing in to the middle of its run and out again. While a sight is up the
+    // SHOOT control is on; a shot far from the target misses, one very close takes greatHit off the boss's
+    // health, one close takes goodHit; at zero health the boss is defeated: the player finishes with success and
+    // the race is over.
+    [Fact]
+    public void BossIsDefeatedByShotsCloseToTheTarget()
+    {
+        var settings = TestGame.NewPlayer();
+        BulletBar bar = null;
+        var (raceStage, over) = Scene(settings, new SettingWinConditional(), stage =>
+        {
+            bar = Controller<BulletBar>(stage, "player", false);
+            bar.bossHealth = 9;   // greatHit 6, goodHit 3
+            bar.greatZone = 0.02f;
+            bar.goodZone = 0.05f;
+            bar.controls = new List<Race.Controls> { Race.Controls.SHOOT };
+            bar.damageEffect = new List<BulletBar.DamageEffect>();
+            var distance = new AnimationCurve(new Keyframe { time = 0f, value = 1f }, new Keyframe { time = 0.5f, value = 0f }, new Keyframe { time = 1f, value = 1f });
+            bar.charges = new[] { 1f, 4f, 7f }.Select(at => new BulletBar.Bullet
+            {   // 2 s runs, the sight from 0.1 of the screen width to the target and back
+                startTime = at, baseDuration = 2f, baseRadius = 0.1f, size = Flat(1f), distance = distance, target = new GameObject("target").transform
+            }).ToList();
+            var main = new GameObject("Main Camera") { tag = "MainCamera" };
+            main.AddComponent<Camera>();
+            bar.uiCamera = new GameObject("UICamera").AddComponent<Camera>();
+            var cam = new GameObject("FixedCamera");   // the player's race camera (its motion isn't needed here)
+            cam.SetActive(false);
+            bar.camera2setup = cam.AddComponent<FixedCamera>();
+            bar.camera2setup.enabled = false;
+            cam.SetActive(true);
+        });
+        var input = EventsProxy.holder.Resolve("player");
+        var controls = Race.Instance.enabledControls;
+        Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
+        Assert.Equal(9, bar.CurrentState.health);
+        Assert.False(controls.Contains(Race.Controls.SHOOT));
+
+        void ShootWhenLeft(float left)   // seconds of the sight's run left
+        {
+            Assert.True(PlayerLoop.RunUntil(() => bar.CurrentState.aiming && bar.CurrentState.aimingTimeLeft <= left, 1000));
+            Assert.True(controls.Contains(Race.Controls.SHOOT));
+            Assert.True(bar.CurrentState.visualAiming);
+            input.OnPress(EventIds.SHOOT, true);
+        }
+        ShootWhenLeft(1.9f);   // far out
+        Assert.Equal(BulletBar.ShootType.Miss, bar.CurrentState.lastShoot);
+        Assert.Equal(9, bar.CurrentState.health);
+        Assert.Equal(2, bar.CurrentState.chargesLeft);
+        PlayerLoop.Step();
+        Assert.False(controls.Contains(Race.Controls.SHOOT));
+        ShootWhenLeft(1f);   // on target
+        Assert.Equal(BulletBar.ShootType.Perfect, bar.CurrentState.lastShoot);
+        Assert.Equal(3, bar.CurrentState.health);
+        Assert.False(over.stageActive);
+        ShootWhenLeft(0.65f);   // close
+        Assert.Equal(BulletBar.ShootType.Good, bar.CurrentState.lastShoot);
+        Assert.Equal(0, bar.CurrentState.health);
+        Assert.True(PlayerLoop.RunUntil(() => over.stageActive, 100));
+        Assert.True(RaceStats.Instance.GetDriverStats("player").success);
+    }
+
+    // Job 22 (shooting race, ShootTrafficTarget): the player's input controller aims the HUD sight at the next target
+    // on a traffic car (the count label shows which); a shot uses a patron and turns shooting off for the reload
+    // time; it hits only when the target is in the sight's two inner zones. A shot fired before the sight has
+    // come onto the next target misses. When every target is hit the player finishes with success.
+    [Fact]
+    public void ShootingRaceHitsTheTargetsInTurnAndFinishesWhenAllAreDown()
+    {
+        var settings = TestGame.NewPlayer();
+        ShootTrafficTarget shooter = null;
+        TrafficTarget traffic = null;
+        TargetSight sight = null;
+        AmmoClip ammo = null;
+        var (raceStage, over) = Scene(settings, new SettingWinConditional(), stage =>
+        {
+            var input = stage.controllers.Find(c => c.GetType() == typeof(CarInputController));
+            stage.controllers.Remove(input);
+            UnityEngine.Object.DestroyImmediate(input.gameObject);
+            shooter = Controller<ShootTrafficTarget>(stage, "player", true);
+            shooter.trafficTarget = "bus";
+            shooter.reloadTime = 0.2f;
+
+            var bus = new GameObject("bus");   // a traffic car standing ahead with two targets
+            bus.SetActive(false);
+            bus.transform.position = new Vector3(80f, 0f, 2f);
+            traffic = bus.AddComponent<TrafficTarget>();
+            traffic.targetName = "bus";
+            foreach (var z in new[] { 0f, 20f })
+            {
+                var t = new GameObject("target");
+                t.transform.parent = bus.transform;
+                t.transform.localPosition = new Vector3(0f, 1.5f, z);
+                traffic.targets.Add(t);
+            }
+            traffic.lockIcon = new GameObject("lock").AddComponent<UISprite>();
+            traffic.lockIcon.spriteName = "lock";
+            bus.SetActive(true);
+
+            sight = new GameObject("TargetSight").AddComponent<TargetSight>();   // the HUD's widgets
+            sight.countLabel = new GameObject("count").AddComponent<UILabel>();
+            sight.RegisterDependency<TargetSight>();
+            ammo = new GameObject("AmmoClip").AddComponent<AmmoClip>();
+            for (int i = 0; i < 3; i++)
+                ammo.patrons.Add(new GameObject("patron"));
+            ammo.RegisterDependency<AmmoClip>();
+            var main = new GameObject("Main Camera") { tag = "MainCamera" };
+            main.AddComponent<Camera>();
+            main.transform.position = new Vector3(0f, 2f, 2f);
+            main.transform.rotation = Quaternion.LookRotation(Vector3.right);
+        });
+        raceStage.GetComponent<EnabledControls>().controls.Add(Race.Controls.SHOOT);
+        var events = EventsProxy.holder.Resolve("player");
+        var controls = Race.Instance.enabledControls;
+        Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
+
+        Assert.True(PlayerLoop.RunUntil(() => sight.target == traffic.targets[0] && sight.GetCurrentZoneIdx() == 0, 300));
+        Assert.Equal("1/2", sight.countLabel.text);
+        events.OnPress(EventIds.SHOOT, true);
+        Assert.Equal(new[] { traffic.targets[0] }, traffic.hitedTargets);
+        Assert.False(controls.Contains(Race.Controls.SHOOT));   // reloading
+        Assert.Equal(2, ammo.patrons.Count(p => p.activeSelf));
+
+        Assert.True(PlayerLoop.RunUntil(() => controls.Contains(Race.Controls.SHOOT), 100));
+        PlayerLoop.Step();
+        Assert.Same(traffic.targets[1], sight.target);
+        Assert.Equal("2/2", sight.countLabel.text);
+        Assert.True(sight.GetCurrentZoneIdx() > 1);
+        events.OnPress(EventIds.SHOOT, true);   // too soon
+        Assert.Single(traffic.hitedTargets);
+        Assert.True(PlayerLoop.RunUntil(() => controls.Contains(Race.Controls.SHOOT) && sight.target != null && sight.GetCurrentZoneIdx() == 0, 300));
+        Assert.False(over.stageActive);
+        events.OnPress(EventIds.SHOOT, true);
+        Assert.Equal(traffic.targets, traffic.hitedTargets);
+        Assert.True(PlayerLoop.RunUntil(() => over.stageActive, 100));
+        Assert.True(RaceStats.Instance.GetDriverStats("player").success);
+    }
+}
