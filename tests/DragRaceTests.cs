@@ -31,7 +31,7 @@ public class DragRaceTests : IDisposable
         SetStatic(typeof(Fame), "enable", true);
     }
 
-    static void SetField(object target, string name, object value)
+    internal static void SetField(object target, string name, object value)
     {
         for (var t = target.GetType(); t != null; t = t.BaseType)
         {
@@ -41,12 +41,12 @@ public class DragRaceTests : IDisposable
         throw new MissingFieldException(name);
     }
 
-    static void SetStatic(Type type, string name, object value)
+    internal static void SetStatic(Type type, string name, object value)
     {
         type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
     }
 
-    static AnimationCurve Flat(float v) => new AnimationCurve(new Keyframe { time = 0f, value = v }, new Keyframe { time = 1000f, value = v });
+    internal static AnimationCurve Flat(float v) => new AnimationCurve(new Keyframe { time = 0f, value = v }, new Keyframe { time = 1000f, value = v });
 
     /// <summary>The upgrade tables (UpgradeDataXml isn't shipped): no upgrade effects, a zero quota per car.</summary>
     static void UpgradeTables()
@@ -84,7 +84,7 @@ public class DragRaceTests : IDisposable
 
     /// <summary>A car prefab as CarDragRace/&lt;model&gt; holds it: CarX car, body, upgrade data, the race car with its
     /// locators, tachometer, start physics and paint (one preset).</summary>
-    static void CarPrefab(string model, float maxTorque)
+    internal static void CarPrefab(string model, float maxTorque)
     {
         var go = PlayerLoop.CreatePrefab(model);
         go.AddComponent<CARXCar>().GetCarDescRef().engine.maxTorque = maxTorque;
@@ -115,7 +115,7 @@ public class DragRaceTests : IDisposable
     }
 
     /// <summary>Two straight lanes along +x from the start line (x = 0), the markers, the flat road and the progress.</summary>
-    static TrackControl Track()
+    internal static TrackControl Track()
     {
         var root = new GameObject("Track");
         root.SetActive(false);
@@ -154,14 +154,14 @@ public class DragRaceTests : IDisposable
         return track;
     }
 
-    static T Stage<T>(string name) where T : StageBase
+    internal static T Stage<T>(string name) where T : StageBase
     {
         var go = new GameObject(name);
         go.SetActive(false);
         return go.AddComponent<T>();
     }
 
-    static T Controller<T>(StageBase stage, string driver, bool raceCtrl) where T : CarController
+    internal static T Controller<T>(StageBase stage, string driver, bool raceCtrl) where T : CarController
     {
         var go = new GameObject(typeof(T).Name + "_" + driver);
         go.SetActive(false);

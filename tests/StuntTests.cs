@@ -6,9 +6,10 @@ using System.Text;
 using dependency;
 using UnityEngine;
 using Xunit;
+using static DragRaceTests;
 
-// Jobs 22 and 23: a time-limited race and quick-time events with slow motion, run in a race scene built as in
-// DragRaceTests (the race scene, car prefabs and tables aren't shipped): two cars, two lanes, road, stages and the
+// Jobs 22 and 23: a time-limited race and quick-time events with slow motion, run in a race scene built with
+// DragRaceTests' builders (the race scene, car prefabs and tables aren't shipped): two cars, two lanes, road, stages and the
 // game's own Race moving them through the CarX stand-in.
 public class StuntTests : IDisposable
 {
@@ -33,23 +34,6 @@ public class StuntTests : IDisposable
         typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         SetStatic(typeof(Fame), "enable", true);
     }
-
-    static void SetField(object target, string name, object value)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new MissingFieldException(name);
-    }
-
-    static void SetStatic(Type type, string name, object value)
-    {
-        type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
-    }
-
-    static AnimationCurve Flat(float v) => new AnimationCurve(new Keyframe { time = 0f, value = v }, new Keyframe { time = 1000f, value = v });
 
     /// <summary>Upgrade tables with no effects, opponents' race times for the rival, both car prefabs, the crash prefab.</summary>
     static void Assets()
@@ -87,93 +71,6 @@ public class StuntTests : IDisposable
             SetField(fragments, f, 0);
         SetField(crash.AddComponent<CrashController>(), "_crashFragmentsParams", fragments);
         Resources.Register("CrashController", crash);
-    }
-
-    static void CarPrefab(string model, float maxTorque)
-    {
-        var go = PlayerLoop.CreatePrefab(model);
-        go.AddComponent<CARXCar>().GetCarDescRef().engine.maxTorque = maxTorque;
-        go.AddComponent<Rigidbody>().mass = 1300f;
-        go.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.4f, 4.4f);
-        go.AddComponent<CarUpgradeData>();
-        var car = go.AddComponent<CarDragRace>();
-        Transform Locator(string name, Vector3 at)
-        {
-            var t = new GameObject(name).transform;
-            t.parent = go.transform;
-            t.localPosition = at;
-            return t;
-        }
-        car.setFrontPoint(Locator("front", new Vector3(0f, 0f, 2.2f)));
-        car.setWheelsLocators(Locator("fl", new Vector3(-0.8f, 0f, 1.4f)), Locator("fr", new Vector3(0.8f, 0f, 1.4f)),
-            Locator("rl", new Vector3(-0.8f, 0f, -1.4f)), Locator("rr", new Vector3(0.8f, 0f, -1.4f)));
-        car.DisableShading = true;
-        go.AddComponent<CarRpmInterpolator>();
-        go.AddComponent<FakeCarPhysic>().frictionByWheelTerm = Flat(1f);
-        var paint = new GameObject("body").AddComponent<CarPaint>();
-        paint.transform.parent = go.transform;
-        var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
-        visual.Presets.Add(new CarVisualPreset());
-        SetField(paint, "_settings", visual);
-        Resources.Register("CarDragRace/" + model, go);
-    }
-
-    /// <summary>Two straight lanes along +x, start and end markers, the flat road and the progress.</summary>
-    static void Track()
-    {
-        var root = new GameObject("Track");
-        root.SetActive(false);
-        var lanes = new CachedSpline[2];
-        for (int i = 0; i < 2; i++)
-        {
-            var lane = new GameObject("lane" + i);
-            lane.transform.parent = root.transform;
-            var spline = lane.AddComponent<Spline>();
-            foreach (var x in new[] { -30f, 200f, 450f, 700f })
-            {
-                var node = new GameObject("node").AddComponent<SplineNode>();
-                node.transform.parent = lane.transform;
-                node.transform.position = new Vector3(x, 0f, i * 4f - 2f);
-                spline.splineNodesArray.Add(node);
-            }
-            lanes[i] = lane.AddComponent<CachedSpline>();
-            lanes[i].spline = spline;
-        }
-        var obstacles = new GameObject("TrackObstacles");
-        obstacles.transform.parent = root.transform;
-        obstacles.RegisterDependency<GameObject>("TrackObstacles");
-        var start = new GameObject("Start");
-        start.transform.parent = root.transform;
-        start.AddComponent<StartMarker>().fromStart = true;
-        var end = new GameObject("End");
-        end.transform.parent = root.transform;
-        end.AddComponent<EndMarker>();
-        root.AddComponent<TrackProgress>();
-        root.AddComponent<TrackEffects>();
-        root.AddComponent<RoadCollision>().flat = true;
-        var track = root.AddComponent<TrackControl>();
-        track.tracks = lanes;
-        track.tracksSurface = new TrackControl.TrackSurface[2];
-        root.SetActive(true);
-    }
-
-    static T Stage<T>(string name) where T : StageBase
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        return go.AddComponent<T>();
-    }
-
-    static T Controller<T>(StageBase stage, string driver, bool raceCtrl) where T : CarController
-    {
-        var go = new GameObject(typeof(T).Name + "_" + driver);
-        go.SetActive(false);
-        go.transform.parent = stage.transform;
-        var c = go.AddComponent<T>();
-        c.carName = driver;
-        c.raceCtrl = raceCtrl;
-        stage.controllers.Add(c);
-        return c;
     }
 
     /// <summary>The race scene with the level's win conditions; <paramref name="raceControllers"/> adds the level's
