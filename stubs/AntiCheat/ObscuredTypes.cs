@@ -13,7 +13,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
     }
 
     [Serializable]
-    public struct ObscuredInt : IEquatable<ObscuredInt>, IComparable<ObscuredInt>
+    public struct ObscuredInt : IEquatable<ObscuredInt>
     {
         int key, hidden;
         ObscuredInt(int value) { key = ObscuredKeys.NextInt(); hidden = value ^ key; }
@@ -28,13 +28,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public bool Equals(ObscuredInt other) => Value == other.Value;
         public override bool Equals(object obj) => obj is ObscuredInt o && Equals(o);
         public override int GetHashCode() => Value.GetHashCode();
-        public int CompareTo(ObscuredInt other) => Value.CompareTo(other.Value);
         public override string ToString() => Value.ToString();
-        public string ToString(string format) => Value.ToString(format);
     }
 
     [Serializable]
-    public struct ObscuredFloat : IEquatable<ObscuredFloat>, IComparable<ObscuredFloat>
+    public struct ObscuredFloat : IEquatable<ObscuredFloat>
     {
         int key, hidden;
         ObscuredFloat(float value) { key = ObscuredKeys.NextInt(); hidden = BitConverter.ToInt32(BitConverter.GetBytes(value), 0) ^ key; }
@@ -42,20 +40,14 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredFloat(float v) => new ObscuredFloat(v);
         public static implicit operator float(ObscuredFloat v) => v.Value;
-        public static ObscuredFloat operator ++(ObscuredFloat v) => new ObscuredFloat(v.Value + 1f);
-        public static ObscuredFloat operator --(ObscuredFloat v) => new ObscuredFloat(v.Value - 1f);
-        public static bool operator ==(ObscuredFloat a, ObscuredFloat b) => a.Value == b.Value;
-        public static bool operator !=(ObscuredFloat a, ObscuredFloat b) => a.Value != b.Value;
         public bool Equals(ObscuredFloat other) => Value.Equals(other.Value);
         public override bool Equals(object obj) => obj is ObscuredFloat o && Equals(o);
         public override int GetHashCode() => Value.GetHashCode();
-        public int CompareTo(ObscuredFloat other) => Value.CompareTo(other.Value);
         public override string ToString() => Value.ToString();
-        public string ToString(string format) => Value.ToString(format);
     }
 
     [Serializable]
-    public struct ObscuredDouble : IEquatable<ObscuredDouble>, IComparable<ObscuredDouble>
+    public struct ObscuredDouble : IEquatable<ObscuredDouble>
     {
         long key, hidden;
         ObscuredDouble(double value) { key = ObscuredKeys.NextLong(); hidden = BitConverter.DoubleToInt64Bits(value) ^ key; }
@@ -63,15 +55,9 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static implicit operator ObscuredDouble(double v) => new ObscuredDouble(v);
         public static implicit operator double(ObscuredDouble v) => v.Value;
-        public static ObscuredDouble operator ++(ObscuredDouble v) => new ObscuredDouble(v.Value + 1d);
-        public static ObscuredDouble operator --(ObscuredDouble v) => new ObscuredDouble(v.Value - 1d);
-        public static bool operator ==(ObscuredDouble a, ObscuredDouble b) => a.Value == b.Value;
-        public static bool operator !=(ObscuredDouble a, ObscuredDouble b) => a.Value != b.Value;
         public bool Equals(ObscuredDouble other) => Value.Equals(other.Value);
         public override bool Equals(object obj) => obj is ObscuredDouble o && Equals(o);
         public override int GetHashCode() => Value.GetHashCode();
-        public int CompareTo(ObscuredDouble other) => Value.CompareTo(other.Value);
         public override string ToString() => Value.ToString();
-        public string ToString(string format) => Value.ToString(format);
     }
 }

@@ -8,10 +8,10 @@ using UnityEngine;
 public static class AppsFlyer
 {
     const string IdKey = "AppsFlyer.id";
-    static string devKey, appId, customerUserId;
+    static string appId, customerUserId;
     static bool isDebug;
 
-    public static void setAppsFlyerKey(string key) => devKey = key;
+    public static void setAppsFlyerKey(string key) { }
 
     public static void setIsDebug(bool isDebug) => AppsFlyer.isDebug = isDebug;
 

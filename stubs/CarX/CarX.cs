@@ -46,7 +46,6 @@ namespace CarX
         {
             public float rpm;
             public float torque;
-            public TorqueCurveSample(float rpm, float torque) { this.rpm = rpm; this.torque = torque; }
         }
 
         [Serializable]

@@ -15,7 +15,6 @@ namespace GSGroupSdk
     public static class GameKit
     {
         static Account account;
-        static bool loggedIn;
 
         public static bool Init(string dataPath, string appId, string appSecret)
         {
@@ -33,7 +32,6 @@ namespace GSGroupSdk
         public static void Login()
         {
             if (account == null) throw new InvalidOperationException("GameKit is not initialized");
-            loggedIn = true;
         }
 
         public static Account GetCurrentUser() => account ?? throw new InvalidOperationException("GameKit is not initialized");
@@ -41,10 +39,6 @@ namespace GSGroupSdk
         public static string GetDeviceType() =>
             account == null ? throw new InvalidOperationException("GameKit is not initialized") : Environment.OSVersion.Platform.ToString().ToLowerInvariant();
 
-        public static void Shutdown()
-        {
-            loggedIn = false;
-            account = null;
-        }
+        public static void Shutdown() => account = null;
     }
 }

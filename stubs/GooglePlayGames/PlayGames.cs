@@ -10,8 +10,8 @@ using UnityEngine;
 
 namespace GooglePlayGames.BasicApi
 {
-    public enum UIStatus { Valid = 1, InternalError = -2, NotAuthorized = -3, VersionUpdateRequired = -4, Timeout = -5, UserClosedUI = -6, UiBusy = -12, LeftRoom = -18 }
-    public enum DataSource { ReadCacheOrNetwork, ReadNetworkOnly }
+    public enum UIStatus { Valid = 1, NotAuthorized = -3 }
+    public enum DataSource { ReadNetworkOnly }
 
     public struct PlayGamesClientConfiguration
     {
@@ -28,8 +28,8 @@ namespace GooglePlayGames.BasicApi
 
 namespace GooglePlayGames.BasicApi.SavedGame
 {
-    public enum SavedGameRequestStatus { Success = 1, TimeoutError = -1, InternalError = -2, AuthenticationError = -3, BadInputError = -4 }
-    public enum ConflictResolutionStrategy { UseLongestPlaytime, UseOriginal, UseUnmerged, UseManual, UseLastKnownGood, UseMostRecentlySaved }
+    public enum SavedGameRequestStatus { Success = 1, BadInputError = -4 }
+    public enum ConflictResolutionStrategy { UseLongestPlaytime }
 
     public interface ISavedGameMetadata
     {

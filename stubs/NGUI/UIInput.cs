@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class UIInput : MonoBehaviour
 {
-	public enum InputType { Standard, AutoCorrect, Password }
+	public enum InputType { Standard, Password }
 
 	public InputType inputType = InputType.Standard;
 

@@ -10,8 +10,8 @@ using UnityEngine;
 namespace Soomla.Store
 {
     /// <summary>
-    /// Event whose argument type lives in the game assembly: handlers are added and removed with
-    /// += / -= from a method group of any one-argument signature, and raised with that argument.
+    /// Event whose argument type lives in the game assembly: handlers are added with += from a
+    /// method group of any one-argument signature.
     /// </summary>
     public sealed class ValidationEvent
     {
@@ -23,17 +23,6 @@ namespace Soomla.Store
             if (handler != null) e.handlers.Add(handler);
             return e;
         }
-
-        public static ValidationEvent operator -(ValidationEvent e, Delegate handler)
-        {
-            if (e != null) e.handlers.Remove(handler);
-            return e;
-        }
-
-        internal void Raise(object request)
-        {
-            foreach (var h in handlers.ToArray()) h.DynamicInvoke(request);
-        }
     }
 
     public static class SoomlaStore
@@ -41,11 +30,6 @@ namespace Soomla.Store
         static readonly Dictionary<string, Dictionary<string, string>> testPurchases = new Dictionary<string, Dictionary<string, string>>();
 
         internal static bool Initialized { get; private set; }
-        internal static string DeviceId { get; private set; }
-        /// <summary>The game's WebGL and Android store loaders, as given to Initialize.</summary>
-        internal static object WebGlLoader { get; private set; }
-        internal static object AndroidLoader { get; private set; }
-        internal static bool IabServiceStarted { get; private set; }
 
         public static ValidationEvent OnAndroidPurchaseValidated = new ValidationEvent();
         public static ValidationEvent OnItunesPurchaseValidated = new ValidationEvent();
@@ -53,16 +37,13 @@ namespace Soomla.Store
 
         public static bool Initialize(Func<bool> connectionCheck, IStoreAssets storeAssets, string deviceId, object webGlLoader, object androidLoader)
         {
-            DeviceId = deviceId;
-            WebGlLoader = webGlLoader;
-            AndroidLoader = androidLoader;
             StoreInfo.SetStoreAssets(storeAssets);
             Initialized = true;
             return true;
         }
 
-        public static void StartIabServiceInBg() => IabServiceStarted = true;
-        public static void StopIabServiceInBg() => IabServiceStarted = false;
+        public static void StartIabServiceInBg() { }
+        public static void StopIabServiceInBg() { }
 
         /// <summary>Lets the next market purchase of this product complete, with the receipt fields the market hands
         /// on (orderId, JSON, signature...); only tests call this.</summary>

@@ -19,10 +19,9 @@ namespace Soomla.Store
     public abstract class VirtualItem
     {
         public string Name;
-        internal string Description;
         public string ID;
 
-        protected VirtualItem(string name, string description, string itemId) { Name = name; Description = description; ID = itemId; }
+        protected VirtualItem(string name, string description, string itemId) { Name = name; ID = itemId; }
 
         string BalanceKey => "soomla.store.balance." + ID;
 
@@ -57,7 +56,6 @@ namespace Soomla.Store
     public class MarketItem
     {
         public string ProductId;
-        internal double Price;
         public string MarketPriceAndCurrency;
         public string MarketTitle;
         public string MarketDescription;
@@ -67,7 +65,6 @@ namespace Soomla.Store
         public MarketItem(string productId, double price)
         {
             ProductId = productId;
-            Price = price;
             MarketPriceMicros = (long)Math.Round(price * 1000000);
             MarketPriceAndCurrency = price.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
         }
@@ -133,19 +130,14 @@ namespace Soomla.Store
 
     public class VirtualCategory
     {
-        internal string Name;
-        internal List<string> GoodItemIds;
-
-        public VirtualCategory(string name, List<string> goodItemIds) { Name = name; GoodItemIds = goodItemIds; }
+        public VirtualCategory(string name, List<string> goodItemIds) { }
     }
 
     public interface IStoreAssets
     {
-        int GetVersion();
         VirtualCurrency[] GetCurrencies();
         VirtualGood[] GetGoods();
         VirtualCurrencyPack[] GetCurrencyPacks();
-        VirtualCategory[] GetCategories();
     }
 
     /// <summary>The store's catalogue, filled from the assets given to SoomlaStore.Initialize.</summary>

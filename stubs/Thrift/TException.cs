@@ -9,7 +9,6 @@ namespace Thrift
     {
         public TException() { }
         public TException(string message) : base(message) { }
-        public TException(string message, Exception inner) : base(message, inner) { }
     }
 
     public class TApplicationException : TException
@@ -21,10 +20,7 @@ namespace Thrift
         }
 
         protected ExceptionType type;
-        public ExceptionType Type { get { return type; } }
 
-        public TApplicationException() { }
-        public TApplicationException(ExceptionType type) { this.type = type; }
         public TApplicationException(ExceptionType type, string message) : base(message) { this.type = type; }
 
         public static TApplicationException Read(TProtocol iprot)

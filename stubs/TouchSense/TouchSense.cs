@@ -1,5 +1,5 @@
-// Stand-in for the Immersion TouchSense haptics SDK (global TouchSense): there is no haptic device here;
-// the component keeps which built-in effect is playing.
+// Stand-in for the Immersion TouchSense haptics SDK (global TouchSense): there is no haptic device here,
+// so effects do nothing.
 using UnityEngine;
 
 public class TouchSense : MonoBehaviour
@@ -10,18 +10,10 @@ public class TouchSense : MonoBehaviour
     public static TouchSense instance =>
         _instance != null ? _instance : (_instance = new GameObject("TouchSense").AddComponent<TouchSense>());
 
-    /// <summary>Id of the built-in effect playing now, -1 when none.</summary>
-    internal int playingEffect { get; private set; } = -1;
-    internal bool initialized { get; private set; }
-
     /// <summary>Wakes the haptics engine so the first effect starts without delay.</summary>
-    public void Void() => initialized = true;
+    public void Void() { }
 
-    public void playBuiltinEffect(int effectId)
-    {
-        initialized = true;
-        playingEffect = effectId;
-    }
+    public void playBuiltinEffect(int effectId) { }
 
-    public void stopPlayingBuiltinEffect() => playingEffect = -1;
+    public void stopPlayingBuiltinEffect() { }
 }

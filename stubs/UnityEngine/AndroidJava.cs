@@ -16,7 +16,6 @@ namespace UnityEngine
 
     public class AndroidJavaObject : IDisposable
     {
-        public void Call(string methodName, params object[] args) { }
         public ReturnType Call<ReturnType>(string methodName, params object[] args) => default;
         public void CallStatic(string methodName, params object[] args) { }
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) => default;

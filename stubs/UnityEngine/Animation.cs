@@ -25,7 +25,6 @@ namespace UnityEngine
         public AnimationClip clip { get; }
         public float length => clip != null ? clip.length : 0f;
         public int layer { get; set; }
-        public float weight { get; set; } = 1f;
 
         bool m_Enabled;
         float m_Time, m_Since, m_Speed = 1f; // time = m_Time + (Time.time - m_Since) * speed while enabled (not before m_Since)
@@ -104,7 +103,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
-        public float speed { get; set; } = 1f;
         public bool logWarnings { get; set; } = true;
 
         static uint[] s_Crc;
@@ -129,7 +127,6 @@ namespace UnityEngine
         public bool GetBool(int id) => Get<bool>(id);
         public void SetFloat(string name, float value) => m_Params[StringToHash(name)] = value;
         public void SetFloat(int id, float value) => m_Params[id] = value;
-        public float GetFloat(string name) => Get<float>(StringToHash(name));
         public float GetFloat(int id) => Get<float>(id);
         public void SetInteger(string name, int value) => m_Params[StringToHash(name)] = value;
         public void SetInteger(int id, int value) => m_Params[id] = value;
@@ -139,7 +136,6 @@ namespace UnityEngine
         public void SetTrigger(string name) => m_Params[StringToHash(name)] = true;
         public void SetTrigger(int id) => m_Params[id] = true;
         public void ResetTrigger(string name) => m_Params[StringToHash(name)] = false;
-        public void ResetTrigger(int id) => m_Params[id] = false;
 
         /// <summary>Switches to a state of the controller; with no controller loaded there is no state to switch to.</summary>
         public void CrossFade(string stateName, float normalizedTransitionDuration) { }

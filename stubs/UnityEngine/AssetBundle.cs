@@ -6,14 +6,12 @@ namespace UnityEngine
 {
     public partial class AssetBundle : Object
     {
-        internal byte[] m_Data;
-
         public static AssetBundleCreateRequest LoadFromFileAsync(string path)
         {
             var request = new AssetBundleCreateRequest();
             request.m_OnFinish = () =>
             {
-                if (File.Exists(path)) request.assetBundle = new AssetBundle { name = Path.GetFileName(path), m_Data = File.ReadAllBytes(path) };
+                if (File.Exists(path)) request.assetBundle = new AssetBundle { name = Path.GetFileName(path) };
             };
             PlayerLoop.AddPendingOperation(request);
             return request;

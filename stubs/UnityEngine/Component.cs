@@ -19,7 +19,6 @@ namespace UnityEngine
         internal override string GetNameInternal() { CheckAlive(); return m_GameObject.name; }
         internal override void SetNameInternal(string v) { CheckAlive(); m_GameObject.name = v; }
 
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();

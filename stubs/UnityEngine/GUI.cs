@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         public string text { get; set; } = "";
         public string tooltip { get; set; } = "";
-        public GUIContent() { }
-        public GUIContent(string text) { this.text = text ?? ""; }
         public GUIContent(string text, string tooltip) { this.text = text ?? ""; this.tooltip = tooltip ?? ""; }
     }
 
@@ -30,7 +28,6 @@ namespace UnityEngine
         public static GUISkin skin { get => s_Skin ? s_Skin : (s_Skin = ScriptableObject.CreateInstance<GUISkin>()); set => s_Skin = value; }
 
         public static void Label(Rect position, string text) { }
-        public static bool Button(Rect position, string text) => Button(position, new GUIContent(text));
         public static bool Button(Rect position, GUIContent content)
         {
             lock (s_Clicks)

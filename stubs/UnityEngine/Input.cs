@@ -39,10 +39,7 @@ namespace UnityEngine
         static string[] s_Joysticks = new string[0];
 
         internal static void SetKey(KeyCode key, bool held) { lock (s_Keys) s_Keys[key] = (held, Time.frameCount); }
-        internal static void SetMouseButton(int button, bool held) => s_Mouse[button] = (held, Time.frameCount);
-        internal static void SetAxis(string name, float value) { lock (s_Axes) s_Axes[name] = Mathf.Clamp(value, -1f, 1f); }
         internal static void SetTouches(params Touch[] touches) => s_Touches = touches ?? new Touch[0];
-        internal static void SetJoystickNames(params string[] names) => s_Joysticks = names ?? new string[0];
 
         public static Vector3 mousePosition { get; internal set; }
 
@@ -69,10 +66,9 @@ namespace UnityEngine
 
     public static class Screen
     {
-        /// <summary>No display here: the size is the resolution last asked for (1280x720 until then).</summary>
+        /// <summary>No display here: the size of the game's landscape reference screen, 1280x720.</summary>
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-        internal static void SetResolution(int w, int h) { width = w; height = h; }
         /// <summary>0 when the display's density is unknown, as here.</summary>
         public static float dpi => 0f;
         public static bool fullScreen { get; set; }

@@ -14,7 +14,7 @@ namespace UnityEngine
     public enum ScreenOrientation { LandscapeLeft = 3, LandscapeRight = 4 }
     public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Nothing = 4 }
     public enum LightType { Directional = 1, Point = 2 }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum FontStyle { Normal }
 
     public class Texture : Object
     {
@@ -130,10 +130,9 @@ namespace UnityEngine
     public class Cubemap : Texture
     {
         readonly Color[][] m_Faces = new Color[6][];
-        public TextureFormat format { get; }
         public Cubemap(int width, TextureFormat format, bool mipmap)
         {
-            m_Width = m_Height = width; this.format = format;
+            m_Width = m_Height = width;
             for (int i = 0; i < 6; i++) m_Faces[i] = new Color[width * width];
         }
         public void SetPixels(Color[] colors, CubemapFace face)
@@ -217,7 +216,6 @@ namespace UnityEngine
 
         public static void SetGlobalColor(string name, Color v) => Globals.Set(name, v);
         public static void SetGlobalColor(int id, Color v) => Globals.Set(IdToName(id), v);
-        public static void SetGlobalFloat(string name, float v) => Globals.Set(name, v);
         public static void SetGlobalFloat(int id, float v) => Globals.Set(IdToName(id), v);
         public static void SetGlobalVector(string name, Vector4 v) => Globals.Set(name, v);
         public static void SetGlobalVector(int id, Vector4 v) => Globals.Set(IdToName(id), v);
@@ -226,9 +224,7 @@ namespace UnityEngine
         public static void SetGlobalTexture(string name, Texture v) => Globals.Set(name, v);
         public static void SetGlobalTexture(int id, Texture v) => Globals.Set(IdToName(id), v);
         public static void SetGlobalVectorArray(int id, Vector4[] v) => Globals.Set(IdToName(id), (Vector4[])v.Clone());
-        public static void SetGlobalVectorArray(string name, Vector4[] v) => Globals.Set(name, (Vector4[])v.Clone());
         public static void SetGlobalMatrixArray(int id, Matrix4x4[] v) => Globals.Set(IdToName(id), (Matrix4x4[])v.Clone());
-        public static void SetGlobalMatrixArray(string name, Matrix4x4[] v) => Globals.Set(name, (Matrix4x4[])v.Clone());
     }
 
     /// <summary>Named shader property values (what a material or a property block holds).</summary>
@@ -269,7 +265,6 @@ namespace UnityEngine
         public void SetVector(int id, Vector4 v) => m_Props.Set(Shader.IdToName(id), v);
         public void SetMatrix(string name, Matrix4x4 v) => m_Props.Set(name, v);
         public void SetMatrix(int id, Matrix4x4 v) => m_Props.Set(Shader.IdToName(id), v);
-        public void SetMatrixArray(string name, Matrix4x4[] v) => m_Props.Set(name, (Matrix4x4[])v.Clone());
         public void SetMatrixArray(int id, Matrix4x4[] v) => m_Props.Set(Shader.IdToName(id), (Matrix4x4[])v.Clone());
         public void SetTexture(string name, Texture v) => m_Props.Set(name, v);
         public void SetTexture(int id, Texture v) => m_Props.Set(Shader.IdToName(id), v);
@@ -287,9 +282,7 @@ namespace UnityEngine
         internal readonly MaterialProperties m_Props = new MaterialProperties();
         public void Clear() => m_Props.Values.Clear();
         public void SetFloat(string name, float v) => m_Props.Set(name, v);
-        public void SetFloat(int id, float v) => m_Props.Set(Shader.IdToName(id), v);
         public void SetVector(string name, Vector4 v) => m_Props.Set(name, v);
-        public void SetVector(int id, Vector4 v) => m_Props.Set(Shader.IdToName(id), v);
     }
 
     public class Mesh : Object
@@ -379,7 +372,6 @@ namespace UnityEngine
         bool m_RendererEnabled = true;
         internal Material[] m_Materials = new Material[0];
         bool m_Instanced;
-        internal MaterialPropertyBlock m_Block;
 
         public bool enabled { get => m_RendererEnabled; set => m_RendererEnabled = value; }
         public Material sharedMaterial { get => m_Materials.Length > 0 ? m_Materials[0] : null; set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; } }
@@ -394,12 +386,7 @@ namespace UnityEngine
             for (int i = 0; i < m_Materials.Length; i++)
                 if (m_Materials[i] != null) m_Materials[i] = new Material(m_Materials[i]) { name = m_Materials[i].name + " (Instance)" };
         }
-        public void SetPropertyBlock(MaterialPropertyBlock properties)
-        {
-            if (properties == null) { m_Block = null; return; }
-            m_Block = new MaterialPropertyBlock();
-            foreach (var kv in properties.m_Props.Values) m_Block.m_Props.Values[kv.Key] = kv.Value;
-        }
+        public void SetPropertyBlock(MaterialPropertyBlock properties) { }
         /// <summary>World-space box around the mesh this renderer draws.</summary>
         public Bounds bounds
         {
@@ -460,7 +447,6 @@ namespace UnityEngine
         public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture { get; set; }
-        internal Shader m_ReplacementShader; internal string m_ReplacementTag;
 
         float? m_Aspect;
         public float aspect { get => m_Aspect ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); set => m_Aspect = value; }
@@ -528,7 +514,7 @@ namespace UnityEngine
 
         /// <summary>Renders nothing (no GPU); the callbacks a render would make are not faked.</summary>
         public void Render() { }
-        public void SetReplacementShader(Shader shader, string replacementTag) { m_ReplacementShader = shader; m_ReplacementTag = replacementTag; }
+        public void SetReplacementShader(Shader shader, string replacementTag) { }
         public void CopyFrom(Camera other)
         {
             if (other == null) return;

@@ -7,8 +7,6 @@ using UnityEngine;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
-
     public partial struct Scene : IEquatable<Scene>
     {
         internal readonly int m_Handle;
@@ -35,8 +33,6 @@ namespace UnityEngine.SceneManagement
             d.rootOrder.Remove(t);
             d.rootOrder.Insert(Mathf.Clamp(index, 0, d.rootOrder.Count), t);
         }
-        public static bool operator ==(Scene a, Scene b) => a.m_Handle == b.m_Handle;
-        public static bool operator !=(Scene a, Scene b) => a.m_Handle != b.m_Handle;
         public bool Equals(Scene o) => m_Handle == o.m_Handle;
         public override bool Equals(object o) => o is Scene s && Equals(s);
         public override int GetHashCode() => m_Handle;
@@ -50,9 +46,6 @@ namespace UnityEngine.SceneManagement
         public static readonly List<string> buildScenes = new List<string>();
         /// <summary>Per scene name, the code that creates the scene's objects when it loads (scenes aren't shipped as files).</summary>
         public static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         static readonly Dictionary<int, SceneData> s_Scenes = new Dictionary<int, SceneData>();
         static int s_NextHandle = 1;
@@ -113,11 +106,10 @@ namespace UnityEngine.SceneManagement
         }
 
         /// <summary>Single-mode load: every scene but DontDestroyOnLoad unloads (its objects destroyed), the new scene becomes
-        /// active, its builder creates its objects (they wake now), then OnLevelWasLoaded(buildIndex) and sceneLoaded.</summary>
+        /// active, its builder creates its objects (they wake now), then OnLevelWasLoaded(buildIndex).</summary>
         static void DoLoad(string name)
         {
             int bi = buildScenes.IndexOf(name);
-            var old = s_Active;
             foreach (var kv in s_Scenes.ToList())
                 if (kv.Key != s_DontDestroy.m_Handle && kv.Value.loaded) Unload(new Scene(kv.Key));
             var scene = NewScene(name, bi);
@@ -125,8 +117,6 @@ namespace UnityEngine.SceneManagement
             try { if (sceneBuilders.TryGetValue(name, out var build)) build(); }
             catch (Exception e) { Debug.LogException(e); }
             PlayerLoop.SendApplicationMessage("OnLevelWasLoaded", bi);
-            sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
-            activeSceneChanged?.Invoke(old, scene);
         }
         static void Unload(Scene s)
         {

@@ -121,8 +121,6 @@ namespace UnityEngine
     {
         volatile int m_Time = -1;
         public bool isDone => m_Time >= 0;
-        /// <summary>Round trip in milliseconds, -1 until done.</summary>
-        public int time => m_Time;
 
         public Ping(string address)
         {

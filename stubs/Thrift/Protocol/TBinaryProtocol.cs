@@ -47,8 +47,6 @@ namespace Thrift.Protocol
         public override void WriteMapEnd() { }
         public override void WriteListBegin(TList list) { WriteByte((sbyte)list.ElementType); WriteI32(list.Count); }
         public override void WriteListEnd() { }
-        public override void WriteSetBegin(TSet set) { WriteByte((sbyte)set.ElementType); WriteI32(set.Count); }
-        public override void WriteSetEnd() { }
         public override void WriteBool(bool b) { WriteByte(b ? (sbyte)1 : (sbyte)0); }
         public override void WriteByte(sbyte b) { buf[0] = (byte)b; trans.Write(buf, 0, 1); }
         public override void WriteI16(short i16) { PutBigEndian(i16, 2); }

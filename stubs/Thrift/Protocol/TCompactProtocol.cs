@@ -125,8 +125,6 @@ namespace Thrift.Protocol
         public override void WriteMapEnd() { }
         public override void WriteListBegin(TList list) { PutCollectionBegin(list.ElementType, list.Count); }
         public override void WriteListEnd() { }
-        public override void WriteSetBegin(TSet set) { PutCollectionBegin(set.ElementType, set.Count); }
-        public override void WriteSetEnd() { }
 
         void PutCollectionBegin(TType elemType, int size)
         {

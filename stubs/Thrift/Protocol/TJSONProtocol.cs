@@ -178,14 +178,6 @@ namespace Thrift.Protocol
 
         public override void WriteListEnd() { PutClose((byte)']'); }
 
-        public override void WriteSetBegin(TSet set)
-        {
-            PutOpen((byte)'[', false);
-            PutJsonString(TypeName(set.ElementType));
-            PutInteger(set.Count);
-        }
-
-        public override void WriteSetEnd() { PutClose((byte)']'); }
         public override void WriteBool(bool b) { PutInteger(b ? 1 : 0); }
         public override void WriteByte(sbyte b) { PutInteger(b); }
         public override void WriteI16(short i16) { PutInteger(i16); }

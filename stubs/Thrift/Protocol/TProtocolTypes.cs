@@ -70,8 +70,7 @@ namespace Thrift.Protocol
 
     public class TProtocolException : TException
     {
-        public const int UNKNOWN = 0, INVALID_DATA = 1, NEGATIVE_SIZE = 2, SIZE_LIMIT = 3, BAD_VERSION = 4,
-            NOT_IMPLEMENTED = 5, DEPTH_LIMIT = 6;
+        public const int INVALID_DATA = 1, NEGATIVE_SIZE = 2, BAD_VERSION = 4, NOT_IMPLEMENTED = 5, DEPTH_LIMIT = 6;
 
         protected int type_;
         public TProtocolException(int type) : base("Thrift protocol error " + type) { type_ = type; }

@@ -13,7 +13,6 @@ namespace Thrift.Transport
         private readonly int port;
         private readonly int timeout;
 
-        public TSocket(string host, int port) : this(host, port, 0) { }
         public TSocket(string host, int port, int timeout)
         {
             this.host = host;

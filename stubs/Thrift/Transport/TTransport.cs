@@ -9,9 +9,7 @@ namespace Thrift.Transport
     {
         public enum ExceptionType { Unknown, NotOpen, AlreadyOpen, TimedOut, EndOfFile }
 
-        protected ExceptionType type;
-        public TTransportException(ExceptionType type, string message) : base(message) { this.type = type; }
-        public ExceptionType Type { get { return type; } }
+        public TTransportException(ExceptionType type, string message) : base(message) { }
     }
 
     public abstract class TTransport : IDisposable
@@ -21,7 +19,6 @@ namespace Thrift.Transport
         public abstract void Close();
         public abstract int Read(byte[] buf, int off, int len);
         public abstract void Write(byte[] buf, int off, int len);
-        public void Write(byte[] buf) { Write(buf, 0, buf.Length); }
         public virtual void Flush() { }
 
         /// <summary>Reads exactly len bytes; running out of data first is an EndOfFile error.</summary>
@@ -54,8 +51,6 @@ namespace Thrift.Transport
             this.outputStream = outputStream;
         }
 
-        public Stream InputStream { get { return inputStream; } }
-        public Stream OutputStream { get { return outputStream; } }
         public override bool IsOpen { get { return true; } }
         public override void Open() { }
 
