@@ -3,9 +3,6 @@ using System;
 /// <summary>Outcome of a scene's last build, kept in BuildSettings.</summary>
 public enum BuildResult
 {
-    None,
-    Success,
-    Failed,
 }
 
 /// <summary>Parts of a scene build; MarkRebuild resets the hash of each part given.</summary>

@@ -3,6 +3,5 @@
 /// </summary>
 public enum CarPaintDetail
 {
-    BODY = 0,
     DOORS = 1,
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Moves the garage orbit (look-at point, distance, polar and azimuth angles) from one placement to
-/// another over a set time with ease-in-out, and reports when it arrives.
+/// another over a set time with ease-in-out.
 /// </summary>
 public class GarageCameraMover
 {
@@ -19,42 +19,30 @@ public class GarageCameraMover
     private readonly Placement _from;
     private readonly Placement _to;
     private readonly float _duration;
-    private readonly OnMoverFinished _onFinished;
     private float _time;
 
-    public GarageCameraMover(Placement from, Placement to, float duration, OnMoverFinished onFinished = null)
+    public GarageCameraMover(Placement from, Placement to, float duration)
     {
         _from = from;
         _to = to;
         _duration = duration;
-        _onFinished = onFinished;
     }
 
-    public bool finished { get; private set; }
-
     /// <summary>
-    /// Advances by dt and returns the placement reached; the azimuth takes the shorter way round. The
-    /// callback runs once, on the step that arrives.
+    /// Advances by dt and returns the placement reached; the azimuth takes the shorter way round.
     /// </summary>
     public Placement Update(float dt)
     {
         _time += dt;
         float t = _duration > 0f ? Mathf.Clamp01(_time / _duration) : 1f;
         float k = Mathf.SmoothStep(0f, 1f, t);
-        var p = new Placement
+        return new Placement
         {
             poi = Vector3.Lerp(_from.poi, _to.poi, k),
             distance = Mathf.Lerp(_from.distance, _to.distance, k),
             polar = Mathf.Lerp(_from.polar, _to.polar, k),
             azimuth = LerpAngle(_from.azimuth, _to.azimuth, k),
         };
-        if (t >= 1f && !finished)
-        {
-            finished = true;
-            if (_onFinished != null)
-                _onFinished();
-        }
-        return p;
     }
 
     /// <summary>Interpolates angles in degrees the shorter way round (350 to 10 passes 0).</summary>

@@ -44,12 +44,6 @@ public static class ObjectExtensions
             action(arg);
     }
 
-    public static void SafetyInvoke<T1, T2>(this Action<T1, T2> action, T1 arg1, T2 arg2)
-    {
-        if (action != null)
-            action(arg1, arg2);
-    }
-
     /// <summary>Destroys the component of that type on the object, if it has one.</summary>
     public static void RemoveComponent<T>(this GameObject go) where T : Component
     {
