@@ -5,20 +5,13 @@ using System.Reflection;
 using com.selsario.services;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Menus (C), retention and social (H), device and platform (J) through the game's own code, on screens built as their
 // prefabs hold them and opened through the game's ScreenController.
 public class MiscTests
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-    static void Set(object target, string field, object value)
-    {
-        var t = target.GetType();
-        FieldInfo f = null;
-        for (; f == null && t != null; t = t.BaseType) f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
-        f.SetValue(target, value);
-    }
 
     /// <summary>A new player in an empty world, the server's clock at a fixed time, Fame as the scene gives it.</summary>
     static Settings NewPlayer(DateTime now)

@@ -10,6 +10,7 @@ using Soomla.Store;
 using Thrift.Protocol;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // The car economy and the store (jobs.md sections F and G) through the game's own code. The billing stand-in
 // answers unpaid: a market purchase completes only when the test itself sets it there (SetTestPurchase, with the
@@ -17,14 +18,6 @@ using Xunit;
 public class ShopTests
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-    static void Set(object target, string field, object value)
-    {
-        var t = target.GetType();
-        FieldInfo f = null;
-        for (; f == null && t != null; t = t.BaseType) f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
-        f.SetValue(target, value);
-    }
 
     static object Get(object target, string field)
     {

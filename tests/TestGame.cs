@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Soomla.Store;
 using UnityEngine;
@@ -48,5 +49,15 @@ public static class TestGame
             UnityEngine.Object.DestroyImmediate(Settings.WeakInstance);
         File.Delete(Settings.ProfilePath);
         return Settings.Instance;
+    }
+
+    /// <summary>Sets a field as the inspector would, private ones and those of base classes included.</summary>
+    public static void Set(object target, string field, object value)
+    {
+        var t = target.GetType();
+        FieldInfo f = null;
+        for (; f == null && t != null; t = t.BaseType)
+            f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+        f.SetValue(target, value);
     }
 }
