@@ -160,6 +160,40 @@ public class LibraryTests
         Assert.Same(blur, manager.GetFontFilter(b, font, FontStyle.Normal, 24, 4, 0, false, 1f, false, Vector2.zero));
     }
 
+    // Job 69: UpdateAtlas places each new glyph of a string (its font box plus the filter radius on each side) in the
+    // filter's atlas; the glyphs of a second string that no longer fit grow the atlas, and every glyph keeps its own
+    // place inside it, its rect giving that place as fractions of the atlas.
+    [Fact]
+    public void FontFilterAtlasPlacesEveryGlyphAndGrowsWhenFull()
+    {
+        PlayerLoop.Reset();
+        var font = new Font { name = "Main" };
+        font.material = new Material(Shader.Find("GUI/Text Shader")) { mainTexture = new Texture2D(256, 256) };
+        var filter = FontFilterManager.Manager.GetFontFilter(new GameObject("a").AddComponent<UILabel>(), font,
+            FontStyle.Normal, 24, 0, 2, false, 1f, false, Vector2.zero);
+
+        filter.UpdateAtlas("Race");
+        var atlas = filter.FontFilterAtlas.Atlas;
+        Assert.Equal(128, atlas.width);
+        Assert.Equal(128, atlas.height);
+        filter.UpdateAtlas("Race 0123456789 GO");
+        atlas = filter.FontFilterAtlas.Atlas;
+        Assert.True(atlas.width * atlas.height > 128 * 128, atlas.width + "x" + atlas.height);
+
+        var placed = new List<Rect>();
+        foreach (var c in "Race0123456789GO")
+        {
+            var glyph = filter.FontFilterAtlas.GetGlyphData(c);
+            Assert.Equal(new Vector2(12 + 10, 24 + 10), new Vector2(glyph.FilteredWidth, glyph.FilteredHeight));
+            Rect r = glyph.Rect, node = glyph.AtlasNode.Rect;
+            Near(new Vector2(node.x, node.y), new Vector2(r.x * atlas.width, r.y * atlas.height), 1e-3f);
+            Near(new Vector2(node.width, node.height), new Vector2(r.width * atlas.width, r.height * atlas.height), 1e-3f);
+            Assert.True(r.xMin >= 0 && r.yMin >= 0 && r.xMax <= 1 && r.yMax <= 1, c + " " + r);
+            Assert.DoesNotContain(placed, p => p.xMin < node.xMax && node.xMin < p.xMax && p.yMin < node.yMax && node.yMin < p.yMax);
+            placed.Add(node);
+        }
+    }
+
     // Job 70: GenerateTextureAtlas sorts the textures largest first, grows a power-of-two atlas until their pixels
     // fit, copies each into its own rect (given as fractions, in the sorted order) and fills the rest with the clear
     // colour; a texture over the limit is refused.

@@ -717,4 +717,37 @@ public class SaveTests : IDisposable
         }
         finally { typeof(JAnalytics).GetProperty("Instance").SetValue(null, null); }
     }
+
+    // GameEvents counts what the game pushes in the profile: a tutorial step (a scene's PushEvent, on Awake and again
+    // by hand) once, kept as the last tutorial step; InfoEvents' hardware info once per profile, however many times it
+    // starts, and its level stats (events from 50 up) for every level played.
+    [Fact]
+    public void PushedEventsAreCountedInTheProfile()
+    {
+        var settings = NewPlayer();
+        var counts = settings.profile.ProgressEvents.Tutorial;
+        var step = new GameObject("BankTip");
+        step.SetActive(false);
+        var push = step.AddComponent<PushEvent>();
+        push.onAwake = true;
+        push.tutorEvent = GameEvents.Event.TutorialBankScreenOpen;
+        step.SetActive(true);
+        push.Push();
+        Assert.Equal(1, counts[(int)GameEvents.Event.TutorialBankScreenOpen]);
+        Assert.Equal((int)GameEvents.Event.TutorialBankScreenOpen, settings.profile.ProgressEvents.LastTutorEvent);
+
+        for (int start = 0; start < 2; start++)
+        {
+            var info = new GameObject("InfoEvents").AddComponent<InfoEvents>();
+            PlayerLoop.Run(2);
+            InfoEvents.LevelLoadStart("drag_city");
+            InfoEvents.LevelStarted();
+            PlayerLoop.Run(7);
+            InfoEvents.LevelLoadStart("Garage");                    // sends the stats of the level played
+            UnityEngine.Object.DestroyImmediate(info.gameObject);
+        }
+        Assert.Equal(1, counts[(int)GameEvents.Event.HardwareInfo]);
+        Assert.Equal(2, counts[(int)GameEvents.Event.LevelStats]);
+        Assert.Equal((int)GameEvents.Event.TutorialBankScreenOpen, settings.profile.ProgressEvents.LastTutorEvent);
+    }
 }

@@ -146,7 +146,30 @@ public class FontFilterAtlas : ScriptableObject
             FitAtlasSize();
             this._root = new AtlasNode(new Rect(0, 0, this._fontAtlasWidth, this._fontAtlasHeight));
         }
-        Debug.LogError("This code should be unreachable!!!");
+        // Largest first; glyphs placed by an earlier layout keep their node, and the atlas grows
+        // until a new glyph fits.
+        var glyphs = new List<GlyphData>(this._glyphDataCache.Values);
+        glyphs.Sort(new GlyphDataSizeComparer());
+        for (int i = glyphs.Count - 1; i >= 0; --i)
+        {
+            while (glyphs[i].AtlasNode == null)
+            {
+                glyphs[i].AtlasNode = this._root.Insert(new Rect(0, 0, glyphs[i].FilteredWidth, glyphs[i].FilteredHeight));
+                if (glyphs[i].AtlasNode == null)
+                {
+                    ExtendAtlasSize();
+                    UpdateAtlasSize();
+                    this._root = this._root.Extend(new Rect(0, 0, this._fontAtlasWidth, this._fontAtlasHeight));
+                }
+            }
+        }
+        // Rects are fractions of the atlas, so all are set again after it grows.
+        foreach (var glyphData in glyphs)
+        {
+            var rect = glyphData.AtlasNode.Rect;
+            glyphData.Rect = glyphData.NormalizedRect = new Rect(rect.x / this._fontAtlasWidth, rect.y / this._fontAtlasHeight,
+                rect.width / this._fontAtlasWidth, rect.height / this._fontAtlasHeight);
+        }
     }
 
     /// <summary>
@@ -498,9 +521,16 @@ public class FontFilterAtlas : ScriptableObject
         }
     }
 
+    /// <summary>
+    /// Lays every glyph out again from an empty root, then renders the atlas.
+    /// </summary>
     public void RepackAtlas()
     {
-        Debug.LogError("This code should be unreachable");
-        this.PackAtlas();
+        this._root = null;
+        foreach (var glyphData in this._glyphDataCache.Values)
+        {
+            glyphData.AtlasNode = null;
+        }
+        this.UpdateAtlas();
     }
 }

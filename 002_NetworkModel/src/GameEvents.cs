@@ -217,6 +217,12 @@ public class GameEvents : MonoBehaviour {
     TutorialRace1Finish,
     
     AccountCreate = 220,
+    PowerShopSect1,
+    PowerShopXSect2,
+    ShopSouvenirCarClassesSect1,
+    ShopSouvenirCarClassesSect5,
+    RaceLoseChapterDrag,
+    RaceLoseChapterSpeed,
 
     PotentialPurchase = 249,
     
@@ -229,14 +235,7 @@ public class GameEvents : MonoBehaviour {
     /// <summary>
     /// Sentinel value. CanPushUniq returns it when nothing is left, and Process never counts it.
     /// </summary>
-    Last = 255,
-
-    PowerShopSect1,
-    PowerShopXSect2,
-    ShopSouvenirCarClassesSect1,
-    ShopSouvenirCarClassesSect5,
-    RaceLoseChapterDrag,
-    RaceLoseChapterSpeed
+    Last = 255
   }
   /// <summary>
   /// Each row pairs a finish event (column 0) with a win event (column 1). The underground row uses
@@ -362,24 +361,30 @@ public class GameEvents : MonoBehaviour {
   
   public static bool Push(Event evt, bool forceCheckUnique)
   {
-    return true;
+    return Process(evt, forceCheckUnique);
   }
 
   static public bool Push(Event evt, params string[] evtParams)
   {
-    return true;
+    return Process(evt, false);
   }
 
   static public void Push(Event evt, List<Tuple<string, string>> evtParams, bool forceCheckUnique = false)
   {
+    Process(evt, forceCheckUnique);
   }
   
   static public void Push(Event evt, bool forceCheckUnique, params string[] evtParams)
   {
+    Process(evt, forceCheckUnique);
   }
   
+  /// <summary>
+  /// Once the required event is counted, counts the first uncounted event of [start, end].
+  /// </summary>
   public static void PushSequence(Event start, Event end, Event required, params string[] evtParams) {
-    return;
+    if (EventState(required))
+      Process(CanPushUniq(start, end), true);
   }
   /// <summary>
   /// Returns the first event in the inclusive range [start, end] with a zero count, or Last if all

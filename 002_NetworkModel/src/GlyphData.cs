@@ -16,7 +16,7 @@ public class GlyphData
     public AtlasNode AtlasNode{get;set;}
     public bool ExistsInAtlas { get; set; }
     /// <summary>
-    /// Rect and NormalizedRect are not set in the code shown here.
+    /// The glyph's place in the atlas as fractions of its size; FontFilter uses Rect as UVs.
     /// </summary>
     public Rect Rect { get; set; }
     public Rect NormalizedRect { get; set; }

@@ -603,11 +603,26 @@ namespace UnityEngine
         public bool flipped;
     }
 
-    /// <summary>A font asset. No glyph rasteriser is here, so no character ever gets into the font texture.</summary>
+    /// <summary>A font asset. No glyph rasteriser is here: a requested character gets a plain box in the font texture,
+    /// half the size wide and the size tall, placed left to right in rows; its texels are not drawn.</summary>
     public class Font : Object
     {
+        readonly Dictionary<(char, int, FontStyle), CharacterInfo> m_Chars = new Dictionary<(char, int, FontStyle), CharacterInfo>();
+        int m_X, m_Y, m_RowHeight;
         public Material material { get; set; }
-        public void RequestCharactersInTexture(string characters, int size, FontStyle style) { }
-        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style) { info = default; return false; }
+        public void RequestCharactersInTexture(string characters, int size, FontStyle style)
+        {
+            var texture = material.mainTexture;
+            foreach (var ch in characters)
+            {
+                if (m_Chars.ContainsKey((ch, size, style))) continue;
+                int w = size / 2, h = size;
+                if (m_X + w > texture.width) { m_X = 0; m_Y += m_RowHeight; m_RowHeight = 0; }
+                m_Chars[(ch, size, style)] = new CharacterInfo { uv = new Rect((float)m_X / texture.width, (float)m_Y / texture.height, (float)w / texture.width, (float)h / texture.height) };
+                m_X += w;
+                m_RowHeight = Math.Max(m_RowHeight, h);
+            }
+        }
+        public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style) => m_Chars.TryGetValue((ch, size, style), out info);
     }
 }
