@@ -165,9 +165,11 @@ namespace UnityEngine
             if (!Deliver(methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        /// <summary>Calls the method on every MonoBehaviour of this object (Unity skips none for being disabled); true if any had it.</summary>
+        /// <summary>Calls the method on every MonoBehaviour of this object (Unity skips none for being disabled, and reaches
+        /// none while the object is inactive); true if any had it.</summary>
         internal bool Deliver(string methodName, object value)
         {
+            if (!activeInHierarchy) return false;
             bool any = false;
             foreach (var c in ComponentsSnapshot())
                 if (c is MonoBehaviour mb && !mb.m_Destroyed && Messages.InvokeWith(mb, methodName, value)) any = true;

@@ -40,6 +40,9 @@ namespace UnityEngine
 
         internal static void SetKey(KeyCode key, bool held) { lock (s_Keys) s_Keys[key] = (held, Time.frameCount); }
         internal static void SetTouches(params Touch[] touches) => s_Touches = touches ?? new Touch[0];
+        internal static void SetAxis(string axisName, float value) { lock (s_Axes) s_Axes[axisName] = value; }
+        /// <summary>The joysticks connected, by name; their buttons are keys (JoystickButton0...) set with SetKey.</summary>
+        internal static void SetJoysticks(params string[] names) => s_Joysticks = names ?? new string[0];
 
         public static Vector3 mousePosition { get; internal set; }
 

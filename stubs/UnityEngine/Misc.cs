@@ -19,10 +19,11 @@ namespace UnityEngine
         public bool GetSide(Vector3 point) => Vector3.Dot(normal, point) + distance > 0f;
     }
 
-    /// <summary>There is no screen to capture here; no file is written.</summary>
+    /// <summary>There is no screen to capture here: a capture is a blank PNG of the screen's size, written at the path given.</summary>
     public static class ScreenCapture
     {
-        public static void CaptureScreenshot(string filename) { }
+        public static void CaptureScreenshot(string filename) =>
+            System.IO.File.WriteAllBytes(filename, ImageCodec.EncodePng(Screen.width, Screen.height, new Color32[Screen.width * Screen.height]));
     }
 
     public static class Social
