@@ -346,6 +346,142 @@ public class ShopTests
         Assert.Empty(Pending());
     }
 
+    // Job 51 in the bank: a pack button's purchase that the billing refuses is cancelled by the store, which ends the
+    // button's wait at once (its loading icon goes, not after the 10 s timeout), so the next tap buys: paid, it is
+    // credited.
+    [Fact]
+    public void RefusedPurchaseUnlocksTheBankAtOnce()
+    {
+        var settings = NewPlayer();
+        var pack = Store();
+        var row = new GameObject("row");
+        var loading = new GameObject("icon_loading");
+        loading.transform.parent = row.transform;
+        var go = new GameObject("gold_100");
+        go.SetActive(false);
+        go.transform.parent = row.transform;
+        var button = Fill(go.AddComponent<MoneyPackButton>());
+        Set(button, "moneyPack", pack);
+        go.SetActive(true);
+
+        button.SendMessage("OnClick");
+        Assert.True(loading.activeSelf);
+        PlayerLoop.Run(2);
+        Assert.False(loading.activeSelf);
+
+        SoomlaStore.SetTestPurchase("com.game.gold100", Receipt());
+        button.SendMessage("OnClick");
+        RunUntil(() => settings.UpdateAndGetFund().premium == 110 && Pending() == "");
+        Assert.Equal(110, settings.UpdateAndGetFund().premium);
+        Assert.False(loading.activeSelf);
+    }
+
+    /// <summary>A loopback double of the game's store and log servers (StoreService, JSON Thrift over HTTP): it keeps
+    /// each call's request by method name and answers what `answer` gives for the method.</summary>
+    sealed class StoreServer : IDisposable
+    {
+        readonly HttpListener listener = new HttpListener();
+        public readonly string Address;
+        public readonly List<(string method, object request)> Calls = new List<(string, object)>();
+
+        public StoreServer(Func<string, object> answer)
+        {
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);    // a free loopback port
+            probe.Start();
+            Address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/store/";
+            probe.Stop();
+            listener.Prefixes.Add(Address);
+            listener.Start();
+            new Thread(() =>
+            {
+                try { while (true) Answer(listener.GetContext(), answer); }
+                catch (HttpListenerException) { }
+                catch (ObjectDisposedException) { }
+            }) { IsBackground = true }.Start();
+        }
+
+        void Answer(HttpListenerContext context, Func<string, object> answer)
+        {
+            var body = new System.IO.MemoryStream();
+            context.Request.InputStream.CopyTo(body);
+            var input = new TJSONProtocol(new Thrift.Transport.TMemoryBuffer(body.ToArray()));
+            var call = input.ReadMessageBegin();
+            var args = (TBase)Activator.CreateInstance(typeof(StoreService).GetNestedType(call.Name + "_args"));
+            args.Read(input);
+            input.ReadMessageEnd();
+            lock (Calls) Calls.Add((call.Name, args.GetType().GetProperty("Request").GetValue(args)));
+            var result = (TBase)Activator.CreateInstance(typeof(StoreService).GetNestedType(call.Name + "_result"));
+            result.GetType().GetProperty("Success").SetValue(result, answer(call.Name));
+            var output = new Thrift.Transport.TMemoryBuffer();
+            var reply = new TJSONProtocol(output);
+            reply.WriteMessageBegin(new TMessage(call.Name, TMessageType.Reply, call.SeqID));
+            result.Write(reply);
+            reply.WriteMessageEnd();
+            var bytes = output.GetBuffer();
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+
+        public List<T> Requests<T>(string method)
+        {
+            lock (Calls) return Calls.Where(c => c.method == method).Select(c => (T)c.request).ToList();
+        }
+
+        public void Dispose() => listener.Stop();
+    }
+
+    // Job 51 on Android: the store's loader polls the store server for purchases to collect once the player is signed
+    // in. A paid purchase goes through the store's validation events: the game has the store server validate the
+    // order (androidValidate: the player, the purchase JSON, the order id), which makes the loader poll again at once,
+    // and logs the purchase with the log server (logGooglePlayPurchase: the product and its purchase token); the
+    // game's own check credits it.
+    [Fact]
+    public void PaidAndroidPurchaseIsValidatedAndLoggedWithTheServers()
+    {
+        var platform = Application.platform;
+        try
+        {
+            Application.platform = RuntimePlatform.Android;
+            var settings = NewPlayer();
+            SignedIn("uuid-7");
+            using (var server = new StoreServer(method =>
+                method == "androidValidate" ? new AndroidValidateResponse { EncryptResult = "ok" }
+                : method == "logGooglePlayPurchase" ? new LogGooglePlayPurchaseResponse { Result = LogPurchaseResult.SUCCESS }
+                : (object)new StoreGetAllPurchasesResponse { Status = StoreStatus.SUCCESS, ItemsStoreInfoList = new List<StorePurchasedItem>() }))
+            {
+                var serverSettings = ScriptableObject.CreateInstance<WebGlServerSettings>();
+                Set(serverSettings, "productionAddr", server.Address);
+                Set(serverSettings, "delaySecondsByTypeList", new List<WebGlDelaySecondsByType>
+                {
+                    new WebGlDelaySecondsByType { delayType = SoomlaStoreWebGlLoaderCircleUpdateDelay.Fast, seconds = 600 },
+                });
+                Resources.Register("WebGlServer/WebGlServerSettingss", serverSettings);
+                Set(LogStoreSettings.Instance, "productionAddr", server.Address);
+                var item = Store().GetItem();
+                RunUntil(() => server.Requests<StoreGetAllPurchasesRequest>("storeGetAllPurchases").Count == 1);
+                Assert.Equal("uuid-7", server.Requests<StoreGetAllPurchasesRequest>("storeGetAllPurchases")[0].UserUUID);
+
+                var receipt = Receipt();
+                receipt["purchaseToken"] = "token-1";
+                SoomlaStore.SetTestPurchase("com.game.gold100", receipt);
+                ShopDescription.Purchase(item, "p7", null, null);
+                RunUntil(() => server.Calls.Count >= 4 && settings.UpdateAndGetFund().premium == 110);
+
+                var validate = Assert.Single(server.Requests<AndroidValidateRequest>("androidValidate"));
+                Assert.Equal("uuid-7", validate.UserUUID);
+                Assert.Equal("{\"productId\":\"com.game.gold100\"}", validate.EncriptContent);
+                Assert.Equal("GPA.1", validate.OrderId);
+                var log = Assert.Single(server.Requests<LogGooglePlayPurchaseRequest>("logGooglePlayPurchase"));
+                Assert.Equal("uuid-7", log.Uuid);
+                Assert.Equal("com.game.gold100", log.ProductId);
+                Assert.Equal("token-1", log.PurchaseToken);
+                Assert.Equal(2, server.Requests<StoreGetAllPurchasesRequest>("storeGetAllPurchases").Count);
+                Assert.Equal(110, settings.UpdateAndGetFund().premium);
+            }
+        }
+        finally { Application.platform = platform; }
+    }
+
     // Job 52: a purchase recorded before the app stopped (INTERNAL_PURCHASES) is checked on the next start by
     // StartDelayedCheck and credited; a record missing its signature is dropped without crediting.
     [Fact]
@@ -369,8 +505,8 @@ public class ShopTests
     }
 
     // Job 54: the poor-man offer (a Street Engine card, a turbo and 5000 for 4.99) started for the current car.
-    // Its purchase unpaid at the billing grants nothing and the offer waits in its purchase window; paid (the
-    // test's own call) and checked, the offer's product is consumed and the offer is applied and accepted.
+    // Its purchase unpaid at the billing grants nothing, and the store's cancel ends its purchase window at once; paid
+    // (the test's own call) and checked, the offer's product is consumed and the offer is applied and accepted.
     [Fact]
     public void OfferIsGrantedOnlyWhenItsPurchaseIsPaidAndChecked()
     {
@@ -392,8 +528,10 @@ public class ShopTests
         offer.StartOffer();
 
         Assert.True(offer.TryBuyOffer());
-        PlayerLoop.Run(5);
         Assert.True(offer.WaitPurchase());
+        PlayerLoop.Run(5);
+        Assert.False(offer.WaitPurchase());
+        Assert.Equal(0, offer.GetOfferData().StartPurchase);
         Assert.False(offer.GetOfferData().Accept);
         Assert.Equal(500, settings.fund.common);
 
@@ -414,6 +552,16 @@ public class ShopTests
     // A self-signed test certificate: the Jc service managers build an X509 from the key in their settings.
     const string Certificate = "MIICAjCCAWugAwIBAgIUA6xGyVqy0jFw3QicHP/aZoTjGCswDQYJKoZIhvcNAQELBQAwEzERMA8GA1UEAwwIbG9vcGJhY2swHhcNMjYxMjEzMTE0NjE1WhcNMzYxMjEwMTE0NjE1WjATMREwDwYDVQQDDAhsb29wYmFjazCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAvm5F6iOYqqH+Qp4pNrk+zwoePtOBrH4GNCj3TEaLdF+rF9/PDJVQPha8vcnimG41LJn61uMzNvZ/l7VHgUno9GLkiDc9gnxyTYxbKUoJhWuIlO7c4aaObrFSz/sXUr1HK4J25x5O6K48EGxcOSfqdDK5nPIP4cFlvAuPxAUAgL0CAwEAAaNTMFEwHQYDVR0OBBYEFJeJ3X8CYRml91+sRUyqmQf0XWH0MB8GA1UdIwQYMBaAFJeJ3X8CYRml91+sRUyqmQf0XWH0MA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADgYEAccS85X5b9b4ZBbuLbMP343RyllBX830C7JWeNwta3HhvdZl4TmeJGx+rd/2pwol+ofDrf9dHsFyGP/xMhB2J3qVoPBF9uQ2SdvhlEy99scQnFY70lanmGys7H1qfjegROJ1Q8qf4wb8z4sv6nhAAjuJS8TaidjyRQmLusOSI5wk=";
 
+    /// <summary>The player signed in to the game's services with this UUID.</summary>
+    static void SignedIn(string uuid)
+    {
+        var save = ScriptableObject.CreateInstance<JcSaveServiceSettings>();
+        save.RSAB64PublicKey = Certificate;
+        Resources.Register("JCServices/JcSaveServiceSettings", save);
+        typeof(JcSaveServiceSettings).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, save);
+        Set(JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>(), "_userUUID", uuid);
+    }
+
     // Job 53: on the web build the gold pack is bought on the store's payment page. The store loader asks the
     // store server (JSON Thrift over HTTP, here a double on 127.0.0.1) for the page of the product, with the
     // player's UUID; the pay popup asks for an e-mail and opens the page with it as the customer's contact. A
@@ -422,12 +570,7 @@ public class ShopTests
     public void WebStorePaymentPageOpensWithThePlayersEmail()
     {
         var settings = NewPlayer();
-        var save = ScriptableObject.CreateInstance<JcSaveServiceSettings>();
-        save.RSAB64PublicKey = Certificate;
-        Resources.Register("JCServices/JcSaveServiceSettings", save);
-        typeof(JcSaveServiceSettings).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, save);
-        var worker = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();
-        Set(worker, "_userUUID", "uuid-7");                          // signed in
+        SignedIn("uuid-7");
 
         var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);    // a free loopback port
         probe.Start();
@@ -794,15 +937,17 @@ public class ShopTests
         }
     }
 
-    // Job 50: an iron crate (500) from the black market: the price is spent and the next reward of the crate
-    // table is granted (the drop position kept in the profile moves on), then the reward screen shows it. A
-    // platinum crate the player's gold can't pay for grants nothing and offers the bank.
+    // Job 50: the free crates taken (their timers running), an iron crate (500) from the black market: the price is
+    // spent and the next reward of the crate table is granted (the drop position kept in the profile moves on), then
+    // the reward screen shows it. A platinum crate the player's gold can't pay for grants nothing and offers the bank.
     [Fact]
     public void BlackMarketCrateIsPaidAndGrantsTheNextRewardOrTheBankOpens()
     {
         var settings = NewPlayer();
         CarData();
         Money.ResetBalance(0, 10, 0, 800);
+        BlackMarketTimer.instance.StartIronTimer();
+        BlackMarketTimer.instance.StartPlatinumTimer();
         var controller = Garage();
         Prefab<BlackMarketRewardScreen>("black_market_reward", reward =>
         {
