@@ -441,7 +441,7 @@ public class BootTests
     }
 
     // Job 3, refusals: a banned account gets the ban screen with the reason; an outdated client gets the update
-    // message; neither goes on to the save or the Career.
+    // message, whose button opens the game's page in the market; neither goes on to the save or the Career.
     [Fact]
     public void BannedOrOutdatedLoginStopsWithItsScreen()
     {
@@ -467,7 +467,11 @@ public class BootTests
                     Assert.Equal("cheating", Get<UILabel>(shown, "_banReasonLabel").text);
                 }
                 else
+                {
                     Assert.Equal("Please update the game", Assert.IsType<MsgBox>(shown).label.text);
+                    ((MsgBox)shown).button.SendMessage("OnClick");
+                    Assert.Equal("market://details?id=" + Application.identifier, Application.openedURLs.Last());
+                }
                 Assert.Equal(new[] { "Login" }, services.CallsSoFar());
                 Assert.False(JcConnectionHelper.IsConnected());
             }

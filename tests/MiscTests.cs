@@ -495,7 +495,8 @@ public class MiscTests
     // ---------------------------------------------------------------- device and platform (J)
 
     // Job 64: a button press plays a built-in effect (on this x86 machine through Handheld.Vibrate); race effects are
-    // kept out of the menus, and nothing plays with vibration switched off in the options.
+    // kept out of the menus, and nothing plays with vibration switched off in the options. In the race, nitro plays
+    // its pattern on the device's vibrator (from its third step on, repeated) until it ends.
     [Fact]
     public void HapticsFollowTheVibrationSettingAndTheRaceMode()
     {
@@ -504,6 +505,7 @@ public class MiscTests
         var go = new GameObject("Haptic");
         go.SetActive(false);
         var haptic = go.AddComponent<HapticIntegration>();
+        haptic.vibraMode = HapticIntegration.VibraMode.Patterns;
         foreach (var pattern in new[] { haptic.nitroPattern, haptic.slippingPattern, haptic.redzonePattern, haptic.rpmPattern })
         {
             pattern.millisHi = pattern.millisHi ?? new int[0];            // as serialised: empty arrays, not null
@@ -524,6 +526,16 @@ public class MiscTests
         HapticIntegration.PlayBuiltinEffect(HapticIntegration.GameEvent.ButtonPress);
         Assert.Equal(count + 2, Handheld.VibrateCount);
         settings.vibraEnabled = true;
+
+        PlayerLoop.RunFor(1f);                                          // the built-in effects' pause of the patterns is over
+        HapticIntegration.RestoreRaceEffects();
+        HapticIntegration.SetEvent(HapticIntegration.GameEvent.Nitro, true);
+        PlayerLoop.Step();
+        Assert.Equal(new[] { 100, 150, 5, 60 }, Vibrator.Pattern);
+        Assert.Equal(2, Vibrator.RepeatFrom);
+        HapticIntegration.SetEvent(HapticIntegration.GameEvent.Nitro, false);
+        PlayerLoop.Step();
+        Assert.Null(Vibrator.Pattern);
     }
 
     // Job 65: the music of the topmost controller plays, fading in; a controller of higher priority crossfades to its
@@ -641,6 +653,46 @@ public class MiscTests
         finally { Application.platform = platform; }
     }
 
+    // Job 66: on a gamepad, pushing the stick moves the focus frame from the focused control to the control on that
+    // side.
+    [Fact]
+    public void GamepadStickMovesTheFocusToTheNextControl()
+    {
+        NewPlayer(Noon);
+        var frame = new GameObject("TvOSControl");
+        frame.AddComponent<UIWidget>();
+        frame.AddComponent<TvOSControl>();
+        var menu = new GameObject("menu");
+        menu.SetActive(false);
+        var input = menu.AddComponent<TvOSInputController>();
+        TvOSNavigation Control(string name, float x)
+        {
+            var button = new GameObject(name).AddComponent<UIButton>();
+            button.transform.parent = menu.transform;
+            button.transform.position = new Vector3(x, 0f, 0f);
+            var target = new GameObject("focus");
+            target.transform.parent = button.transform;
+            target.transform.localPosition = Vector3.zero;
+            target.AddComponent<UIWidget>();
+            return target.AddComponent<TvOSNavigation>();
+        }
+        var play = Control("play", 0f);
+        var options = Control("options", 300f);
+        menu.SetActive(true);
+        PlayerLoop.Step();
+        input.Select(play, false);
+        Input.SetJoysticks("Gamepad");
+
+        PlayerLoop.RunFor(0.5f);
+        Assert.Same(play, input.selected);
+        Input.SetAxis("Horizontal", 1f);
+        PlayerLoop.RunFor(0.5f);
+        Input.SetAxis("Horizontal", 0f);
+        Assert.Same(options, input.selected);
+        Assert.True(options.selected && !play.selected);
+        Assert.Equal(300f, frame.transform.position.x, 1);
+    }
+
     // Job 67: a screenshot is saved as a JPG once the write permission is known (a probe file written and removed),
     // and the caller is told it succeeded.
     [Fact]
@@ -658,6 +710,43 @@ public class MiscTests
         var jpg = System.IO.File.ReadAllBytes(path);
         Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<WriteFilePermission>());   // the probe is gone
+    }
+
+    // Job 67: the dialog shooter opens each level's comics screen and writes a PNG of the screen (its size), named
+    // Screens/<shot>_<level>_<comics><text>.png under the folder it runs in, then closes the screen.
+    [Fact]
+    public void DialogScreenshotsAreWrittenForEachText()
+    {
+        NewPlayer(Noon);
+        var folder = Application.persistentDataPath;
+        var cwd = System.IO.Directory.GetCurrentDirectory();
+        try
+        {
+            System.IO.Directory.SetCurrentDirectory(folder);
+            var comics = PlayerLoop.CreatePrefab("Comics");
+            var loading = new GameObject("loading").AddComponent<UIWidget>();
+            loading.transform.parent = comics.transform;
+            Set(comics.AddComponent<LoadingScreen>(), "loading", loading);
+            var level = new GameObject("level_1").AddComponent<LevelData>();
+            level.comics.screen = comics;
+            level.comics.phrases.Add(new LevelData.Comics.Phrase { person = LevelData.Comics.PersonList.DaFly, text = "Go!" });
+            var chapter = new GameObject("chapter").AddComponent<LevelsSequence>();
+            chapter.levelsSequence.Add(level);
+            var shooter = new GameObject("shooter");
+            shooter.SetActive(false);
+            shooter.AddComponent<DialogsScreenShooter>().sequences.Add(chapter);
+            shooter.SetActive(true);
+            PlayerLoop.Run(20);
+
+            var shots = System.IO.Directory.GetFiles("Screens").Select(System.IO.Path.GetFileName).OrderBy(n => n);
+            Assert.Equal(new[] { "0_level_1_Start0.png" }, shots);
+            var png = new Texture2D(2, 2);
+            Assert.True(png.LoadImage(System.IO.File.ReadAllBytes("Screens/0_level_1_Start0.png")));
+            Assert.Equal(Screen.width, png.width);
+            Assert.Equal(Screen.height, png.height);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<LoadingScreen>());    // the comics screen is gone
+        }
+        finally { System.IO.Directory.SetCurrentDirectory(cwd); }
     }
 
     // Job 15: the garage starts on its start screen, destroys what other scenes left for it, restores the screen the

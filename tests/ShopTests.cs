@@ -1157,8 +1157,9 @@ public class ShopTests
     }
 
     // Job 42: five Engine cards of the Common grade are merged in the workshop. Starting the merge spends the
-    // cards and saves a running upgrade whose end is the global time plus the grade's time; gold bought time
-    // (one gold per 300 s left) finishes it at once; collecting gives one Engine card of the next grade.
+    // cards and saves a running upgrade whose end is the global time plus the grade's time (its collect button
+    // hidden meanwhile: a click on it collects nothing); gold bought time (one gold per 300 s left) finishes it at
+    // once; collecting gives one Engine card of the next grade.
     [Fact]
     public void WorkshopMergesCardsIntoTheNextGradeAndGoldFinishesTheTimer()
     {
@@ -1185,6 +1186,10 @@ public class ShopTests
         Assert.Equal(0, settings.GetFreeUpgradeCardsByClass("Chapter1")[engine][UpgradeData2.UpgradeGrade.Common]);
 
         PlayerLoop.Run(5);
+        Assert.False(workshop.completeBtn.gameObject.activeSelf);
+        workshop.completeBtn.SendMessage("OnClick");
+        Assert.Same(running, settings.profile.ProgressEvents.Workshop);
+        Assert.Equal(0, settings.GetFreeUpgradeCardsByClass("Chapter1")[engine][UpgradeData2.UpgradeGrade.Uncommon]);
         int price = WorkshopScreen.GetGoldForBoostUpgrade(duration - 1);
         Assert.Equal(price, (int)workshop.GetCurrentCost().premium);
         workshop.timeGoldButton.SendMessage("OnClick");
