@@ -441,7 +441,6 @@ public class LocalModesTests : IDisposable
         });
 
         var pin = new GameObject("splitPin");
-        pin.SetActive(false);
         Click(pin.AddComponent<MapPinSplitScreen>());
         var main = controller.GetScreen<LocalMultiplayerMainScreen>();
         Assert.True(controller.IsTop<LocalMultiplayerMainScreen>());
@@ -537,6 +536,7 @@ public class LocalModesTests : IDisposable
         controller.PushScreen<LocalMultiplayerResultScreen>();
         Assert.Equal((2, 0), (holder.winsLeft, holder.winsRight));
         Assert.True(holder.isCompleted && holder.isLeftWinner);
+        Assert.True(PlayerLoop.RunUntil(() => result.nextBtn.gameObject.activeSelf, 600));
         Click(result.nextBtn);
         Assert.Equal(ScreenController.GetName<LocalMultiplayerFinalResultScreen>(), Settings.Instance.SharedData.Pop<string>("Screen"));
         Assert.True(PlayerLoop.RunUntil(() => garage[0] != null && !LoadingScreen.loadingInProgress, 300));
