@@ -2,7 +2,8 @@
 //  1. Resources.Register(path, asset) — objects a start program or test put there (prefabs, settings assets, ...);
 //  2. files shipped under a resources root: the folders listed in env UNITY_STUB_RESOURCES (separated by the path
 //     separator), else every folder named "Resources" in the repository above the app's base dir (bin/obj skipped).
-//     .txt/.xml/.json/.bytes/.csv load as TextAsset; .png/.jpg as Texture2D (decoded by Texture2D.LoadImage).
+//     .txt/.xml/.json/.bytes/.csv load as TextAsset; .png/.jpg as Texture2D (decoded by Texture2D.LoadImage);
+//     .prefab/.asset, Unity's text form, as the prefab or ScriptableObject they hold (read in UnityYaml.cs).
 // What is in neither place loads as null, as in Unity.
 using System;
 using System.Collections.Generic;
@@ -57,7 +58,7 @@ namespace UnityEngine
             }
             s_Registered[Norm(path)] = asset;
         }
-        internal static bool IsRegistered(Object o) => s_Registered.ContainsValue(o);
+        internal static bool IsRegistered(Object o) => s_Registered.ContainsValue(o) || IsYamlAsset(o);
         static string Norm(string p) => (p ?? "").Replace('\\', '/').Trim('/');
 
         static List<string> Roots()
@@ -101,6 +102,7 @@ namespace UnityEngine
             string ext = Path.GetExtension(file).ToLowerInvariant();
             if (TextExt.Contains(ext)) o = new TextAsset(File.ReadAllBytes(file));
             else if (ImageExt.Contains(ext)) o = LoadImage(File.ReadAllBytes(file));
+            else if (ext == ".prefab" || ext == ".asset") o = ReadYaml(file);
             else return null;
             if (o == null) return null;
             o.name = Path.GetFileNameWithoutExtension(file);
@@ -121,6 +123,7 @@ namespace UnityEngine
             {
                 var o = FromFile(f);
                 if (o != null && systemTypeInstance.IsInstanceOfType(o)) return o;
+                if (o is GameObject g && typeof(Component).IsAssignableFrom(systemTypeInstance)) return g.GetComponent(systemTypeInstance);
             }
             return null;
         }

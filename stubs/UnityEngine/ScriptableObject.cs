@@ -16,7 +16,7 @@ namespace UnityEngine
         }
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
 
-        void Live()
+        internal void Live()
         {
             PlayerLoop.RegisterAsset(this);
             Call("Awake"); Call("OnEnable");
