@@ -8,8 +8,8 @@ using UnityEngine;
 using Xunit;
 
 // Job 19: a drag race against an AI opponent run through the game's own Race in the engine stand-in's player loop.
-// The race scene, the car prefabs and the data tables aren't shipped, so the test builds what the scene holds
-// (track, markers, road, stages with their controllers) and registers car prefabs and tables where the game loads them.
+// The race scene and the data tables aren't shipped, so the test builds what the scene holds (track, markers, road,
+// stages with their controllers) and registers the tables where the game loads them; the cars are the shipped prefabs.
 public class DragRaceTests : IDisposable
 {
     const string PlayerModel = "compact_coupe", RivalModel = "street_sedan";
@@ -82,38 +82,6 @@ public class DragRaceTests : IDisposable
         Resources.Register(Opponents.ResourcesPath + Opponents.FileName, opponents);
     }
 
-    /// <summary>A car prefab as CarDragRace/&lt;model&gt; holds it: CarX car, body, upgrade data, the race car with its
-    /// locators, tachometer, start physics and paint (one preset).</summary>
-    internal static void CarPrefab(string model, float maxTorque)
-    {
-        var go = PlayerLoop.CreatePrefab(model);
-        go.AddComponent<CARXCar>().GetCarDescRef().engine.maxTorque = maxTorque;
-        go.AddComponent<Rigidbody>().mass = 1300f;
-        go.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.4f, 4.4f);
-        go.AddComponent<CarUpgradeData>();
-        var car = go.AddComponent<CarDragRace>();
-        Transform Locator(string name, Vector3 at)
-        {
-            var t = new GameObject(name).transform;
-            t.parent = go.transform;
-            t.localPosition = at;
-            return t;
-        }
-        car.setFrontPoint(Locator("front", new Vector3(0f, 0f, 2.2f)));
-        car.setWheelsLocators(Locator("fl", new Vector3(-0.8f, 0f, 1.4f)), Locator("fr", new Vector3(0.8f, 0f, 1.4f)),
-            Locator("rl", new Vector3(-0.8f, 0f, -1.4f)), Locator("rr", new Vector3(0.8f, 0f, -1.4f)));
-        car.DisableShading = true;
-        go.AddComponent<CarRpmInterpolator>();
-        var fake = go.AddComponent<FakeCarPhysic>();
-        fake.frictionByWheelTerm = Flat(1f);
-        var paint = new GameObject("body").AddComponent<CarPaint>();
-        paint.transform.parent = go.transform;
-        var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
-        visual.Presets.Add(new CarVisualPreset());
-        SetField(paint, "_settings", visual);
-        Resources.Register("CarDragRace/" + model, go);
-    }
-
     /// <summary>Two straight lanes along +x from the start line (x = 0), the markers, the flat road and the progress.</summary>
     internal static TrackControl Track()
     {
@@ -180,23 +148,13 @@ public class DragRaceTests : IDisposable
         s.additionalSteeringSpeed = s.retreatRemoval = Flat(0f);
     }
 
-    /// <summary>The race scene: both car prefabs and the tables, the level (the rival drives as "opponent1", the
+    /// <summary>The race scene: the tables, the level (the rival drives as "opponent1", the
     /// name the launch looks for), the track, the player's input events, the stats, the screens and the stage chain
     /// Welcome -> Countdown (warm-up controllers) -> RaceStage (player input, AI, steering) -> RaceOver.</summary>
     static RaceOver Scene(Settings settings, LevelData.StartType start)
     {
         UpgradeTables();
         OpponentTables();
-        CarPrefab(PlayerModel, 300f);
-        CarPrefab(RivalModel, 380f);
-        var crash = PlayerLoop.CreatePrefab("CrashController");
-        var fragments = new CrashFragmentsParams();   // no debris
-        foreach (var f in new[] { "_fragments", "_paints", "_sparkles" })
-            SetField(fragments, f, new GameObject[0]);
-        foreach (var f in new[] { "_fragMaxCount", "_paintsMaxCount", "_sparklesMaxCount" })
-            SetField(fragments, f, 0);
-        SetField(crash.AddComponent<CrashController>(), "_crashFragmentsParams", fragments);
-        Resources.Register("CrashController", crash);
         settings.profile.CurrentCar = PlayerModel;
 
         var level = new GameObject("quarter").AddComponent<LevelData>();
@@ -208,9 +166,6 @@ public class DragRaceTests : IDisposable
         settings.levelData = level;
         new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the difficulty ranges
         SetStatic(typeof(Fame), "enable", true);                               // gone with the last world, as at quit
-        var fame = PlayerLoop.CreatePrefab("Fame");                            // fame for second place in a hard race
-        fame.AddComponent<Fame>().fameData.Add(new Fame.FameData { difficulty = LevelData.RaceDifficulty.Hard, position = 1, fameValue = 30 });
-        Resources.Register("Fame", fame);
 
         Track();
         var proxy = new GameObject("EventsProxy");   // the player's input events

@@ -58,9 +58,6 @@ public class LocalModesTests : IDisposable
         var settings = TestGame.NewPlayer();
         typeof(Fame).GetField("enable", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
         typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        var fame = PlayerLoop.CreatePrefab("Fame");
-        fame.AddComponent<Fame>();
-        Resources.Register("Fame", fame);
         Championship.Instance.productionAddr = "http://127.0.0.1:9/championship";
         Money.ResetBalance(0, 0, 0, 0);
         GasData.ResetGasSpendedState();

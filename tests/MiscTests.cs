@@ -285,9 +285,6 @@ public class MiscTests
     public void FameLevelUpPaysOnceAndTheScreenShowsTheGatheredRewards()
     {
         var settings = NewPlayer(Noon);
-        var famePrefab = PlayerLoop.CreatePrefab("Fame");
-        famePrefab.AddComponent<Fame>().defaultLevelReward = new List<Reward> { new Reward(Reward.Type.Premium) { premium = 5 } };
-        Resources.Register("Fame", famePrefab);
         ScreenPrefab<NewFameLevel>(s =>
         {
             foreach (var label in new[] { "newLevelLabel", "premiumRewardLabel", "fullTankLabel" })

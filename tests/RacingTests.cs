@@ -481,9 +481,6 @@ public class RacingTests : IDisposable
         var settings = NewPlayer();
         var built = RaceScene();
         global::Money.ResetBalance(0, 10, 0, 0);
-        var famePrefab = PlayerLoop.CreatePrefab("Fame");
-        famePrefab.AddComponent<Fame>();
-        Resources.Register("Fame", famePrefab);
         var tables = new[] { "boosterData", "share", "parts", "quota" }.Select(n => typeof(UpgradeData2).GetField(n)).ToArray();
         var old = tables.Select(f => f.GetValue(null)).ToArray();
         try

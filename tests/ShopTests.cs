@@ -27,16 +27,13 @@ public class ShopTests
         return f.GetValue(target);
     }
 
-    /// <summary>A new player with empty balances and no pending store records; Fame as the scene gives it.</summary>
+    /// <summary>A new player with empty balances and no pending store records.</summary>
     internal static Settings NewPlayer()
     {
         var settings = TestGame.NewPlayer();
         // A new start: the singletons that refuse to come back once destroyed (at quit) are allowed again.
         typeof(Fame).GetField("enable", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
         typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        var fame = PlayerLoop.CreatePrefab("Fame");
-        fame.AddComponent<Fame>();
-        Resources.Register("Fame", fame);
         KeyValueStorage.DeleteKeyValue("INTERNAL_PURCHASES");
         return settings;
     }
@@ -839,19 +836,6 @@ public class ShopTests
             .Concat(Enum.GetNames(typeof(R)).Distinct().Select(r => r + string.Concat(columns.Select(_ => ",0")))).ToArray());
     }
 
-    /// <summary>A car's garage model (CarGarage/...): its visual with body, windows and wheel nodes.</summary>
-    static GameObject GarageModel(string car)
-    {
-        var model = PlayerLoop.CreatePrefab(car);
-        var visual = Fill(model.AddComponent<CarVisual>());
-        Fill(visual.carWindows.GetComponent<MaterialSetuper>());          // the windows' required shader setup
-        visual.carWheels.gameObject.AddComponent<MeshRenderer>();
-        foreach (var node in CarWheels.wheelToNodeName)
-            new GameObject(node).transform.parent = model.transform;
-        Resources.Register("CarGarage/" + car, model);
-        return model;
-    }
-
     /// <summary>The garage scene's thumbnail render rig: where the car stands, the camera, the wheel poser.</summary>
     static CarThumbnails ThumbnailRig()
     {
@@ -871,7 +855,7 @@ public class ShopTests
         var shower = Fill(showerGo.AddComponent<CarShower>());
         shower.resetOnStart = false;
         showerGo.SetActive(true);
-        shower.car = (GameObject)UnityEngine.Object.Instantiate(GarageModel("compact_coupe"));
+        shower.car = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("CarGarage/compact_coupe"));
         var shipped = (CarVisualSettings)Resources.Load("CarVisualSettings/compact_coupe_settings");
         settings.currentCar.PaintId = shipped.Presets.Find(p => p.Special).Id;
         shower.carVisual.carPaint.Settings = CarVisualSettings.LoadSettingsByCarName("compact_coupe");
@@ -1094,11 +1078,6 @@ public class ShopTests
         CarData();
         Money.ResetBalance(0, 50, 0, 0);
         ShowCurrentCar(settings);
-        foreach (var field in new[] { "_instance", "_libraryPrefab" })
-            typeof(CarRimsLibrary).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        var library = PlayerLoop.CreatePrefab("RimsLibrary");
-        Set(library.AddComponent<CarRimsLibrary>(), "_rims", new[] { new CarRimsLibrary.CarRimItem { rimId = "Rim_sport", price = new Money(0, 30) } });
-        Resources.Register("Rims/RimsLibrary", library);
         var controller = Garage();
         Prefab<CustomizationWheelsScreen>("Customisation_wheels", wheels =>
         {
@@ -1137,7 +1116,6 @@ public class ShopTests
         var preset = CarVisualSettings.LoadSettingsByCarName("street_sedan").Presets.Find(p => p.Special).Id;
         var png = System.IO.Path.Combine(CarThumbnails.APP_THUMBNAILS_PATH, CarThumbnails.ToTexName("street_sedan", preset) + ".png");
         System.IO.File.Delete(png);
-        GarageModel("street_sedan");
         var thumbnails = ThumbnailRig();
 
         Texture icon = null;
@@ -1148,7 +1126,6 @@ public class ShopTests
         var written = System.IO.File.GetLastWriteTimeUtc(png);
         Assert.Equal(CarThumbnails.ToTexName("street_sedan", preset), icon.name);
 
-        Resources.Register("CarGarage/street_sedan", null);            // no model to render now
         Texture again = null;
         thumbnails.GetThumbnailForCar("street_sedan", preset, t => again = t);
         PlayerLoop.RunUntil(() => again != null, 20000);

@@ -9,7 +9,7 @@ using Xunit;
 using static DragRaceTests;
 
 // Jobs 22 and 23: a time-limited race and quick-time events with slow motion, run in a race scene built with
-// DragRaceTests' builders (the race scene, car prefabs and tables aren't shipped): two cars, two lanes, road, stages and the
+// DragRaceTests' builders (the race scene and tables aren't shipped): the shipped cars, two lanes, road, stages and the
 // game's own Race moving them through the CarX stand-in.
 public class StuntTests : IDisposable
 {
@@ -35,7 +35,7 @@ public class StuntTests : IDisposable
         SetStatic(typeof(Fame), "enable", true);
     }
 
-    /// <summary>Upgrade tables with no effects, opponents' race times for the rival, both car prefabs, the crash prefab.</summary>
+    /// <summary>Upgrade tables with no effects, opponents' race times for the rival.</summary>
     static void Assets()
     {
         var effects = Enum.GetNames(typeof(UpgradeData2.UpgradeEffect)).Where(n => n != "Last").ToArray();
@@ -61,16 +61,6 @@ public class StuntTests : IDisposable
         SetStatic(typeof(Opponents), "_instance", null);
         Resources.Register(Opponents.ResourcesPath + Opponents.FileName, opponents);
 
-        CarPrefab(PlayerModel, 300f);
-        CarPrefab(RivalModel, 380f);
-        var crash = PlayerLoop.CreatePrefab("CrashController");
-        var fragments = new CrashFragmentsParams();   // no debris
-        foreach (var f in new[] { "_fragments", "_paints", "_sparkles" })
-            SetField(fragments, f, new GameObject[0]);
-        foreach (var f in new[] { "_fragMaxCount", "_paintsMaxCount", "_sparklesMaxCount" })
-            SetField(fragments, f, 0);
-        SetField(crash.AddComponent<CrashController>(), "_crashFragmentsParams", fragments);
-        Resources.Register("CrashController", crash);
     }
 
     /// <summary>The race scene with the level's win conditions; <paramref name="raceControllers"/> adds the level's
@@ -88,9 +78,6 @@ public class StuntTests : IDisposable
         level.winConditionals.Add(win);
         settings.levelData = level;
         new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();
-        var fame = PlayerLoop.CreatePrefab("Fame");
-        fame.AddComponent<Fame>();
-        Resources.Register("Fame", fame);
 
         Track();
         var proxy = new GameObject("EventsProxy");

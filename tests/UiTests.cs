@@ -69,9 +69,6 @@ public class UiTests
         }
         var presetA = shop[0];
         var presetB = shop[1];
-        var fame = new GameObject("Fame");                       // the player's fame level, reported with the purchase
-        fame.AddComponent<Fame>();
-        Resources.Register("Fame", fame);
 
         var settings = Settings.Instance;
         settings.AddCar("street_sedan", presetA.Id);

@@ -13,14 +13,14 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        [SerializeField] List<Keyframe> m_Keys = new List<Keyframe>();
+        [SerializeField] List<Keyframe> m_Curve = new List<Keyframe>();
 
-        public AnimationCurve(params Keyframe[] keys) { if (keys != null) { m_Keys.AddRange(keys); m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); } }
+        public AnimationCurve(params Keyframe[] keys) { if (keys != null) { m_Curve.AddRange(keys); m_Curve.Sort((a, b) => a.time.CompareTo(b.time)); } }
 
         public Keyframe[] keys
         {
-            get => m_Keys.ToArray();
-            set { m_Keys = new List<Keyframe>(value ?? new Keyframe[0]); m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
+            get => m_Curve.ToArray();
+            set { m_Curve = new List<Keyframe>(value ?? new Keyframe[0]); m_Curve.Sort((a, b) => a.time.CompareTo(b.time)); }
         }
 
         /// <summary>Adds a key with smooth tangents (the slope through its neighbours, flat at the ends); -1 if a key
@@ -29,41 +29,41 @@ namespace UnityEngine
         {
             int i = AddKey(new Keyframe { time = time, value = value });
             if (i < 0) return i;
-            for (int k = Math.Max(0, i - 1); k <= Math.Min(m_Keys.Count - 1, i + 1); k++) SmoothTangents(k);
+            for (int k = Math.Max(0, i - 1); k <= Math.Min(m_Curve.Count - 1, i + 1); k++) SmoothTangents(k);
             return i;
         }
         int AddKey(Keyframe key)
         {
             int i = 0;
-            while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
-            if (i < m_Keys.Count && m_Keys[i].time == key.time) return -1;
-            m_Keys.Insert(i, key);
+            while (i < m_Curve.Count && m_Curve[i].time < key.time) i++;
+            if (i < m_Curve.Count && m_Curve[i].time == key.time) return -1;
+            m_Curve.Insert(i, key);
             return i;
         }
         void SmoothTangents(int i)
         {
-            var k = m_Keys[i];
+            var k = m_Curve[i];
             float slope = 0f;
-            if (i > 0 && i < m_Keys.Count - 1)
+            if (i > 0 && i < m_Curve.Count - 1)
             {
-                Keyframe p = m_Keys[i - 1], n = m_Keys[i + 1];
+                Keyframe p = m_Curve[i - 1], n = m_Curve[i + 1];
                 slope = (n.value - p.value) / (n.time - p.time);
             }
             k.inTangent = k.outTangent = slope;
-            m_Keys[i] = k;
+            m_Curve[i] = k;
         }
 
         /// <summary>Value at time: cubic Hermite between the surrounding keys (a key with an infinite tangent holds its
         /// value), clamped to the first/last key outside the keyed range.</summary>
         public float Evaluate(float time)
         {
-            int n = m_Keys.Count;
+            int n = m_Curve.Count;
             if (n == 0) return 0f;
-            if (time <= m_Keys[0].time) return m_Keys[0].value;
-            if (time >= m_Keys[n - 1].time) return m_Keys[n - 1].value;
+            if (time <= m_Curve[0].time) return m_Curve[0].value;
+            if (time >= m_Curve[n - 1].time) return m_Curve[n - 1].value;
             int i = 1;
-            while (m_Keys[i].time < time) i++;
-            Keyframe a = m_Keys[i - 1], b = m_Keys[i];
+            while (m_Curve[i].time < time) i++;
+            Keyframe a = m_Curve[i - 1], b = m_Curve[i];
             if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent)) return a.value;
             float dt = b.time - a.time, s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
             return (2 * s3 - 3 * s2 + 1) * a.value + (s3 - 2 * s2 + s) * dt * a.outTangent

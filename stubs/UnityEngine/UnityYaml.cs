@@ -143,6 +143,9 @@ namespace UnityEngine
                 foreach (var e in items) l.Add(e);
                 return l;
             }
+            // a plain number for a type that converts from one (the obscured numbers of the anti-cheat stand-in)
+            var conv = s == null ? null : t.GetMethods(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(m => m.Name == "op_Implicit" && m.ReturnType == t && m.GetParameters()[0].ParameterType.IsPrimitive);
+            if (conv != null) return conv.Invoke(null, new[] { Convert.ChangeType(s, conv.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) });
             var obj = t.IsValueType ? Activator.CreateInstance(t) : Object.FormatterServicesCreate(t);
             if (node is Dictionary<string, object> d) Fill(obj, d, y);
             return obj;
