@@ -1,7 +1,9 @@
 // Stand-in for the CarX vehicle physics SDK (namespace CarX; global CARXCar, CARXWheelAccessor). No physics engine is
 // rebuilt: a Car holds the state the game sets and reads (description, pedals, gear, rpm, speed,
-// wheels), and the Simulator's fixed tick moves that state along with a plain straight-line model
-// (engine torque curve through the gear to the wheels, minus brakes and drag).
+// wheels), and the Simulator's fixed tick moves that state along with a plain model: engine torque curve through the
+// gear to the wheels, minus brakes and drag, added to the car body's speed along its heading; on the road the tyres
+// hold the body up and against sliding sideways and the front wheels turn its heading, a locked or spinning rear
+// letting go (a drift).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -209,7 +211,8 @@ namespace CarX
         [SerializeField] CarDesc desc = new CarDesc();
         readonly Wheel[] wheels = new Wheel[4];
         IRayTracer rayTracer;
-        float steer, shiftTimer, speed;
+        float steer, shiftTimer, speed, roadHeight;
+        const float MaxSteerAngle = 30f * Mathf.Deg2Rad, WheelBase = 2.6f;
         int _gear;
         CarDesc.TorqueCurveSample[] torqueCurve = new CarDesc.TorqueCurveSample[0];
 
@@ -330,14 +333,19 @@ namespace CarX
         internal void UpdateWheels()
         {
             bool grounded = true;
+            roadHeight = transform.position.y;
             if (rayTracer != null)
             {
                 var up = transform.up;
                 float r = wheels[2].radius;
-                grounded = rayTracer.Trace(transform.position + up * r, -up, r * 2f + 0.1f, out _);
+                grounded = rayTracer.Trace(transform.position + up * r, -up, r * 2f + 0.1f, out var hit);
+                if (grounded) roadHeight = hit.y;
             }
             foreach (var w in wheels) w.onRoad = grounded;
         }
+
+        /// <summary>The car's own non-kinematic body, which the engine stand-in moves; null without one.</summary>
+        Rigidbody Body { get { var b = GetComponent<Rigidbody>(); return b != null && !b.isKinematic ? b : null; } }
 
         internal void PreFixedTick(float dt) => movingPlatform.Track(dt);
 
@@ -345,12 +353,19 @@ namespace CarX
         {
             if (!activeX || dt <= 0f) return;
             var e = desc.engine;
-            if (!isEngineWorks && starter > 0f) { isEngineWorks = true; rpm = Mathf.Max(rpm, e.idleRPM); }
+            var body = Body;
+            if (body != null) speed = Vector3.Dot(body.velocity - movingPlatform.velocity, transform.forward);
             if (shiftTimer > 0f) shiftTimer -= dt;
 
             float ratio = desc.gearBox.gearRatios[_gear] * desc.gearBox.finalDrive;
             float driveRadius = wheels[gearType == GearType.FWD ? 0 : 2].radius;
             float engaged = isShifting || ratio == 0f ? 0f : autoClutch ? 1f : 1f - Mathf.Clamp01(clutch);
+            // The starter, or the wheels turning it through an engaged gear (a rolling start), gets the engine running.
+            if (!isEngineWorks && (starter > 0f || engaged >= 1f && speed / driveRadius * ratio * 60f / (2f * Mathf.PI) >= e.idleRPM))
+            {
+                isEngineWorks = true;
+                rpm = Mathf.Max(rpm, e.idleRPM);
+            }
             float throttle = isEngineWorks && rpm < e.revLimiter ? Mathf.Clamp01(accelerate) : 0f;
 
             float torque, w, p;
@@ -365,9 +380,11 @@ namespace CarX
 
             float brakes = (Mathf.Clamp01(brake) + Mathf.Clamp01(handbrake) * 0.5f) * desc.weight.mass * 9.81f * (onRoad > 0 ? 1f : 0f);
             float drag = 0.5f * 1.2f * desc.aero.dragCoefficient * desc.aero.frontalArea * speed * speed;
-            float resist = Mathf.Min(brakes + drag, speed * desc.weight.mass / dt + drive);
-            longAccel = (drive - resist) / desc.weight.mass;
-            speed = Mathf.Max(0f, speed + longAccel * dt);
+            // Brakes and drag slow the car down to a stop, never past it.
+            float v = Mathf.MoveTowards(speed + drive / desc.weight.mass * dt, 0f, (brakes + drag) / desc.weight.mass * dt);
+            longAccel = (v - speed) / dt;
+            if (body != null && onRoad > 0) Grip(body, v - speed, slipping && gearType != GearType.FWD, dt);
+            speed = v;
 
             float wheelW = speed / driveRadius;
             if (!isEngineWorks) rpm = 0f;
@@ -384,14 +401,34 @@ namespace CarX
             }
         }
 
+        /// <summary>What the tyres do to the body on the road: add the drive's change of speed along the heading, hold the
+        /// body up (it rests on the road and lands on it), take away its sideways speed as far as their grip goes and turn
+        /// its heading after the front wheels as far as the grip holds. A rear locked by the handbrake, or spinning, lets
+        /// go: less grip sideways and the heading turns further, so the car slides at an angle to where it goes.</summary>
+        void Grip(Rigidbody body, float change, bool rearSpinning, float dt)
+        {
+            Vector3 forward = transform.forward, right = transform.right, up = transform.up, at = transform.position;
+            float g = 9.81f * (desc.frontTyre.frictionMultiplier + desc.rearTyre.frictionMultiplier) * 0.5f;
+            float rearSlide = Mathf.Max(Mathf.Clamp01(handbrake), rearSpinning ? 0.5f : 0f);
+            var v = body.velocity + forward * change;
+            if (at.y < roadHeight) transform.position = new Vector3(at.x, roadHeight, at.z);
+            float fall = body.useGravity ? -Physics.gravity.y * dt : 0f, sink = (roadHeight - Mathf.Max(at.y, roadHeight)) / dt;
+            if (v.y - fall < sink) v.y = sink + fall;
+            float side = Vector3.Dot(v - movingPlatform.velocity, right), hold = g * dt * (1f - 0.5f * rearSlide);
+            body.velocity = v - right * Mathf.Clamp(side, -hold, hold);
+
+            float turn = speed * Mathf.Tan(steer * MaxSteerAngle) / WheelBase, most = g * (1f + 4f * rearSlide) / Mathf.Max(Mathf.Abs(speed), 1f);
+            var w = body.angularVelocity;
+            float yaw = Vector3.Dot(w, up);
+            body.angularVelocity = w + up * (Mathf.MoveTowards(yaw, Mathf.Clamp(turn, -most, most), 2f * g / WheelBase * dt) - yaw);
+        }
+
         internal void PostFixedTick(float dt)
         {
-            velocity = transform.forward * speed + movingPlatform.velocity;
-            // The SDK drives the car's body; with no physics engine here, the body takes the car's velocity and moves.
-            var body = GetComponent<Rigidbody>();
-            bool driven = body != null && !body.isKinematic;
-            if (driven) body.velocity = velocity;
-            if (positionIntegration || driven) transform.position += velocity * dt;
+            // The body carries the car (the engine stand-in moves it); without one the car moves itself when asked to.
+            var body = Body;
+            velocity = body != null ? body.velocity : transform.forward * speed + movingPlatform.velocity;
+            if (body == null && positionIntegration) transform.position += velocity * dt;
         }
     }
 

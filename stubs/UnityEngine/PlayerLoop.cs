@@ -12,9 +12,10 @@ using UnityEngine.SceneManagement;
 namespace UnityEngine
 {
     /// <summary>
-    /// Runs frames as Unity does: pending scene loads; Start for new behaviours; FixedUpdate per fixed step (then
-    /// WaitForFixedUpdate coroutines); Update; coroutines; LateUpdate; OnGUI (once); WaitForEndOfFrame coroutines; then
-    /// pending Destroy (OnDisable/OnDestroy). Time advances by <see cref="frameTime"/> (unscaled seconds) per frame.
+    /// Runs frames as Unity does: pending scene loads; Start for new behaviours; FixedUpdate per fixed step (then the
+    /// physics step with its trigger and collision messages, then WaitForFixedUpdate coroutines); Update; coroutines;
+    /// LateUpdate; OnGUI (once); WaitForEndOfFrame coroutines; then pending Destroy (OnDisable/OnDestroy). Time advances
+    /// by <see cref="frameTime"/> (unscaled seconds) per frame.
     /// </summary>
     public static class PlayerLoop
     {
@@ -44,6 +45,7 @@ namespace UnityEngine
                 {
                     Time.BeginFixedStep();
                     foreach (var b in Live()) if (b.m_Started && b.m_EnabledState) Messages.Invoke(b, "FixedUpdate");
+                    Physics.Simulate(Time.fixedDeltaTime);
                     Coroutines.Run(Coroutines.Phase.FixedUpdate);
                     Time.EndFixedStep();
                 }
@@ -81,7 +83,7 @@ namespace UnityEngine
         {
             foreach (var go in GameObject.AllSceneObjects().Where(g => g.transform.parent == null).ToList()) if (go) go.DestroyNow();
             foreach (var a in s_Assets.ToArray()) if (!Resources.IsRegistered(a)) a.DestroyNow();
-            s_Behaviours.Clear(); s_PendingDestroy.Clear(); s_Operations.Clear(); Coroutines.All.Clear();
+            s_Behaviours.Clear(); s_PendingDestroy.Clear(); s_Operations.Clear(); Coroutines.All.Clear(); Physics.Forget();
             quitRequested = false;
             Time.ResetClock();
             SceneManager.ResetScenes();
