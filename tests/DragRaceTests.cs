@@ -89,7 +89,9 @@ public class DragRaceTests : IDisposable
         var go = PlayerLoop.CreatePrefab(model);
         go.AddComponent<CARXCar>().GetCarDescRef().engine.maxTorque = maxTorque;
         go.AddComponent<Rigidbody>().mass = 1300f;
-        go.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.4f, 4.4f);
+        var body = go.AddComponent<BoxCollider>();   // the body above the wheels
+        body.size = new Vector3(1.8f, 1.4f, 4.4f);
+        body.center = new Vector3(0f, 0.75f, 0f);
         go.AddComponent<CarUpgradeData>();
         var car = go.AddComponent<CarDragRace>();
         Transform Locator(string name, Vector3 at)

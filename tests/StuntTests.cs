@@ -221,8 +221,18 @@ public class StuntTests : IDisposable
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // Job 23 (JumpBalancer) and the jump money of job 21 (RaceRewardsController): the player's car leaves the road
-    // (set 2 m above it as off a ramp's lip; the CarX stand-in has no vertical motion of its own); after the
+    /// <summary>A box on the road across both lanes at x, on the layer the game gives it.</summary>
+    static BoxCollider Block(string layer, float x, Vector3 size, bool trigger)
+    {
+        var box = new GameObject(layer) { layer = LayerMask.NameToLayer(layer) }.AddComponent<BoxCollider>();
+        box.transform.position = new Vector3(x, size.y * 0.5f, 0f);
+        box.size = size;
+        box.isTrigger = trigger;
+        return box;
+    }
+
+    // Job 23 (JumpBalancer) and the jump money of job 21 (RaceRewardsController): the player's car runs up a
+    // springboard (a ramp 10 m long rising 1.7 m, as the road's "Spingboard" colliders) and leaves the road; after the
     // no-contact threshold the balancer counts a jump and pushes the car down by its fade curve until the wheels
     // touch again, which ends the jump. At race over the finished player is paid the airtime at the class's jump rate.
     [Fact]
@@ -247,20 +257,21 @@ public class StuntTests : IDisposable
         go.SetActive(true);
         global::Money.ResetBalance(0, 0, 0, 0);   // the store's balances outlive the profile
         var player = CarDragRace.holder.Resolve("player");
+        var ramp = Block("Spingboard", 60f, new Vector3(10f, 1f, 10f), false);
+        ramp.transform.position = new Vector3(60f, 0.38f, 0f);
+        ramp.transform.rotation = Quaternion.AngleAxis(10f, Vector3.forward);   // its top from the road up to 1.7 m
 
         Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
-        PlayerLoop.RunFor(2f);
-        Assert.Empty(player.Jumps);
-        player.transform.position += Vector3.up * 2f;
-        PlayerLoop.RunFor(0.1f);
-        Assert.Empty(player.Jumps);   // not yet a jump, maybe a bump
-        Assert.True(PlayerLoop.RunUntil(() => player.Jumps.Count == 1, 50));
-        PlayerLoop.Step();
-        Assert.True(player.transform.position.y < 2f);   // pushed down while in the air
-        Assert.True(PlayerLoop.RunUntil(() => player.wheelsWithCollision == 4 && player.JumpDuration == 0f, 200));
+        float top = 0f;
+        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.Jumps.Count == 1; }, 500));
+        Assert.InRange(player.transform.position.x, 55f, 65f);   // going up the ramp, its wheels off the road
+        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.wheelsWithCollision == 4 && player.JumpDuration == 0f; }, 300));
         float airtime = player.Jumps[0].duration;
-        Assert.InRange(airtime, 0.3f, 0.6f);   // counted from the threshold: ~1.6 m down at 4 m/s
+        System.Console.WriteLine("jump: top " + top + " airtime " + airtime + " landed at x " + player.transform.position.x);
+        Assert.InRange(top, 1.6f, 2.5f);   // thrown off the lip, pushed down by the balancer
+        Assert.InRange(airtime, 0.5f, 1f);
         Assert.InRange(player.transform.position.y, 0f, 0.5f);   // the wheels on the road
+        Assert.InRange(player.transform.position.x, 68f, 80f);
         Assert.Equal(airtime * 100f, rewards.GetRewardMoney(RaceReward.Jump), 3);
 
         var events = EventsProxy.holder.Resolve("player");
@@ -274,6 +285,39 @@ public class StuntTests : IDisposable
         Assert.True(over.stageActive);
         Assert.True(RaceStats.Instance.GetDriverStats("player").success);
         Assert.Equal(Math.Floor(airtime * 100f), settings.fund.common);   // paid in whole money
+    }
+
+    // Job 23 (TurboJump): turbo held on the way charges the jump; when the car enters the road's jump trigger with
+    // more charge than the jump asks, the jump's force lifts it off the road while it is in the trigger; it flies and
+    // comes down on the road again. A car that enters with too little charge drives through.
+    [Fact]
+    public void TurboChargedCarJumpsOffTheJumpTrigger()
+    {
+        var settings = TestGame.NewPlayer();
+        TurboJump turbo = null;
+        var (raceStage, _) = Scene(settings, new SettingWinConditional(), stage =>
+        {
+            turbo = Controller<TurboJump>(stage, "player", false);
+            turbo.jumps.Add(new TurboJump.JumpInfo { accumulatedPower = 2f, force = Flat(0.4f) });
+            turbo.balancer = Flat(0f);
+            turbo.forwardImpulse = Flat(-0.1f);   // straight up
+        });
+        Block("JumpTrigger", 40f, new Vector3(2f, 1f, 10f), true);
+        Block("JumpTrigger", 120f, new Vector3(2f, 1f, 10f), true);
+        var player = CarDragRace.holder.Resolve("player");
+        Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
+
+        float top = 0f;
+        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.transform.position.x > 60f; }, 1000));
+        Assert.Equal(0f, top);   // 1.5 s of charge is short of the jump's 2
+        EventsProxy.holder.Resolve("player").OnPress(EventIds.TURBO, true);
+        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.transform.position.x > 115f; }, 1000));
+        Assert.Equal(0f, top);
+        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.wheelsWithCollision == 0; }, 100));
+        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.wheelsWithCollision == 4; }, 300));
+        System.Console.WriteLine("turbo jump: top " + top + " landed at x " + player.transform.position.x);
+        Assert.InRange(top, 1f, 3f);
+        Assert.InRange(player.transform.position.y, 0f, 0.5f);
     }
 
     // Job 22 (boss race, BulletBar): the rival ("opponent1") is the boss; each charge moves the player's sight
