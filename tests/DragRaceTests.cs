@@ -106,6 +106,7 @@ public class DragRaceTests : IDisposable
             Locator("rl", new Vector3(-0.8f, 0f, -1.4f)), Locator("rr", new Vector3(0.8f, 0f, -1.4f)));
         car.DisableShading = true;
         go.AddComponent<CarRpmInterpolator>();
+        go.AddComponent<CarSound>();
         var fake = go.AddComponent<FakeCarPhysic>();
         fake.frictionByWheelTerm = Flat(1f);
         var paint = new GameObject("body").AddComponent<CarPaint>();

@@ -210,33 +210,25 @@ public class RacingTests : IDisposable
         Assert.Equal(1, Settings.Instance.profile.Stats["story_1"].LoseCount);                // saved
     }
 
-    /// <summary>The race object as a race scene holds it (its cars are built by the test, so it skips making them).</summary>
-    static Race RaceObject()
-    {
-        var go = new GameObject("Race");
-        go.SetActive(false);
-        var race = go.AddComponent<Race>();
-        race.skip = true;
-        go.AddComponent<WinConditionalController>();
-        go.SetActive(true);
-        race.enabled = false;   // its Start places the cars on the track
-        return race;
-    }
-
-    // Job 21: the skill money of a street race: near misses at the class rate, a perfect launch as its share of the
-    // class skill reward (one launch plus a shift per gear), paid with the level's reward when the race is over.
+    // Job 21: the skill money of a street race: a perfect launch (the revs held in the launch zone until the start) as
+    // its share of the class skill reward (one launch plus a shift per gear, the car still in first), and a near miss
+    // (traffic passed 2.8 m aside without touching it) at the class rate, paid with the level's reward when the race
+    // is over. The race is built with the stunt tests' scene builders.
     [Fact]
     public void RaceOverPaysLevelRewardAndSkillMoney()
     {
         var settings = NewPlayer();
-        StoryLevel(Money(1000));
-        RaceObject();
-        var stats = new GameObject("RaceStats").AddComponent<RaceStats>();
-        var player = Car("player", "compact_coupe", true);
-        player.carX.gear = 4;
-        var rival = Car("Rival", "street_sedan", false);
+        var (_, over) = StuntTests.Scene(settings, new SettingWinConditional { type = WinConditionalController.Type.Time, arg = 60f }, stage =>
+        {
+            var avoid = DragRaceTests.Controller<CollisionAvoid>(stage, "player", false);
+            avoid.mode = CollisionAvoid.Mode.CONTROLED_BY_PLAYER;
+            avoid.triggerActivationDistance = DragRaceTests.Flat(6f);
+        });
+        settings.levelData.rewards.Add(Money(1000));
+        StuntTests.Traffic(150f, -4.8f, 5f);
+        var player = CarDragRace.holder.Resolve("player");
         var data = ScriptableObject.CreateInstance<RaceRewardsData>();
-        var rates = data.ClassRewardsData.Find(c => c.Class == InfoCarData.CarClass.Chapter1);
+        var rates = data.ClassRewardsData.Find(c => c.Class == InfoCarData.instance.CarInfoByName(player.carName).carClass);
         rates.SkillReward = 100;
         rates.NearMiss = 10;
         var go = new GameObject("RaceRewards");
@@ -244,19 +236,19 @@ public class RacingTests : IDisposable
         var rewards = go.AddComponent<RaceRewardsController>();
         SetField(rewards, "_raceRewardsData", data);
         go.SetActive(true);
+        global::Money.ResetBalance(0, 0, 0, 0);
+
+        Assert.True(PlayerLoop.RunUntil(() => StagesManager.CurrentStages().Exists(s => s is Countdown), 100));
+        var carX = player.carX;
+        float launch = player.rpmInterpolator.optimal * 0.9f;
+        EventsProxy.holder.Resolve("player").OnPress(EventIds.GAS, true, Mathf.Sqrt((launch - carX.engineIdleRPM) / (carX.engineRevLimiter - carX.engineIdleRPM)));
+        Assert.True(PlayerLoop.RunUntil(() => !player.onStart, 1000));
         PlayerLoop.Step();
-
-        Finish(stats, player, 10f);
-        Finish(stats, rival, 11f);
-        for (int i = 0; i < 3; i++)
-            StagesManager.instance.OnEvent(StageBase.StageEvent.NearMiss, player);
-        StagesManager.instance.OnEvent(StageBase.StageEvent.PerfectLaunch, player);
-
-        Assert.Equal(30, rewards.GetRewardMoney(RaceReward.NearMiss), 3);
-        Assert.Equal(100f / (1 + 4), rewards.GetRewardMoney(RaceReward.PerfectLaunch), 3);
-        Assert.Equal(1050, rewards.GetTotalRewardMoney(), 3);
-        StagesManager.ProcessEvent(StageBase.StageEvent.RaceOver);
-        Assert.Equal(1050, settings.fund.common);
+        Assert.Equal(100f / (1 + 1), rewards.GetRewardMoney(RaceReward.PerfectLaunch), 3);
+        Assert.True(PlayerLoop.RunUntil(() => player.transform.position.x > 250f, 2000));
+        Assert.Equal(10, rewards.GetRewardMoney(RaceReward.NearMiss), 3);
+        Assert.True(PlayerLoop.RunUntil(() => over.stageActive, 2000));
+        Assert.Equal(1060, settings.fund.common);
     }
 
     // Job 27: the daily-race pin opens the day's three races on first sight (timer one day ahead, shown as hours

@@ -67,15 +67,115 @@ public class StuntTests : IDisposable
         var fragments = new CrashFragmentsParams();   // no debris
         foreach (var f in new[] { "_fragments", "_paints", "_sparkles" })
             SetField(fragments, f, new GameObject[0]);
-        foreach (var f in new[] { "_fragMaxCount", "_paintsMaxCount", "_sparklesMaxCount" })
+        foreach (var f in new[] { "_fragMinCount", "_fragMaxCount", "_paintsMinCount", "_paintsMaxCount", "_sparklesMinCount", "_sparklesMaxCount" })
             SetField(fragments, f, 0);
-        SetField(crash.AddComponent<CrashController>(), "_crashFragmentsParams", fragments);
+        crash.AddComponent<Camera>();
+        crash.AddComponent<Rigidbody>().isKinematic = true;
+        crash.AddComponent<SphereCollider>().radius = 0.3f;
+        var crashView = crash.AddComponent<CrashController>();
+        SetField(crashView, "_crashFragmentsParams", fragments);
+        var crashParams = new CrashParams();   // a second of slow motion, then the view dies
+        foreach (var f in new[] { "_fovCurve", "_effectCurve", "_deathCurve" })
+            SetField(crashParams, f, Flat(1f));
+        SetField(crashParams, "_timeScaleCurve", new AnimationCurve(new Keyframe { time = 0f, value = 0.25f }, new Keyframe { time = 1f, value = 1f }));
+        SetField(crashParams, "_deathTime", 1f);
+        SetField(crashView, "_crashParams", crashParams);
         Resources.Register("CrashController", crash);
     }
 
+    /// <summary>The road's ground (the flat road is not a collider for the cars' wheels; knocked bodies land on it).</summary>
+    static void Ground() => Block("RoadCollision", 300f, new Vector3(800f, 1f, 40f), false).transform.position = new Vector3(300f, -0.5f, 0f);
+
+    /// <summary>A traffic generator as the street levels hold it: its volume at x = 20 across the road starts it when the
+    /// player's car enters, and it sends one truck (the traffic prefab: kinematic body, body box on the "Traffic"
+    /// layer, the near-miss volume round it, its sounds) along a way at z from x at the speed.</summary>
+    internal static void Traffic(float x, float z, float speed)
+    {
+        var way = new GameObject("traffic way");
+        var spline = way.AddComponent<Spline>();
+        foreach (var at in new[] { -30f, 200f, 450f, 700f })
+        {
+            var node = new GameObject("node").AddComponent<SplineNode>();
+            node.transform.parent = way.transform;
+            node.transform.position = new Vector3(at, 0f, z);
+            spline.splineNodesArray.Add(node);
+        }
+        var cached = way.AddComponent<CachedSpline>();
+        cached.spline = spline;
+
+        var truck = PlayerLoop.CreatePrefab("truck");
+        truck.layer = LayerMask.NameToLayer("Traffic");
+        truck.AddComponent<Rigidbody>().mass = 5000f;
+        var body = truck.AddComponent<BoxCollider>();
+        body.size = new Vector3(2.5f, 3f, 8f);
+        body.center = new Vector3(0f, 1.5f, 0f);
+        var zone = new GameObject("near miss") { layer = truck.layer }.AddComponent<BoxCollider>();
+        zone.transform.parent = truck.transform;
+        zone.size = new Vector3(7f, 3f, 10f);
+        zone.isTrigger = true;
+        var agent = truck.AddComponent<TrafficAgent>();
+        agent.sounds = new GameObject("sounds").AddComponent<TrafficSounds>();
+        agent.sounds.soundsPassSame = new List<CarSound.AudioClipExt>();
+        agent.sounds.soundsPassOpposite = new List<CarSound.AudioClipExt>();
+        agent.sounds.klaxonSounds = new List<CarSound.AudioClipExt>();
+        agent.sounds.transform.parent = truck.transform;
+
+        var go = new GameObject("TrafficGenerator");
+        go.SetActive(false);
+        go.transform.position = new Vector3(20f, 1f, 0f);
+        go.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 20f);
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        var generator = go.AddComponent<TrafficGenerator>();
+        generator.activateType = TrafficGenerator.ActivateType.Trigger;
+        generator.skipVisibility = true;
+        var spawn = new GameObject("spawn").transform;
+        spawn.position = new Vector3(x, 0f, z);
+        generator.traffic.Add(new TrafficGenerator.TrafficInfo { track = cached, agent = agent, speed = speed, spawnPoint = spawn, nextChanges = new List<RouteChange>() });
+        go.SetActive(true);
+        if (Camera.main == null)
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+    }
+
+    // Job 21 (CollisionAvoid, TrafficAgent) and job 23 (CrashController): the player's car runs at a truck standing in
+    // its lane. The hit takes the car's speed away; past the collision threshold the car crashes: the truck is knocked
+    // off its way (a free body on the crashed-traffic layer), the crash view slows time, and the race is over, lost.
+    [Fact]
+    public void CrashIntoTrafficEndsTheRace()
+    {
+        var settings = TestGame.NewPlayer();
+        var (raceStage, over) = Scene(settings, new SettingWinConditional(), stage =>
+        {
+            var avoid = Controller<CollisionAvoid>(stage, "player", false);
+            avoid.mode = CollisionAvoid.Mode.CONTROLED_BY_PLAYER;
+            avoid.triggerActivationDistance = Flat(6f);
+        });
+        Ground();
+        Traffic(150f, -2f, 0f);
+        var player = CarDragRace.holder.Resolve("player");
+        bool crashed = false;
+        StagesManager.SetupProcessor((car, e) => { crashed |= car == player; return false; }, StageBase.StageEvent.CarAcciedent);
+        Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
+
+        Assert.True(PlayerLoop.RunUntil(() => crashed, 1000));
+        var truck = UnityEngine.Object.FindObjectOfType<TrafficAgent>();
+        System.Console.WriteLine("crash: car at " + player.transform.position + " v " + player.rigidbody.velocity + " truck " + truck.transform.position + " v " + truck.GetComponent<Rigidbody>().velocity + " time scale " + Time.timeScale);
+        Assert.True(player.crashed);
+        Assert.InRange(player.transform.position.x, 140f, 147f);   // at the truck's tail
+        Assert.False(truck.GetComponent<Rigidbody>().isKinematic);
+        Assert.Equal(LayerMask.NameToLayer("TrafficAfterCollision"), truck.gameObject.layer);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<CrashController>());
+        PlayerLoop.Step();
+        Assert.True(Time.timeScale < 1f);
+        Assert.True(PlayerLoop.RunUntil(() => over.stageActive, 1000));
+        Assert.False(RaceStats.Instance.GetDriverStats("player").success);
+        System.Console.WriteLine("after: car at " + player.transform.position + " truck " + truck.transform.position + " v " + truck.GetComponent<Rigidbody>().velocity);
+    }
+
+
+
     /// <summary>The race scene with the level's win conditions; <paramref name="raceControllers"/> adds the level's
     /// own controllers to the race stage. Stages: Welcome -> Countdown -> RaceStage -> RaceOver.</summary>
-    static (RaceStage race, RaceOver over) Scene(Settings settings, SettingWinConditional win, Action<RaceStage> raceControllers = null)
+    internal static (RaceStage race, RaceOver over) Scene(Settings settings, SettingWinConditional win, Action<RaceStage> raceControllers = null)
     {
         Assets();
         typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
@@ -222,7 +322,7 @@ public class StuntTests : IDisposable
     }
 
     /// <summary>A box on the road across both lanes at x, on the layer the game gives it.</summary>
-    static BoxCollider Block(string layer, float x, Vector3 size, bool trigger)
+    internal static BoxCollider Block(string layer, float x, Vector3 size, bool trigger)
     {
         var box = new GameObject(layer) { layer = LayerMask.NameToLayer(layer) }.AddComponent<BoxCollider>();
         box.transform.position = new Vector3(x, size.y * 0.5f, 0f);
