@@ -420,6 +420,75 @@ public class StuntTests : IDisposable
         Assert.InRange(player.transform.position.y, 0f, 0.5f);
     }
 
+    /// <summary>A controller kept in the scene as the level's generators copy it (inactive, so the copies wake only
+    /// when switched on for their car).</summary>
+    static T Template<T>() where T : CarController
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        var c = go.AddComponent<T>();
+        c.registerStats = false;
+        return c;
+    }
+
+    // Job 22 (PoliceGenerator, PoliceAgent): the level's trigger (TriggerInfo) switches the police on when the player
+    // passes it. A police car from the preloaded ones starts 20 m behind in the next lane at the speed the agent gives
+    // it, overtakes, cuts into the player's lane and brakes; the player runs into it, and the contact with the officer
+    // ahead kept over the bust duration busts the player: the race is over, lost.
+    [Fact]
+    public void PoliceCarCutsInAndBustsThePlayer()
+    {
+        var settings = TestGame.NewPlayer();
+        var (raceStage, over) = Scene(settings, new SettingWinConditional());
+        CarPrefab("police", 500f);   // a police car has no upgrades
+        UnityEngine.Object.DestroyImmediate(Resources.Load<GameObject>("CarDragRace/police").GetComponent<CarUpgradeData>());
+        var preloaded = new GameObject("PreloaderPoliceCars").AddComponent<PreloaderPoliceCars>();
+        preloaded.carsToLoad = new List<string> { "police" };
+        var hud = new GameObject("HUD");   // the police icon's place on the HUD
+        hud.SetActive(false);
+        hud.AddComponent<HudParts>().parts = new List<HudParts.HudUIPart> { new HudParts.HudUIPart { name = "PoliceIcon", part = new GameObject("PoliceIcon") } };
+        hud.SetActive(true);
+
+        var agent = Template<PoliceAgent>();
+        agent.initialSpeedMPH = Flat(80f);
+        var steering = Template<TrackSteering>();
+        steering.poiOffset = steering.poiOffsetForced = Flat(10f);
+        steering.additionalSteeringSpeed = steering.retreatRemoval = Flat(0f);
+        var go = new GameObject("PoliceGenerator");
+        go.SetActive(false);
+        var police = go.AddComponent<PoliceGenerator>();
+        police.carName = "player";
+        police.behaviours = new PoliceGenerator.Behaviours { behaviours = new List<PoliceGenerator.Behaviour> { new PoliceGenerator.Behaviour() } };
+        police.behaviours.behaviours[0].patterns.Add(new PoliceGenerator.Pattern { patterns = { PoliceAgent.Pattern.ShutForward } });
+        police.controls = go.AddComponent<ControllerGenerator>();
+        police.controls.toGenerate = new List<CarController> { agent, steering };
+        police.preloaded = preloaded;
+        police.bustedVolumes = new List<PoliceGenerator.BustedInfo>();
+        police.timeBeforeStart = 0.5f;
+        police.bustDuration = 1f;
+        var trigger = Block("Default", 60f, new Vector3(2f, 2f, 10f), true).gameObject.AddComponent<TriggerInfo>();
+        trigger.state = TriggerInfo.State.CarControllersActivate;
+        trigger.controllersOn.Add(police);
+        trigger.stageOwner = raceStage;
+        var player = CarDragRace.holder.Resolve("player");
+        bool busted = false;
+        StagesManager.SetupProcessor((car, e) => { busted = car == player; return false; }, StageBase.StageEvent.Busted);
+
+        Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
+        var officer = CarDragRace.holder.Resolve("officer_0");
+        Assert.True(PlayerLoop.RunUntil(() => officer.gameObject.activeSelf, 1000));
+        PlayerLoop.Step();
+        Assert.InRange(officer.carX.speedKMH, 120f, 135f);   // 80 mph
+        Assert.True(officer.transform.position.x < player.transform.position.x);
+        System.Console.WriteLine("police: " + officer.carX.speedKMH + " km/h at " + officer.transform.position + ", player " + player.carX.speedKMH + " at " + player.transform.position);
+        Assert.True(PlayerLoop.RunUntil(() => busted, 1000));
+        System.Console.WriteLine("busted: police " + officer.carX.speedKMH + " km/h at " + officer.transform.position + ", player " + player.carX.speedKMH + " at " + player.transform.position);
+        Assert.True(officer.transform.position.x > player.transform.position.x);
+        Assert.Equal(player.desiredTrack.trackId, officer.desiredTrack.trackId);
+        Assert.True(PlayerLoop.RunUntil(() => over.stageActive, 100));
+        Assert.False(RaceStats.Instance.GetDriverStats("player").success);
+    }
+
     // Job 22 (boss race, BulletBar): the rival ("opponent1") is the boss; each charge moves the player's sight
     // around a target on the boss, closing in to the middle of its run and out again. While a sight is up the
     // SHOOT control is on; a shot far from the target misses, one very close takes greatHit off the boss's

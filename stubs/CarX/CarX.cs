@@ -417,7 +417,8 @@ namespace CarX
             float side = Vector3.Dot(v - movingPlatform.velocity, right), hold = g * dt * (1f - 0.5f * rearSlide);
             body.velocity = v - right * Mathf.Clamp(side, -hold, hold);
 
-            float turn = speed * Mathf.Tan(steer * MaxSteerAngle) / WheelBase, most = g * (1f + 4f * rearSlide) / Mathf.Max(Mathf.Abs(speed), 1f);
+            // A positive steer turns left (the game's controls: right arrow -1, left arrow +1).
+            float turn = -speed * Mathf.Tan(steer * MaxSteerAngle) / WheelBase, most = g * (1f + 4f * rearSlide) / Mathf.Max(Mathf.Abs(speed), 1f);
             var w = body.angularVelocity;
             float yaw = Vector3.Dot(w, up);
             body.angularVelocity = w + up * (Mathf.MoveTowards(yaw, Mathf.Clamp(turn, -most, most), 2f * g / WheelBase * dt) - yaw);
