@@ -24,9 +24,11 @@ public class TrainJumper: QteInputController {
 
 
   public void SetTrainSpeedMPH(float speed) {
+    this.speed = speed;
   }
 
   void OnTurboState(float state) {
+    desiredSpeed = speed + state * turboSpeed;
   }
 
   public override void OnRaceStart() {
@@ -44,6 +46,7 @@ public class TrainJumper: QteInputController {
     if (qte != null) {
       qte.InitCamHolder(new QteManager.QteCamHolder(car.transform, car.transform));
       qte.SetCameraListeners(null, null, qte.RRCamera);
+      qte.SetRearrangeListeners(null, OnRearrangeFinish);
     }
 
     if (registerStats && stats != null) {
@@ -90,6 +93,6 @@ public class TrainJumper: QteInputController {
   }
 
   void OnRearrangeFinish() {
-
+    jumpTimer = 1;
   }
 }
