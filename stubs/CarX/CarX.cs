@@ -394,19 +394,20 @@ namespace CarX
             for (int i = 0; i < 4; i++)
             {
                 var wh = wheels[i];
-                bool driven = gearType == GearType.AWD || (i < 2) == (gearType == GearType.FWD);
-                wh.slipping = driven && slipping;
-                wh.w = wh.slipping && ratio != 0f ? rpm * 2f * Mathf.PI / 60f / ratio : speed / wh.radius;
+                bool driven = gearType == GearType.AWD || (i < 2) == (gearType == GearType.FWD), locked = i >= 2 && handbrake > 0.5f;
+                wh.slipping = driven && slipping || locked;
+                wh.w = locked ? 0f : wh.slipping && ratio != 0f ? rpm * 2f * Mathf.PI / 60f / ratio : speed / wh.radius;
                 wh.rollAngle = Mathf.Repeat(wh.rollAngle + wh.w * dt, 2f * Mathf.PI);
             }
         }
 
         /// <summary>What the tyres do to the body on the road: add the drive's change of speed along the heading, hold the
-        /// body up (it rests on the road and lands on it), take away its sideways speed as far as their grip goes and turn
+        /// body up and level (it rests on the road and lands on it), take away its sideways speed as far as their grip goes and turn
         /// its heading after the front wheels as far as the grip holds. A rear locked by the handbrake, or spinning, lets
         /// go: less grip sideways and the heading turns further, so the car slides at an angle to where it goes.</summary>
         void Grip(Rigidbody body, float change, bool rearSpinning, float dt)
         {
+            transform.rotation = Quaternion.FromToRotation(transform.up, Vector3.up) * transform.rotation;   // the wheels hold it level
             Vector3 forward = transform.forward, right = transform.right, up = transform.up, at = transform.position;
             float g = 9.81f * (desc.frontTyre.frictionMultiplier + desc.rearTyre.frictionMultiplier) * 0.5f;
             float rearSlide = Mathf.Max(Mathf.Clamp01(handbrake), rearSpinning ? 0.5f : 0f);
@@ -419,9 +420,8 @@ namespace CarX
 
             // A positive steer turns left (the game's controls: right arrow -1, left arrow +1).
             float turn = -speed * Mathf.Tan(steer * MaxSteerAngle) / WheelBase, most = g * (1f + 4f * rearSlide) / Mathf.Max(Mathf.Abs(speed), 1f);
-            var w = body.angularVelocity;
-            float yaw = Vector3.Dot(w, up);
-            body.angularVelocity = w + up * (Mathf.MoveTowards(yaw, Mathf.Clamp(turn, -most, most), 2f * g / WheelBase * dt) - yaw);
+            float yaw = Vector3.Dot(body.angularVelocity, up);
+            body.angularVelocity = up * Mathf.MoveTowards(yaw, Mathf.Clamp(turn, -most, most), 2f * g / WheelBase * dt);
         }
 
         internal void PostFixedTick(float dt)
