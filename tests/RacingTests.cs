@@ -225,7 +225,7 @@ public class RacingTests : IDisposable
             avoid.triggerActivationDistance = DragRaceTests.Flat(6f);
         });
         settings.levelData.rewards.Add(Money(1000));
-        StuntTests.Traffic(150f, -4.8f, 5f);
+        StuntTests.Traffic(150f, -4.8f, 5f);   // slower traffic 2.8 m right of the player's lane
         var player = CarDragRace.holder.Resolve("player");
         var data = ScriptableObject.CreateInstance<RaceRewardsData>();
         var rates = data.ClassRewardsData.Find(c => c.Class == InfoCarData.instance.CarInfoByName(player.carName).carClass);

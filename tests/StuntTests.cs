@@ -8,9 +8,9 @@ using UnityEngine;
 using Xunit;
 using static DragRaceTests;
 
-// Jobs 22 and 23: a time-limited race and quick-time events with slow motion, run in a race scene built with
-// DragRaceTests' builders (the race scene, car prefabs and tables aren't shipped): two cars, two lanes, road, stages and the
-// game's own Race moving them through the CarX stand-in.
+// Jobs 21-23: a crash into traffic, a time limit, police, quick-time events with slow motion, jumps, boss and shooting
+// races, run in a race scene built with DragRaceTests' builders (the race scene, car prefabs and tables aren't shipped):
+// two cars, two lanes, road, stages and the game's own Race moving them through the CarX and engine stand-ins.
 public class StuntTests : IDisposable
 {
     const string PlayerModel = "compact_coupe", RivalModel = "street_sedan";
@@ -69,16 +69,10 @@ public class StuntTests : IDisposable
             SetField(fragments, f, new GameObject[0]);
         foreach (var f in new[] { "_fragMinCount", "_fragMaxCount", "_paintsMinCount", "_paintsMaxCount", "_sparklesMinCount", "_sparklesMaxCount" })
             SetField(fragments, f, 0);
-        crash.AddComponent<Camera>();
-        crash.AddComponent<Rigidbody>().isKinematic = true;
-        crash.AddComponent<SphereCollider>().radius = 0.3f;
         var crashView = crash.AddComponent<CrashController>();
         SetField(crashView, "_crashFragmentsParams", fragments);
-        var crashParams = new CrashParams();   // a second of slow motion, then the view dies
-        foreach (var f in new[] { "_fovCurve", "_effectCurve", "_deathCurve" })
-            SetField(crashParams, f, Flat(1f));
+        var crashParams = new CrashParams();   // the impact at quarter speed, back to normal in a second
         SetField(crashParams, "_timeScaleCurve", new AnimationCurve(new Keyframe { time = 0f, value = 0.25f }, new Keyframe { time = 1f, value = 1f }));
-        SetField(crashParams, "_deathTime", 1f);
         SetField(crashView, "_crashParams", crashParams);
         Resources.Register("CrashController", crash);
     }
@@ -158,7 +152,6 @@ public class StuntTests : IDisposable
 
         Assert.True(PlayerLoop.RunUntil(() => crashed, 1000));
         var truck = UnityEngine.Object.FindObjectOfType<TrafficAgent>();
-        System.Console.WriteLine("crash: car at " + player.transform.position + " v " + player.rigidbody.velocity + " truck " + truck.transform.position + " v " + truck.GetComponent<Rigidbody>().velocity + " time scale " + Time.timeScale);
         Assert.True(player.crashed);
         Assert.InRange(player.transform.position.x, 140f, 147f);   // at the truck's tail
         Assert.False(truck.GetComponent<Rigidbody>().isKinematic);
@@ -168,10 +161,9 @@ public class StuntTests : IDisposable
         Assert.True(Time.timeScale < 1f);
         Assert.True(PlayerLoop.RunUntil(() => over.stageActive, 1000));
         Assert.False(RaceStats.Instance.GetDriverStats("player").success);
-        System.Console.WriteLine("after: car at " + player.transform.position + " truck " + truck.transform.position + " v " + truck.GetComponent<Rigidbody>().velocity);
+        Assert.True(truck.transform.position.x > 150f);   // pushed on
+        Assert.InRange(truck.transform.position.y, -0.05f, 0.05f);   // resting on the ground
     }
-
-
 
     /// <summary>The race scene with the level's win conditions; <paramref name="raceControllers"/> adds the level's
     /// own controllers to the race stage. Stages: Welcome -> Countdown -> RaceStage -> RaceOver.</summary>
@@ -367,7 +359,6 @@ public class StuntTests : IDisposable
         Assert.InRange(player.transform.position.x, 55f, 65f);   // going up the ramp, its wheels off the road
         Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.wheelsWithCollision == 4 && player.JumpDuration == 0f; }, 300));
         float airtime = player.Jumps[0].duration;
-        System.Console.WriteLine("jump: top " + top + " airtime " + airtime + " landed at x " + player.transform.position.x);
         Assert.InRange(top, 1.6f, 2.5f);   // thrown off the lip, pushed down by the balancer
         Assert.InRange(airtime, 0.5f, 1f);
         Assert.InRange(player.transform.position.y, 0f, 0.5f);   // the wheels on the road
@@ -415,7 +406,6 @@ public class StuntTests : IDisposable
         Assert.Equal(0f, top);
         Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.wheelsWithCollision == 0; }, 100));
         Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.wheelsWithCollision == 4; }, 300));
-        System.Console.WriteLine("turbo jump: top " + top + " landed at x " + player.transform.position.x);
         Assert.InRange(top, 1f, 3f);
         Assert.InRange(player.transform.position.y, 0f, 0.5f);
     }
@@ -480,9 +470,7 @@ public class StuntTests : IDisposable
         PlayerLoop.Step();
         Assert.InRange(officer.carX.speedKMH, 120f, 135f);   // 80 mph
         Assert.True(officer.transform.position.x < player.transform.position.x);
-        System.Console.WriteLine("police: " + officer.carX.speedKMH + " km/h at " + officer.transform.position + ", player " + player.carX.speedKMH + " at " + player.transform.position);
         Assert.True(PlayerLoop.RunUntil(() => busted, 1000));
-        System.Console.WriteLine("busted: police " + officer.carX.speedKMH + " km/h at " + officer.transform.position + ", player " + player.carX.speedKMH + " at " + player.transform.position);
         Assert.True(officer.transform.position.x > player.transform.position.x);
         Assert.Equal(player.desiredTrack.trackId, officer.desiredTrack.trackId);
         Assert.True(PlayerLoop.RunUntil(() => over.stageActive, 100));

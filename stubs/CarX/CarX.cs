@@ -402,9 +402,10 @@ namespace CarX
         }
 
         /// <summary>What the tyres do to the body on the road: add the drive's change of speed along the heading, hold the
-        /// body up and level (it rests on the road and lands on it), take away its sideways speed as far as their grip goes and turn
-        /// its heading after the front wheels as far as the grip holds. A rear locked by the handbrake, or spinning, lets
-        /// go: less grip sideways and the heading turns further, so the car slides at an angle to where it goes.</summary>
+        /// body up and level (it rests on the road and lands on it), take away its sideways speed as far as their grip
+        /// goes and turn its heading after the front wheels as far as the grip holds. A rear locked by the handbrake, or
+        /// spinning, lets go: less grip sideways and the heading turns further, so the car slides at an angle to where
+        /// it goes.</summary>
         void Grip(Rigidbody body, float change, bool rearSpinning, float dt)
         {
             transform.rotation = Quaternion.FromToRotation(transform.up, Vector3.up) * transform.rotation;   // the wheels hold it level

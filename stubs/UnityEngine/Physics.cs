@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): colliders, rigidbodies, ray queries and a plain physics step. Forces
-// change a body's velocities at once; each fixed step (Physics.Simulate) moves the non-kinematic bodies by their velocities
-// and gravity, tests the box and sphere colliders for overlap, pushes the bodies out of what they hit and sends the
-// trigger and collision messages.
+// change a body's velocities at once; each fixed step (Physics.Simulate) moves the non-kinematic bodies by their
+// velocities and gravity, tests the box and sphere colliders for overlap, pushes the bodies out of what they hit and
+// sends the trigger and collision messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,7 +39,10 @@ namespace UnityEngine
         }
         internal virtual bool Intersect(Ray ray, float maxDistance, out RaycastHit hit) { hit = default; return false; }
         /// <summary>The shape in world space: a box (centre, axes, half sizes) or, with no axes, a sphere of the radius.</summary>
-        internal virtual void Shape(out Vector3 c, out Vector3[] axes, out Vector3 half, out float radius) { c = transform.position; axes = null; half = Vector3.zero; radius = 0f; }
+        internal virtual void Shape(out Vector3 c, out Vector3[] axes, out Vector3 half, out float radius)
+        {
+            c = transform.position; axes = null; half = Vector3.zero; radius = 0f;
+        }
         internal bool Hit(Ray ray, float dist, Vector3 normal, out RaycastHit hit)
         {
             hit = new RaycastHit { collider = this, distance = dist, point = ray.origin + ray.direction * dist, normal = normal };
@@ -104,7 +107,10 @@ namespace UnityEngine
         Vector3 WorldCenter => transform.TransformPoint(center);
         float WorldRadius { get { var s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
         public override Bounds bounds => new Bounds(WorldCenter, Vector3.one * (2 * WorldRadius));
-        internal override void Shape(out Vector3 c, out Vector3[] axes, out Vector3 half, out float r) { c = WorldCenter; axes = null; half = Vector3.zero; r = WorldRadius; }
+        internal override void Shape(out Vector3 c, out Vector3[] axes, out Vector3 half, out float r)
+        {
+            c = WorldCenter; axes = null; half = Vector3.zero; r = WorldRadius;
+        }
         internal override bool Intersect(Ray ray, float maxDistance, out RaycastHit hit)
         {
             hit = default;
