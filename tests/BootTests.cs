@@ -38,17 +38,6 @@ public class BootTests
         return settings;
     }
 
-    // The "LoadingScreen2" prefab as the inspector sets it: a LoadingScreen with its "loading" widget.
-    static void RegisterLoadingScreenPrefab()
-    {
-        var prefab = PlayerLoop.CreatePrefab("LoadingScreen2");
-        var screen = prefab.AddComponent<LoadingScreen>();
-        var loading = new GameObject("loading").AddComponent<UIWidget>();
-        loading.transform.parent = prefab.transform;
-        Set(screen, "loading", loading);
-        Resources.Register("LoadingScreen2", prefab);
-    }
-
     static void Set(object target, string field, object value)
     {
         var t = target.GetType();
@@ -62,7 +51,6 @@ public class BootTests
     public void IntroLoadsStartSceneThroughLoadingScreen()
     {
         NewGame();
-        RegisterLoadingScreenPrefab();
         int startBuilt = 0;
         SceneManager.sceneBuilders["Start"] = () => startBuilt++;
 
@@ -160,7 +148,6 @@ public class BootTests
     public void LoadsAskedDuringALoadAreQueuedAndASecondScreenRefused()
     {
         NewGame();
-        RegisterLoadingScreenPrefab();
         var loaded = new List<string>();
         foreach (var name in new[] { "Garage", "Drag1" }) SceneManager.sceneBuilders[name] = () => loaded.Add(name);
 
@@ -187,9 +174,6 @@ public class BootTests
     }
 
     // ---------- the Jc services (login, jackpot, save) on one loopback double ----------
-
-    // A self-signed certificate made for these tests: the services' settings must hold a base64 X.509 certificate.
-    const string Certificate = "MIIBbjCCARWgAwIBAgIUUTzFyLqkt/lhTMzvnwd5xoywmiEwCgYIKoZIzj0EAwIwDDEKMAgGA1UEAwwBbDAgFw0yNjEyMTMxMTE2MDNaGA8yMTI2MTExOTExMTYwM1owDDEKMAgGA1UEAwwBbDBZMBMGByqGSM49AgEGCCqGSM49AwEHA0IABPvBC7eunHmY34HTM9uZSBhH2cZ4dcOQB3e2d4ADtpOELo3IhUrzvYdGQzNWjbVgawI7+XLQmGSIxSZeTVlxfmajUzBRMB0GA1UdDgQWBBTOgV2L1Nvbw31YxXw8z/xOn+IoazAfBgNVHSMEGDAWgBTOgV2L1Nvbw31YxXw8z/xOn+IoazAPBgNVHRMBAf8EBTADAQH/MAoGCCqGSM49BAMCA0cAMEQCIBqhv+RRupWLaDD9s+muCLAPQQoKxB0eHUDnsJXxsHsfAiAX4JXKdHNRhekf96x3+P+tYIz1o+Obz7wh1rDzUvKdnA==";
 
     // Answers each binary-protocol call on any number of connections with answer(name, protocol) (which reads the
     // call's args and returns the result struct, or throws to hang up) and records the call names in order.
@@ -266,18 +250,11 @@ public class BootTests
         return args;
     }
 
-    // The JCServices settings assets point at the double; the player has no stored login (first start).
+    // The shipped JCServices settings point at the double; the player has no stored login (first start).
     static void UseServices(Services services)
     {
-        foreach (var type in new[] { typeof(JcLoginServiceSettings), typeof(JcJackpotServiceSettings), typeof(JcSaveServiceSettings) })
-        {
-            var asset = ScriptableObject.CreateInstance(type);
-            Set(asset, "productionServerUrl", "127.0.0.1");
-            Set(asset, "productionServerPort", services.Port);
-            type.GetField("RSAB64PublicKey")?.SetValue(asset, Certificate);
-            Resources.Register("JCServices/" + type.Name, asset);
-            type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
+        foreach (var name in new[] { "JcLoginServiceSettings", "JcJackpotServiceSettings", "JcSaveServiceSettings" })
+            Set(Resources.Load("JCServices/" + name), "productionServerPort", services.Port);
         Set(Resources.Load("JCServices/JcLoginServiceSettings"), "productionClientVersion", 42);
         // The managers keep the first address they read.
         foreach (var type in new[] { typeof(JcJackpotServiceManagerAbstract), typeof(JcSaveServiceManagerAbstract) })
@@ -313,7 +290,6 @@ public class BootTests
     // manager with the Career prefab.
     static GameObject BuildConnectScene()
     {
-        RegisterLoadingScreenPrefab();
         var career = PlayerLoop.CreatePrefab("Career");
         BuildUi();
         var manager = new GameObject("ConnectToServer");

@@ -110,14 +110,11 @@ public class LocalModesTests : IDisposable
         LoadingScreen.onLoadFinish = null;
         typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
         ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        foreach (var name in new[] { "LoadingScreen2", "LoadingScreenLocalMultiplayer_split" })
-        {
-            var loadingPrefab = PlayerLoop.CreatePrefab(name);
-            var loading = new GameObject("loading").AddComponent<UIWidget>();
-            loading.transform.parent = loadingPrefab.transform;
-            Set(loadingPrefab.AddComponent<LoadingScreen>(), "loading", loading);
-            Resources.Register(name, loadingPrefab);
-        }
+        var loadingPrefab = PlayerLoop.CreatePrefab("LoadingScreenLocalMultiplayer_split");
+        var loading = new GameObject("loading").AddComponent<UIWidget>();
+        loading.transform.parent = loadingPrefab.transform;
+        Set(loadingPrefab.AddComponent<LoadingScreen>(), "loading", loading);
+        Resources.Register("LoadingScreenLocalMultiplayer_split", loadingPrefab);
         new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();
         var built = new int[1];
         SceneManager.sceneBuilders["drag_city"] = () => built[0]++;
@@ -245,9 +242,6 @@ public class LocalModesTests : IDisposable
 
     // ---------------------------------------------------------------- relay race (job 26)
 
-    /// <summary>A test certificate for the login service's settings (the shipped key is left out).</summary>
-    const string Cert = "MIICAjCCAWugAwIBAgIUZaqq4CzUGk5g2UKfKwa5LtTjrVUwDQYJKoZIhvcNAQELBQAwEzERMA8GA1UEAwwIbG9vcGJhY2swHhcNMjYxMjEzMTExNTEyWhcNMzYxMjEwMTExNTEyWjATMREwDwYDVQQDDAhsb29wYmFjazCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAyQiMRa8lX2E5qcEd5fSQlGu4JF87imgk+zrpJgMdIM3BP4mCl0WPwE2B78X4H4bBhauFVBjbA0vBrFqhEIF1kW7FzffYWP+ywnS8oqLWLfv7GH2H47IIi11/DAJsBqURcr0L9jR1c6ww1Qyn1LFafLe6elFD2bRwjiLwJ5Givq8CAwEAAaNTMFEwHQYDVR0OBBYEFD8hX1UVeGfxGQP/7SUPZv5hP2i9MB8GA1UdIwQYMBaAFD8hX1UVeGfxGQP/7SUPZv5hP2i9MA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADgYEAXUSlo+5sq/hQSSr/xv2dKAJiDSq5CbZyadnujAyFL1jQv36Xa2I/uBCo3BKmbXXJNGVR18YsiSCxKaEZj9pnOBNZUOyJwyF5NStc1WGxO5QpodaKWb/JlaahLamabHPxHV97VpwPqYGoQ4wUenNSmN4AJa2QOdtlmBRbv/aEQpA=";
-
     static CarInfoPrecache Precache(UpgradeData2.UpgradeGrade grade, params string[] cars)
     {
         var precache = ScriptableObject.CreateInstance<CarInfoPrecache>();
@@ -265,10 +259,6 @@ public class LocalModesTests : IDisposable
         if (InfoCarData.instance.driverNames.fixedNames.Count == 0)
             InfoCarData.instance.driverNames.fixedNames.Add("Kristi");        // the team mate's name, as the asset holds it
         // Signed in to the login service as "Racer" (the relay names the player's car by the nickname).
-        var save = ScriptableObject.CreateInstance<JcSaveServiceSettings>();
-        save.RSAB64PublicKey = Cert;
-        Resources.Register("JCServices/JcSaveServiceSettings", save);
-        typeof(JcSaveServiceSettings).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, save);
         var worker = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();
         Set(worker, "__userNickName", "Racer");
         Set(worker, "_isConnected", true);

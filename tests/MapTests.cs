@@ -68,12 +68,6 @@ public class MapTests : IDisposable
         LoadingScreen.onLoadFinish = null;
         typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
         ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        var loadingPrefab = PlayerLoop.CreatePrefab("LoadingScreen2");
-        var loadingScreen = loadingPrefab.AddComponent<LoadingScreen>();
-        var loading = new GameObject("loading").AddComponent<UIWidget>();
-        loading.transform.parent = loadingPrefab.transform;
-        Set(loadingScreen, "loading", loading);
-        Resources.Register("LoadingScreen2", loadingPrefab);
         new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the levels' difficulty ranges
         var built = new int[1];
         SceneManager.sceneBuilders["drag_city"] = () => built[0]++;

@@ -22,9 +22,6 @@ using Xunit;
 // servers: HTTP + compact Thrift (championship, group tournament, ladder) and the raw-TCP jackpot service.
 public class OnlineTests
 {
-    // A self-signed test certificate: the Jc service managers build an X509 from the key in their settings.
-    const string Cert = "MIICAjCCAWugAwIBAgIUZaqq4CzUGk5g2UKfKwa5LtTjrVUwDQYJKoZIhvcNAQELBQAwEzERMA8GA1UEAwwIbG9vcGJhY2swHhcNMjYxMjEzMTExNTEyWhcNMzYxMjEwMTExNTEyWjATMREwDwYDVQQDDAhsb29wYmFjazCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAyQiMRa8lX2E5qcEd5fSQlGu4JF87imgk+zrpJgMdIM3BP4mCl0WPwE2B78X4H4bBhauFVBjbA0vBrFqhEIF1kW7FzffYWP+ywnS8oqLWLfv7GH2H47IIi11/DAJsBqURcr0L9jR1c6ww1Qyn1LFafLe6elFD2bRwjiLwJ5Givq8CAwEAAaNTMFEwHQYDVR0OBBYEFD8hX1UVeGfxGQP/7SUPZv5hP2i9MB8GA1UdIwQYMBaAFD8hX1UVeGfxGQP/7SUPZv5hP2i9MA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADgYEAXUSlo+5sq/hQSSr/xv2dKAJiDSq5CbZyadnujAyFL1jQv36Xa2I/uBCo3BKmbXXJNGVR18YsiSCxKaEZj9pnOBNZUOyJwyF5NStc1WGxO5QpodaKWb/JlaahLamabHPxHV97VpwPqYGoQ4wUenNSmN4AJa2QOdtlmBRbv/aEQpA=";
-
     // A double of one HTTP Thrift service on 127.0.0.1: each POST holds one compact call, answered by the
     // handler of that method name (args struct in, result struct out); GETs are answered from Files.
     sealed class HttpDouble : IDisposable
@@ -135,10 +132,6 @@ public class OnlineTests
     static Settings SignedIn()
     {
         var settings = TestGame.NewPlayer();
-        var save = ScriptableObject.CreateInstance<JcSaveServiceSettings>();
-        save.RSAB64PublicKey = Cert;
-        Resources.Register("JCServices/JcSaveServiceSettings", save);
-        Set(typeof(JcSaveServiceSettings), "_instance", save);
         var worker = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();
         Set(worker, "_userUUID", "uuid-7");
         Set(worker, "_accessToken", "token-7");
@@ -616,11 +609,7 @@ public class OnlineTests
             JackpotStartValue = start, JackpotPerday = 240, JackpotEndValue = 5000,
         }))
         {
-            var settings = ScriptableObject.CreateInstance<JcJackpotServiceSettings>();
-            settings.RSAB64PublicKey = Cert;
-            Set(settings, "productionServerUrl", "127.0.0.1");
-            Set(settings, "productionServerPort", server.Port);
-            Set(typeof(JcJackpotServiceSettings), "_instance", settings);
+            Set(Resources.Load("JCServices/JcJackpotServiceSettings"), "productionServerPort", server.Port);
             Set(typeof(JcJackpotServiceManager), "serverAddress", null);    // as at start-up
 
             bool? ok = null;

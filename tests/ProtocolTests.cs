@@ -78,7 +78,7 @@ public class ProtocolTests
                 var args = new LoginService.Login_args();
                 args.Read(iprot);
                 iprot.ReadMessageEnd();
-                bool ok = args.UserName == "player@example" && args.PasswordHash == JcLoginServiceManagerAbstract.ComputeHash("secret") && args.ClientVersion == 42;
+                bool ok = args.UserName == "player@example" && args.PasswordHash == JcLoginServiceManagerAbstract.ComputeHash("secret") && args.ClientVersion == 1;
                 var response = new LoginServiceResponse(ok ? LoginServiceResult.Success : LoginServiceResult.NotCorrectUserNameOrPassword, true)
                 {
                     AccessToken = "token-1", NickName = "Racer", UUID = "uuid-1", ServerTimeStamp = 1700000000000L,
@@ -95,11 +95,7 @@ public class ProtocolTests
             }
         }))
         {
-            var settings = UnityEngine.ScriptableObject.CreateInstance<JcLoginServiceSettings>();
-            SetField(settings, "productionServerUrl", "127.0.0.1");
-            SetField(settings, "productionServerPort", server.Port);
-            SetField(settings, "productionClientVersion", 42);
-            typeof(JcLoginServiceSettings).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, settings);
+            SetField(UnityEngine.Resources.Load("JCServices/JcLoginServiceSettings"), "productionServerPort", server.Port);
             try
             {
                 LoginServiceResponse login = JcLoginServiceManager.Login("player@example", "secret");

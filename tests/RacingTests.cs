@@ -382,20 +382,14 @@ public class RacingTests : IDisposable
         Assert.Contains("CustomizationMainWheels", Settings.Instance.profile.CareerData.TipsShowed);   // saved
     }
 
-    /// <summary>The race scene "drag_city" of a story level, loaded; loads again go through the "LoadingScreen2"
-    /// prefab as the inspector sets it. Gives the count of times the scene was built.</summary>
+    /// <summary>The race scene "drag_city" of a story level, loaded; loads again go through the shipped
+    /// "LoadingScreen2" prefab. Gives the count of times the scene was built.</summary>
     static int[] RaceScene()
     {
         LoadingScreen.loadingQueue.Clear();
         LoadingScreen.onLoadFinish = null;
         typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
         ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        var loadingPrefab = PlayerLoop.CreatePrefab("LoadingScreen2");
-        var loadingScreen = loadingPrefab.AddComponent<LoadingScreen>();
-        var loading = new GameObject("loading").AddComponent<UIWidget>();
-        loading.transform.parent = loadingPrefab.transform;
-        SetField(loadingScreen, "loading", loading);
-        Resources.Register("LoadingScreen2", loadingPrefab);
         var built = new int[1];
         SceneManager.sceneBuilders["drag_city"] = () => built[0]++;
         SceneManager.LoadScene("drag_city");

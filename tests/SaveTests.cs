@@ -7,6 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
 using com.selsario.services;
@@ -130,18 +131,15 @@ public class SaveTests : IDisposable
     // The address caches of the game's service code are static, so all tests share these servers.
     static readonly Server saveServer = new Server();
     static readonly Server supportServer = new Server();
-    // The support service's key pair; the game gets the public half as its `public_rsa` resource.
-    static readonly RSACryptoServiceProvider supportKey = new RSACryptoServiceProvider(1024);
+    // The support server stand-in's key pair; the game ships the public half as its `public_rsa` resource.
+    static readonly RSACryptoServiceProvider supportKey = SupportKey();
 
     // ---------- set-up ----------
 
-    /// <summary>Leaves an empty world for the next test: no service settings or key of these tests, no cached
-    /// service address, and the Championship that spending and earning created gone (its OnDestroy marks the
-    /// game as exiting, which is undone).</summary>
+    /// <summary>Leaves an empty world for the next test: no cached service address, and the Championship that
+    /// spending and earning created gone (its OnDestroy marks the game as exiting, which is undone).</summary>
     public void Dispose()
     {
-        foreach (var path in new[] { "JCServices/JcLoginServiceSettings", "JCServices/JcSaveServiceSettings", "public_rsa" })
-            Resources.Register(path, null);
         PlayerLoop.Reset();
         SetStatic(typeof(Championship), "_exit", false);
         SetStatic(typeof(JcSaveServiceManagerAbstract), "serverAddress", null);
@@ -158,23 +156,14 @@ public class SaveTests : IDisposable
         return Settings.Instance;
     }
 
-    /// <summary>Service settings as the Jc*ServiceSettings assets give them, pointing at the save server double.</summary>
+    /// <summary>The shipped Jc*ServiceSettings assets, pointed at the save server double.</summary>
     static Cloud UseCloud()
     {
         var cloud = new Cloud();
         saveServer.Error = null;
         saveServer.Serve = cloud.Serve;
-        var login = ScriptableObject.CreateInstance<JcLoginServiceSettings>();
-        SetField(login, "productionServerUrl", "127.0.0.1");
-        SetField(login, "productionServerPort", saveServer.Port);
-        Resources.Register("JCServices/JcLoginServiceSettings", login);
-        var save = ScriptableObject.CreateInstance<JcSaveServiceSettings>();
-        SetField(save, "productionServerUrl", "127.0.0.1");
-        SetField(save, "productionServerPort", saveServer.Port);
-        save.RSAB64PublicKey = Convert.ToBase64String(SelfSignedCertificate());
-        Resources.Register("JCServices/JcSaveServiceSettings", save);
-        SetStatic(typeof(JcLoginServiceSettings), "_instance", null);   // the code loads them again from Resources
-        SetStatic(typeof(JcSaveServiceSettings), "_instance", null);
+        foreach (var name in new[] { "JcLoginServiceSettings", "JcSaveServiceSettings" })
+            SetField(Resources.Load("JCServices/" + name), "productionServerPort", saveServer.Port);
         SetStatic(typeof(JcSaveServiceManagerAbstract), "serverAddress", null);
         return cloud;
     }
@@ -189,50 +178,24 @@ public class SaveTests : IDisposable
         Assert.True(JcLoginServiceWorker.IsConnected);
     }
 
-    /// <summary>The scene's SessionInfo (service address in its inspector fields) and the `public_rsa` resource.</summary>
+    /// <summary>The scene's SessionInfo (service address in its inspector fields).</summary>
     static void UseSupport(Func<MessageWrap, TBase> answer)
     {
         supportServer.Error = null;
         supportServer.Serve = Support(answer);
-        Resources.Register("public_rsa", new TextAsset(PublicKeyXml()));
         var session = new GameObject("SessionInfo").AddComponent<SessionInfo>();
         SetField(session, "serviceAddr", "127.0.0.1");
         SetField(session, "servicePort", supportServer.Port);
         SetStatic(typeof(SupportRequest), "tcpRequest", null);
     }
 
-    static string PublicKeyXml()
+    static RSACryptoServiceProvider SupportKey([CallerFilePath] string testFile = "")
     {
-        var text = new MemoryStream();
-        new XmlSerializer(typeof(RSAParameters)).Serialize(text, supportKey.ExportParameters(false));
-        return System.Text.Encoding.UTF8.GetString(text.ToArray());
+        var rsa = new RSACryptoServiceProvider();
+        using (var xml = File.OpenRead(Path.Combine(Path.GetDirectoryName(testFile), "../stubs/Server/private_rsa.xml")))
+            rsa.ImportParameters((RSAParameters)new XmlSerializer(typeof(RSAParameters)).Deserialize(xml));
+        return rsa;
     }
-
-    /// <summary>A self-signed X.509 certificate (DER) for a fresh key: the save service settings must hold one.</summary>
-    static byte[] SelfSignedCertificate()
-    {
-        using (var rsa = new RSACryptoServiceProvider(1024))
-        {
-            var k = rsa.ExportParameters(false);
-            byte[] nul = { 5, 0 };
-            var alg = Der(0x30, Der(6, 0x2a, 0x86, 0x48, 0x86, 0xf7, 0x0d, 1, 1, 11), nul);
-            var name = Der(0x30, Der(0x31, Der(0x30, Der(6, 0x55, 4, 3), Der(0x0c, (byte)'t'))));
-            var time = Der(0x17, System.Text.Encoding.ASCII.GetBytes("250101000000Z"));
-            var key = Der(0x30, Der(0x30, Der(6, 0x2a, 0x86, 0x48, 0x86, 0xf7, 0x0d, 1, 1, 1), nul),
-                Der(3, new byte[] { 0 }.Concat(Der(0x30, Int(k.Modulus), Int(k.Exponent))).ToArray()));
-            var tbs = Der(0x30, Int(new byte[] { 1 }), alg, name, Der(0x30, time, time), name, key);
-            return Der(0x30, tbs, alg, Der(3, new byte[] { 0 }.Concat(rsa.SignData(tbs, "SHA256")).ToArray()));
-        }
-    }
-
-    static byte[] Der(byte tag, params byte[] body) => Der(tag, new[] { body });
-    static byte[] Der(byte tag, params byte[][] parts)
-    {
-        var body = parts.SelectMany(p => p).ToArray();
-        var len = body.Length < 128 ? new[] { (byte)body.Length } : body.Length < 256 ? new byte[] { 0x81, (byte)body.Length } : new byte[] { 0x82, (byte)(body.Length >> 8), (byte)body.Length };
-        return new[] { tag }.Concat(len).Concat(body).ToArray();
-    }
-    static byte[] Int(byte[] v) => Der(2, v[0] >= 0x80 ? new byte[] { 0 }.Concat(v).ToArray() : v);
 
     // zlib (RFC 1950) written and read with the framework's deflate, apart from the game's ZipUtil.
     static byte[] Zlib(byte[] data)

@@ -411,9 +411,6 @@ public class ShopTests
         Assert.Contains("", settings.profile.ProgressEvents.VirtualGoods["com.game.offer1"].Payloads);
     }
 
-    // A self-signed test certificate: the Jc service managers build an X509 from the key in their settings.
-    const string Certificate = "MIICAjCCAWugAwIBAgIUA6xGyVqy0jFw3QicHP/aZoTjGCswDQYJKoZIhvcNAQELBQAwEzERMA8GA1UEAwwIbG9vcGJhY2swHhcNMjYxMjEzMTE0NjE1WhcNMzYxMjEwMTE0NjE1WjATMREwDwYDVQQDDAhsb29wYmFjazCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAvm5F6iOYqqH+Qp4pNrk+zwoePtOBrH4GNCj3TEaLdF+rF9/PDJVQPha8vcnimG41LJn61uMzNvZ/l7VHgUno9GLkiDc9gnxyTYxbKUoJhWuIlO7c4aaObrFSz/sXUr1HK4J25x5O6K48EGxcOSfqdDK5nPIP4cFlvAuPxAUAgL0CAwEAAaNTMFEwHQYDVR0OBBYEFJeJ3X8CYRml91+sRUyqmQf0XWH0MB8GA1UdIwQYMBaAFJeJ3X8CYRml91+sRUyqmQf0XWH0MA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADgYEAccS85X5b9b4ZBbuLbMP343RyllBX830C7JWeNwta3HhvdZl4TmeJGx+rd/2pwol+ofDrf9dHsFyGP/xMhB2J3qVoPBF9uQ2SdvhlEy99scQnFY70lanmGys7H1qfjegROJ1Q8qf4wb8z4sv6nhAAjuJS8TaidjyRQmLusOSI5wk=";
-
     // Job 53: on the web build the gold pack is bought on the store's payment page. The store loader asks the
     // store server (JSON Thrift over HTTP, here a double on 127.0.0.1) for the page of the product, with the
     // player's UUID; the pay popup asks for an e-mail and opens the page with it as the customer's contact. A
@@ -422,10 +419,6 @@ public class ShopTests
     public void WebStorePaymentPageOpensWithThePlayersEmail()
     {
         var settings = NewPlayer();
-        var save = ScriptableObject.CreateInstance<JcSaveServiceSettings>();
-        save.RSAB64PublicKey = Certificate;
-        Resources.Register("JCServices/JcSaveServiceSettings", save);
-        typeof(JcSaveServiceSettings).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, save);
         var worker = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();
         Set(worker, "_userUUID", "uuid-7");                          // signed in
 
@@ -471,11 +464,7 @@ public class ShopTests
                 catch (ObjectDisposedException) { }
             }) { IsBackground = true };
             server.Start();
-            var serverSettings = ScriptableObject.CreateInstance<WebGlServerSettings>();
-            Set(serverSettings, "productionAddr", "http://127.0.0.1:" + port + "/store/");
-            Set(serverSettings, "delaySecondsByTypeList", new List<WebGlDelaySecondsByType>());
-            Resources.Register("WebGlServer/WebGlServerSettingss", serverSettings);
-            typeof(WebGlServerSettings).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Set(WebGlServerSettings.Instance, "productionAddr", "http://127.0.0.1:" + port + "/store/");
             var controller = Controller();
             Prefab<ConfirmPayScreen>("Confirm_pay");
 
