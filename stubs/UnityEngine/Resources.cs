@@ -121,7 +121,8 @@ namespace UnityEngine
             }
             foreach (var f in Files(path))
             {
-                var o = FromFile(f);
+                Object o;
+                lock (s_Loaded) o = FromFile(f);   // the game's service threads read their settings too
                 if (o != null && systemTypeInstance.IsInstanceOfType(o)) return o;
                 if (o is GameObject g && typeof(Component).IsAssignableFrom(systemTypeInstance)) return g.GetComponent(systemTypeInstance);
             }
