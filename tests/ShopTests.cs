@@ -449,13 +449,11 @@ public class ShopTests
                 : method == "logGooglePlayPurchase" ? new LogGooglePlayPurchaseResponse { Result = LogPurchaseResult.SUCCESS }
                 : (object)new StoreGetAllPurchasesResponse { Status = StoreStatus.SUCCESS, ItemsStoreInfoList = new List<StorePurchasedItem>() }))
             {
-                var serverSettings = ScriptableObject.CreateInstance<WebGlServerSettings>();
-                Set(serverSettings, "productionAddr", server.Address);
-                Set(serverSettings, "delaySecondsByTypeList", new List<WebGlDelaySecondsByType>
+                Set(WebGlServerSettings.Instance, "productionAddr", server.Address);
+                Set(WebGlServerSettings.Instance, "delaySecondsByTypeList", new List<WebGlDelaySecondsByType>
                 {
                     new WebGlDelaySecondsByType { delayType = SoomlaStoreWebGlLoaderCircleUpdateDelay.Fast, seconds = 600 },
                 });
-                Resources.Register("WebGlServer/WebGlServerSettingss", serverSettings);
                 Set(LogStoreSettings.Instance, "productionAddr", server.Address);
                 var item = Store().GetItem();
                 RunUntil(() => server.Requests<StoreGetAllPurchasesRequest>("storeGetAllPurchases").Count == 1);
@@ -549,16 +547,9 @@ public class ShopTests
         Assert.Contains("", settings.profile.ProgressEvents.VirtualGoods["com.game.offer1"].Payloads);
     }
 
-    // A self-signed test certificate: the Jc service managers build an X509 from the key in their settings.
-    const string Certificate = "MIICAjCCAWugAwIBAgIUA6xGyVqy0jFw3QicHP/aZoTjGCswDQYJKoZIhvcNAQELBQAwEzERMA8GA1UEAwwIbG9vcGJhY2swHhcNMjYxMjEzMTE0NjE1WhcNMzYxMjEwMTE0NjE1WjATMREwDwYDVQQDDAhsb29wYmFjazCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAvm5F6iOYqqH+Qp4pNrk+zwoePtOBrH4GNCj3TEaLdF+rF9/PDJVQPha8vcnimG41LJn61uMzNvZ/l7VHgUno9GLkiDc9gnxyTYxbKUoJhWuIlO7c4aaObrFSz/sXUr1HK4J25x5O6K48EGxcOSfqdDK5nPIP4cFlvAuPxAUAgL0CAwEAAaNTMFEwHQYDVR0OBBYEFJeJ3X8CYRml91+sRUyqmQf0XWH0MB8GA1UdIwQYMBaAFJeJ3X8CYRml91+sRUyqmQf0XWH0MA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADgYEAccS85X5b9b4ZBbuLbMP343RyllBX830C7JWeNwta3HhvdZl4TmeJGx+rd/2pwol+ofDrf9dHsFyGP/xMhB2J3qVoPBF9uQ2SdvhlEy99scQnFY70lanmGys7H1qfjegROJ1Q8qf4wb8z4sv6nhAAjuJS8TaidjyRQmLusOSI5wk=";
-
     /// <summary>The player signed in to the game's services with this UUID.</summary>
     static void SignedIn(string uuid)
     {
-        var save = ScriptableObject.CreateInstance<JcSaveServiceSettings>();
-        save.RSAB64PublicKey = Certificate;
-        Resources.Register("JCServices/JcSaveServiceSettings", save);
-        typeof(JcSaveServiceSettings).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, save);
         Set(JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>(), "_userUUID", uuid);
     }
 
@@ -614,11 +605,7 @@ public class ShopTests
                 catch (ObjectDisposedException) { }
             }) { IsBackground = true };
             server.Start();
-            var serverSettings = ScriptableObject.CreateInstance<WebGlServerSettings>();
-            Set(serverSettings, "productionAddr", "http://127.0.0.1:" + port + "/store/");
-            Set(serverSettings, "delaySecondsByTypeList", new List<WebGlDelaySecondsByType>());
-            Resources.Register("WebGlServer/WebGlServerSettingss", serverSettings);
-            typeof(WebGlServerSettings).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Set(WebGlServerSettings.Instance, "productionAddr", "http://127.0.0.1:" + port + "/store/");
             var controller = Controller();
             Prefab<ConfirmPayScreen>("Confirm_pay");
 
