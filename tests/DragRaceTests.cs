@@ -82,6 +82,41 @@ public class DragRaceTests : IDisposable
         Resources.Register(Opponents.ResourcesPath + Opponents.FileName, opponents);
     }
 
+    /// <summary>A car prefab the level's scene names and the game doesn't ship (the police's), as CarDragRace/&lt;model&gt;
+    /// holds it: CarX car, body, upgrade data, the race car with its locators, tachometer, sound, start physics and paint.</summary>
+    internal static void CarPrefab(string model, float maxTorque)
+    {
+        var go = PlayerLoop.CreatePrefab(model);
+        go.AddComponent<CARXCar>().GetCarDescRef().engine.maxTorque = maxTorque;
+        go.AddComponent<Rigidbody>().mass = 1300f;
+        var body = go.AddComponent<BoxCollider>();   // the body above the wheels
+        body.size = new Vector3(1.8f, 1.4f, 4.4f);
+        body.center = new Vector3(0f, 0.75f, 0f);
+        go.AddComponent<CarUpgradeData>();
+        var car = go.AddComponent<CarDragRace>();
+        Transform Locator(string name, Vector3 at)
+        {
+            var t = new GameObject(name).transform;
+            t.parent = go.transform;
+            t.localPosition = at;
+            return t;
+        }
+        car.setFrontPoint(Locator("front", new Vector3(0f, 0f, 2.2f)));
+        car.setWheelsLocators(Locator("fl", new Vector3(-0.8f, 0f, 1.4f)), Locator("fr", new Vector3(0.8f, 0f, 1.4f)),
+            Locator("rl", new Vector3(-0.8f, 0f, -1.4f)), Locator("rr", new Vector3(0.8f, 0f, -1.4f)));
+        car.DisableShading = true;
+        go.AddComponent<CarRpmInterpolator>();
+        go.AddComponent<CarSound>();
+        var fake = go.AddComponent<FakeCarPhysic>();
+        fake.frictionByWheelTerm = Flat(1f);
+        var paint = new GameObject("body").AddComponent<CarPaint>();
+        paint.transform.parent = go.transform;
+        var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
+        visual.Presets.Add(new CarVisualPreset());
+        SetField(paint, "_settings", visual);
+        Resources.Register("CarDragRace/" + model, go);
+    }
+
     /// <summary>Two straight lanes along +x from the start line (x = 0), the markers, the flat road and the progress.</summary>
     internal static TrackControl Track()
     {

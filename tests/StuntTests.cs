@@ -8,9 +8,9 @@ using UnityEngine;
 using Xunit;
 using static DragRaceTests;
 
-// Jobs 22 and 23: a time-limited race and quick-time events with slow motion, run in a race scene built with
-// DragRaceTests' builders (the race scene and tables aren't shipped): the shipped cars, two lanes, road, stages and the
-// game's own Race moving them through the CarX stand-in.
+// Jobs 21-23: a crash into traffic, a time limit, police, quick-time events with slow motion, jumps, boss and shooting
+// races, run in a race scene built with DragRaceTests' builders (the race scene and tables aren't shipped): the shipped
+// cars, two lanes, road, stages and the game's own Race moving them through the CarX and engine stand-ins.
 public class StuntTests : IDisposable
 {
     const string PlayerModel = "compact_coupe", RivalModel = "street_sedan";
@@ -60,12 +60,99 @@ public class StuntTests : IDisposable
         opponents.CarsRaitingData = new List<Opponents.CarRaitingData>();
         SetStatic(typeof(Opponents), "_instance", null);
         Resources.Register(Opponents.ResourcesPath + Opponents.FileName, opponents);
+    }
 
+    /// <summary>The road's ground (the flat road is not a collider for the cars' wheels; knocked bodies land on it).</summary>
+    static void Ground() => Block("RoadCollision", 300f, new Vector3(800f, 1f, 40f), false).transform.position = new Vector3(300f, -0.5f, 0f);
+
+    /// <summary>A traffic generator as the street levels hold it: its volume at x = 20 across the road starts it when the
+    /// player's car enters, and it sends one truck (the traffic prefab: kinematic body, body box on the "Traffic"
+    /// layer, the near-miss volume round it, its sounds) along a way at z from x at the speed.</summary>
+    internal static void Traffic(float x, float z, float speed)
+    {
+        var way = new GameObject("traffic way");
+        var spline = way.AddComponent<Spline>();
+        foreach (var at in new[] { -30f, 200f, 450f, 700f })
+        {
+            var node = new GameObject("node").AddComponent<SplineNode>();
+            node.transform.parent = way.transform;
+            node.transform.position = new Vector3(at, 0f, z);
+            spline.splineNodesArray.Add(node);
+        }
+        var cached = way.AddComponent<CachedSpline>();
+        cached.spline = spline;
+
+        var truck = PlayerLoop.CreatePrefab("truck");
+        truck.layer = LayerMask.NameToLayer("Traffic");
+        truck.AddComponent<Rigidbody>().mass = 5000f;
+        var body = truck.AddComponent<BoxCollider>();
+        body.size = new Vector3(2.5f, 3f, 8f);
+        body.center = new Vector3(0f, 1.5f, 0f);
+        var zone = new GameObject("near miss") { layer = truck.layer }.AddComponent<BoxCollider>();
+        zone.transform.parent = truck.transform;
+        zone.size = new Vector3(7f, 3f, 10f);
+        zone.isTrigger = true;
+        var agent = truck.AddComponent<TrafficAgent>();
+        agent.sounds = new GameObject("sounds").AddComponent<TrafficSounds>();
+        agent.sounds.soundsPassSame = new List<CarSound.AudioClipExt>();
+        agent.sounds.soundsPassOpposite = new List<CarSound.AudioClipExt>();
+        agent.sounds.klaxonSounds = new List<CarSound.AudioClipExt>();
+        agent.sounds.transform.parent = truck.transform;
+
+        var go = new GameObject("TrafficGenerator");
+        go.SetActive(false);
+        go.transform.position = new Vector3(20f, 1f, 0f);
+        go.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 20f);
+        go.GetComponent<BoxCollider>().isTrigger = true;
+        var generator = go.AddComponent<TrafficGenerator>();
+        generator.activateType = TrafficGenerator.ActivateType.Trigger;
+        generator.skipVisibility = true;
+        var spawn = new GameObject("spawn").transform;
+        spawn.position = new Vector3(x, 0f, z);
+        generator.traffic.Add(new TrafficGenerator.TrafficInfo { track = cached, agent = agent, speed = speed, spawnPoint = spawn, nextChanges = new List<RouteChange>() });
+        go.SetActive(true);
+        if (Camera.main == null)
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+    }
+
+    // Job 21 (CollisionAvoid, TrafficAgent) and job 23 (CrashController): the player's car runs at a truck standing in
+    // its lane. The hit takes the car's speed away; past the collision threshold the car crashes: the truck is knocked
+    // off its way (a free body on the crashed-traffic layer), the crash view slows time, and the race is over, lost.
+    [Fact]
+    public void CrashIntoTrafficEndsTheRace()
+    {
+        var settings = TestGame.NewPlayer();
+        var (raceStage, over) = Scene(settings, new SettingWinConditional(), stage =>
+        {
+            var avoid = Controller<CollisionAvoid>(stage, "player", false);
+            avoid.mode = CollisionAvoid.Mode.CONTROLED_BY_PLAYER;
+            avoid.triggerActivationDistance = Flat(6f);
+        });
+        Ground();
+        Traffic(150f, -2f, 0f);
+        var player = CarDragRace.holder.Resolve("player");
+        bool crashed = false;
+        StagesManager.SetupProcessor((car, e) => { crashed |= car == player; return false; }, StageBase.StageEvent.CarAcciedent);
+        Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
+
+        Assert.True(PlayerLoop.RunUntil(() => crashed, 1000));
+        var truck = UnityEngine.Object.FindObjectOfType<TrafficAgent>();
+        Assert.True(player.crashed);
+        Assert.InRange(player.transform.position.x, 140f, 147f);   // at the truck's tail
+        Assert.False(truck.GetComponent<Rigidbody>().isKinematic);
+        Assert.Equal(LayerMask.NameToLayer("TrafficAfterCollision"), truck.gameObject.layer);
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<CrashController>());
+        PlayerLoop.Step();
+        Assert.True(Time.timeScale < 1f);
+        Assert.True(PlayerLoop.RunUntil(() => over.stageActive, 1000));
+        Assert.False(RaceStats.Instance.GetDriverStats("player").success);
+        Assert.True(truck.transform.position.x > 150f);   // pushed on
+        Assert.InRange(truck.transform.position.y, -0.05f, 0.05f);   // resting on the ground
     }
 
     /// <summary>The race scene with the level's win conditions; <paramref name="raceControllers"/> adds the level's
     /// own controllers to the race stage. Stages: Welcome -> Countdown -> RaceStage -> RaceOver.</summary>
-    static (RaceStage race, RaceOver over) Scene(Settings settings, SettingWinConditional win, Action<RaceStage> raceControllers = null)
+    internal static (RaceStage race, RaceOver over) Scene(Settings settings, SettingWinConditional win, Action<RaceStage> raceControllers = null)
     {
         Assets();
         typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
@@ -208,8 +295,18 @@ public class StuntTests : IDisposable
         Assert.Equal(1f, Time.timeScale);
     }
 
-    // Job 23 (JumpBalancer) and the jump money of job 21 (RaceRewardsController): the player's car leaves the road
-    // (set 2 m above it as off a ramp's lip; the CarX stand-in has no vertical motion of its own); after the
+    /// <summary>A box on the road across both lanes at x, on the layer the game gives it.</summary>
+    internal static BoxCollider Block(string layer, float x, Vector3 size, bool trigger)
+    {
+        var box = new GameObject(layer) { layer = LayerMask.NameToLayer(layer) }.AddComponent<BoxCollider>();
+        box.transform.position = new Vector3(x, size.y * 0.5f, 0f);
+        box.size = size;
+        box.isTrigger = trigger;
+        return box;
+    }
+
+    // Job 23 (JumpBalancer) and the jump money of job 21 (RaceRewardsController): the player's car runs up a
+    // springboard (a ramp 10 m long rising 1.7 m, as the road's "Spingboard" colliders) and leaves the road; after the
     // no-contact threshold the balancer counts a jump and pushes the car down by its fade curve until the wheels
     // touch again, which ends the jump. At race over the finished player is paid the airtime at the class's jump rate.
     [Fact]
@@ -234,20 +331,20 @@ public class StuntTests : IDisposable
         go.SetActive(true);
         global::Money.ResetBalance(0, 0, 0, 0);   // the store's balances outlive the profile
         var player = CarDragRace.holder.Resolve("player");
+        var ramp = Block("Spingboard", 60f, new Vector3(10f, 1f, 10f), false);
+        ramp.transform.position = new Vector3(60f, 0.38f, 0f);
+        ramp.transform.rotation = Quaternion.AngleAxis(10f, Vector3.forward);   // its top from the road up to 1.7 m
 
         Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
-        PlayerLoop.RunFor(2f);
-        Assert.Empty(player.Jumps);
-        player.transform.position += Vector3.up * 2f;
-        PlayerLoop.RunFor(0.1f);
-        Assert.Empty(player.Jumps);   // not yet a jump, maybe a bump
-        Assert.True(PlayerLoop.RunUntil(() => player.Jumps.Count == 1, 50));
-        PlayerLoop.Step();
-        Assert.True(player.transform.position.y < 2f);   // pushed down while in the air
-        Assert.True(PlayerLoop.RunUntil(() => player.wheelsWithCollision == 4 && player.JumpDuration == 0f, 200));
+        float top = 0f;
+        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.Jumps.Count == 1; }, 500));
+        Assert.InRange(player.transform.position.x, 55f, 65f);   // going up the ramp, its wheels off the road
+        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.wheelsWithCollision == 4 && player.JumpDuration == 0f; }, 300));
         float airtime = player.Jumps[0].duration;
-        Assert.InRange(airtime, 0.3f, 0.6f);   // counted from the threshold: ~1.6 m down at 4 m/s
+        Assert.InRange(top, 1.6f, 2.5f);   // thrown off the lip, pushed down by the balancer
+        Assert.InRange(airtime, 0.5f, 1f);
         Assert.InRange(player.transform.position.y, 0f, 0.5f);   // the wheels on the road
+        Assert.InRange(player.transform.position.x, 68f, 80f);
         Assert.Equal(airtime * 100f, rewards.GetRewardMoney(RaceReward.Jump), 3);
 
         var events = EventsProxy.holder.Resolve("player");
@@ -261,6 +358,105 @@ public class StuntTests : IDisposable
         Assert.True(over.stageActive);
         Assert.True(RaceStats.Instance.GetDriverStats("player").success);
         Assert.Equal(Math.Floor(airtime * 100f), settings.fund.common);   // paid in whole money
+    }
+
+    // Job 23 (TurboJump): turbo held on the way charges the jump; when the car enters the road's jump trigger with
+    // more charge than the jump asks, the jump's force lifts it off the road while it is in the trigger; it flies and
+    // comes down on the road again. A car that enters with too little charge drives through.
+    [Fact]
+    public void TurboChargedCarJumpsOffTheJumpTrigger()
+    {
+        var settings = TestGame.NewPlayer();
+        TurboJump turbo = null;
+        var (raceStage, _) = Scene(settings, new SettingWinConditional(), stage =>
+        {
+            turbo = Controller<TurboJump>(stage, "player", false);
+            turbo.jumps.Add(new TurboJump.JumpInfo { accumulatedPower = 2f, force = Flat(0.4f) });
+            turbo.balancer = Flat(0f);
+            turbo.forwardImpulse = Flat(-0.1f);   // straight up
+        });
+        Block("JumpTrigger", 40f, new Vector3(2f, 1f, 10f), true);
+        Block("JumpTrigger", 120f, new Vector3(2f, 1f, 10f), true);
+        var player = CarDragRace.holder.Resolve("player");
+        Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
+
+        float top = 0f;
+        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.transform.position.x > 60f; }, 1000));
+        Assert.Equal(0f, top);   // 1.5 s of charge is short of the jump's 2
+        EventsProxy.holder.Resolve("player").OnPress(EventIds.TURBO, true);
+        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.transform.position.x > 115f; }, 1000));
+        Assert.Equal(0f, top);
+        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.wheelsWithCollision == 0; }, 100));
+        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.wheelsWithCollision == 4; }, 300));
+        Assert.InRange(top, 1f, 3f);
+        Assert.InRange(player.transform.position.y, 0f, 0.5f);
+    }
+
+    /// <summary>A controller kept in the scene as the level's generators copy it (inactive, so the copies wake only
+    /// when switched on for their car).</summary>
+    static T Template<T>() where T : CarController
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        var c = go.AddComponent<T>();
+        c.registerStats = false;
+        return c;
+    }
+
+    // Job 22 (PoliceGenerator, PoliceAgent): the level's trigger (TriggerInfo) switches the police on when the player
+    // passes it. A police car from the preloaded ones starts 20 m behind in the next lane at the speed the agent gives
+    // it, overtakes, cuts into the player's lane and brakes; the player runs into it, and the contact with the officer
+    // ahead kept over the bust duration busts the player: the race is over, lost.
+    [Fact]
+    public void PoliceCarCutsInAndBustsThePlayer()
+    {
+        var settings = TestGame.NewPlayer();
+        var (raceStage, over) = Scene(settings, new SettingWinConditional());
+        CarPrefab("police", 500f);   // a police car has no upgrades
+        UnityEngine.Object.DestroyImmediate(Resources.Load<GameObject>("CarDragRace/police").GetComponent<CarUpgradeData>());
+        var preloaded = new GameObject("PreloaderPoliceCars").AddComponent<PreloaderPoliceCars>();
+        preloaded.carsToLoad = new List<string> { "police" };
+        var hud = new GameObject("HUD");   // the police icon's place on the HUD
+        hud.SetActive(false);
+        hud.AddComponent<HudParts>().parts = new List<HudParts.HudUIPart> { new HudParts.HudUIPart { name = "PoliceIcon", part = new GameObject("PoliceIcon") } };
+        hud.SetActive(true);
+
+        var agent = Template<PoliceAgent>();
+        agent.initialSpeedMPH = Flat(80f);
+        var steering = Template<TrackSteering>();
+        steering.poiOffset = steering.poiOffsetForced = Flat(10f);
+        steering.additionalSteeringSpeed = steering.retreatRemoval = Flat(0f);
+        var go = new GameObject("PoliceGenerator");
+        go.SetActive(false);
+        var police = go.AddComponent<PoliceGenerator>();
+        police.carName = "player";
+        police.behaviours = new PoliceGenerator.Behaviours { behaviours = new List<PoliceGenerator.Behaviour> { new PoliceGenerator.Behaviour() } };
+        police.behaviours.behaviours[0].patterns.Add(new PoliceGenerator.Pattern { patterns = { PoliceAgent.Pattern.ShutForward } });
+        police.controls = go.AddComponent<ControllerGenerator>();
+        police.controls.toGenerate = new List<CarController> { agent, steering };
+        police.preloaded = preloaded;
+        police.bustedVolumes = new List<PoliceGenerator.BustedInfo>();
+        police.timeBeforeStart = 0.5f;
+        police.bustDuration = 1f;
+        var trigger = Block("Default", 60f, new Vector3(2f, 2f, 10f), true).gameObject.AddComponent<TriggerInfo>();
+        trigger.state = TriggerInfo.State.CarControllersActivate;
+        trigger.controllersOn.Add(police);
+        trigger.stageOwner = raceStage;
+        var player = CarDragRace.holder.Resolve("player");
+        bool busted = false;
+        StagesManager.SetupProcessor((car, e) => { busted = car == player; return false; }, StageBase.StageEvent.Busted);
+
+        Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
+        var officer = CarDragRace.holder.Resolve("officer_0");
+        Assert.True(PlayerLoop.RunUntil(() => officer.gameObject.activeSelf, 1000));
+        PlayerLoop.Step();
+        Assert.InRange(officer.carX.speedKMH, 120f, 135f);   // 80 mph
+        Assert.True(officer.transform.position.x < player.transform.position.x);
+        Assert.True(PlayerLoop.RunUntil(() => busted, 1000));
+        Assert.True(officer.transform.position.x > player.transform.position.x);
+        Assert.Equal(player.desiredTrack.trackId, officer.desiredTrack.trackId);
+        Assert.True(PlayerLoop.RunUntil(() => over.stageActive, 100));
+        Assert.False(RaceStats.Instance.GetDriverStats("player").success);
     }
 
     // Job 22 (boss race, BulletBar): the rival ("opponent1") is the boss; each charge moves the player's sight
