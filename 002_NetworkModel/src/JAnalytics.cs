@@ -79,7 +79,7 @@ public class JAnalytics : MonoBehaviour
         return true;
     }
 // --------------------------------------------------------------------------------------- //
-    private void SendWorker(string addr="localhost")
+    private void SendWorker(string addr="localhost", int port=159)
     {
         int ansCount = 0;
         TcpClient tcpClient = null;
@@ -112,7 +112,7 @@ public class JAnalytics : MonoBehaviour
                     // While establishing is set, Update skips its state machine so the queue is
                     // not touched during a blocking connect.
                     establishing = true;
-                    tcpClient = new TcpClient(addr, 159);
+                    tcpClient = new TcpClient(addr, port);
                     netStream = tcpClient.GetStream();
                     establishing = false;
                 }
@@ -290,7 +290,9 @@ public class JAnalytics : MonoBehaviour
     {
         Instance = this;
         state = State.Offline;
-        oThread = new Thread(() => SendWorker("analytics.example"));
+        string addr = JcLoginServiceSettings.AnalyticsServerUrl;
+        int port = JcLoginServiceSettings.AnalyticsServerPort;
+        oThread = new Thread(() => SendWorker(addr, port));
         oThread.Start();
         _SendProfile(true);
     }

@@ -54,6 +54,16 @@ public class JcLoginServiceSettings : ScriptableObject
     [SerializeField]
     private string productionServerHTTPUrl;
 
+    [Header("fixed addresses")]
+    [SerializeField]
+    private string pingAddress = "8.8.8.8";
+
+    [SerializeField]
+    private string analyticsServerUrl = "analytics.example";
+
+    [SerializeField]
+    private int analyticsServerPort = 159;
+
     public static string DevelopServerUrl
     {
         get { return Instance.developServerUrl; }
@@ -94,4 +104,19 @@ public class JcLoginServiceSettings : ScriptableObject
     {
         get { return Instance.productionServerHTTPUrl; }
     }   
+
+    public static string PingAddress
+    {
+        get { return Instance.pingAddress; }
+    }
+
+    public static string AnalyticsServerUrl
+    {
+        get { return Instance.analyticsServerUrl; }
+    }
+
+    public static int AnalyticsServerPort
+    {
+        get { return Instance.analyticsServerPort; }
+    }
 }

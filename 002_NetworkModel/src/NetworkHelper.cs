@@ -15,7 +15,7 @@ public class NetworkHelper : MonoBehaviour
     }
 
     private static float maxPingTime = 2.0f;
-    private static string pingAddress = "8.8.8.8";
+    private static string pingAddress { get { return JcLoginServiceSettings.PingAddress; } }
 
     public static void UpdateStatus()
     {
