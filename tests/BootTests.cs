@@ -335,45 +335,56 @@ public class BootTests
         return controller;
     }
 
+    // The game-server stand-in (stubs/Server) in this process on free ports of its own, its log kept; the JCServices
+    // settings the game loaded point at it.
+    static StringWriter StartServers()
+    {
+        var probes = Enumerable.Range(0, GameServers.Server.DefaultPorts.Length).Select(_ => new TcpListener(IPAddress.Loopback, 0)).ToList();
+        probes.ForEach(p => p.Start());
+        var ports = probes.Select(p => ((IPEndPoint)p.LocalEndpoint).Port).ToArray();
+        probes.ForEach(p => p.Stop());
+        var log = new StringWriter();
+        GameServers.Server.Log = log;
+        GameServers.Server.Start(ports);
+        var types = new[] { typeof(JcLoginServiceSettings), typeof(JcJackpotServiceSettings), typeof(JcSaveServiceSettings) };
+        for (int i = 0; i < types.Length; i++)
+        {
+            var settings = types[i].GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Set(settings, "productionServerUrl", "127.0.0.1");
+            Set(settings, "productionServerPort", ports[i]);
+            types[i].GetField("RSAB64PublicKey")?.SetValue(settings, Certificate);
+        }
+        return log;
+    }
+
+    // The stand-in's log lines so far.
+    static string[] Logged(StringWriter log)
+    {
+        lock (log) return log.ToString().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+    }
+
     // Job 3: on the first start there is no account: the generated temporary login is refused, so the game registers
-    // it (salted password hash, client version, a nickname), keeps the access token and UUID, gets the jackpot, pulls
-    // the cloud save (empty, so the local profile is pushed) and activates the Career.
+    // it (salted password hash, client version, a nickname), keeps the access token and UUID, pings, gets the jackpot
+    // with the token, pulls the cloud save (empty, so the local profile is pushed) and activates the Career.
     [Fact]
     public void FirstStartCreatesTemporaryAccountAndConnects()
     {
         NewGame();
-        LoginService.Registration_args registered = null;
-        string refusedLogin = null;
-        using (var services = new Services((call, prot) =>
-        {
-            switch (call)
-            {
-                case "Login":
-                    refusedLogin = Args<LoginService.Login_args>(prot).UserName;
-                    return new LoginService.Login_result { Success = new LoginServiceResponse(LoginServiceResult.NotCorrectUserNameOrPassword, false) };
-                case "Registration":
-                    registered = Args<LoginService.Registration_args>(prot);
-                    return new LoginService.Registration_result { Success = new LoginServiceResponse(LoginServiceResult.Success, false) { AccessToken = "token-7", UUID = "uuid-7", NickName = registered.NickName, ServerTimeStamp = 1700000000000L } };
-            }
-            return AnswerJackpotAndSave(call, prot);
-        }))
-        {
-            UseServices(services);
-            var scene = BuildConnectScene();
-            var manager = scene.GetComponent<GSServerConnectionSceneManager>();
-            Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject")?.activeSelf == true));
+        var log = StartServers();
+        var manager = BuildConnectScene().GetComponent<GSServerConnectionSceneManager>();
+        Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject")?.activeSelf == true));
+        Assert.True(Wait(() => Logged(log).Any(l => l.Contains(" login PingV2 "))), "pinged");
 
-            Assert.Equal(new[] { "Login", "Registration", "GetJackpotInfo", "PullSaveData", "PushSaveData" }, services.CallsSoFar().Where(c => c != "PingV2"));
-            var login = JcConnectionHelper.JcLogin;
-            Assert.EndsWith("@fake.nns", refusedLogin);
-            Assert.Equal(refusedLogin, registered.UserName);
-            Assert.Equal(JcConnectionHelper.ComputeHash(login.Password), registered.PasswordHash);
-            Assert.Equal(42, registered.ClientVersion);
-            Assert.Equal(refusedLogin, KeyValueStorage.GetValue("JcConnectionHelper.Login"));
-            Assert.Equal("token-7", JcLoginServiceWorker.GetAccessToken());
-            Assert.Equal("uuid-7", JcConnectionHelper.JcUUID);
-            Assert.True(JcConnectionHelper.IsConnected(), "connected");
-        }
+        var calls = Logged(log).Select(l => l.Split(' ')).Where(w => w[1] != "server" && w[1] != "analytics" && w[2] != "PingV2").Select(w => w[1] + " " + w[2]);
+        Assert.Equal(new[] { "login Login", "login Registration", "jackpot GetJackpotInfo", "save PullSaveData", "save PushSaveData" }, calls);
+        var login = JcConnectionHelper.JcLogin;
+        Assert.EndsWith("@fake.nns", login.Login);
+        Assert.Equal(login.Login, KeyValueStorage.GetValue("JcConnectionHelper.Login"));
+        var registration = Logged(log).Single(l => l.Contains(" login Registration "));
+        Assert.Contains("{\"1\":{\"str\":\"" + login.Login + "\"},\"2\":{\"str\":\"" + JcConnectionHelper.ComputeHash(login.Password) + "\"},\"3\":{\"i64\":" + JcLoginServiceSettings.ProductionClientVersion + "}", registration);
+        Assert.Contains(JcLoginServiceWorker.GetAccessToken(), Logged(log).Single(l => l.Contains(" jackpot GetJackpotInfo ")));
+        Assert.Contains(JcConnectionHelper.JcUUID, registration);
+        Assert.True(JcConnectionHelper.IsConnected(), "connected");
     }
 
     // A screen prefab registered under its name, set up as the inspector sets it (see Fill).

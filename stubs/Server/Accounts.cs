@@ -8,6 +8,8 @@ using com.cyrevex.dragracing.protocol.championship;
 using com.selsario.services;
 using Thrift.Protocol;
 
+namespace GameServers;
+
 public static class Accounts
 {
     class Account

@@ -3,6 +3,8 @@
 using com.selsario.analytics;
 using Thrift.Transport;
 
+namespace GameServers;
+
 public static class Analytics
 {
     public static void Read(byte[] frame)

@@ -10,6 +10,8 @@ using com.cyrevex.dragracing.protocol.common;
 using Thrift.Protocol;
 using GT = com.cyrevex.dragracing.protocol.grouptournament;
 
+namespace GameServers;
+
 public static class Competitions
 {
     // A player's part in one week's stage.

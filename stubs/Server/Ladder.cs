@@ -9,6 +9,8 @@ using com.cyrevex.dragracing.protocol.ladder;
 using Thrift.Protocol;
 using Thrift.Transport;
 
+namespace GameServers;
+
 public static class Ladder
 {
     class Racer

@@ -15,6 +15,8 @@ using Thrift;
 using Thrift.Protocol;
 using Thrift.Transport;
 
+namespace GameServers;
+
 public static class Server
 {
     public static readonly int[] DefaultPorts = { 9090, 9091, 9092, 9093, 9094, 9095 };

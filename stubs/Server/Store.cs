@@ -6,6 +6,8 @@ using com.cyrevex.dragracing.protocol.store;
 using Thrift;
 using Thrift.Protocol;
 
+namespace GameServers;
+
 public static class Store
 {
     static readonly List<TBase> purchaseLog = new List<TBase>();

@@ -11,6 +11,8 @@ using NetworkModel.Support;
 using Thrift.Protocol;
 using Thrift.Transport;
 
+namespace GameServers;
+
 public static class Support
 {
     static readonly RSACryptoServiceProvider rsa = PrivateKey();
