@@ -63,7 +63,7 @@ public static class Competitions
         {
             Success = new ChampionshipLeaderboardResponse
             {
-                PlayerInfoList = Ranked(Stage(championships, WeekOf(a.Request.ChampionshipId))).Skip(a.Request.Offset).Take(a.Request.Count).Select((e, i) => Row(e, a.Request.Offset + i)).ToList()
+                PlayerInfoList = Ranked(Stage(championships, WeekOf(a.Request.ChampionshipId)).Where(e => e.Points > 0)).Skip(a.Request.Offset).Take(a.Request.Count).Select((e, i) => Row(e, a.Request.Offset + i)).ToList()
             }
         })
         .On((ChampionshipService.leaderboardPlayer_args a) => new ChampionshipService.leaderboardPlayer_result
@@ -115,7 +115,7 @@ public static class Competitions
         {
             Success = new GT.GroupTournamentLeaderboardResponse
             {
-                PlayerInfoList = League(Of(Stage(tournaments, WeekOf(a.Request.GroupTournamentId)), a.Request.PlayerId)).Skip(a.Request.Offset).Take(a.Request.Count).Select(LeagueRow).ToList()
+                PlayerInfoList = League(Of(Stage(tournaments, WeekOf(a.Request.GroupTournamentId)), a.Request.PlayerId)).Where(e => e.Points > 0).Skip(a.Request.Offset).Take(a.Request.Count).Select(LeagueRow).ToList()
             }
         })
         .On((GT.GroupTournamentService.lottery_args a) => new GT.GroupTournamentService.lottery_result
