@@ -688,7 +688,7 @@ public class SaveTests : IDisposable
 
     // ---------- job 63: analytics ----------
 
-    // JAnalytics sends only to its fixed host, so it is not started here (its Start opens the connection);
+    // JAnalytics is not started here (its Start opens the connection to the analytics server);
     // the events it builds while offline are kept in the profile: money events in a list, other events
     // only the last one, each with the player's id, event number and parameters; LevelStats is not kept.
     [Fact]
