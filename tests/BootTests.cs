@@ -311,8 +311,8 @@ public class BootTests
         return controller;
     }
 
-    // The game-server stand-in (stubs/Server) in this process on free ports of its own, its log kept; the JCServices
-    // settings the game loaded point at it.
+    // The game-server stand-in (stubs/Server) in this process on free ports of its own, its log kept; the shipped
+    // JCServices settings the game loads point at it.
     static StringWriter StartServers()
     {
         var probes = Enumerable.Range(0, GameServers.Server.DefaultPorts.Length).Select(_ => new TcpListener(IPAddress.Loopback, 0)).ToList();
@@ -322,14 +322,9 @@ public class BootTests
         var log = new StringWriter();
         GameServers.Server.Log = log;
         GameServers.Server.Start(ports);
-        var types = new[] { typeof(JcLoginServiceSettings), typeof(JcJackpotServiceSettings), typeof(JcSaveServiceSettings) };
-        for (int i = 0; i < types.Length; i++)
-        {
-            var settings = types[i].GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            Set(settings, "productionServerUrl", "127.0.0.1");
-            Set(settings, "productionServerPort", ports[i]);
-            types[i].GetField("RSAB64PublicKey")?.SetValue(settings, Certificate);
-        }
+        var names = new[] { "JcLoginServiceSettings", "JcJackpotServiceSettings", "JcSaveServiceSettings" };
+        for (int i = 0; i < names.Length; i++)
+            Set(Resources.Load("JCServices/" + names[i]), "productionServerPort", ports[i]);
         return log;
     }
 
