@@ -38,19 +38,19 @@ public static class BoosterData
             if (price != null)
                 return price;
         }
-        return new Money(TableValue(type, "common"), TableValue(type, "premium"));
+        return new Money(TableValue(type, "CommonPrice"), TableValue(type, "PremiumPrice"));
     }
 
     /// <summary>Seconds a bought booster lasts.</summary>
     public static float GetBoosterDuration(Type type)
     {
-        return TableValue(type, "duration");
+        return TableValue(type, "Duration");
     }
 
     /// <summary>Uses a bought booster gives.</summary>
     public static int GetBoosterAmount(Type type)
     {
-        return (int)TableValue(type, "amount");
+        return (int)TableValue(type, "Amount");
     }
 
     /// <summary>The boosters behind a boosted time slot (used for ratings and fake opponents).</summary>
@@ -72,7 +72,7 @@ public static class BoosterData
         bool sharedNitro = ReferenceEquals(result.nitroTorque, samples);
         if (boosters.Contains(Type.Nitromethane))
         {
-            float k = 1f + TableValue(Type.Nitromethane, "effect");
+            float k = 1f + TableValue(Type.Nitromethane, "Effect");
             for (int i = 0; i < samples.Length; i++)
                 samples[i].torque *= k;
             if (!sharedNitro && result.nitroTorque != null)
@@ -81,7 +81,7 @@ public static class BoosterData
         }
         if (boosters.Contains(Type.ImprovedNitroSystem) && !sharedNitro && result.nitroTorque != null)
         {
-            float k = 1f + TableValue(Type.ImprovedNitroSystem, "effect");
+            float k = 1f + TableValue(Type.ImprovedNitroSystem, "Effect");
             for (int i = 0; i < result.nitroTorque.Length; i++)
                 result.nitroTorque[i].torque *= k;
         }
