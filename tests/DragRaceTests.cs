@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using dependency;
 using UnityEngine;
 using Xunit;
@@ -13,19 +12,9 @@ using Xunit;
 public class DragRaceTests : IDisposable
 {
     const string PlayerModel = "compact_coupe", RivalModel = "street_sedan";
-    readonly object[] savedTables;
-    static readonly FieldInfo[] Tables = new[] { "share", "parts", "quota" }.Select(n => typeof(UpgradeData2).GetField(n)).ToArray();
-
-    public DragRaceTests()
-    {
-        savedTables = Tables.Select(f => f.GetValue(null)).ToArray();
-    }
 
     public void Dispose()
     {
-        for (int i = 0; i < Tables.Length; i++)
-            Tables[i].SetValue(null, savedTables[i]);
-        ((System.Collections.IDictionary)typeof(UpgradeData2).GetField("cars_quota", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         SetStatic(typeof(Opponents), "_instance", null);
         PlayerLoop.Reset();
         SetStatic(typeof(Fame), "enable", true);
@@ -47,23 +36,6 @@ public class DragRaceTests : IDisposable
     }
 
     internal static AnimationCurve Flat(float v) => new AnimationCurve(new Keyframe { time = 0f, value = v }, new Keyframe { time = 1000f, value = v });
-
-    /// <summary>The upgrade tables (UpgradeDataXml isn't shipped): no upgrade effects, a zero quota per car.</summary>
-    static void UpgradeTables()
-    {
-        var effects = Enum.GetNames(typeof(UpgradeData2.UpgradeEffect)).Where(n => n != "Last").ToArray();
-        var xml = new StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table><Row><Cell><Data>Quota</Data></Cell>");
-        foreach (var e in effects)
-            xml.Append("<Cell><Data>" + e + "</Data></Cell>");
-        xml.Append("</Row>");
-        foreach (var car in new[] { PlayerModel, RivalModel })
-            xml.Append("<Row><Cell><Data>" + car + "</Data></Cell>" + string.Concat(effects.Select(e => "<Cell><Data>0</Data></Cell>")) + "</Row>");
-        xml.Append("</Table></Worksheet></Workbook>");
-        var table = Xml2Table.GetTable<float>(Xml2Table.LoadXmlFromString(xml.ToString()), "Quota");
-        foreach (var f in Tables)
-            f.SetValue(null, table);
-        ((System.Collections.IDictionary)typeof(UpgradeData2).GetField("cars_quota", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-    }
 
     /// <summary>The opponents' race tables: quarter and half mile times against quota for the rival's model.</summary>
     static void OpponentTables()
@@ -185,7 +157,6 @@ public class DragRaceTests : IDisposable
     /// Welcome -> Countdown (warm-up controllers) -> RaceStage (player input, AI, steering) -> RaceOver.</summary>
     static RaceOver Scene(Settings settings, LevelData.StartType start)
     {
-        UpgradeTables();
         OpponentTables();
         CarPrefab(PlayerModel, 300f);
         CarPrefab(RivalModel, 380f);

@@ -7,18 +7,14 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Local modes (jobs.md D, jobs 26 and 28): the relay (two-car team) race's car picker, and split-screen play from the
-// map's pin to the race scene. The screens are built as their prefabs hold them, with each car's paint set, the
-// precached ratings and the upgrade price tables as the inspector and the game's (unshipped) assets give them.
+// map's pin to the race scene. The screens are built as their prefabs hold them, with each car's paint set and the
+// precached ratings as the inspector and the game's (unshipped) assets give them.
 public class LocalModesTests : IDisposable
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-    static readonly string[] tables = { "share", "parts", "quota", "upgradeBasePrice", "upgradeModPrice" };
-    readonly object[] oldTables = tables.Select(n => typeof(UpgradeData2).GetField(n).GetValue(null)).ToArray();
 
     public void Dispose()
     {
-        for (int i = 0; i < tables.Length; i++)
-            typeof(UpgradeData2).GetField(tables[i]).SetValue(null, oldTables[i]);
         Money.ResetBalance(0, 0, 0, 0);
         SecondCarSelect.currentLevel = null;
         PlayerLoop.Reset();
@@ -40,19 +36,9 @@ public class LocalModesTests : IDisposable
 
     static void Click(Component c) => c.SendMessage("OnClick");
 
-    /// <summary>A balance table as the upgrade data's spreadsheet holds it: "Table,column..." then "row,value...".</summary>
-    static Xml2Table.XmlTable<float> Table(params string[] rows)
-    {
-        var xml = new System.Text.StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>");
-        foreach (var r in rows)
-            xml.Append("<Row>").Append(string.Concat(r.Split(',').Select(c => "<Cell><Data>" + c + "</Data></Cell>"))).Append("</Row>");
-        var data = Xml2Table.LoadXmlFromString(xml.Append("</Table></Worksheet></Workbook>").ToString());
-        return Xml2Table.GetTable<float>(data, rows[0].Split(',')[0]);
-    }
-
     /// <summary>A new player (compact_coupe) with the given gas, no money, in an empty world with the loading screen,
     /// the race scene "drag_city" (count of its loads given), each car's paint set (a street preset and two race-only
-    /// ones), the opponents tables and the upgrade price tables.</summary>
+    /// ones) and the opponents tables.</summary>
     static int[] NewPlayer(float gas)
     {
         var settings = TestGame.NewPlayer();
@@ -68,11 +54,6 @@ public class LocalModesTests : IDisposable
         settings.profile.Inventory.Gas = gas;
         settings.SetTimeStamp();
         settings.LocalMultiplayerCars = null;
-
-        var zeros = Table("T,Common", "Engine,0");
-        UpgradeData2.share = UpgradeData2.parts = UpgradeData2.quota = zeros;
-        UpgradeData2.upgradeBasePrice = Table("UpgradeBasePrice,Common", "Chapter1,100", "Chapter2,200");
-        UpgradeData2.upgradeModPrice = Table("UpgradeModPrice,Mod", "Engine,1", "Induction,1", "Drivetrain,1", "Intake,1", "Nitro,1", "Tires,1", "Weight,1");
 
         ((System.Collections.IDictionary)typeof(CarVisualSettings).GetField("visualSettings", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         foreach (var field in new[] { "_instance", "_instanceRace" })
@@ -318,7 +299,7 @@ public class LocalModesTests : IDisposable
         PlayerLoop.Step();
         Assert.True(relay.buyCarGroup.activeSelf && !relay.raceGroup.activeSelf);
         Assert.Equal("90", relay.price.text);
-        Assert.Equal("7000$", relay.saveOnUpgradesLabed.text);         // 5 Common parts in each of 7 categories, 200 each
+        Assert.Equal("34000$", relay.saveOnUpgradesLabed.text);        // 5 Common parts in each of 7 categories: 800 x the mods (8.5)
 
         Money.ResetBalance(0, 100, 0, 0);
         Click(relay.buyButton);

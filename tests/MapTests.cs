@@ -11,15 +11,11 @@ using Xunit;
 public class MapTests : IDisposable
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-    static readonly string[] tables = { "boosterData", "share", "parts", "quota" };
-    readonly object[] oldTables = tables.Select(n => typeof(UpgradeData2).GetField(n).GetValue(null)).ToArray();
 
-    /// <summary>Leaves an empty world with no money, the game's tables as found, and singletons that can come back
-    /// (destroyed, the championship and fame stay away as at quit).</summary>
+    /// <summary>Leaves an empty world with no money, and singletons that can come back (destroyed, the championship
+    /// and fame stay away as at quit).</summary>
     public void Dispose()
     {
-        for (int i = 0; i < tables.Length; i++)
-            typeof(UpgradeData2).GetField(tables[i]).SetValue(null, oldTables[i]);
         Money.ResetBalance(0, 0, 0, 0);
         PlayerLoop.Reset();
         ReviveSingletons();
@@ -56,14 +52,6 @@ public class MapTests : IDisposable
         MapScreen.initialSwipe = true;
         MapLevelSelector.firstLaunch = true;
         MapScreen.CachePin(MapPin.GameMode.Story);
-        // The booster table TournamentBar reads (UpgradeDataXml isn't shipped).
-        var xml = "<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>"
-            + "<Row><Cell><Data>BoosterData</Data></Cell><Cell><Data>PremiumPrice</Data></Cell></Row>"
-            + "<Row><Cell><Data>SkipTournamentTimer</Data></Cell><Cell><Data>20</Data></Cell></Row></Table></Worksheet></Workbook>";
-        var table = Xml2Table.GetTable<float>(Xml2Table.LoadXmlFromString(xml), "BoosterData");
-        foreach (var n in tables)
-            typeof(UpgradeData2).GetField(n).SetValue(null, table);
-
         LoadingScreen.loadingQueue.Clear();
         LoadingScreen.onLoadFinish = null;
         typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);

@@ -309,16 +309,6 @@ public class OnlineTests
 
     static void Click(UIButton button) => button.SendMessage("OnClick");
 
-    // A balance table of UpgradeDataXml (not shipped) as the spreadsheet holds it: "Table,col..." then "row,value...".
-    static Xml2Table.XmlTable<T> Table<T>(params string[] rows)
-    {
-        var xml = new StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>");
-        foreach (var r in rows)
-            xml.Append("<Row>").Append(string.Concat(r.Split(',').Select(c => "<Cell><Data>" + c + "</Data></Cell>"))).Append("</Row>");
-        var data = Xml2Table.LoadXmlFromString(xml.Append("</Table></Worksheet></Workbook>").ToString());
-        return Xml2Table.GetTable<T>(data, rows[0].Split(',')[0]);
-    }
-
     // ---------------------------------------------------------------- tickets, lottery (31, 35)
 
     // Job 35 (and 31's tickets): the lottery screen shows the league lottery the group tournament server
@@ -328,16 +318,12 @@ public class OnlineTests
     public void LotteryPackSpendsPremiumAndAddsTicketsOnTheServer()
     {
         var settings = SignedIn();
-        var oldBooster = UpgradeData2.boosterData; var oldShare = UpgradeData2.share; var oldParts = UpgradeData2.parts; var oldQuota = UpgradeData2.quota;
         var added = new List<int>();
         bool failTickets = false;
         using (var gt = TournamentServer())
         using (var server = ChampionshipServer())
         {
-            try
             {
-                UpgradeData2.boosterData = Table<float>("BoosterData,PremiumPrice4Single,PremiumPrice", "TournamentTTVTicket,5,40");
-                UpgradeData2.share = UpgradeData2.parts = UpgradeData2.quota = UpgradeData2.boosterData;   // tables present
                 gt.On<GT.GroupTournamentService.lottery_args>("lottery", a => new GT.GroupTournamentService.lottery_result
                 {
                     Success = new GT.GroupTournamentLotteryResponse { Rank = 2, RaceCount = 5, RaceTotalCount = 100, WinChance = 0.05, RealCash = 1000 }
@@ -372,10 +358,6 @@ public class OnlineTests
                 Until(() => champ.TicketsCount == 0);
                 Assert.Equal(new[] { 10, 1 }, added);
                 Assert.Null(server.Error);
-            }
-            finally
-            {
-                UpgradeData2.boosterData = oldBooster; UpgradeData2.share = oldShare; UpgradeData2.parts = oldParts; UpgradeData2.quota = oldQuota;
             }
         }
     }
@@ -681,7 +663,6 @@ public class OnlineTests
     public void LadderDayIsPreparedAttemptsBoughtAndRaceResultReported()
     {
         var settings = SignedIn();
-        var oldLadder = UpgradeData2.onlineLadder;
         var now = Notifications.GetGlobalTime();
         Ladder.RaceEndRequest ended = null;
         int purchased = 0;
@@ -722,9 +703,7 @@ public class OnlineTests
             });
         using (ladderServer)
         {
-            try
             {
-                UpgradeData2.onlineLadder = Table<int>("OnlineLadder,1,2", "SinglePrices,20,30", "PacketPrices,45,60", "Attemps,3,3");
                 Money.ResetBalance(0, 50, 0, 1500);
                 var ladder = Create<OnlineLadder>(l => l.productionAddr_ol = ladderServer.Url);
                 var controller = Controller(ScreenPrefab<ProgressPopup>(), ScreenPrefab<MsgBox>(), ScreenPrefab<LadderDailyRewardScreen>(),
@@ -775,7 +754,6 @@ public class OnlineTests
                 Assert.Equal(12, info.Selected.Player.Rank);
                 Assert.Null(ladderServer.Error);
             }
-            finally { UpgradeData2.onlineLadder = oldLadder; }
         }
     }
 
@@ -955,10 +933,7 @@ public class OnlineTests
                 }
             }))
         {
-            var oldLadder = UpgradeData2.onlineLadder;
-            try
             {
-                UpgradeData2.onlineLadder = Table<int>("OnlineLadder,1", "SinglePrices,20", "PacketPrices,45", "Attemps,3");
                 settings.profile.Account.ILocked = true;
                 var champ = OnlineWorld(gt, server);
                 Create<OnlineLadder>(l => l.productionAddr_ol = ladderServer.Url);
@@ -979,7 +954,6 @@ public class OnlineTests
                 Assert.Null(settings.profile.ProgressEvents.OnlineLadder.Selected);
                 Assert.False(controller.ScreenInStack<LadderInit>());
             }
-            finally { UpgradeData2.onlineLadder = oldLadder; }
         }
     }
 

@@ -484,16 +484,7 @@ public class RacingTests : IDisposable
         var famePrefab = PlayerLoop.CreatePrefab("Fame");
         famePrefab.AddComponent<Fame>();
         Resources.Register("Fame", famePrefab);
-        var tables = new[] { "boosterData", "share", "parts", "quota" }.Select(n => typeof(UpgradeData2).GetField(n)).ToArray();
-        var old = tables.Select(f => f.GetValue(null)).ToArray();
-        try
         {
-            var xml = "<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>"
-                + "<Row><Cell><Data>BoosterData</Data></Cell><Cell><Data>PremiumPrice</Data></Cell></Row>"
-                + "<Row><Cell><Data>StartInsuranceInRace</Data></Cell><Cell><Data>15</Data></Cell></Row></Table></Worksheet></Workbook>";
-            var table = Xml2Table.GetTable<float>(Xml2Table.LoadXmlFromString(xml), "BoosterData");   // UpgradeDataXml isn't shipped
-            foreach (var f in tables)
-                f.SetValue(null, table);
             var tournament = new GameObject("Tournament").AddComponent<Tournament>();
             tournament.tournamentData = new GameObject("Underground_1").AddComponent<TournamentData>();
             settings.profile.CurrentTournament = new NetworkModel.TournamentInfo { Opponents = new List<NetworkModel.TournamentOpponent>(), FalseStartCount = 1 };
@@ -526,11 +517,6 @@ public class RacingTests : IDisposable
             Assert.Equal(5, settings.fund.premium);
             Assert.True(tournament.LaunchRestart);
             Assert.True(PlayerLoop.RunUntil(() => built[0] == 2 && !LoadingScreen.loadingInProgress, 300));
-        }
-        finally
-        {
-            for (int i = 0; i < tables.Length; i++)
-                tables[i].SetValue(null, old[i]);
         }
     }
 }

@@ -537,17 +537,6 @@ public class ShopTests
 
     // ---------------------------------------------------------------- car economy (F)
 
-    /// <summary>A balance table of the upgrade data (UpgradeDataXml, not shipped) as its spreadsheet holds it:
-    /// "Table,column..." then "row,value...".</summary>
-    static Xml2Table.XmlTable<float> Table(params string[] rows)
-    {
-        var xml = new System.Text.StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>");
-        foreach (var r in rows)
-            xml.Append("<Row>").Append(string.Concat(r.Split(',').Select(c => "<Cell><Data>" + c + "</Data></Cell>"))).Append("</Row>");
-        var data = Xml2Table.LoadXmlFromString(xml.Append("</Table></Worksheet></Workbook>").ToString());
-        return Xml2Table.GetTable<float>(data, rows[0].Split(',')[0]);
-    }
-
     /// <summary>The car shop (ShopListScreen2) over the garage, its list showing every car on sale, with
     /// `select` picked.</summary>
     static ShopMenu Shop(ScreenController controller, string select)
@@ -688,14 +677,6 @@ public class ShopTests
         Assert.Equal(car.Rating, Settings.Instance.GetMyCar("street_sedan").Rating, 3);
     }
 
-    /// <summary>A balance table of zeros with a row for each value of R and a column for each value of C.</summary>
-    static Xml2Table.XmlTable<float> Zeros<R, C>(string name)
-    {
-        var columns = Enum.GetNames(typeof(C)).Distinct().ToList();
-        return Table(new[] { name + "," + string.Join(",", columns) }
-            .Concat(Enum.GetNames(typeof(R)).Distinct().Select(r => r + string.Concat(columns.Select(_ => ",0")))).ToArray());
-    }
-
     /// <summary>A car's garage model (CarGarage/...): its visual with body, windows and wheel nodes.</summary>
     static GameObject GarageModel(string car)
     {
@@ -744,15 +725,7 @@ public class ShopTests
     {
         var settings = NewPlayer();
         CarData();
-        var saved = new[] { UpgradeData2.share, UpgradeData2.parts, UpgradeData2.quota, UpgradeData2.upgradeBasePrice, UpgradeData2.upgradeModPrice };
-        try
         {
-            UpgradeData2.upgradeBasePrice = Table("UpgradeBasePrice,Common,Uncommon", "Chapter1,400,900");
-            UpgradeData2.upgradeModPrice = Table("UpgradeModPrice,Mod", "Engine,1.5", "Tires,1");
-            UpgradeData2.share = Zeros<UpgradeData2.UpgradeCategory, UpgradeData2.UpgradeEffect>("UpgradeShare");   // parts change
-            UpgradeData2.parts = Zeros<UpgradeData2.UpgradeCategory, UpgradeData2.UpgradeGrade>("UpgradePartEffect"); // nothing in
-            UpgradeData2.quota = Table(new[] { "UpgradeQuota," + string.Join(",", Enum.GetNames(typeof(UpgradeData2.UpgradeEffect))) }   // these
-                .Concat(InfoCarData.instance.carInfo.Select(c => c.id + string.Concat(Enum.GetNames(typeof(UpgradeData2.UpgradeEffect)).Select(_ => ",0")))).ToArray());
             const UpgradeData2.UpgradeCategory engine = UpgradeData2.UpgradeCategory.Engine;
             settings.AddUpgradeCard(InfoCarData.CarClass.Chapter1, engine, UpgradeData2.UpgradeGrade.Common);
             settings.AddUpgradeCard(InfoCarData.CarClass.Chapter1, engine, UpgradeData2.UpgradeGrade.Uncommon);
@@ -786,11 +759,6 @@ public class ShopTests
             Assert.Equal(1, settings.GetFreeUpgradeCardsByClass("Chapter1")[engine][UpgradeData2.UpgradeGrade.Uncommon]);
             Assert.True(controller.IsTop<GoToBank>());
             Assert.Equal("InstallUpgrade", BankScreen.Transition);
-        }
-        finally
-        {
-            UpgradeData2.share = saved[0]; UpgradeData2.parts = saved[1]; UpgradeData2.quota = saved[2];
-            UpgradeData2.upgradeBasePrice = saved[3]; UpgradeData2.upgradeModPrice = saved[4];
         }
     }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using dependency;
 using UnityEngine;
 using Xunit;
@@ -14,19 +13,9 @@ using static DragRaceTests;
 public class StuntTests : IDisposable
 {
     const string PlayerModel = "compact_coupe", RivalModel = "street_sedan";
-    readonly object[] savedTables;
-    static readonly FieldInfo[] Tables = new[] { "share", "parts", "quota" }.Select(n => typeof(UpgradeData2).GetField(n)).ToArray();
-
-    public StuntTests()
-    {
-        savedTables = Tables.Select(f => f.GetValue(null)).ToArray();
-    }
 
     public void Dispose()
     {
-        for (int i = 0; i < Tables.Length; i++)
-            Tables[i].SetValue(null, savedTables[i]);
-        ((System.Collections.IDictionary)typeof(UpgradeData2).GetField("cars_quota", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         SetStatic(typeof(Opponents), "_instance", null);
         TimeLimit.mainTimeLimit = null;
         global::Money.ResetBalance(0, 0, 0, 0);
@@ -35,20 +24,9 @@ public class StuntTests : IDisposable
         SetStatic(typeof(Fame), "enable", true);
     }
 
-    /// <summary>Upgrade tables with no effects, opponents' race times for the rival, both car prefabs, the crash prefab.</summary>
+    /// <summary>Opponents' race times for the rival, both car prefabs, the crash prefab.</summary>
     static void Assets()
     {
-        var effects = Enum.GetNames(typeof(UpgradeData2.UpgradeEffect)).Where(n => n != "Last").ToArray();
-        var xml = new StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table><Row><Cell><Data>Quota</Data></Cell>");
-        xml.Append(string.Concat(effects.Select(e => "<Cell><Data>" + e + "</Data></Cell>"))).Append("</Row>");
-        foreach (var car in new[] { PlayerModel, RivalModel })
-            xml.Append("<Row><Cell><Data>" + car + "</Data></Cell>" + string.Concat(effects.Select(e => "<Cell><Data>0</Data></Cell>")) + "</Row>");
-        xml.Append("</Table></Worksheet></Workbook>");
-        var table = Xml2Table.GetTable<float>(Xml2Table.LoadXmlFromString(xml.ToString()), "Quota");
-        foreach (var f in Tables)
-            f.SetValue(null, table);
-        ((System.Collections.IDictionary)typeof(UpgradeData2).GetField("cars_quota", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-
         var opponents = ScriptableObject.CreateInstance<Opponents>();
         var rival = new Opponents.Car { Name = RivalModel };
         foreach (var d in new[] { Opponents.Distance.Quart, Opponents.Distance.Half })
