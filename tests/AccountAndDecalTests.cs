@@ -283,19 +283,6 @@ public class AccountAndDecalTests
         return element;
     }
 
-    // The decal catalogue as the DecalLibrary asset would hold it: a stripes pack (a tintable shape) and a logos pack.
-    static void DecalCatalogue()
-    {
-        Set(typeof(DecalLibrary), "_instance", null);
-        var library = ScriptableObject.CreateInstance<DecalLibrary>();
-        library.packs = new[]
-        {
-            new DecalPack { packId = "Pack1_stripes", icon = new Texture2D(8, 8), decals = new[] { new Decal { decalId = "stripe", shortId = 11, icon = new Texture2D(8, 8), decalType = DecalDesc.DecalType.Shape, price = new Money(0, 4) } } },
-            new DecalPack { packId = "Pack2_Logos", icon = new Texture2D(8, 8), decals = new[] { new Decal { decalId = "logo", shortId = 12, icon = new Texture2D(8, 8), price = new Money(0, 2) } } },
-        };
-        Resources.Register("DecalLibrary", library);
-    }
-
     static T ScreenOf<T>(string name, Action<T> build) where T : IScreen
     {
         ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Remove(name);
@@ -361,14 +348,12 @@ public class AccountAndDecalTests
         Input.SetTouches();
     }
 
-    // The garage with the player's current car on show (its sides' decal planes facing the camera), the decal
-    // catalogue, and the decal editor open on the car's left side.
+    // The garage with the player's current car on show (its sides' decal planes facing the camera) and the decal
+    // editor open on the car's left side; the decal catalogue is the shipped DecalLibrary (a stripes pack, a logos pack).
     static (Settings, CarDecalLayers, ScreenController, CustomizationDecalsScreen) OpenDecalEditor(int gold, int limit)
     {
         var settings = ShopTests.NewPlayer();
-        ShopTests.CarData();
         Money.ResetBalance(0, gold, 0, 0);
-        DecalCatalogue();
         var shower = ShopTests.ShowCurrentCar(settings);
         var plane = new CarPaint.PlaneDesc { origin = new Vector3(-2, -2, 10), axisX = new Vector3(4, 0, 0), axisY = new Vector3(0, 4, 0) };
         Set(shower.carVisual.carPaint, "_planes", new[] { plane, plane, plane });

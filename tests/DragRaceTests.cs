@@ -7,15 +7,14 @@ using UnityEngine;
 using Xunit;
 
 // Job 19: a drag race against an AI opponent run through the game's own Race in the engine stand-in's player loop.
-// The race scene, the car prefabs and the data tables aren't shipped, so the test builds what the scene holds
-// (track, markers, road, stages with their controllers) and registers car prefabs and tables where the game loads them.
+// The race scene and the car prefabs aren't shipped, so the test builds what the scene holds (track, markers, road,
+// stages with their controllers) and registers car prefabs where the game loads them; the data tables are the shipped ones.
 public class DragRaceTests : IDisposable
 {
     const string PlayerModel = "compact_coupe", RivalModel = "street_sedan";
 
     public void Dispose()
     {
-        SetStatic(typeof(Opponents), "_instance", null);
         PlayerLoop.Reset();
         SetStatic(typeof(Fame), "enable", true);
     }
@@ -36,23 +35,6 @@ public class DragRaceTests : IDisposable
     }
 
     internal static AnimationCurve Flat(float v) => new AnimationCurve(new Keyframe { time = 0f, value = v }, new Keyframe { time = 1000f, value = v });
-
-    /// <summary>The opponents' race tables: quarter and half mile times against quota for the rival's model.</summary>
-    static void OpponentTables()
-    {
-        var opponents = ScriptableObject.CreateInstance<Opponents>();
-        var car = new Opponents.Car { Name = RivalModel };
-        foreach (var d in new[] { Opponents.Distance.Quart, Opponents.Distance.Half })
-        {
-            float slow = d == Opponents.Distance.Quart ? 16f : 26f, fast = d == Opponents.Distance.Quart ? 12f : 20f;
-            car.RaceData[d].raceCache.Add(new Opponents.QuotaStat(slow) { overallValue = 0f, upgradesValue = 0f });
-            car.RaceData[d].raceCache.Add(new Opponents.QuotaStat(fast) { overallValue = 1f, upgradesValue = 1f });
-        }
-        opponents.Cars = new List<Opponents.Car> { car };
-        opponents.CarsRaitingData = new List<Opponents.CarRaitingData>();
-        SetStatic(typeof(Opponents), "_instance", null);
-        Resources.Register(Opponents.ResourcesPath + Opponents.FileName, opponents);
-    }
 
     /// <summary>A car prefab as CarDragRace/&lt;model&gt; holds it: CarX car, body, upgrade data, the race car with its
     /// locators, tachometer, start physics and paint (one preset).</summary>
@@ -157,7 +139,6 @@ public class DragRaceTests : IDisposable
     /// Welcome -> Countdown (warm-up controllers) -> RaceStage (player input, AI, steering) -> RaceOver.</summary>
     static RaceOver Scene(Settings settings, LevelData.StartType start)
     {
-        OpponentTables();
         CarPrefab(PlayerModel, 300f);
         CarPrefab(RivalModel, 380f);
         var crash = PlayerLoop.CreatePrefab("CrashController");

@@ -7,8 +7,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Local modes (jobs.md D, jobs 26 and 28): the relay (two-car team) race's car picker, and split-screen play from the
-// map's pin to the race scene. The screens are built as their prefabs hold them, with each car's paint set and the
-// precached ratings as the inspector and the game's (unshipped) assets give them.
+// map's pin to the race scene. The screens are built as their prefabs hold them, with the precached ratings as the
+// inspector gives them; each car's paint set and the opponents tables are the game's shipped data.
 public class LocalModesTests : IDisposable
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -36,9 +36,8 @@ public class LocalModesTests : IDisposable
 
     static void Click(Component c) => c.SendMessage("OnClick");
 
-    /// <summary>A new player (compact_coupe) with the given gas, no money, in an empty world with the loading screen,
-    /// the race scene "drag_city" (count of its loads given), each car's paint set (a street preset and two race-only
-    /// ones) and the opponents tables.</summary>
+    /// <summary>A new player (compact_coupe) with the given gas, no money, in an empty world with the loading screen
+    /// and the race scene "drag_city" (count of its loads given).</summary>
     static int[] NewPlayer(float gas)
     {
         var settings = TestGame.NewPlayer();
@@ -54,38 +53,6 @@ public class LocalModesTests : IDisposable
         settings.profile.Inventory.Gas = gas;
         settings.SetTimeStamp();
         settings.LocalMultiplayerCars = null;
-
-        ((System.Collections.IDictionary)typeof(CarVisualSettings).GetField("visualSettings", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-        foreach (var field in new[] { "_instance", "_instanceRace" })
-            typeof(Opponents).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        var street = ScriptableObject.CreateInstance<Opponents>();
-        var race = ScriptableObject.CreateInstance<Opponents>();
-        street.Cars = new List<Opponents.Car>();
-        race.Cars = new List<Opponents.Car>();
-        foreach (var car in InfoCarData.instance.carInfo.Select(c => c.id))
-        {
-            var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
-            visual.CreatePreset();
-            visual.CreatePreset().RaceOnly = true;
-            visual.CreatePreset().RaceOnly = true;
-            Resources.Register("CarVisualSettings/" + car + "_settings", visual);
-            foreach (var table in new[] { street, race })
-            {
-                var entry = new Opponents.Car { Name = car };
-                for (int d = 0; d < entry.RaceData.Count; d++)
-                {
-                    // The AI's times by quota: 16 s at the bottom of the range, 10 s at the top.
-                    entry.RaceData[d].raceCache.Add(new Opponents.QuotaStat(16f) { overallValue = 0 });
-                    entry.RaceData[d].raceCache.Add(new Opponents.QuotaStat(10f) { overallValue = 1 });
-                    foreach (var nitro in new[] { false, true })
-                        foreach (var turbo in new[] { false, true })
-                            entry.RaceData[d].playerBaseStats.Add(new Opponents.StatsPair { info = new Opponents.QuotaStat(14f) { forcedNitro = nitro, forcedTurbo = turbo } });
-                }
-                table.Cars.Add(entry);
-            }
-        }
-        Resources.Register("Opponents/Opponents", street);
-        Resources.Register("Opponents/RaceOpponents", race);
 
         LoadingScreen.loadingQueue.Clear();
         LoadingScreen.onLoadFinish = null;

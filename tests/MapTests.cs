@@ -169,12 +169,9 @@ public class MapTests : IDisposable
         return (controller, map);
     }
 
-    /// <summary>The car list's prefab (a centred grid of car icons) and the paint settings of the given cars.</summary>
-    static void CarListPrefab(params string[] cars)
+    /// <summary>The car list's prefab (a centred grid of car icons).</summary>
+    static void CarListPrefab()
     {
-        foreach (var car in cars)
-            if (Resources.Load("CarVisualSettings/" + car + "_settings") == null)   // kept by the game once loaded
-                Resources.Register("CarVisualSettings/" + car + "_settings", ScriptableObject.CreateInstance<CarVisualSettings>());
         var screen = ScreenPrefab<CarListScreen>(false);
         T Part<T>(Component parent, string name) where T : Component
         {
@@ -256,7 +253,7 @@ public class MapTests : IDisposable
         pro.levelsSequence[0].carClass = InfoCarData.CarClass.Chapter2;
         MapPrefab((story, MapPin.GameMode.Story), (boss, MapPin.GameMode.StoryBoss), (pro, MapPin.GameMode.Ladder));
         ScreenPrefab<GasPopup>();
-        CarListPrefab("compact_coupe", "ford_mustang_boss_302");
+        CarListPrefab();
         var (controller, map) = OpenMap();
 
         // Locked: the boss chapter waits for chapter 1.

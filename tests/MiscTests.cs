@@ -548,12 +548,8 @@ public class MiscTests
         settings.musicEnabled = true;
         typeof(MusicPlayer).GetField("_exiting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         ((List<MusicController>)typeof(MusicPlayer).GetField("stack", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-        AudioClip Clip(string name) => new AudioClip { name = name, samples = 44100 * 60 };
-        MusicController Controller(string name, int priority)
+        MusicController Controller(string name, int priority)   // a controller of the scene, on the shipped Tricolor/<name> music
         {
-            var asset = ScriptableObject.CreateInstance<MusicControllerAsset>();
-            asset.musicClips = new List<AudioClip> { Clip(name + "_track") };
-            Resources.Register("Tricolor/" + name, asset);
             var go = new GameObject(name);
             go.SetActive(false);
             var c = go.AddComponent<MusicController>();
@@ -796,21 +792,7 @@ public class MiscTests
     public void CarPickedInTheCarListBecomesTheCurrentCar()
     {
         var settings = NewPlayer(Noon);
-        int sedanPaint = 0;
-        foreach (var car in new[] { "compact_coupe", "street_sedan" })
-        {
-            // The cars' paint settings with a shop paint (the game keeps them once loaded, so an earlier test's may be used).
-            if (Resources.Load("CarVisualSettings/" + car + "_settings") == null)
-                Resources.Register("CarVisualSettings/" + car + "_settings", ScriptableObject.CreateInstance<CarVisualSettings>());
-            var visual = CarVisualSettings.LoadSettingsByCarName(car);
-            var shop = visual.Presets.Find(p => p.UseInRandom && !p.RaceOnly);
-            if (shop == null)
-            {
-                shop = visual.CreatePreset();
-                shop.UseInRandom = true;
-            }
-            sedanPaint = shop.Id;
-        }
+        int sedanPaint = CarVisualSettings.LoadSettingsByCarName("street_sedan").Presets.Find(p => p.UseInRandom && !p.RaceOnly).Id;   // a street paint
         settings.AddCar("street_sedan", sedanPaint);
         settings.profile.CurrentCar = "compact_coupe";
         ScreenPrefab<GarageMenu>();

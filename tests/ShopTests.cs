@@ -187,45 +187,6 @@ public class ShopTests
         return controller;
     }
 
-    /// <summary>The data the game ships for each car of the catalogue: a paint set (a special street preset and a race-only one),
-    /// the CarX physics prefab, and the opponents tables' player times (9 s on the quarter mile, 14 s on the
-    /// half, 30 s elsewhere, whatever the nitro and turbo).</summary>
-    internal static void CarData()
-    {
-        var cars = InfoCarData.instance.carInfo.Select(c => c.id).ToList();
-        ((System.Collections.IDictionary)typeof(CarVisualSettings).GetField("visualSettings", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-        foreach (var field in new[] { "_instance", "_instanceRace" })
-            typeof(Opponents).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        var street = ScriptableObject.CreateInstance<Opponents>();
-        var race = ScriptableObject.CreateInstance<Opponents>();
-        street.Cars = new List<Opponents.Car>();
-        race.Cars = new List<Opponents.Car>();
-        foreach (var car in cars)
-        {
-            var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
-            visual.CreatePreset().Special = true;
-            visual.CreatePreset().RaceOnly = true;
-            Resources.Register("CarVisualSettings/" + car + "_settings", visual);
-            var carX = PlayerLoop.CreatePrefab(car);
-            carX.AddComponent<CarX.Car>();
-            Resources.Register("CarX/" + car, carX);
-            foreach (var table in new[] { street, race })
-            {
-                var entry = new Opponents.Car { Name = car };
-                for (int d = 0; d < entry.RaceData.Count; d++)
-                    foreach (var nitro in new[] { false, true })
-                        foreach (var turbo in new[] { false, true })
-                            entry.RaceData[d].playerBaseStats.Add(new Opponents.StatsPair
-                            {
-                                info = new Opponents.QuotaStat(d == Opponents.Distance.Quart ? 9f : d == Opponents.Distance.Half ? 14f : 30f) { forcedNitro = nitro, forcedTurbo = turbo },
-                            });
-                table.Cars.Add(entry);
-            }
-        }
-        Resources.Register("Opponents/Opponents", street);
-        Resources.Register("Opponents/RaceOpponents", race);
-    }
-
     // ---------------------------------------------------------------- store (G)
 
     static MoneyPack goldPack;
@@ -511,7 +472,6 @@ public class ShopTests
     public void OfferIsGrantedOnlyWhenItsPurchaseIsPaidAndChecked()
     {
         var settings = NewPlayer();
-        CarData();
         Store();
         var offers = new GameObject("offers").AddComponent<PoorManOfferContainer>();
         var offerGo = new GameObject("poor_man_1");
@@ -726,7 +686,6 @@ public class ShopTests
     {
         var settings = NewPlayer();
         Money.ResetBalance(0, 10, 0, 30000);
-        CarData();
         var controller = Garage();
         var shop = Shop(controller, "street_sedan");
         Assert.Equal("street_sedan", shop.currentCar.name);
@@ -757,7 +716,6 @@ public class ShopTests
     {
         var settings = NewPlayer();
         Money.ResetBalance(0, 150, 0, 1000);
-        CarData();
         var controller = Garage();
         Assert.False(CarBlueprints.AddBlueprintPart("muscle_gt", 39));
         Assert.True(CarBlueprints.AddBlueprintPart("muscle_gt"));     // the 40th street part completes it
@@ -786,7 +744,6 @@ public class ShopTests
     public void MultiplayerBlueprintsGiveTheCarWhenComplete()
     {
         var settings = NewPlayer();
-        CarData();
         settings.profile.Blueprints.Add(new NetworkModel.Blueprint("track_proto", 50, 15));
         CarBlueprints.CheckMultiplayerBlueprints();
         var bp = settings.profile.Blueprints.Single(b => b.Car == "track_proto");
@@ -805,17 +762,16 @@ public class ShopTests
     public void StockCarRatingComesFromTheOpponentsTimes()
     {
         var settings = NewPlayer();
-        CarData();
         var car = settings.AddCar("street_sedan", 1);
         car.Rating = 0;
 
         settings.UpdateRating(car, Settings.TimeType.Last, -1f, false);
         RunUntil(() => !settings.IsRatingUpdating);
 
-        Assert.Equal(Opponents.GetRating(9f, 14f), car.Rating, 3);
-        Assert.Equal(9.0, car.DragTimes[Opponents.Distance.Quart].TypeTime[0], 3);
-        Assert.Equal(14.0, car.DragTimes[Opponents.Distance.Half].TypeTime[0], 3);
-        Assert.Equal(30.0, car.DragTimes[Opponents.Distance.Mile].TypeTime[0], 3);
+        Assert.Equal(Opponents.GetRating(17.48f, 27.02f), car.Rating, 3);   // the catalogue's stock rating, 115
+        Assert.Equal(17.48, car.DragTimes[Opponents.Distance.Quart].TypeTime[0], 3);
+        Assert.Equal(27.02, car.DragTimes[Opponents.Distance.Half].TypeTime[0], 3);
+        Assert.Equal(43.141, car.DragTimes[Opponents.Distance.Mile].TypeTime[0], 3);
         UnityEngine.Object.DestroyImmediate(settings);              // the saved profile holds it
         Assert.Equal(car.Rating, Settings.Instance.GetMyCar("street_sedan").Rating, 3);
     }
@@ -867,7 +823,6 @@ public class ShopTests
     public void UpgradePartIsInstalledAndPaidForOrTheBankOpens()
     {
         var settings = NewPlayer();
-        CarData();
         {
             const UpgradeData2.UpgradeCategory engine = UpgradeData2.UpgradeCategory.Engine;
             settings.AddUpgradeCard(InfoCarData.CarClass.Chapter1, engine, UpgradeData2.UpgradeGrade.Common);
@@ -912,7 +867,6 @@ public class ShopTests
     public void BlackMarketCrateIsPaidAndGrantsTheNextRewardOrTheBankOpens()
     {
         var settings = NewPlayer();
-        CarData();
         Money.ResetBalance(0, 10, 0, 800);
         BlackMarketTimer.instance.StartIronTimer();
         BlackMarketTimer.instance.StartPlatinumTimer();
@@ -964,7 +918,6 @@ public class ShopTests
     public void UpgradePackIsPaidAndItsCardsAreGranted()
     {
         var settings = NewPlayer();
-        CarData();
         Money.ResetBalance(0, 50, 0, 0);
         var controller = Garage();
         var show = Prefab<UpgradeShopShow>("street_race_reward");
@@ -1009,7 +962,6 @@ public class ShopTests
     public void CustomPaintIsPaidSavedAndItsThumbnailRendered()
     {
         var settings = NewPlayer();
-        CarData();
         Money.ResetBalance(0, 40, 0, 0);
         var png = System.IO.Path.Combine(CarThumbnails.APP_THUMBNAILS_PATH, CarThumbnails.ToTexName("compact_coupe", Settings.customPresetId) + ".png");
         System.IO.File.Delete(png);
@@ -1059,7 +1011,6 @@ public class ShopTests
     public void RimBoughtInTheWheelShopIsFittedToTheCar()
     {
         var settings = NewPlayer();
-        CarData();
         Money.ResetBalance(0, 50, 0, 0);
         ShowCurrentCar(settings);
         foreach (var field in new[] { "_instance", "_libraryPrefab" })
@@ -1101,7 +1052,6 @@ public class ShopTests
     public void CarThumbnailIsRenderedOnceAndKeptAsPng()
     {
         NewPlayer();
-        CarData();
         var preset = CarVisualSettings.LoadSettingsByCarName("street_sedan").Presets.Find(p => p.Special).Id;
         var png = System.IO.Path.Combine(CarThumbnails.APP_THUMBNAILS_PATH, CarThumbnails.ToTexName("street_sedan", preset) + ".png");
         System.IO.File.Delete(png);

@@ -8,7 +8,7 @@ using Xunit;
 using static DragRaceTests;
 
 // Jobs 22 and 23: a time-limited race and quick-time events with slow motion, run in a race scene built with
-// DragRaceTests' builders (the race scene, car prefabs and tables aren't shipped): two cars, two lanes, road, stages and the
+// DragRaceTests' builders (the race scene and car prefabs aren't shipped): two cars, two lanes, road, stages and the
 // game's own Race moving them through the CarX stand-in.
 public class StuntTests : IDisposable
 {
@@ -16,7 +16,6 @@ public class StuntTests : IDisposable
 
     public void Dispose()
     {
-        SetStatic(typeof(Opponents), "_instance", null);
         TimeLimit.mainTimeLimit = null;
         global::Money.ResetBalance(0, 0, 0, 0);
         PlayerLoop.Reset();
@@ -24,21 +23,9 @@ public class StuntTests : IDisposable
         SetStatic(typeof(Fame), "enable", true);
     }
 
-    /// <summary>Opponents' race times for the rival, both car prefabs, the crash prefab.</summary>
+    /// <summary>Both car prefabs, the crash prefab.</summary>
     static void Assets()
     {
-        var opponents = ScriptableObject.CreateInstance<Opponents>();
-        var rival = new Opponents.Car { Name = RivalModel };
-        foreach (var d in new[] { Opponents.Distance.Quart, Opponents.Distance.Half })
-        {
-            rival.RaceData[d].raceCache.Add(new Opponents.QuotaStat(d == Opponents.Distance.Quart ? 16f : 26f) { overallValue = 0f, upgradesValue = 0f });
-            rival.RaceData[d].raceCache.Add(new Opponents.QuotaStat(d == Opponents.Distance.Quart ? 12f : 20f) { overallValue = 1f, upgradesValue = 1f });
-        }
-        opponents.Cars = new List<Opponents.Car> { rival };
-        opponents.CarsRaitingData = new List<Opponents.CarRaitingData>();
-        SetStatic(typeof(Opponents), "_instance", null);
-        Resources.Register(Opponents.ResourcesPath + Opponents.FileName, opponents);
-
         CarPrefab(PlayerModel, 300f);
         CarPrefab(RivalModel, 380f);
         var crash = PlayerLoop.CreatePrefab("CrashController");

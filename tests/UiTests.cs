@@ -56,17 +56,9 @@ public class UiTests
             UnityEngine.Object.DestroyImmediate(Settings.WeakInstance);
         File.Delete(Settings.ProfilePath);
 
-        // The car's paint settings (the game keeps them once loaded, so an earlier test's may be used),
-        // with at least two shop presets: special ones that aren't race-only, as the preset list shows.
-        Resources.Register("CarVisualSettings/street_sedan_settings", ScriptableObject.CreateInstance<CarVisualSettings>());
+        // The car's shipped paint settings: its shop presets are the special ones that aren't race-only, as the preset list shows.
         var visual = CarVisualSettings.LoadSettingsByCarName("street_sedan");
         var shop = visual.Presets.FindAll(p => p.Special && !p.RaceOnly);
-        while (shop.Count < 2)
-        {
-            var preset = visual.CreatePreset();
-            preset.Special = true;
-            shop.Add(preset);
-        }
         var presetA = shop[0];
         var presetB = shop[1];
         var fame = new GameObject("Fame");                       // the player's fame level, reported with the purchase

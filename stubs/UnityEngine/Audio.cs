@@ -12,6 +12,20 @@ namespace UnityEngine
         internal int samples, frequency = 44100;
         /// <summary>Seconds.</summary>
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
+
+        /// <summary>The clip of a PCM .wav file: its length from the header (nothing is played, so no samples are kept).</summary>
+        internal static AudioClip FromWav(byte[] b)
+        {
+            int channels = 0, rate = 0, bits = 0;
+            for (int at = 12; b.Length >= 44 && at + 8 <= b.Length; at += 8 + BitConverter.ToInt32(b, at + 4))
+            {
+                var id = System.Text.Encoding.ASCII.GetString(b, at, 4);
+                if (id == "fmt ") { channels = BitConverter.ToInt16(b, at + 10); rate = BitConverter.ToInt32(b, at + 12); bits = BitConverter.ToInt16(b, at + 22); }
+                if (id == "data" && channels > 0 && bits > 0)
+                    return new AudioClip { frequency = rate, samples = BitConverter.ToInt32(b, at + 4) / (channels * bits / 8) };
+            }
+            return null;
+        }
     }
 
     public class AudioSource : Behaviour

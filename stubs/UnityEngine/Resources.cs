@@ -3,7 +3,8 @@
 //  2. files shipped under a resources root: the folders listed in env UNITY_STUB_RESOURCES (separated by the path
 //     separator), else every folder named "Resources" in the repository above the app's base dir (bin/obj skipped).
 //     .txt/.xml/.json/.bytes/.csv load as TextAsset; .png/.jpg as Texture2D (decoded by Texture2D.LoadImage);
-//     .prefab/.asset, Unity's text form, as the prefab or ScriptableObject they hold (read in UnityYaml.cs).
+//     .prefab/.asset, Unity's text form, as the prefab or ScriptableObject they hold (read in UnityYaml.cs); .wav as
+//     AudioClip.
 // What is in neither place loads as null, as in Unity.
 using System;
 using System.Collections.Generic;
@@ -103,6 +104,7 @@ namespace UnityEngine
             if (TextExt.Contains(ext)) o = new TextAsset(File.ReadAllBytes(file));
             else if (ImageExt.Contains(ext)) o = LoadImage(File.ReadAllBytes(file));
             else if (ext == ".prefab" || ext == ".asset") o = ReadYaml(file);
+            else if (ext == ".wav") o = AudioClip.FromWav(File.ReadAllBytes(file));
             else return null;
             if (o == null) return null;
             o.name = Path.GetFileNameWithoutExtension(file);

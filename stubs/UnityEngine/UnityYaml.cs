@@ -2,9 +2,10 @@
 // writes with "Force Text") shipped under a resources root, for Resources.Load. Only the subset the project's files use:
 // documents "--- !u!<classID> &<fileID>" of GameObject (m_Name, m_IsActive, m_Layer, m_TagString, m_Component),
 // Transform (m_Father/m_Children, m_LocalPosition/Rotation/Scale), MonoBehaviour (the script named by
-// m_EditorClassIdentifier "Assembly-CSharp::Type", its serialized fields by Unity's rules) and engine components (m_Xxx
-// sets member xxx); values are scalars, {x: .., y: ..} mappings, block or [] sequences, nested mappings, and references
-// {fileID: N} inside the file or {fileID: N, guid: G} to the asset whose .meta beside it holds guid G.
+// m_EditorClassIdentifier "Assembly-CSharp::Type", its serialized fields by Unity's rules), engine components and the
+// engine assets a file holds, such as a blank Mesh (m_Xxx sets member xxx); values are scalars, {x: .., y: ..} mappings,
+// block or [] sequences, nested mappings, and references {fileID: N} inside the file or {fileID: N, guid: G} to the
+// asset whose .meta beside it holds guid G.
 // A prefab loads as a prefab asset (no Awake on it; Instantiate copies it); a ScriptableObject .asset loads once and is
 // shared, Awake/OnEnable running after its fields are set. A loaded file stays loaded, so every Load gives the same object.
 using System;
@@ -66,6 +67,10 @@ namespace UnityEngine
                 y.objects[d.id] = so;
                 scriptables.Add(so);
             }
+            // engine assets the file holds (a mesh): made blank, their m_ keys set below
+            foreach (var d in docs.Where(d => !y.objects.ContainsKey(d.id) && d.kind != "MonoBehaviour" && d.kind != "GameObject"))
+                if (TypeOf(d) is Type t && typeof(Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t))
+                    y.objects[d.id] = (Object)Object.FormatterServicesCreate(t);
             // hierarchy: each father's m_Children in order, then any child that names only its m_Father
             var transforms = docs.Where(d => y.objects.TryGetValue(d.id, out var t) && t is Transform).ToList();
             foreach (var d in transforms)
@@ -143,6 +148,9 @@ namespace UnityEngine
                 foreach (var e in items) l.Add(e);
                 return l;
             }
+            // a plain number for a type that converts from one (the obscured numbers of the anti-cheat stand-in)
+            var conv = s == null ? null : t.GetMethods(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(m => m.Name == "op_Implicit" && m.ReturnType == t && m.GetParameters()[0].ParameterType.IsPrimitive);
+            if (conv != null) return conv.Invoke(null, new[] { Convert.ChangeType(s, conv.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) });
             var obj = t.IsValueType ? Activator.CreateInstance(t) : Object.FormatterServicesCreate(t);
             if (node is Dictionary<string, object> d) Fill(obj, d, y);
             return obj;
