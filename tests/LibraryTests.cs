@@ -463,6 +463,49 @@ public class LibraryTests
         Assert.Equal(content, Encryptor.DecryptBytes(encrypted));
     }
 
+    // Job 73, RecordsGenerator: run in the project's folder it writes the ladder's batch of opponent records, each a
+    // time of the asked range raced by a car of the shipped opponents tables that covers it (never the Mustang), with
+    // a driver from NetworkModel/nicknames.csv and the car's rating from its quarter- and half-mile times.
+    [Fact]
+    public void RecordsGeneratorWritesLadderOpponentsFromTheShippedTables()
+    {
+        TestGame.NewPlayer();
+        var src = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(Here())), "002_NetworkModel", "src");
+        var batch = Path.Combine(Application.persistentDataPath, "online_ladder_opponents.batch");
+        var cwd = Environment.CurrentDirectory;
+        Environment.CurrentDirectory = src;
+        try
+        {
+            var go = new GameObject("generator");
+            go.SetActive(false);
+            var generator = go.AddComponent<RecordsGenerator>();
+            generator.fastes = 35f;
+            generator.slowest = 39f;
+            generator.recordsNum = 12;
+            generator.saveName = batch;
+            go.SetActive(true);
+            PlayerLoop.Step();
+        }
+        finally { Environment.CurrentDirectory = cwd; }
+
+        var records = Thrift.Transport.TMemoryBuffer.DeSerializeCompact<com.cyrevex.dragracing.protocol.ladder.BatchImport>(File.ReadAllBytes(batch)).OpponentRaceDetails;
+        var nicknames = File.ReadAllLines(Path.Combine(src, "NetworkModel", "nicknames.csv"));
+        Assert.Equal(12, records.Count);
+        Assert.Equal(35000, records[0].RaceTimeInMillis);
+        Assert.Equal(39000, records[11].RaceTimeInMillis);
+        foreach (var record in records)
+        {
+            var info = Thrift.Transport.TMemoryBuffer.DeSerializeCompact<NetworkModel.OnlineOpponentInfo>(record.Payload);
+            Assert.Contains(info.PlayerName, nicknames);
+            var car = info.CarInfo;
+            Assert.Contains(car.Model, new[] { "muscle_gt", "track_proto" });   // the street and race cars timed within 35-39 s there
+            Assert.Equal(Opponents.Distance.Lengths.Length, car.DragTimes.Count);
+            Assert.Equal(Opponents.GetRating((float)car.DragTimes[2].TypeTime[0], (float)car.DragTimes[1].TypeTime[0]), car.Rating, 3);
+        }
+    }
+
+    static string Here([System.Runtime.CompilerServices.CallerFilePath] string file = "") => file;
+
     // Job 74: clicking a sample button spawns its effect once (AirExplosion02 up in the air, Explosion_Smoke07 on the
     // ground); frames without a click spawn nothing.
     [Fact]

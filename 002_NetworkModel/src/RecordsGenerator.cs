@@ -40,10 +40,11 @@ public class RecordsGenerator : MonoBehaviour
             Tuple<Opponents.Car, Opponents.Quota, int> quotaPair = null;
             bool isRadeCar = false;
             // A race car is tried with raceOpponentProbability. If no race car fits the time, a
-            // regular opponent is used.
+            // regular opponent is used. The quota range (0 to 1.1) has each car's quota worked out,
+            // which the record's times are read with.
             if (UnityEngine.Random.Range(0f,1f) < raceOpponentProbability)
             {
-                var quotas = Opponents.RaceInstance.GetCarsForTime(time, raceIndex, 0, 17);
+                var quotas = Opponents.RaceInstance.GetCarsForTime(time, raceIndex, 0, 17, 0f, 1.1f);
                 if (quotas != null && quotas.Count > 0)
                 {
                     quotaPair = quotas.Random();
@@ -52,7 +53,7 @@ public class RecordsGenerator : MonoBehaviour
             }
             if (quotaPair == null)
             {
-                quotaPair = Opponents.Instance.GetCarsForTime(time, raceIndex, 0, 17).Random();
+                quotaPair = Opponents.Instance.GetCarsForTime(time, raceIndex, 0, 17, 0f, 1.1f).Random();
                 isRadeCar = false;
             }
             // A record is skipped with a warning when neither source yields a car for the time.
