@@ -11,15 +11,11 @@ using Xunit;
 public class MapTests : IDisposable
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-    static readonly string[] tables = { "boosterData", "share", "parts", "quota" };
-    readonly object[] oldTables = tables.Select(n => typeof(UpgradeData2).GetField(n).GetValue(null)).ToArray();
 
-    /// <summary>Leaves an empty world with no money, the game's tables as found, and singletons that can come back
-    /// (destroyed, the championship and fame stay away as at quit).</summary>
+    /// <summary>Leaves an empty world with no money, and singletons that can come back (destroyed, the championship
+    /// and fame stay away as at quit).</summary>
     public void Dispose()
     {
-        for (int i = 0; i < tables.Length; i++)
-            typeof(UpgradeData2).GetField(tables[i]).SetValue(null, oldTables[i]);
         Money.ResetBalance(0, 0, 0, 0);
         PlayerLoop.Reset();
         ReviveSingletons();
@@ -56,14 +52,6 @@ public class MapTests : IDisposable
         MapScreen.initialSwipe = true;
         MapLevelSelector.firstLaunch = true;
         MapScreen.CachePin(MapPin.GameMode.Story);
-        // The booster table TournamentBar reads (UpgradeDataXml isn't shipped).
-        var xml = "<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>"
-            + "<Row><Cell><Data>BoosterData</Data></Cell><Cell><Data>PremiumPrice</Data></Cell></Row>"
-            + "<Row><Cell><Data>SkipTournamentTimer</Data></Cell><Cell><Data>20</Data></Cell></Row></Table></Worksheet></Workbook>";
-        var table = Xml2Table.GetTable<float>(Xml2Table.LoadXmlFromString(xml), "BoosterData");
-        foreach (var n in tables)
-            typeof(UpgradeData2).GetField(n).SetValue(null, table);
-
         LoadingScreen.loadingQueue.Clear();
         LoadingScreen.onLoadFinish = null;
         typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
@@ -175,12 +163,9 @@ public class MapTests : IDisposable
         return (controller, map);
     }
 
-    /// <summary>The car list's prefab (a centred grid of car icons) and the paint settings of the given cars.</summary>
-    static void CarListPrefab(params string[] cars)
+    /// <summary>The car list's prefab (a centred grid of car icons).</summary>
+    static void CarListPrefab()
     {
-        foreach (var car in cars)
-            if (Resources.Load("CarVisualSettings/" + car + "_settings") == null)   // kept by the game once loaded
-                Resources.Register("CarVisualSettings/" + car + "_settings", ScriptableObject.CreateInstance<CarVisualSettings>());
         var screen = ScreenPrefab<CarListScreen>(false);
         T Part<T>(Component parent, string name) where T : Component
         {
@@ -262,7 +247,7 @@ public class MapTests : IDisposable
         pro.levelsSequence[0].carClass = InfoCarData.CarClass.Chapter2;
         MapPrefab((story, MapPin.GameMode.Story), (boss, MapPin.GameMode.StoryBoss), (pro, MapPin.GameMode.Ladder));
         ScreenPrefab<GasPopup>();
-        CarListPrefab("compact_coupe", "ford_mustang_boss_302");
+        CarListPrefab();
         var (controller, map) = OpenMap();
 
         // Locked: the boss chapter waits for chapter 1.
