@@ -2,31 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using dependency;
 using UnityEngine;
 using Xunit;
 
 // Job 19: a drag race against an AI opponent run through the game's own Race in the engine stand-in's player loop.
-// The race scene and the data tables aren't shipped, so the test builds what the scene holds (track, markers, road,
-// stages with their controllers) and registers the tables where the game loads them; the cars are the shipped prefabs.
+// The race scene isn't shipped, so the test builds what the scene holds (track, markers, road, stages with their
+// controllers); the cars and the data tables are the shipped ones.
 public class DragRaceTests : IDisposable
 {
     const string PlayerModel = "compact_coupe", RivalModel = "street_sedan";
-    readonly object[] savedTables;
-    static readonly FieldInfo[] Tables = new[] { "share", "parts", "quota" }.Select(n => typeof(UpgradeData2).GetField(n)).ToArray();
-
-    public DragRaceTests()
-    {
-        savedTables = Tables.Select(f => f.GetValue(null)).ToArray();
-    }
 
     public void Dispose()
     {
-        for (int i = 0; i < Tables.Length; i++)
-            Tables[i].SetValue(null, savedTables[i]);
-        ((System.Collections.IDictionary)typeof(UpgradeData2).GetField("cars_quota", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-        SetStatic(typeof(Opponents), "_instance", null);
         PlayerLoop.Reset();
         SetStatic(typeof(Fame), "enable", true);
     }
@@ -47,40 +35,6 @@ public class DragRaceTests : IDisposable
     }
 
     internal static AnimationCurve Flat(float v) => new AnimationCurve(new Keyframe { time = 0f, value = v }, new Keyframe { time = 1000f, value = v });
-
-    /// <summary>The upgrade tables (UpgradeDataXml isn't shipped): no upgrade effects, a zero quota per car.</summary>
-    static void UpgradeTables()
-    {
-        var effects = Enum.GetNames(typeof(UpgradeData2.UpgradeEffect)).Where(n => n != "Last").ToArray();
-        var xml = new StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table><Row><Cell><Data>Quota</Data></Cell>");
-        foreach (var e in effects)
-            xml.Append("<Cell><Data>" + e + "</Data></Cell>");
-        xml.Append("</Row>");
-        foreach (var car in new[] { PlayerModel, RivalModel })
-            xml.Append("<Row><Cell><Data>" + car + "</Data></Cell>" + string.Concat(effects.Select(e => "<Cell><Data>0</Data></Cell>")) + "</Row>");
-        xml.Append("</Table></Worksheet></Workbook>");
-        var table = Xml2Table.GetTable<float>(Xml2Table.LoadXmlFromString(xml.ToString()), "Quota");
-        foreach (var f in Tables)
-            f.SetValue(null, table);
-        ((System.Collections.IDictionary)typeof(UpgradeData2).GetField("cars_quota", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-    }
-
-    /// <summary>The opponents' race tables: quarter and half mile times against quota for the rival's model.</summary>
-    static void OpponentTables()
-    {
-        var opponents = ScriptableObject.CreateInstance<Opponents>();
-        var car = new Opponents.Car { Name = RivalModel };
-        foreach (var d in new[] { Opponents.Distance.Quart, Opponents.Distance.Half })
-        {
-            float slow = d == Opponents.Distance.Quart ? 16f : 26f, fast = d == Opponents.Distance.Quart ? 12f : 20f;
-            car.RaceData[d].raceCache.Add(new Opponents.QuotaStat(slow) { overallValue = 0f, upgradesValue = 0f });
-            car.RaceData[d].raceCache.Add(new Opponents.QuotaStat(fast) { overallValue = 1f, upgradesValue = 1f });
-        }
-        opponents.Cars = new List<Opponents.Car> { car };
-        opponents.CarsRaitingData = new List<Opponents.CarRaitingData>();
-        SetStatic(typeof(Opponents), "_instance", null);
-        Resources.Register(Opponents.ResourcesPath + Opponents.FileName, opponents);
-    }
 
     /// <summary>A car prefab the level's scene names and the game doesn't ship (the police's), as CarDragRace/&lt;model&gt;
     /// holds it: CarX car, body, upgrade data, the race car with its locators, tachometer, sound, start physics and paint.</summary>
@@ -183,13 +137,11 @@ public class DragRaceTests : IDisposable
         s.additionalSteeringSpeed = s.retreatRemoval = Flat(0f);
     }
 
-    /// <summary>The race scene: the tables, the level (the rival drives as "opponent1", the
+    /// <summary>The race scene: the level (the rival drives as "opponent1", the
     /// name the launch looks for), the track, the player's input events, the stats, the screens and the stage chain
     /// Welcome -> Countdown (warm-up controllers) -> RaceStage (player input, AI, steering) -> RaceOver.</summary>
     static RaceOver Scene(Settings settings, LevelData.StartType start)
     {
-        UpgradeTables();
-        OpponentTables();
         settings.profile.CurrentCar = PlayerModel;
 
         var level = new GameObject("quarter").AddComponent<LevelData>();

@@ -184,45 +184,6 @@ public class ShopTests
         return controller;
     }
 
-    /// <summary>The data the game ships for each car of the catalogue: a paint set (a special street preset and a race-only one),
-    /// the CarX physics prefab, and the opponents tables' player times (9 s on the quarter mile, 14 s on the
-    /// half, 30 s elsewhere, whatever the nitro and turbo).</summary>
-    internal static void CarData()
-    {
-        var cars = InfoCarData.instance.carInfo.Select(c => c.id).ToList();
-        ((System.Collections.IDictionary)typeof(CarVisualSettings).GetField("visualSettings", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-        foreach (var field in new[] { "_instance", "_instanceRace" })
-            typeof(Opponents).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        var street = ScriptableObject.CreateInstance<Opponents>();
-        var race = ScriptableObject.CreateInstance<Opponents>();
-        street.Cars = new List<Opponents.Car>();
-        race.Cars = new List<Opponents.Car>();
-        foreach (var car in cars)
-        {
-            var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
-            visual.CreatePreset().Special = true;
-            visual.CreatePreset().RaceOnly = true;
-            Resources.Register("CarVisualSettings/" + car + "_settings", visual);
-            var carX = PlayerLoop.CreatePrefab(car);
-            carX.AddComponent<CarX.Car>();
-            Resources.Register("CarX/" + car, carX);
-            foreach (var table in new[] { street, race })
-            {
-                var entry = new Opponents.Car { Name = car };
-                for (int d = 0; d < entry.RaceData.Count; d++)
-                    foreach (var nitro in new[] { false, true })
-                        foreach (var turbo in new[] { false, true })
-                            entry.RaceData[d].playerBaseStats.Add(new Opponents.StatsPair
-                            {
-                                info = new Opponents.QuotaStat(d == Opponents.Distance.Quart ? 9f : d == Opponents.Distance.Half ? 14f : 30f) { forcedNitro = nitro, forcedTurbo = turbo },
-                            });
-                table.Cars.Add(entry);
-            }
-        }
-        Resources.Register("Opponents/Opponents", street);
-        Resources.Register("Opponents/RaceOpponents", race);
-    }
-
     // ---------------------------------------------------------------- store (G)
 
     static MoneyPack goldPack;
@@ -506,7 +467,6 @@ public class ShopTests
     public void OfferIsGrantedOnlyWhenItsPurchaseIsPaidAndChecked()
     {
         var settings = NewPlayer();
-        CarData();
         Store();
         var offers = new GameObject("offers").AddComponent<PoorManOfferContainer>();
         var offerGo = new GameObject("poor_man_1");
@@ -664,17 +624,6 @@ public class ShopTests
 
     // ---------------------------------------------------------------- car economy (F)
 
-    /// <summary>A balance table of the upgrade data (UpgradeDataXml, not shipped) as its spreadsheet holds it:
-    /// "Table,column..." then "row,value...".</summary>
-    static Xml2Table.XmlTable<float> Table(params string[] rows)
-    {
-        var xml = new System.Text.StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>");
-        foreach (var r in rows)
-            xml.Append("<Row>").Append(string.Concat(r.Split(',').Select(c => "<Cell><Data>" + c + "</Data></Cell>"))).Append("</Row>");
-        var data = Xml2Table.LoadXmlFromString(xml.Append("</Table></Worksheet></Workbook>").ToString());
-        return Xml2Table.GetTable<float>(data, rows[0].Split(',')[0]);
-    }
-
     /// <summary>The car shop (ShopListScreen2) over the garage, its list showing every car on sale, with
     /// `select` picked.</summary>
     static ShopMenu Shop(ScreenController controller, string select)
@@ -721,7 +670,6 @@ public class ShopTests
     {
         var settings = NewPlayer();
         Money.ResetBalance(0, 10, 0, 30000);
-        CarData();
         var controller = Garage();
         var shop = Shop(controller, "street_sedan");
         Assert.Equal("street_sedan", shop.currentCar.name);
@@ -752,7 +700,6 @@ public class ShopTests
     {
         var settings = NewPlayer();
         Money.ResetBalance(0, 150, 0, 1000);
-        CarData();
         var controller = Garage();
         Assert.False(CarBlueprints.AddBlueprintPart("muscle_gt", 39));
         Assert.True(CarBlueprints.AddBlueprintPart("muscle_gt"));     // the 40th street part completes it
@@ -781,7 +728,6 @@ public class ShopTests
     public void MultiplayerBlueprintsGiveTheCarWhenComplete()
     {
         var settings = NewPlayer();
-        CarData();
         settings.profile.Blueprints.Add(new NetworkModel.Blueprint("track_proto", 50, 15));
         CarBlueprints.CheckMultiplayerBlueprints();
         var bp = settings.profile.Blueprints.Single(b => b.Car == "track_proto");
@@ -800,27 +746,18 @@ public class ShopTests
     public void StockCarRatingComesFromTheOpponentsTimes()
     {
         var settings = NewPlayer();
-        CarData();
         var car = settings.AddCar("street_sedan", 1);
         car.Rating = 0;
 
         settings.UpdateRating(car, Settings.TimeType.Last, -1f, false);
         RunUntil(() => !settings.IsRatingUpdating);
 
-        Assert.Equal(Opponents.GetRating(9f, 14f), car.Rating, 3);
-        Assert.Equal(9.0, car.DragTimes[Opponents.Distance.Quart].TypeTime[0], 3);
-        Assert.Equal(14.0, car.DragTimes[Opponents.Distance.Half].TypeTime[0], 3);
-        Assert.Equal(30.0, car.DragTimes[Opponents.Distance.Mile].TypeTime[0], 3);
+        Assert.Equal(Opponents.GetRating(17.48f, 27.02f), car.Rating, 3);   // the catalogue's stock rating, 115
+        Assert.Equal(17.48, car.DragTimes[Opponents.Distance.Quart].TypeTime[0], 3);
+        Assert.Equal(27.02, car.DragTimes[Opponents.Distance.Half].TypeTime[0], 3);
+        Assert.Equal(43.141, car.DragTimes[Opponents.Distance.Mile].TypeTime[0], 3);
         UnityEngine.Object.DestroyImmediate(settings);              // the saved profile holds it
         Assert.Equal(car.Rating, Settings.Instance.GetMyCar("street_sedan").Rating, 3);
-    }
-
-    /// <summary>A balance table of zeros with a row for each value of R and a column for each value of C.</summary>
-    static Xml2Table.XmlTable<float> Zeros<R, C>(string name)
-    {
-        var columns = Enum.GetNames(typeof(C)).Distinct().ToList();
-        return Table(new[] { name + "," + string.Join(",", columns) }
-            .Concat(Enum.GetNames(typeof(R)).Distinct().Select(r => r + string.Concat(columns.Select(_ => ",0")))).ToArray());
     }
 
     /// <summary>The garage scene's thumbnail render rig: where the car stands, the camera, the wheel poser.</summary>
@@ -857,16 +794,7 @@ public class ShopTests
     public void UpgradePartIsInstalledAndPaidForOrTheBankOpens()
     {
         var settings = NewPlayer();
-        CarData();
-        var saved = new[] { UpgradeData2.share, UpgradeData2.parts, UpgradeData2.quota, UpgradeData2.upgradeBasePrice, UpgradeData2.upgradeModPrice };
-        try
         {
-            UpgradeData2.upgradeBasePrice = Table("UpgradeBasePrice,Common,Uncommon", "Chapter1,400,900");
-            UpgradeData2.upgradeModPrice = Table("UpgradeModPrice,Mod", "Engine,1.5", "Tires,1");
-            UpgradeData2.share = Zeros<UpgradeData2.UpgradeCategory, UpgradeData2.UpgradeEffect>("UpgradeShare");   // parts change
-            UpgradeData2.parts = Zeros<UpgradeData2.UpgradeCategory, UpgradeData2.UpgradeGrade>("UpgradePartEffect"); // nothing in
-            UpgradeData2.quota = Table(new[] { "UpgradeQuota," + string.Join(",", Enum.GetNames(typeof(UpgradeData2.UpgradeEffect))) }   // these
-                .Concat(InfoCarData.instance.carInfo.Select(c => c.id + string.Concat(Enum.GetNames(typeof(UpgradeData2.UpgradeEffect)).Select(_ => ",0")))).ToArray());
             const UpgradeData2.UpgradeCategory engine = UpgradeData2.UpgradeCategory.Engine;
             settings.AddUpgradeCard(InfoCarData.CarClass.Chapter1, engine, UpgradeData2.UpgradeGrade.Common);
             settings.AddUpgradeCard(InfoCarData.CarClass.Chapter1, engine, UpgradeData2.UpgradeGrade.Uncommon);
@@ -901,11 +829,6 @@ public class ShopTests
             Assert.True(controller.IsTop<GoToBank>());
             Assert.Equal("InstallUpgrade", BankScreen.Transition);
         }
-        finally
-        {
-            UpgradeData2.share = saved[0]; UpgradeData2.parts = saved[1]; UpgradeData2.quota = saved[2];
-            UpgradeData2.upgradeBasePrice = saved[3]; UpgradeData2.upgradeModPrice = saved[4];
-        }
     }
 
     // Job 50: the free crates taken (their timers running), an iron crate (500) from the black market: the price is
@@ -915,7 +838,6 @@ public class ShopTests
     public void BlackMarketCrateIsPaidAndGrantsTheNextRewardOrTheBankOpens()
     {
         var settings = NewPlayer();
-        CarData();
         Money.ResetBalance(0, 10, 0, 800);
         BlackMarketTimer.instance.StartIronTimer();
         BlackMarketTimer.instance.StartPlatinumTimer();
@@ -967,7 +889,6 @@ public class ShopTests
     public void UpgradePackIsPaidAndItsCardsAreGranted()
     {
         var settings = NewPlayer();
-        CarData();
         Money.ResetBalance(0, 50, 0, 0);
         var controller = Garage();
         var show = Prefab<UpgradeShopShow>("street_race_reward");
@@ -1012,7 +933,6 @@ public class ShopTests
     public void CustomPaintIsPaidSavedAndItsThumbnailRendered()
     {
         var settings = NewPlayer();
-        CarData();
         Money.ResetBalance(0, 40, 0, 0);
         var png = System.IO.Path.Combine(CarThumbnails.APP_THUMBNAILS_PATH, CarThumbnails.ToTexName("compact_coupe", Settings.customPresetId) + ".png");
         System.IO.File.Delete(png);
@@ -1062,7 +982,6 @@ public class ShopTests
     public void RimBoughtInTheWheelShopIsFittedToTheCar()
     {
         var settings = NewPlayer();
-        CarData();
         Money.ResetBalance(0, 50, 0, 0);
         ShowCurrentCar(settings);
         var controller = Garage();
@@ -1099,7 +1018,6 @@ public class ShopTests
     public void CarThumbnailIsRenderedOnceAndKeptAsPng()
     {
         NewPlayer();
-        CarData();
         var preset = CarVisualSettings.LoadSettingsByCarName("street_sedan").Presets.Find(p => p.Special).Id;
         var png = System.IO.Path.Combine(CarThumbnails.APP_THUMBNAILS_PATH, CarThumbnails.ToTexName("street_sedan", preset) + ".png");
         System.IO.File.Delete(png);

@@ -2,64 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using dependency;
 using UnityEngine;
 using Xunit;
 using static DragRaceTests;
 
 // Jobs 21-23: a crash into traffic, a time limit, police, quick-time events with slow motion, jumps, boss and shooting
-// races, run in a race scene built with DragRaceTests' builders (the race scene and tables aren't shipped): the shipped
+// races, run in a race scene built with DragRaceTests' builders (the race scene isn't shipped): the shipped
 // cars, two lanes, road, stages and the game's own Race moving them through the CarX and engine stand-ins.
 public class StuntTests : IDisposable
 {
     const string PlayerModel = "compact_coupe", RivalModel = "street_sedan";
-    readonly object[] savedTables;
-    static readonly FieldInfo[] Tables = new[] { "share", "parts", "quota" }.Select(n => typeof(UpgradeData2).GetField(n)).ToArray();
-
-    public StuntTests()
-    {
-        savedTables = Tables.Select(f => f.GetValue(null)).ToArray();
-    }
 
     public void Dispose()
     {
-        for (int i = 0; i < Tables.Length; i++)
-            Tables[i].SetValue(null, savedTables[i]);
-        ((System.Collections.IDictionary)typeof(UpgradeData2).GetField("cars_quota", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-        SetStatic(typeof(Opponents), "_instance", null);
         TimeLimit.mainTimeLimit = null;
         global::Money.ResetBalance(0, 0, 0, 0);
         PlayerLoop.Reset();
         typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         SetStatic(typeof(Fame), "enable", true);
-    }
-
-    /// <summary>Upgrade tables with no effects, opponents' race times for the rival.</summary>
-    static void Assets()
-    {
-        var effects = Enum.GetNames(typeof(UpgradeData2.UpgradeEffect)).Where(n => n != "Last").ToArray();
-        var xml = new StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table><Row><Cell><Data>Quota</Data></Cell>");
-        xml.Append(string.Concat(effects.Select(e => "<Cell><Data>" + e + "</Data></Cell>"))).Append("</Row>");
-        foreach (var car in new[] { PlayerModel, RivalModel })
-            xml.Append("<Row><Cell><Data>" + car + "</Data></Cell>" + string.Concat(effects.Select(e => "<Cell><Data>0</Data></Cell>")) + "</Row>");
-        xml.Append("</Table></Worksheet></Workbook>");
-        var table = Xml2Table.GetTable<float>(Xml2Table.LoadXmlFromString(xml.ToString()), "Quota");
-        foreach (var f in Tables)
-            f.SetValue(null, table);
-        ((System.Collections.IDictionary)typeof(UpgradeData2).GetField("cars_quota", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-
-        var opponents = ScriptableObject.CreateInstance<Opponents>();
-        var rival = new Opponents.Car { Name = RivalModel };
-        foreach (var d in new[] { Opponents.Distance.Quart, Opponents.Distance.Half })
-        {
-            rival.RaceData[d].raceCache.Add(new Opponents.QuotaStat(d == Opponents.Distance.Quart ? 16f : 26f) { overallValue = 0f, upgradesValue = 0f });
-            rival.RaceData[d].raceCache.Add(new Opponents.QuotaStat(d == Opponents.Distance.Quart ? 12f : 20f) { overallValue = 1f, upgradesValue = 1f });
-        }
-        opponents.Cars = new List<Opponents.Car> { rival };
-        opponents.CarsRaitingData = new List<Opponents.CarRaitingData>();
-        SetStatic(typeof(Opponents), "_instance", null);
-        Resources.Register(Opponents.ResourcesPath + Opponents.FileName, opponents);
     }
 
     /// <summary>The road's ground (the flat road is not a collider for the cars' wheels; knocked bodies land on it).</summary>
@@ -154,7 +115,6 @@ public class StuntTests : IDisposable
     /// own controllers to the race stage. Stages: Welcome -> Countdown -> RaceStage -> RaceOver.</summary>
     internal static (RaceStage race, RaceOver over) Scene(Settings settings, SettingWinConditional win, Action<RaceStage> raceControllers = null)
     {
-        Assets();
         typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         Championship.Instance.productionAddr = "http://127.0.0.1:9/championship";   // its reports go to loopback
         settings.profile.CurrentCar = PlayerModel;
