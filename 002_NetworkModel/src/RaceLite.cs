@@ -8,8 +8,10 @@ using dependency;
 
 /// <summary>
 /// Runs one hidden drag race at a time and steps the CarX simulation by hand instead of waiting for
-/// Unity's fixed step. Only one instance is expected; Awake overwrites the static reference.
+/// Unity's fixed step. Only one instance is expected; Awake overwrites the static reference. It wakes after the
+/// other scripts of its prefab, so the track's markers and progress are registered when Awake sets up the finish.
 /// </summary>
+[DefaultExecutionOrder(100)]
 public class RaceLite : MonoBehaviour {
 	const float StartOffsetDistance = 5f;
 	[SerializeField] TrackControl           _track;

@@ -2,10 +2,11 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The race itself: the controllers start the cars; each fixed step the race controllers are asked whether their
-/// car crossed the finish (Finished is raised for it). When the player cars are through, or the player crashed,
-/// was busted, ran out of time or the boss fight ended, the other cars get a predicted finish, RaceOver is raised
-/// and the next stage starts.
+/// The race itself: the controllers start the cars; each physics step the race controllers are asked whether their
+/// car crossed the finish (Finished is raised for it). When the player cars are through (with no player car in the
+/// race, every race car), or the player crashed, was busted, ran out of time or the boss fight ended, the other cars
+/// get a predicted finish, RaceOver is raised and the next stage starts; a stage with no next one stays current for
+/// whoever runs the race to end it.
 /// </summary>
 public class RaceStage : StageBase
 {
@@ -26,7 +27,7 @@ public class RaceStage : StageBase
 
     protected override UpdateStageState UpdateStage()
     {
-        return _over ? UpdateStageState.NextStage : UpdateStageState.Wait;
+        return _over && next ? UpdateStageState.NextStage : UpdateStageState.Wait;
     }
 
     static bool Racing(CarController c)
@@ -34,19 +35,21 @@ public class RaceStage : StageBase
         return c && c.RaceCtrl() && c.isActive && !c.IsFinished() && c.Car;
     }
 
-    void FixedUpdate()
+    public override void FixedUpdateImpl()
     {
         var track = TrackControl.Instance;
         if (!stageActive || _over || !track)
             return;
-        bool playerRacing = false, playerSeen = false;
+        bool playerRacing = false, playerSeen = false, racing = false, seen = false;
         foreach (var c in controllers.ToArray())
         {
             if (!Racing(c))
             {
                 playerSeen |= c && c.RaceCtrl() && c.Car && c.Car.isPlayerCar;
+                seen |= c && c.RaceCtrl() && c.Car;
                 continue;
             }
+            seen = true;
             bool success;
             if (c.CheckFinished(track, out success))
             {
@@ -54,11 +57,14 @@ public class RaceStage : StageBase
                 c.Finished(success);
                 StagesManager.ProcessEvent(StageEvent.Finished, car);
             }
-            else if (c.Car.isPlayerCar)
-                playerRacing = true;
+            else
+            {
+                racing = true;
+                playerRacing |= c.Car.isPlayerCar;
+            }
             playerSeen |= c.Car && c.Car.isPlayerCar;
         }
-        if (playerSeen && !playerRacing)
+        if (playerSeen ? !playerRacing : seen && !racing)
             EndRace(false);
     }
 

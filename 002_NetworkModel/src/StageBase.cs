@@ -5,9 +5,10 @@ using UnityEngine;
 /// One stage of a race (Welcome, Countdown, RaceStage, RaceOver), linked through <see cref="next"/>.
 /// The stage object stays inactive until <see cref="activate"/>; while current it activates its controllers,
 /// gives its camera followers to the players, runs UpdateStage every frame and moves on to the next stage
-/// when UpdateStage answers NextStage.
+/// when UpdateStage answers NextStage. A stage is a physics handler, so what it checks each physics step runs in the
+/// step of whoever drives the physics (the engine's fixed step, or a hidden race's own loop).
 /// </summary>
-public class StageBase : MonoBehaviour, IControllersHolder
+public class StageBase : PhysicsHandler, IControllersHolder
 {
     public enum StageEvent
     {
@@ -62,14 +63,15 @@ public class StageBase : MonoBehaviour, IControllersHolder
         InitStage();
     }
 
-    /// <summary>Ends this stage: its controllers and followers stop and it leaves the current stages.</summary>
+    /// <summary>Ends this stage: its controllers still active and its followers stop and it leaves the current stages
+    /// (a controller already reset, as a hidden race resets them, stays as it is).</summary>
     public void Deactivate()
     {
         if (!_active)
             return;
         _active = false;
         foreach (var c in controllers.ToArray())
-            if (c)
+            if (c && c.isActive)
                 c.SetActive(false);
         foreach (var f in followers)
             if (f)
@@ -107,6 +109,10 @@ public class StageBase : MonoBehaviour, IControllersHolder
         foreach (var f in followers)
             if (f)
                 f.enabled = true;
+    }
+
+    public override void FixedUpdateImpl()
+    {
     }
 
     protected virtual UpdateStageState UpdateStage()

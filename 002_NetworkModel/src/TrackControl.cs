@@ -38,7 +38,8 @@ public class TrackControl : MonoBehaviour {
     public TrackEffects trackEffects;
 
     /// <summary>
-    /// Container of all obstacles on track. Used to predict and find tracks ejections.
+    /// Container of all obstacles on track. Used to predict and find tracks ejections. The one registered as
+    /// "TrackObstacles" replaces the one set here; a track with neither has no obstacles.
     /// </summary>
     public GameObject obstaclesRoot;
 
@@ -46,7 +47,7 @@ public class TrackControl : MonoBehaviour {
 
     void ResolveDependencies () {
       trackEffects = this.ResolveType<TrackEffects> ();
-      obstaclesRoot = this.ResolveType<GameObject>("TrackObstacles");
+      obstaclesRoot = this.ResolveTypeDef<GameObject>(obstaclesRoot, "TrackObstacles");
 
       progress = this.ResolveType<TrackProgress>(string.Empty, false);
     }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): inspector and serialization attributes and the serialization callback.
-// [SerializeField], [NonSerialized] and [RequireComponent] are honoured (Instantiate, AddComponent); the rest only decorate.
+// [SerializeField], [NonSerialized], [RequireComponent] and [DefaultExecutionOrder] are honoured (Instantiate, AddComponent,
+// activation); the rest only decorate.
 using System;
 
 namespace UnityEngine
@@ -21,6 +22,21 @@ namespace UnityEngine
     {
         internal readonly Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+    }
+    /// <summary>The script's place in the execution order: lower first (Awake/OnEnable of the objects that go live together).</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed partial class DefaultExecutionOrder : Attribute
+    {
+        static readonly System.Collections.Generic.Dictionary<Type, int> s_Orders = new System.Collections.Generic.Dictionary<Type, int>();
+        public DefaultExecutionOrder(int order) { this.order = order; }
+        public int order { get; }
+        internal static int Of(Component c)
+        {
+            var t = c.GetType();
+            if (!s_Orders.TryGetValue(t, out var o))
+                s_Orders[t] = o = (GetCustomAttribute(t, typeof(DefaultExecutionOrder), true) as DefaultExecutionOrder)?.order ?? 0;
+            return o;
+        }
     }
     [AttributeUsage(AttributeTargets.Class)] public sealed partial class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)] public sealed partial class ContextMenu : Attribute { public ContextMenu(string itemName) { } }

@@ -62,17 +62,22 @@ namespace UnityEngine
             else if (was && !now) DeactivateTree();
         }
 
-        /// <summary>Called when this object became active in the hierarchy: Awake (once) and OnEnable per component, then children.</summary>
+        /// <summary>Called when this object became active in the hierarchy: Awake (once) and OnEnable per component, then
+        /// children; a script of a later execution order ([DefaultExecutionOrder]) after the others of the tree, as Unity
+        /// orders the objects that go live together.</summary>
         internal void ActivateTree()
         {
             if (!activeInHierarchy) return;
-            foreach (var c in ComponentsSnapshot())
-            {
-                if (!activeInHierarchy) return;
-                if (!c.m_Destroyed) c.Activate();
-            }
+            var tree = new List<Component>();
+            CollectLive(tree);
+            foreach (var c in tree.OrderBy(DefaultExecutionOrder.Of))
+                if (!c.m_Destroyed && c.m_GameObject.activeInHierarchy) c.Activate();
+        }
+        void CollectLive(List<Component> tree)
+        {
+            tree.AddRange(m_Components);
             foreach (var ch in transform.ChildrenSnapshot())
-                if (!ch.m_Destroyed && ch.gameObject.m_ActiveSelf) ch.gameObject.ActivateTree();
+                if (!ch.m_Destroyed && ch.gameObject.m_ActiveSelf) ch.gameObject.CollectLive(tree);
         }
         internal void DeactivateTree()
         {
