@@ -94,7 +94,6 @@ public class DragRaceTests : IDisposable
         }
         var obstacles = new GameObject("TrackObstacles");
         obstacles.transform.parent = root.transform;
-        obstacles.RegisterDependency<GameObject>("TrackObstacles");
         var start = new GameObject("Start");
         start.transform.parent = root.transform;
         start.AddComponent<StartMarker>().fromStart = true;
@@ -106,6 +105,7 @@ public class DragRaceTests : IDisposable
         root.AddComponent<RoadCollision>().flat = true;
         var track = root.AddComponent<TrackControl>();
         track.tracks = lanes;
+        track.obstaclesRoot = obstacles;
         track.tracksSurface = new TrackControl.TrackSurface[2];
         root.SetActive(true);
         return track;
