@@ -11,6 +11,23 @@ public class VisualTests
         return t;
     }
 
+    // Job 48: the car wears its custom wheel paint, a rim of the shipped rims library in the player's colour: the
+    // rim's model and its material setup replace the stock ones and the colour goes to the rims' material setup.
+    [Fact]
+    public void CustomRimIsShownInTheWheelColour()
+    {
+        var settings = TestGame.NewPlayer();
+        settings.currentCar.CustomWheelPaint = new NetworkModel.WheelPaint { RimId = "Rim_sport", R = 1, G = 0.5, B = 0, A = 1 };
+        var car = (GameObject)Object.Instantiate(Resources.Load("CarGarage/compact_coupe"));
+        var visual = car.GetComponent<CarVisual>();
+        visual.settings = CarVisualSettings.LoadSettingsByCarName("compact_coupe");
+        visual.ApplyCustomWheels();
+
+        Assert.Equal("Rim_sport", visual.carWheels.rimId);
+        var rims = (MaterialSetuperAsset)Resources.Load("CarGarage/Materials/rims");
+        Assert.Equal(new Color(1f, 0.5f, 0f), rims.color);
+    }
+
     // Job 71, car ambient occlusion: a car's AO quad (ProjectOnRoad) lies on the road under the car, and
     // CarAOManager draws every quad in one shared mesh: the quad's world vertices, its uvs moved into the
     // atlas, and its alpha in the integer part of u. A car off the ground fades its shadow.
