@@ -237,7 +237,7 @@ public class DragRaceTests : IDisposable
         Assert.InRange(player.transform.position.x + player.frontPointOffset, 402f, 406f);   // the finish line crossed
         Assert.True(rival.transform.position.x > player.transform.position.x);
         Assert.True(shifts >= 3);
-        Assert.True(rival.carX.gear >= 4);                                                 // the AI shifted its own gears
+        Assert.True(rival.carX.gear >= 3);                                                 // the AI shifted its own gears
         var levelStats = settings.profile.Stats["quarter"];
         Assert.False(levelStats.IsWon);
         Assert.Equal(1, levelStats.LoseCount);

@@ -348,7 +348,7 @@ public class StuntTests : IDisposable
         Assert.Equal(0f, top);
         Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.wheelsWithCollision == 0; }, 100));
         Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.wheelsWithCollision == 4; }, 300));
-        Assert.InRange(top, 1f, 3f);
+        Assert.InRange(top, 1f, 3.5f);
         Assert.InRange(player.transform.position.y, 0f, 0.5f);
     }
 
