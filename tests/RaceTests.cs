@@ -68,7 +68,7 @@ public class RaceTests
     // Job 45: an upgraded car's rating comes from the hidden race the game loads (Opponents/RaceLite with the car's
     // CarDragLite model): one race per nitro switch at the half mile, then one over the longest distance. The quarter
     // and half give the rating, the opponents table's for these upgrades; the longer distances are timed in the same
-    // run, and the profile is saved.
+    // run, and the profile is saved; nothing logs an error on the way.
     [Fact]
     public void UpgradedCarRatingComesFromTheHiddenRace()
     {
@@ -82,10 +82,16 @@ public class RaceTests
         Assert.Equal(1, table.upgradeGrade);   // one common part of each kind, turbo and nitro
         Assert.Equal(1, table.upgradeNum);
 
+        var errors = new List<string>();
+#pragma warning disable 612
+        Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); });
+#pragma warning restore 612
+
         settings.UpdateRating(car, Settings.TimeType.Last, -1f, false);
         Assert.True(PlayerLoop.RunUntil(() => !settings.IsRatingUpdating, 200));
 
         Assert.NotNull(RaceLite.Instance);
+        Assert.Empty(errors);   // e.g. none from a finish set up before the track's markers woke
         float quart = (float)car.DragTimes[Opponents.Distance.Quart].TypeTime[0], half = (float)car.DragTimes[Opponents.Distance.Half].TypeTime[0];
         Assert.InRange(quart, 10f, Opponents.Instance.GetPlayerTime("street_sedan", Opponents.Distance.Quart, 0, false, false) - 0.2f);
         Assert.InRange(half, 15f, Opponents.Instance.GetPlayerTime("street_sedan", Opponents.Distance.Half, 0, false, false) - 0.2f);
