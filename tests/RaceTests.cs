@@ -83,9 +83,7 @@ public class RaceTests
         Assert.Equal(1, table.upgradeNum);
 
         var errors = new List<string>();
-#pragma warning disable 612
-        Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); });
-#pragma warning restore 612
+        ApplicationEventDispatcher.OnLogError += (text, stack, type) => errors.Add(text);
 
         settings.UpdateRating(car, Settings.TimeType.Last, -1f, false);
         Assert.True(PlayerLoop.RunUntil(() => !settings.IsRatingUpdating, 200));
