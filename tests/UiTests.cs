@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Soomla.Store;
 using UnityEngine;
@@ -118,5 +120,31 @@ public class UiTests
         Assert.Equal(commonBefore - 700, (double)settings.fund.common, 3);
         Assert.Equal(presetB.Id, settings.currentCar.PaintId);
         Assert.Equal(presetB.Id, settings.GetMyCar("street_sedan").PaintId);
+    }
+
+    // Each screen of the garage's screen table opens by its type from the prefab the game ships: pushed on the UI
+    // root's controller, it is made from that prefab, named as the table names it, shown and on top. (Over an empty
+    // garage: a screen's own hooks that need the state of the job opening it, a race or a tournament, may throw.)
+    [Fact]
+    public void EveryScreenOfTheTableOpensFromItsShippedPrefab()
+    {
+        TestGame.NewPlayer();
+        var ui = new GameObject("UI");
+        ui.SetActive(false);
+        var controller = ui.AddComponent<ScreenController>();
+        controller.lazyInitialization = true;
+        TestGame.Set(controller, "_preloadList", new List<string>());
+        ui.SetActive(true);
+        controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+        var table = (Dictionary<Type, string>)typeof(ScreenController).GetField("GarageUI_types", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        var push = typeof(ScreenController).GetMethods().Single(m => m.Name == "PushScreen" && m.IsGenericMethod);
+        foreach (var entry in table.Where(e => e.Key != typeof(LoadingMessage)))
+        {
+            try { push.MakeGenericMethod(entry.Key).Invoke(controller, new object[] { false, true }); }
+            catch (TargetInvocationException) { }
+            var screen = controller.current;
+            Assert.True(entry.Key.IsInstanceOfType(screen) && screen.name == entry.Value && screen.gameObject.activeSelf, entry.Value);
+            Assert.NotNull((Resources.Load(entry.Value) as GameObject)?.GetComponent(entry.Key));     // the shipped prefab
+        }
     }
 }

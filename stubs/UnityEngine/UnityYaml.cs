@@ -4,7 +4,8 @@
 // Transform (m_Father/m_Children, m_LocalPosition/Rotation/Scale), MonoBehaviour (the script named by
 // m_EditorClassIdentifier "Assembly-CSharp::Type", its serialized fields by Unity's rules) and engine components (m_Xxx
 // sets member xxx); values are scalars, {x: .., y: ..} mappings, block or [] sequences, nested mappings, and references
-// {fileID: N} inside the file or {fileID: N, guid: G} to the asset whose .meta beside it holds guid G.
+// {fileID: N} inside the file or {fileID: N, guid: G} to the asset whose .meta beside it holds guid G; a number for a
+// struct that converts from one (the anti-cheat kit's obscured values).
 // A prefab loads as a prefab asset (no Awake on it; Instantiate copies it); a ScriptableObject .asset loads once and is
 // shared, Awake/OnEnable running after its fields are set. A loaded file stays loaded, so every Load gives the same object.
 using System;
@@ -143,6 +144,10 @@ namespace UnityEngine
                 foreach (var e in items) l.Add(e);
                 return l;
             }
+            // a scalar for a struct that converts from a number (the obscured int/float/double of the anti-cheat kit)
+            var from = s == null || !t.IsValueType ? null : t.GetMethods(BindingFlags.Public | BindingFlags.Static)
+                .FirstOrDefault(m => m.Name == "op_Implicit" && m.ReturnType == t && m.GetParameters()[0].ParameterType.IsPrimitive);
+            if (from != null) return from.Invoke(null, new[] { Value(s, from.GetParameters()[0].ParameterType, y) });
             var obj = t.IsValueType ? Activator.CreateInstance(t) : Object.FormatterServicesCreate(t);
             if (node is Dictionary<string, object> d) Fill(obj, d, y);
             return obj;
