@@ -376,15 +376,6 @@ public class BootTests
         }
     }
 
-    // A screen prefab registered under its name, set up as the inspector sets it (see Fill).
-    static Component ScreenPrefab(Type type, string name)
-    {
-        var prefab = PlayerLoop.CreatePrefab(name);
-        var screen = Fill(prefab.AddComponent(type));
-        Resources.Register(name, prefab);
-        return screen;
-    }
-
     // Every serialized widget/object field of the script set to a child object, and serialized plain classes and
     // lists made, as the inspector does.
     static Component Fill(Component script)
@@ -424,7 +415,6 @@ public class BootTests
         using (var services = new Services(LoginAnswers(new LoginServiceResponse(LoginServiceResult.Success, true) { AccessToken = "t", UUID = "u", InGamePopup = popup })))
         {
             UseServices(services);
-            ScreenPrefab(typeof(GSMessageOnLogin), "TRICOLOR_message_on_login");
             var manager = BuildConnectScene().GetComponent<GSServerConnectionSceneManager>();
             Assert.True(Wait(() => ScreenController.instance.current is GSMessageOnLogin));
             PlayerLoop.Step();
@@ -453,8 +443,6 @@ public class BootTests
             using (var services = new Services(LoginAnswers(response)))
             {
                 UseServices(services);
-                var bannedScreen = ScreenPrefab(Type.GetType("GSBannedScreen, Assembly-CSharp"), "TRICOLOR_banned_popup");
-                ScreenPrefab(typeof(MsgBox), "WarningPopup");
                 var scene = BuildConnectScene();
                 Set(scene.GetComponent<GSServerConnectionSceneManager>(), "ClientVersionExpiredMsg", "Please update the game");
                 Assert.True(Wait(() => ScreenController.instance.current != null && !LoadingScreen.loadingInProgress));
@@ -463,7 +451,7 @@ public class BootTests
                 var shown = ScreenController.instance.current;
                 if (response == banned)
                 {
-                    Assert.Equal(bannedScreen.GetType(), shown.GetType());
+                    Assert.Equal(Type.GetType("GSBannedScreen, Assembly-CSharp"), shown.GetType());
                     Assert.Equal("cheating", Get<UILabel>(shown, "_banReasonLabel").text);
                 }
                 else
@@ -496,9 +484,7 @@ public class BootTests
         }))
         {
             UseServices(services);
-            ScreenPrefab(typeof(GSDisconnectScreen), "TRICOLOR_disconect_popup");
             var banned = Type.GetType("GSBannedScreen, Assembly-CSharp");
-            ScreenPrefab(banned, "TRICOLOR_banned_popup");
             int connectScenes = 0;
             SceneManager.sceneBuilders["ConnectToServer"] = () => { connectScenes++; BuildConnectScene(); };
             SceneManager.sceneBuilders["Garage"] = () => BuildUi();
@@ -641,9 +627,6 @@ public class BootTests
         }))
         {
             ConnectAndGoToGarage(services);
-            ScreenPrefab(typeof(DialogBox), "TRICOLOR_WarningPopup");
-            ScreenPrefab(typeof(GSChangeAccountScreen), "TRICOLOR_changeAccount_popup");
-            ScreenPrefab(typeof(GSOptionsScreen), "TRICOLOR_options_popup");
             var options = ScreenController.instance.PushScreen<GSOptionsScreen>();
             PlayerLoop.Step();
 
@@ -744,9 +727,6 @@ public class BootTests
             ConnectAndGoToGarage(services);
             var firstLogin = JcConnectionHelper.JcLogin.Login;
             new GameObject("Championship").AddComponent<Championship>().productionAddr = champ.Url;
-            ScreenPrefab(typeof(GSChangeAccountScreen), "TRICOLOR_changeAccount_popup");
-            ScreenPrefab(typeof(GSConfirmMailScreen), "TRICOLOR_email_confirm");
-            ScreenPrefab(typeof(GSRegistrationCompleteScreen), "TRICOLOR_registration_complete");
             GSChangeAccountScreen.Setup(GSChangeAccountScreenMode.CreateNewAccount);
             var screen = ScreenController.instance.PushScreen<GSChangeAccountScreen>();
             Get<UIInput>(screen, "EmailInputField").value = "racer@example.com";
@@ -804,7 +784,6 @@ public class BootTests
         }))
         {
             ConnectAndGoToGarage(services);
-            ScreenPrefab(typeof(GSChangeAccountScreen), "TRICOLOR_changeAccount_popup");
             int reloads = 0;
             SceneManager.sceneBuilders["ConnectToServer"] = () => { reloads++; BuildConnectScene(); };
             foreach (var ours in new[] { true, false })
