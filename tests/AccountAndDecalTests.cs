@@ -50,30 +50,6 @@ public class AccountAndDecalTests
 
     static void Click(Component screen, string button) => Get<UIButton>(screen, button).SendMessage("OnClick");
 
-    // Every serialized widget/object field of the script set to a child object, as the inspector does.
-    static T Fill<T>(T script) where T : Component
-    {
-        for (var t = script.GetType(); t != typeof(IScreen) && t != typeof(MonoBehaviour); t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
-            {
-                bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized;
-                bool widget = f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract;
-                if (!serialized || !widget || f.GetValue(script) as UnityEngine.Object) continue;
-                var child = new GameObject(f.Name);
-                child.transform.parent = script.transform;
-                f.SetValue(script, f.FieldType == typeof(GameObject) ? (object)child : child.AddComponent(f.FieldType));
-            }
-        return script;
-    }
-
-    static T ScreenPrefab<T>() where T : IScreen
-    {
-        var root = PlayerLoop.CreatePrefab(ScreenController.GetName<T>());
-        var screen = Fill(root.AddComponent<T>());
-        Resources.Register(root.name, root);
-        return screen;
-    }
-
     static ScreenController Ui()
     {
         ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
@@ -158,20 +134,13 @@ public class AccountAndDecalTests
             Set(typeof(Championship), "_instance", null);
             new GameObject("Championship").AddComponent<Championship>().productionAddr = server.Url;
             var ui = Ui();
-            var prefab = ScreenPrefab<GSRestorePasswordScreen>();
-            var messagesField = typeof(GSRestorePasswordScreen).GetField("_messageTemplate", BindingFlags.NonPublic | BindingFlags.Instance);
-            var messages = Activator.CreateInstance(messagesField.FieldType);
-            foreach (var (name, text) in new[] { ("successMessageTemplate", "Mail sent to #<e-mail>#"), ("incorrectEmail", "bad email"), ("userIsNotExist", "no user"), ("error", "error") })
-                messagesField.FieldType.GetField(name).SetValue(messages, text);
-            messagesField.SetValue(prefab, messages);
-
             var screen = ui.PushScreen<GSRestorePasswordScreen>();
             PlayerLoop.Step();
             var email = Get<UIInput>(screen, "_emailInput");
             var warning = Get<UILabel>(screen, "_warningLabel");
             email.value = "racer-at-example";
             Click(screen, "_buttonRestore");
-            Assert.Equal("bad email", warning.text);
+            Assert.Equal("Incorrect e-mail", warning.text);
 
             server.Answers.Enqueue(PasswordRestoreResult.ERROR);
             server.Answers.Enqueue(PasswordRestoreResult.USER_IS_NOT_EXISTS);
@@ -179,14 +148,14 @@ public class AccountAndDecalTests
             email.value = "racer@example.com";
             Click(screen, "_buttonRestore");
             Assert.True(Get<GameObject>(screen, "_loadingContainer").activeSelf);
-            Assert.True(Wait(() => warning.text == "error"));
+            Assert.True(Wait(() => warning.text == "Error, try again later"));
             Click(screen, "_buttonRestore");
-            Assert.True(Wait(() => warning.text == "no user"));
+            Assert.True(Wait(() => warning.text == "No player with this e-mail"));
             Assert.True(Get<GameObject>(screen, "_restoreContainer").activeSelf);
 
             Click(screen, "_buttonRestore");
             Assert.True(Wait(() => Get<GameObject>(screen, "_successContainer").activeSelf));
-            Assert.Equal("Mail sent to racer@example.com", Get<UILabel>(screen, "_successLabel").text);
+            Assert.Equal("A new password is sent to racer@example.com", Get<UILabel>(screen, "_successLabel").text);
             Assert.False(Get<GameObject>(screen, "_restoreContainer").activeSelf);
             Assert.Equal(new[] { "racer@example.com", "racer@example.com", "racer@example.com" }, server.Emails);
         }
@@ -202,9 +171,6 @@ public class AccountAndDecalTests
         try
         {
             var ui = Ui();
-            ScreenPrefab<GSAccountActivateScreen>();
-            ScreenPrefab<GSOptionsScreen>();
-            ScreenPrefab<GSChangeAccountScreen>();
             JcConnectionHelper.JcLogin.Login = "player1" + JcLogin.FakeLoginPostfix;
             var screen = ui.PushScreen<GSAccountActivateScreen>();
             PlayerLoop.Step();
@@ -269,20 +235,6 @@ public class AccountAndDecalTests
 
     // ---------- job 47: decals ----------
 
-    // A list element as the prefabs hold it: a widget with its selection animator and icon.
-    static DecalsListElement Element(string name, Transform parent)
-    {
-        var go = new GameObject(name);
-        go.transform.parent = parent;
-        go.AddComponent<UIWidget>();
-        go.AddComponent<Animator>();
-        var element = go.AddComponent<DecalsListElement>();
-        element.icon = new GameObject("icon").AddComponent<UITexture>();
-        element.icon.transform.parent = go.transform;
-        element.decalDesc = new CarDecalDesc();
-        return element;
-    }
-
     // The decal catalogue as the DecalLibrary asset would hold it: a stripes pack (a tintable shape) and a logos pack.
     static void DecalCatalogue()
     {
@@ -294,64 +246,6 @@ public class AccountAndDecalTests
             new DecalPack { packId = "Pack2_Logos", icon = new Texture2D(8, 8), decals = new[] { new Decal { decalId = "logo", shortId = 12, icon = new Texture2D(8, 8), price = new Money(0, 2) } } },
         };
         Resources.Register("DecalLibrary", library);
-    }
-
-    static T ScreenOf<T>(string name, Action<T> build) where T : IScreen
-    {
-        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Remove(name);
-        var go = new GameObject(name);
-        go.SetActive(false);
-        var screen = go.AddComponent<T>();
-        go.AddComponent<ScreenController.ScreenInput>();
-        build(screen);
-        Resources.Register(name, go);
-        return screen;
-    }
-
-    // The decal editor: its list of the car side's decals (scroll view per side, element prototype, "add" entry) with
-    // the placer and its tap zone; every other widget as the inspector gives it.
-    static void DecalEditorPrefab(int limit)
-    {
-        ScreenOf<CustomizationDecalsScreen>("Customisation_decals", screen =>
-        {
-            var go = new GameObject("decalsList");
-            go.transform.parent = screen.transform;
-            var list = go.AddComponent<DecalsList>();
-            var placer = go.AddComponent<DecalPlacer>();
-            placer.tapZone = new GameObject("carTapZone").AddComponent<UIWidget>();
-            placer.tapZone.transform.parent = go.transform;
-            placer.tapZone.gameObject.AddComponent<BoxCollider>();
-            UIScrollView View(string name)
-            {
-                var view = new GameObject(name);
-                view.transform.parent = go.transform;
-                view.AddComponent<UIPanel>();
-                view.AddComponent<UICenterOnChild>();
-                return view.AddComponent<UIScrollView>();
-            }
-            list.leftScrollView = View("left");
-            list.rightScrollView = View("right");
-            list.topScrollView = View("top");
-            list.childProto = Element("decal", go.transform).gameObject;
-            Element(DecalsList.ADD_NEW_DECAL, go.transform);
-            list.buttonEditDecal = new GameObject("edit").AddComponent<UIButton>();
-            list.buttonEditDecal.transform.parent = go.transform;
-            screen.decalsList = list;
-            screen.LIMIT_DECALS_PER_SIDE = limit;
-            screen.anotherSideShowTime = 0.5f;
-            ShopTests.Fill(screen);
-        });
-        ScreenOf<DecalSelestionScreen>("Customisation_decals_select", screen =>
-        {
-            var categories = new GameObject("categories").AddComponent<DecalSetList>();
-            categories.transform.parent = screen.transform;
-            categories.grid = new GameObject("grid").AddComponent<UIGrid>();
-            categories.grid.transform.parent = categories.transform;
-            Set(categories, "centerOnChild", categories.grid.gameObject.AddComponent<UICenterOnChild>());
-            categories.childProto = Element("pack", categories.transform).gameObject;
-            Set(screen, "categories", categories);
-            screen.decalIcons = new List<DecalsListElement> { Element("icon0", screen.transform), Element("icon1", screen.transform) };
-        });
     }
 
     static void Touch(params (int id, float x, float y, TouchPhase phase)[] touches)
@@ -375,8 +269,9 @@ public class AccountAndDecalTests
         var ui = ShopTests.Garage();
         if (!CarInfoDesk.Instance.backButton.GetComponent<ActionButton>())
             CarInfoDesk.Instance.backButton.gameObject.AddComponent<ActionButton>();
-        DecalEditorPrefab(limit);
-        var editor = ui.PushScreen<CustomizationDecalsScreen>();
+        var editor = ui.GetScreen<CustomizationDecalsScreen>();
+        editor.LIMIT_DECALS_PER_SIDE = limit;                              // the decals a side takes in this test
+        ui.PushScreen(editor);
         PlayerLoop.Run(5);
         return (settings, shower.carVisual.settings.GetDecalSetById(Settings.customPresetId), ui, editor);
     }
