@@ -39,24 +39,6 @@ public class MiscTests
         return controller;
     }
 
-    /// <summary>A part of a prefab (outside the scene) under the given parent.</summary>
-    static T Part<T>(Component parent, string name) where T : Component
-    {
-        var go = PlayerLoop.CreatePrefab(name);
-        go.transform.parent = parent.transform;
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
-    }
-
-    /// <summary>The screen's prefab under the name the ScreenController loads it by.</summary>
-    static T ScreenPrefab<T>(Action<T> setUp = null) where T : IScreen
-    {
-        var prefab = PlayerLoop.CreatePrefab(ScreenController.GetName<T>());
-        var screen = prefab.AddComponent<T>();
-        setUp?.Invoke(screen);
-        Resources.Register(prefab.name, prefab);
-        return screen;
-    }
-
     static void Click(Component button) => button.SendMessage("OnClick");
 
     /// <summary>Gives a screen what its prefab holds: every empty widget, object, component, settings asset and
@@ -124,15 +106,6 @@ public class MiscTests
             prizes.Add(prize);
         }
         Set(manager, "_prizes", prizes);
-        ScreenPrefab<DailyPrizeScreen>(s =>
-        {
-            var day = Part<UILabel>(s, "day");
-            day.text = "DAY {0}";
-            Set(s, "dayLabel", day);
-            Set(s, "animatorReward", Part<Animator>(s, "reward"));
-            Set(s, "collectBtn", Part<UIButton>(s, "collect"));
-            Set(s, "animatorDayList", new List<Animator> { Part<Animator>(s, "d1"), Part<Animator>(s, "d2"), Part<Animator>(s, "d3") });
-        });
         return manager;
     }
 
@@ -288,12 +261,6 @@ public class MiscTests
         var famePrefab = PlayerLoop.CreatePrefab("Fame");
         famePrefab.AddComponent<Fame>().defaultLevelReward = new List<Reward> { new Reward(Reward.Type.Premium) { premium = 5 } };
         Resources.Register("Fame", famePrefab);
-        ScreenPrefab<NewFameLevel>(s =>
-        {
-            foreach (var label in new[] { "newLevelLabel", "premiumRewardLabel", "fullTankLabel" })
-                Set(s, label, Part<UILabel>(s, label));
-            Set(s, "nextButton", Part<UIButton>(s, "next"));
-        });
         var controller = Controller();
         PlayerLoop.Step();
         double premium = settings.fund.premium;
@@ -320,25 +287,6 @@ public class MiscTests
     public void ServerGiftIsGrantedOnceAfterItsScreen()
     {
         var settings = NewPlayer(Noon);
-        ScreenPrefab<GarageMenu>();
-        ScreenPrefab<GiftScreen>(s =>
-        {
-            s.giftText = Part<UILabel>(s, "text");
-            s.button = Part<UIButton>(s, "ok");
-            s.slots = new GiftSlots[2];
-            for (int n = 0; n < 2; n++)
-            {
-                s.slots[n] = Part<GiftSlots>(s, "slots" + (n + 1));
-                s.slots[n].slots = new GiftSlot[n + 1];
-                for (int i = 0; i <= n; i++)
-                {
-                    var slot = s.slots[n].slots[i] = Part<GiftSlot>(s.slots[n], "slot" + i);
-                    slot.crateIron = Part<UISprite>(slot, "iron");
-                    slot.cratePlatinum = Part<UISprite>(slot, "platinum");
-                    slot.counter = Part<UILabel>(slot, "counter");
-                }
-            }
-        });
         var controller = Controller();
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
         var gifts = new GameObject("Gifts").AddComponent<GiftManager>();
@@ -375,7 +323,6 @@ public class MiscTests
     public void FollowUsRewardIsPaidOnceAndLinksOpen()
     {
         var settings = NewPlayer(Noon);
-        ScreenPrefab<GetBonusScreen>(s => s.slots = new GiftSlots[0]);
         var controller = Controller();
         var follow = new GameObject("Facebook").AddComponent<FollowSocialReward>();
         follow.url = "https://social.example/game";
@@ -408,15 +355,6 @@ public class MiscTests
 
     // ---------------------------------------------------------------- menus (C)
 
-    /// <summary>An options toggle as the prefab holds it: its animator and collider beside it.</summary>
-    static UIToggle Toggle(Component screen, string name)
-    {
-        var toggle = Part<UIToggle>(screen, name);
-        toggle.gameObject.AddComponent<Animator>();
-        toggle.gameObject.AddComponent<BoxCollider>();
-        return toggle;
-    }
-
     // Job 18: the options screen opened over the garage shows the saved settings; its toggles switch the sound (and
     // the listener's volume), the music, the vibration and the units, each kept for the next start; the language
     // toggles can't leave the locale this build pins (TRICOLOR), so choosing another reloads nothing.
@@ -440,23 +378,6 @@ public class MiscTests
         container.keys.Add(new LocaleContainer.Key { text = "Sound" });
         container.translation.Add(new LocaleContainer.Locale { lang = "TRICOLOR", translates = { "Звук" } });
         locale.SetActive(true);
-        ScreenPrefab<GarageMenu>();
-        ScreenPrefab<OptionsScreen>(s =>
-        {
-            foreach (var label in new[] { "titleLabel", "version" })
-                Set(s, label, Part<UILabel>(s, label));
-            foreach (var toggle in new[] { "sound", "music", "vibration", "metric", "imperial", "settings", "languages" })
-                Set(s, toggle, Toggle(s, toggle));
-            Set(s, "moreGameButton", Part<UIButton>(s, "more"));
-            Set(s, "settingsGroup", Part<Transform>(s, "settingsGroup").gameObject);
-            Set(s, "languagesGroup", Part<Transform>(s, "languagesGroup").gameObject);
-            s.langTouggles = new List<OptionsScreen.LangToggle>
-            {
-                new OptionsScreen.LangToggle { lang = LocaleContainer.Lang.ENG, button = Toggle(s, "eng") },
-                new OptionsScreen.LangToggle { lang = LocaleContainer.Lang.TRICOLOR, button = Toggle(s, "tricolor") },
-            };
-            foreach (var t in s.langTouggles) t.button.group = 3;
-        });
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
         PlayerLoop.Step();
         UIToggle Field(OptionsScreen o, string name) => (UIToggle)typeof(OptionsScreen).GetField(name, Fields).GetValue(o);
@@ -604,15 +525,8 @@ public class MiscTests
         try
         {
             Application.platform = RuntimePlatform.tvOS;
-            ScreenPrefab<GSOnScreenKeyboard>(s =>
-            {
-                Set(s, "input", Part<UIInput>(s, "input"));
-                foreach (var layout in new[] { "keyboardAlphabetLowerCase", "keyboardAlphabetUpperCase", "keyboardSymbols" })
-                    Set(s, layout, Part<Transform>(s, layout).gameObject);
-            });
             var controller = Controller();
-            ScreenPrefab<GarageMenu>();
-            controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+                controller.SelectScreen(ScreenController.GetName<GarageMenu>());
             var field = new GameObject("nick");
             field.SetActive(false);
             var input = field.AddComponent<UIInput>();
@@ -763,8 +677,7 @@ public class MiscTests
             var left = new GameObject("left from the race");
             GarageInitializer.destroyOnLoad.Add(left);
             DailyPrizes();
-            ScreenPrefab<GarageMenu>();
-            Resources.Register("TRICOLOR_customization", PlayerLoop.CreatePrefab("TRICOLOR_customization").AddComponent<IScreen>().gameObject);
+                Resources.Register("TRICOLOR_customization", PlayerLoop.CreatePrefab("TRICOLOR_customization").AddComponent<IScreen>().gameObject);
             var controller = Controller();
             var garage = new GameObject("Garage");
             garage.SetActive(false);
@@ -813,25 +726,6 @@ public class MiscTests
         }
         settings.AddCar("street_sedan", sedanPaint);
         settings.profile.CurrentCar = "compact_coupe";
-        ScreenPrefab<GarageMenu>();
-        ScreenPrefab<CarListScreen>(s =>
-        {
-            var list = s.carList = Part<CarList>(s, "list");
-            var scroll = Part<UIPanel>(list, "scroll");
-            scroll.gameObject.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Horizontal;
-            var grid = Part<UIGrid>(scroll, "grid");
-            Set(list, "grid", grid);
-            Set(list, "centerOnChild", grid.gameObject.AddComponent<UICenterOnChild>());
-            var proto = Part<CarListElement>(list, "carIcon");
-            proto.gameObject.AddComponent<UIToggle>();
-            proto.gameObject.AddComponent<UICenterOnClick>();
-            proto.icon = Part<UITexture>(proto, "icon");
-            proto.iconSelect = Part<UISprite>(proto, "selected");
-            proto.carNameLabel = Part<UILabel>(proto, "name");
-            Set(list, "childProto", proto.gameObject);
-            var mode = typeof(CarList).GetField("updateSelectionMode", Fields);
-            mode.SetValue(list, Enum.Parse(mode.FieldType, "OnStart"));   // the selection follows the centring as it starts
-        });
         var controller = Controller();
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
         PlayerLoop.Step();
