@@ -110,14 +110,6 @@ public class LocalModesTests : IDisposable
         LoadingScreen.onLoadFinish = null;
         typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
         ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        foreach (var name in new[] { "LoadingScreen2", "LoadingScreenLocalMultiplayer_split" })
-        {
-            var loadingPrefab = PlayerLoop.CreatePrefab(name);
-            var loading = new GameObject("loading").AddComponent<UIWidget>();
-            loading.transform.parent = loadingPrefab.transform;
-            Set(loadingPrefab.AddComponent<LoadingScreen>(), "loading", loading);
-            Resources.Register(name, loadingPrefab);
-        }
         new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();
         var built = new int[1];
         SceneManager.sceneBuilders["drag_city"] = () => built[0]++;
@@ -167,26 +159,6 @@ public class LocalModesTests : IDisposable
         return target;
     }
 
-    /// <summary>A screen prefab (an asset, outside the scene) under the name the ScreenController loads it by: parts
-    /// the test gives first, the rest filled, then registered.</summary>
-    static T Prefab<T>(Action<T> setUp = null) where T : IScreen
-    {
-        var go = PlayerLoop.CreatePrefab(ScreenController.GetName<T>());
-        var screen = go.AddComponent<T>();
-        go.AddComponent<ScreenController.ScreenInput>();
-        setUp?.Invoke(screen);
-        Fill(screen);
-        Resources.Register(go.name, go);
-        return screen;
-    }
-
-    static T Part<T>(Component parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
-    }
-
     /// <summary>The UI root's ScreenController (screens made from their prefabs when asked for) on the garage, with
     /// the garage's info desk.</summary>
     static ScreenController Controller()
@@ -195,16 +167,6 @@ public class LocalModesTests : IDisposable
         desk.SetActive(false);
         Fill(desk.AddComponent<CarInfoDesk>());
         desk.SetActive(true);
-        Prefab<GarageMenu>();
-        Prefab<GoToBank>();
-        Prefab<BankScreen>(bank =>
-        {
-            var list = Part<MultiPage>(bank, "list");
-            Set(bank, "list", list);
-            for (int i = 0; i < 2; i++)
-                list.pages.Add(Part<UIWidget>(list, "page" + i));
-        });
-        Prefab<GasPopup>();
         var ui = new GameObject("UI");
         ui.SetActive(false);
         var controller = ui.AddComponent<ScreenController>();
@@ -213,24 +175,6 @@ public class LocalModesTests : IDisposable
         ui.SetActive(true);
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
         return controller;
-    }
-
-    /// <summary>A car list as its prefab holds it: a centred grid of car icons.</summary>
-    static CarList CarListPart(Component parent)
-    {
-        var list = Part<CarList>(parent, "list");
-        var scroll = Part<UIPanel>(list, "scroll");
-        scroll.gameObject.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Horizontal;
-        var grid = Part<UIGrid>(scroll, "grid");
-        Set(list, "grid", grid);
-        Set(list, "centerOnChild", grid.gameObject.AddComponent<UICenterOnChild>());
-        var icon = Part<CarListElement>(list, "carIcon");
-        icon.gameObject.AddComponent<UICenterOnClick>();
-        icon.icon = Part<UITexture>(icon, "icon");
-        icon.iconSelect = Part<UISprite>(icon, "selected");
-        icon.carNameLabel = Part<UILabel>(icon, "name");
-        Set(list, "childProto", icon.gameObject);
-        return list;
     }
 
     static LevelData Level(string name, params (string car, float time)[] opponents)
@@ -247,15 +191,6 @@ public class LocalModesTests : IDisposable
 
     /// <summary>A test certificate for the login service's settings (the shipped key is left out).</summary>
     const string Cert = "MIICAjCCAWugAwIBAgIUZaqq4CzUGk5g2UKfKwa5LtTjrVUwDQYJKoZIhvcNAQELBQAwEzERMA8GA1UEAwwIbG9vcGJhY2swHhcNMjYxMjEzMTExNTEyWhcNMzYxMjEwMTExNTEyWjATMREwDwYDVQQDDAhsb29wYmFjazCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAyQiMRa8lX2E5qcEd5fSQlGu4JF87imgk+zrpJgMdIM3BP4mCl0WPwE2B78X4H4bBhauFVBjbA0vBrFqhEIF1kW7FzffYWP+ywnS8oqLWLfv7GH2H47IIi11/DAJsBqURcr0L9jR1c6ww1Qyn1LFafLe6elFD2bRwjiLwJ5Givq8CAwEAAaNTMFEwHQYDVR0OBBYEFD8hX1UVeGfxGQP/7SUPZv5hP2i9MB8GA1UdIwQYMBaAFD8hX1UVeGfxGQP/7SUPZv5hP2i9MA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADgYEAXUSlo+5sq/hQSSr/xv2dKAJiDSq5CbZyadnujAyFL1jQv36Xa2I/uBCo3BKmbXXJNGVR18YsiSCxKaEZj9pnOBNZUOyJwyF5NStc1WGxO5QpodaKWb/JlaahLamabHPxHV97VpwPqYGoQ4wUenNSmN4AJa2QOdtlmBRbv/aEQpA=";
-
-    static CarInfoPrecache Precache(UpgradeData2.UpgradeGrade grade, params string[] cars)
-    {
-        var precache = ScriptableObject.CreateInstance<CarInfoPrecache>();
-        precache.installUpgrades = grade;
-        foreach (var car in cars)
-            precache.cache.Add(new CarInfoPrecache.Item { carId = car, rating = 300, raceTimes = { 13f, 12f, 11f } });
-        return precache;
-    }
 
     /// <summary>The player owns compact_coupe (current) and street_sedan; the relay screen's prefab holds the loaner
     /// (track_proto, a car outside the chapter lists) at 5 gold; the map opens it for a two-car level.</summary>
@@ -276,25 +211,12 @@ public class LocalModesTests : IDisposable
         settings.AddCar("street_sedan", 0);
         settings.profile.CurrentCar = "compact_coupe";
         var controller = Controller();
-        Prefab<SecondCarSelect>(s =>
-        {
-            s.availableCars = CarListPart(s);
-            s.switchCars = Part<UIButton>(Part<UIWidget>(s, "switchGroup"), "switchCars");   // shown with the group
-            s.kristiCar = "track_proto";
-            s.kristiPaint = CarVisualSettings.LoadSettingsByCarName("track_proto").Presets[1].Id;
-            s.kristiCarPrice = 5;
-            s.precache = Precache(UpgradeData2.UpgradeGrade.Common, "ford_mustang_boss_302", "muscle_gt");
-            s.kristiPrecache = Precache(UpgradeData2.UpgradeGrade.Common, "track_proto");
-            s.playerCars = Part<UILabel>(s, "playerCars");
-            s.playerCars.text = "{0} & {1}";
-            s.opponentCars = Part<UILabel>(s, "opponentCars");
-            s.opponentCars.text = "{0} & {1}";
-        });
         var level = Level("relay_1", ("street_sedan", 12.5f), ("compact_coupe", 13f));
         level.requirePlayerCars = 2;
         // As MapScreen.OnRaceButtonClick opens it for a level needing two player cars.
         settings.levelData = level;
         var screen = controller.GetScreen<SecondCarSelect>();
+        screen.kristiPaint = CarVisualSettings.LoadSettingsByCarName("track_proto").Presets[1].Id;   // a race paint of the loaner's paint data
         SecondCarSelect.currentLevel = level;
         controller.PushScreen(screen);
         PlayerLoop.Run(5);
@@ -389,27 +311,6 @@ public class LocalModesTests : IDisposable
 
     // ---------------------------------------------------------------- split screen (job 28)
 
-    /// <summary>The split-screen cars the prefab's inspector holds: three per chapter (Chapter1: the two coupes and
-    /// the Mustang, its first with an engine kit), each chapter's level.</summary>
-    static SplitCars SplitCarsPart(Component parent, LevelData level1)
-    {
-        var split = Part<SplitCars>(parent, "splitCars");
-        var names = new[] { "compact_coupe", "street_sedan", "ford_mustang_boss_302" };
-        foreach (var f in typeof(SplitCars).GetFields().Where(f => f.FieldType == typeof(LocalMultiplayerCarSettings.CarInfo)))
-        {
-            var info = new LocalMultiplayerCarSettings.CarInfo { carName = names[int.Parse(f.Name.Substring(3, 1)) - 1], rating = 200 + f.Name[3] };
-            f.SetValue(split, info);
-        }
-        split.car1_8.categories.Add(new LocalMultiplayerCarSettings.UpgradeInfo
-        {
-            cat = UpgradeData2.UpgradeCategory.Engine,
-            upgrades = { new LocalMultiplayerCarSettings.CategoryInfo { grade = UpgradeData2.UpgradeGrade.Street, count = 2 } },
-        });
-        split.level_1 = level1;
-        split.level_2 = split.level_3 = split.level_4 = split.level_5 = Level("other_chapter");
-        return split;
-    }
-
     // Job 28: the map's split-screen pin opens the two-player setup (class, wins, AI opponents); race leads to the car
     // picker, where each player confirms a car; after the countdown the chapter's level is copied with both players'
     // cars (paints, upgrades, ratings) and the chosen number of AI opponents, and the race scene loads.
@@ -419,30 +320,13 @@ public class LocalModesTests : IDisposable
         var built = NewPlayer(0);
         var level = Level("split_1", ("compact_coupe", 13f), ("street_sedan", 12f), ("compact_coupe", 11f));
         var controller = Controller();
-        var classes = new List<ShopMenu.CarClassToggle>();
-        Prefab<LocalMultiplayerMainScreen>(s =>
-        {
-            Set(s, "splitCars", SplitCarsPart(s, level));
-            var filter = Part<ToggleSelector>(s, "classes");
-            Set(s, "classesFilter", filter);
-            foreach (var cls in new[] { InfoCarData.CarClass.Chapter1, InfoCarData.CarClass.Chapter2 })
-            {
-                var toggle = Part<UIToggle>(filter, cls.ToString());
-                toggle.group = 7;
-                filter.toggles.Add(toggle);
-                s.carClasses.Add(new ShopMenu.CarClassToggle { toggle = toggle, carClass = cls });
-            }
-            Set(s, "opponentSelector", Part<ToggleSelector>(s, "opponents"));
-        });
-        Prefab<LocalMultiplayerSelectCarScreen>(s =>
-        {
-            Set(s, "splitCars", SplitCarsPart(s, level));
-            Set(s, "levels", new GameObject("split").AddComponent<LevelsSequence>());
-        });
+        var main = controller.GetScreen<LocalMultiplayerMainScreen>();          // the chapter's level, from the scene
+        var pick = controller.GetScreen<LocalMultiplayerSelectCarScreen>();
+        ((SplitCars)Get(main, "splitCars")).level_1 = ((SplitCars)Get(pick, "splitCars")).level_1 = level;
+        Set(pick, "levels", new GameObject("split").AddComponent<LevelsSequence>());
 
         var pin = new GameObject("splitPin");
         Click(pin.AddComponent<MapPinSplitScreen>());
-        var main = controller.GetScreen<LocalMultiplayerMainScreen>();
         Assert.True(controller.IsTop<LocalMultiplayerMainScreen>());
         PlayerLoop.Run(2);
         Assert.True(((UIButton)Get(main, "raceBtn")).gameObject.activeSelf);
@@ -452,7 +336,6 @@ public class LocalModesTests : IDisposable
         Assert.Equal(1, SplitCarsTexturesHolder.Instance.aiOpponents);
         Assert.Equal(InfoCarData.CarClass.Chapter1, SplitCarsTexturesHolder.Instance.carClass);
 
-        var pick = controller.GetScreen<LocalMultiplayerSelectCarScreen>();
         Assert.True(controller.IsTop<LocalMultiplayerSelectCarScreen>());
         PlayerLoop.Run(2);
         Assert.Equal("compact_coupe", pick.playerLeft.selected.name);
@@ -522,8 +405,6 @@ public class LocalModesTests : IDisposable
         Settings.Instance.levelData = level;
         Settings.Instance.SharedData.Push("Screen", ScreenController.GetName<LocalMultiplayerSelectCarScreen>());
         var controller = Controller();
-        Prefab<LocalMultiplayerResultScreen>();
-        Prefab<LocalMultiplayerFinalResultScreen>();
 
         RaceResult(11.5f, 12f);
         var result = controller.PushScreen<LocalMultiplayerResultScreen>();
