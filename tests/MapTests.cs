@@ -98,59 +98,16 @@ public class MapTests : IDisposable
         return seq;
     }
 
-    /// <summary>Gives a prefab part what the inspector holds: each empty object, component and list field gets a
-    /// new one (inactive parts, so nothing wakes), and the game's own parts made so are filled too.</summary>
-    static T Fill<T>(T target, int depth = 2) where T : Component
+    /// <summary>The campaign's pins on the shipped map's first page, one per sequence in that order (a toggle and a
+    /// widget each), and the level counters' strip texture (art, which the game doesn't ship).</summary>
+    static void MapPins(params (LevelsSequence levels, MapPin.GameMode mode)[] pins)
     {
-        for (var t = target.GetType(); t != typeof(MonoBehaviour) && t != typeof(IScreen); t = t.BaseType)
-            foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
-            {
-                var ft = f.FieldType;
-                if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.IsInitOnly || f.GetValue(target) is object v && (!(v is UnityEngine.Object o) || o))
-                    continue;
-                if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
-                    f.SetValue(target, Activator.CreateInstance(ft));
-                else if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(IScreen).IsAssignableFrom(ft)
-                    && ft != typeof(MusicController) && !typeof(MapPin).IsAssignableFrom(ft)))
-                {
-                    var go = new GameObject(f.Name);
-                    go.transform.parent = target.transform;
-                    var part = ft == typeof(GameObject) ? go : ft == typeof(Transform) ? (object)go.transform : go.AddComponent(ft);
-                    f.SetValue(target, part);
-                    if (part is Component c && depth > 0 && ft.Assembly == typeof(Settings).Assembly)
-                        Fill(c, depth - 1);
-                }
-            }
-        return target;
-    }
-
-    /// <summary>A screen prefab under the name the ScreenController loads it by (an inactive object, as in Resources).</summary>
-    static T ScreenPrefab<T>(bool fill = true) where T : IScreen
-    {
-        var root = new GameObject(ScreenController.GetName<T>());
-        root.SetActive(false);
-        var screen = root.AddComponent<T>();
-        if (fill)
-            Fill(screen);
-        Resources.Register(root.name, root);
-        return screen;
-    }
-
-    /// <summary>The map screen's prefab: one map page holding a pin (toggle and widget) per sequence, in that order.</summary>
-    static void MapPrefab(params (LevelsSequence levels, MapPin.GameMode mode)[] pins)
-    {
-        var screen = ScreenPrefab<MapScreen>(false);
-        var selector = new GameObject("maps").AddComponent<MapSelector>();
-        selector.transform.parent = screen.transform;
-        selector.gameObject.AddComponent<UIWidget>().width = 1000;
-        var page = new GameObject("map_1").AddComponent<UIWidget>();
-        page.transform.parent = selector.transform;
-        page.width = 1000;
-        selector.pages.Add(page);
-        var map = page.gameObject.AddComponent<MapLevelSelector>();
+        var screen = ((GameObject)Resources.Load(ScreenController.GetName<MapScreen>())).GetComponent<MapScreen>();
+        var page = screen.mapSelector.pages[0];
+        var map = page.GetComponent<MapLevelSelector>();
         foreach (var (levels, mode) in pins)
         {
-            var go = new GameObject("pin_" + levels.name);
+            var go = PlayerLoop.CreatePrefab("pin_" + levels.name);
             go.transform.parent = page.transform;
             go.AddComponent<UIWidget>();
             go.AddComponent<UIToggle>().group = 3;
@@ -159,8 +116,6 @@ public class MapTests : IDisposable
             pin.gameMode = mode;
             map.pins.Add(pin);
         }
-        screen.mapSelector = selector;
-        Fill(screen);
         foreach (var counter in new[] { screen.levelsCounter, screen.levelsCounterBkg })   // a strip tiled by its material
             counter.texture.material = new Material((Shader)null) { mainTexture = new Texture2D(64, 8) };
     }
@@ -168,7 +123,6 @@ public class MapTests : IDisposable
     /// <summary>The UI root's ScreenController on the garage screen, then the map pushed over it.</summary>
     static (ScreenController, MapScreen) OpenMap()
     {
-        ScreenPrefab<GarageMenu>(false);
         var ui = new GameObject("UI");
         ui.SetActive(false);
         var controller = ui.AddComponent<ScreenController>();
@@ -181,32 +135,12 @@ public class MapTests : IDisposable
         return (controller, map);
     }
 
-    /// <summary>The car list's prefab (a centred grid of car icons) and the paint settings of the given cars.</summary>
-    static void CarListPrefab(params string[] cars)
+    /// <summary>The paint settings of the given cars.</summary>
+    static void CarPaints(params string[] cars)
     {
         foreach (var car in cars)
             if (Resources.Load("CarVisualSettings/" + car + "_settings") == null)   // kept by the game once loaded
                 Resources.Register("CarVisualSettings/" + car + "_settings", ScriptableObject.CreateInstance<CarVisualSettings>());
-        var screen = ScreenPrefab<CarListScreen>(false);
-        T Part<T>(Component parent, string name) where T : Component
-        {
-            var go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            return go.GetComponent<T>() ?? go.AddComponent<T>();
-        }
-        var list = screen.carList = Part<CarList>(screen, "list");
-        var scroll = Part<UIPanel>(list, "scroll");
-        scroll.gameObject.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Horizontal;
-        var grid = Part<UIGrid>(scroll, "grid");
-        Set(list, "grid", grid);
-        Set(list, "centerOnChild", grid.gameObject.AddComponent<UICenterOnChild>());
-        var icon = Part<CarListElement>(list, "carIcon");
-        icon.gameObject.AddComponent<UIToggle>();
-        icon.gameObject.AddComponent<UICenterOnClick>();
-        icon.icon = Part<UITexture>(icon, "icon");
-        icon.iconSelect = Part<UISprite>(icon, "selected");
-        icon.carNameLabel = Part<UILabel>(icon, "name");
-        Set(list, "childProto", icon.gameObject);
     }
 
     static MapPin Pin(MapScreen map, string levels) => map.mapSelector.currentMap.pins.Single(p => p.levels.name == levels);
@@ -220,7 +154,7 @@ public class MapTests : IDisposable
         var built = NewPlayer(3);
         var story = Sequence("Story_Chapter1", LevelsSequence.RaceEventMode.Story, "story_1", "story_2");
         var division = Sequence("Division_1", LevelsSequence.RaceEventMode.Division, "division_1");
-        MapPrefab((story, MapPin.GameMode.Story), (division, MapPin.GameMode.Ladder));
+        MapPins((story, MapPin.GameMode.Story), (division, MapPin.GameMode.Ladder));
         var progress = Settings.Instance.profile.CareerData.CurrentChapter;
         Settings.Instance.profile.Stats["story_1"] = new NetworkModel.LevelStats { LevelName = "story_1", IsWon = true };
         var (controller, map) = OpenMap();
@@ -266,9 +200,8 @@ public class MapTests : IDisposable
         boss.previousSequences.Add(story);
         var pro = Sequence("ProStreet_2", LevelsSequence.RaceEventMode.ProStreet, "pro_1");
         pro.levelsSequence[0].carClass = InfoCarData.CarClass.Chapter2;
-        MapPrefab((story, MapPin.GameMode.Story), (boss, MapPin.GameMode.StoryBoss), (pro, MapPin.GameMode.Ladder));
-        ScreenPrefab<GasPopup>();
-        CarListPrefab("compact_coupe", "ford_mustang_boss_302");
+        MapPins((story, MapPin.GameMode.Story), (boss, MapPin.GameMode.StoryBoss), (pro, MapPin.GameMode.Ladder));
+        CarPaints("compact_coupe", "ford_mustang_boss_302");
         var (controller, map) = OpenMap();
 
         // Locked: the boss chapter waits for chapter 1.
