@@ -260,45 +260,18 @@ public class OnlineTests
 
     // ---------------------------------------------------------------- screens
 
-    // Gives a prefab's component what the inspector holds: every empty widget/object field (public or
-    // [SerializeField]) gets a child object, and empty lists an empty list.
-    static void Widgets(Component c, int depth = 1)
-    {
-        for (var t = c.GetType(); t != typeof(IScreen) && t != typeof(MonoBehaviour); t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null || f.GetValue(c) is object v && !(v is UnityEngine.Object o && !o))
-                    continue;
-                var ft = f.FieldType;
-                if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) { f.SetValue(c, Activator.CreateInstance(ft)); continue; }
-                if (ft != typeof(GameObject) && !(typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)) continue;
-                var go = PlayerLoop.CreatePrefab(f.Name);
-                go.transform.parent = c.transform;
-                f.SetValue(c, ft == typeof(GameObject) ? (object)go : ft == typeof(Transform) ? go.transform : go.AddComponent(ft));
-                if (depth > 0 && ft.Assembly == typeof(Settings).Assembly) Widgets((Component)f.GetValue(c), depth - 1);   // a game part's own widgets
-            }
-    }
-
-    // A screen prefab named as the game's screen table names it.
-    static GameObject ScreenPrefab<T>(Action<T> inspector = null, string name = null) where T : IScreen
-    {
-        var go = PlayerLoop.CreatePrefab(name ?? ScreenController.GetName<T>());
-        var screen = go.AddComponent<T>();
-        Widgets(screen);
-        inspector?.Invoke(screen);
-        return go;
-    }
-
-    // The UI root's controller with these screen prefabs, showing a base "Garage" screen.
-    static ScreenController Controller(params GameObject[] prefabs)
+    // The UI root's controller showing a base "Garage" screen (linked in the scene); the game's screens come from
+    // their shipped prefabs.
+    static ScreenController Controller()
     {
         var ui = new GameObject("UI");
         ui.SetActive(false);
         var controller = ui.AddComponent<ScreenController>();
         controller.lazyInitialization = true;
         Set(controller, "_preloadList", new List<string>());
-        controller.linked_prefabs_screens.Add(ScreenPrefab<IScreen>(name: "Garage"));
-        controller.linked_prefabs_screens.AddRange(prefabs);
+        var garage = PlayerLoop.CreatePrefab("Garage");
+        garage.AddComponent<IScreen>();
+        controller.linked_prefabs_screens.Add(garage);
         ui.SetActive(true);
         controller.PushScreen("Garage");
         return controller;
@@ -349,7 +322,7 @@ public class OnlineTests
                 });
                 Money.ResetBalance(0, 45, 0, 0);
                 var champ = OnlineWorld(gt, server);
-                var controller = Controller(ScreenPrefab<GSLotteryInfoScreen>());
+                var controller = Controller();
                 Until(() => champ.TicketsCount == 4 && LeaguesManager.instance.inited);
 
                 var screen = controller.PushScreen<GSLotteryInfoScreen>();
@@ -436,7 +409,7 @@ public class OnlineTests
         using (var server = ChampionshipServer())
         {
             OnlineWorld(gt, server);
-            var controller = Controller(ScreenPrefab<MsgBox>());
+            var controller = Controller();
             Until(() => LeaguesManager.instance.inited);
             var mapGo = new GameObject("Map");
             mapGo.SetActive(false);                                             // the map screen, not shown
@@ -474,12 +447,7 @@ public class OnlineTests
                 };
             });
             OnlineWorld(gt, server);
-            var controller = Controller(ScreenPrefab<GSEnterAbonentIDScreen>(), ScreenPrefab<GSDealerPrizeScreen>(p =>
-            {
-                var prize = Field<Prize>(p, "prize");
-                Set(prize, "_gold", 15);
-                Set(prize, "_ironCrates", 2);
-            }));
+            var controller = Controller();
             var screen = controller.PushScreen<GSEnterAbonentIDScreen>();
             var input = Field<UIInput>(screen, "idInput");
 
@@ -542,7 +510,7 @@ public class OnlineTests
                 lock (balances) balances.Add(a.Request.BalanceInfo);
                 return new ChampionshipService.sendBalanceInfo_result { Success = new BalanceInfoResponse() };
             });
-            var controller = Controller(ScreenPrefab<GSResourcesGettingScreen>());
+            var controller = Controller();
             double gold = settings.fund.premium, cash = settings.fund.common;
             OnlineWorld(gt, server);
 
@@ -727,16 +695,7 @@ public class OnlineTests
                 UpgradeData2.onlineLadder = Table<int>("OnlineLadder,1,2", "SinglePrices,20,30", "PacketPrices,45,60", "Attemps,3,3");
                 Money.ResetBalance(0, 50, 0, 1500);
                 var ladder = Create<OnlineLadder>(l => l.productionAddr_ol = ladderServer.Url);
-                var controller = Controller(ScreenPrefab<ProgressPopup>(), ScreenPrefab<MsgBox>(), ScreenPrefab<LadderDailyRewardScreen>(),
-                    ScreenPrefab<LadderInit>(l =>
-                    {
-                        foreach (var w in new Component[] { l.lastPlace, l.racesLost })   // each sits in its own group
-                        {
-                            var group = PlayerLoop.CreatePrefab(w.name + "Group");
-                            group.transform.parent = l.transform;
-                            w.transform.parent = group.transform;
-                        }
-                    }));
+                var controller = Controller();
                 var screen = controller.GetScreen<LadderInit>();
 
                 screen.PrepareScreen();
@@ -800,13 +759,7 @@ public class OnlineTests
                 }
             });
             OnlineWorld(gt, server);
-            var controller = Controller(ScreenPrefab<ConfirmMoveToNextLeagueScreen>(),
-                ScreenPrefab<LeagueEntryRewardScreen>(r => r.positions.AddRange(Enumerable.Range(0, 3).Select(n =>
-                {
-                    var slot = PlayerLoop.CreatePrefab("slot" + n);
-                    slot.transform.parent = r.transform;
-                    return slot.transform;
-                }))));
+            var controller = Controller();
             var leagues = LeaguesManager.instance;
             Until(() => leagues.inited);
             double gold = settings.fund.premium;
@@ -911,15 +864,7 @@ public class OnlineTests
                 Success = new GT.GroupTournamentLeaderboardResponse { PlayerInfoList = new[] { Row(1, "Leader", 900), Row(2, "Second", 700) }.Take(a.Request.Count).ToList() }
             });
             OnlineWorld(gt, server);
-            var controller = Controller(ScreenPrefab<GSResultTableScreen>(t =>
-                Set(t, "items", Enumerable.Range(0, 3).Select(n =>
-                {
-                    var row = PlayerLoop.CreatePrefab("row" + n);
-                    row.transform.parent = t.transform;
-                    var item = row.AddComponent<GSResultTableItem>();
-                    Widgets(item);
-                    return item;
-                }).ToArray())));
+            var controller = Controller();
             Until(() => LeaguesManager.instance.inited);
 
             var screen = controller.PushScreen<GSResultTableScreen>();
@@ -962,7 +907,7 @@ public class OnlineTests
                 settings.profile.Account.ILocked = true;
                 var champ = OnlineWorld(gt, server);
                 Create<OnlineLadder>(l => l.productionAddr_ol = ladderServer.Url);
-                var controller = Controller(ScreenPrefab<ProgressPopup>(), ScreenPrefab<MsgBox>(), ScreenPrefab<LadderInit>());
+                var controller = Controller();
                 var ladder = controller.GetScreen<LadderInit>();
                 ladder.PrepareScreen();
                 Until(() => LeaguesManager.instance.inited && !champ.Connecting);
@@ -1004,7 +949,7 @@ public class OnlineTests
                 Success = new GetExtraBonusOnStartResponse { BonusList = new List<ExtraBonus> { new ExtraBonus { Cash = 200, Gold = 2 }, new ExtraBonus { Cash = 0, Gold = 3 } } }
             });
             OnlineWorld(gt, server);
-            var controller = Controller(ScreenPrefab<GSChampionshipEndScreen>());
+            var controller = Controller();
             Until(() => LeaguesManager.instance.inited);
             Assert.False(Championship.IsCollectedPrize);
             double gold = settings.fund.premium, cash = settings.fund.common;
