@@ -404,14 +404,6 @@ public class RacingTests : IDisposable
         return built;
     }
 
-    static UIButton Button(string name, Transform parent)
-    {
-        var button = new GameObject(name).AddComponent<UIButton>();
-        button.gameObject.AddComponent<Animator>();
-        button.transform.parent = parent;
-        return button;
-    }
-
     // Job 20: restarting from the pause screen charges the race's gas and loads the race scene again through the
     // loading screen; during the countdown the restart button is off and a click does nothing.
     [Fact]
@@ -425,15 +417,14 @@ public class RacingTests : IDisposable
         var countdown = new GameObject("Countdown").AddComponent<Countdown>();
         countdown.gameObject.SetActive(false);
         countdown.activate();
-        var go = new GameObject("PauseScreen");
-        go.SetActive(false);
-        go.AddComponent<ScreenController.ScreenInput>();
-        var pause = go.AddComponent<PauseScreen>();
-        var restart = Button("restart", go.transform);
-        SetField(pause, "restartButton", restart);
-        SetField(pause, "exitButton", Button("exit", go.transform));
-        SetField(pause, "optionsBtn", Button("options", go.transform));
-        go.SetActive(true);
+        var hud = new GameObject("HUD");
+        hud.SetActive(false);
+        var controller = hud.AddComponent<ScreenController>();
+        controller.lazyInitialization = true;
+        SetField(controller, "_preloadList", new List<string>());
+        hud.SetActive(true);
+        var go = controller.PushScreen<PauseScreen>().gameObject;
+        var restart = (UIButton)typeof(PauseScreen).GetField("restartButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(go.GetComponent<PauseScreen>());
         Assert.False(restart.isEnabled);
         restart.SendMessage("OnClick");
         PlayerLoop.Run(5);
@@ -447,29 +438,6 @@ public class RacingTests : IDisposable
         restart.SendMessage("OnClick");
         Assert.True(PlayerLoop.RunUntil(() => built[0] == 2 && !LoadingScreen.loadingInProgress, 300));
         Assert.Equal(2, InfoCarData.instance.gasData.GetAmountInt());
-    }
-
-    /// <summary>A screen prefab named as the game's screen table names it, its widget fields filled as in the inspector.</summary>
-    static GameObject ScreenPrefab<T>() where T : IScreen
-    {
-        var go = PlayerLoop.CreatePrefab(ScreenController.GetName<T>());
-        var screen = go.AddComponent<T>();
-        for (var t = typeof(T); t != typeof(IScreen); t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-            {
-                var ft = f.FieldType;
-                if ((!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(screen) != null)
-                    continue;
-                if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
-                    f.SetValue(screen, Activator.CreateInstance(ft));
-                else if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract))
-                {
-                    var part = PlayerLoop.CreatePrefab(f.Name);
-                    part.transform.parent = go.transform;
-                    f.SetValue(screen, ft == typeof(GameObject) ? (object)part : ft == typeof(Transform) ? part.transform : part.AddComponent(ft));
-                }
-            }
-        return go;
     }
 
     // Job 20: after a false start in a tournament with no free false start left, the popup offers a relaunch at the
@@ -505,7 +473,7 @@ public class RacingTests : IDisposable
             SetField(controller, "_preloadList", new List<string>());
             var garage = PlayerLoop.CreatePrefab("Garage");
             garage.AddComponent<IScreen>();
-            controller.linked_prefabs_screens.AddRange(new[] { garage, ScreenPrefab<FalseStartScreen>(), ScreenPrefab<ResultScreen>() });
+            controller.linked_prefabs_screens.Add(garage);
             ui.SetActive(true);
             controller.PushScreen("Garage");
             PlayerLoop.Step();
