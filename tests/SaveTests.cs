@@ -379,38 +379,23 @@ public class SaveTests : IDisposable
 
     // ---------- job 9: Google Play saved games ----------
 
-    /// <summary>The garage's UI root: a lazy ScreenController with a first screen, and the screens' prefabs
-    /// registered under the names it loads them by.</summary>
-    static ScreenController Screens(params IScreen[] prefabs)
+    /// <summary>The garage's UI root: a lazy ScreenController on a first screen (linked in the scene); the game's
+    /// screens come from their shipped prefabs.</summary>
+    static ScreenController Screens()
     {
         ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        var first = PlayerLoop.CreatePrefab("GarageMenu").AddComponent<IScreen>();
-        foreach (var prefab in prefabs.Concat(new[] { first }))
-            Resources.Register(prefab.name, prefab.gameObject);
         var ui = new GameObject("UI");
         ui.SetActive(false);
         var controller = ui.AddComponent<ScreenController>();
         controller.lazyInitialization = true;
         SetField(controller, "_preloadList", new List<string>());
+        var first = PlayerLoop.CreatePrefab("GarageMenu");
+        first.AddComponent<IScreen>();
+        controller.linked_prefabs_screens.Add(first);
         ui.SetActive(true);
         controller.SelectScreen("GarageMenu");
         return controller;
     }
-
-    static T Part<T>(GameObject parent, string name) where T : Component
-    {
-        var go = PlayerLoop.CreatePrefab(name);
-        go.transform.parent = parent.transform;
-        return go.AddComponent<T>();
-    }
-
-    static SaveDataConflictScreen.StateGroup Group(GameObject prefab, SaveDataConflictScreen.State state) => new SaveDataConflictScreen.StateGroup
-    {
-        state = state,
-        group = Part<Transform>(prefab, state + "Group").gameObject,
-        yes = Part<UIButton>(prefab, state + "Yes"),
-        no = Part<UIButton>(prefab, state + "No"),
-    };
 
     static void Click(Component button) => button.SendMessage("OnClick");
 
@@ -440,14 +425,7 @@ public class SaveTests : IDisposable
         other.Version.UniqSaveId = "other-profile";
         PlayGamesSave(TMemoryBuffer.Serialize(new GoogleSave { DeviceId = "other-device", Profile = other, PremiumMoney = 99 }));
 
-        var prefab = PlayerLoop.CreatePrefab(ScreenController.GetName<SaveDataConflictScreen>());
-        var dialog = prefab.AddComponent<SaveDataConflictScreen>();
-        dialog.saveConflictQuestion = Group(prefab, SaveDataConflictScreen.State.Question);
-        dialog.saveFromCloud = Group(prefab, SaveDataConflictScreen.State.ConfirmationRestore);
-        dialog.saveFromDevice = Group(prefab, SaveDataConflictScreen.State.ConfirmationOverwrite);
-        dialog.deviceSaveDate = Part<UILabel>(prefab, "deviceDate");
-        dialog.iCloudSaveDate = Part<UILabel>(prefab, "cloudDate");
-        var screens = Screens(dialog);
+        var screens = Screens();
         // The garage scene has finished starting (GarageInitializer.Init, job 15, is not run here).
         var garage = new GameObject("Garage");
         garage.SetActive(false);
@@ -501,12 +479,7 @@ public class SaveTests : IDisposable
             settings.SaveProfile();
             Assert.Equal(bytes, File.ReadAllBytes(Settings.ProfilePath));
 
-            var prefab = PlayerLoop.CreatePrefab(ScreenController.GetName<CongratDialog>());
-            var dialog = prefab.AddComponent<CongratDialog>();
-            dialog.label = Part<UILabel>(prefab, "label");
-            dialog.title = Part<UILabel>(prefab, "title");
-            dialog.button = Part<UIButton>(prefab, "button");
-            var screens = Screens(dialog);
+            var screens = Screens();
             screens.StartCoroutine(GarageInitializer.CheckUnsupportedSave(screens));
             Assert.True(Wait(() => screens.current is CongratDialog));
             Assert.Equal("ATTENTION!", ((CongratDialog)screens.current).title.text);
@@ -602,12 +575,7 @@ public class SaveTests : IDisposable
         Assert.True(settings.profile.Account.ILocked);
         Assert.True(SavedProfile().Account.ILocked);
 
-        var prefab = PlayerLoop.CreatePrefab(ScreenController.GetName<ConfirmSolutionScreen>());
-        var popup = prefab.AddComponent<ConfirmSolutionScreen>();
-        SetField(popup, "ok", Part<UIButton>(prefab, "ok"));
-        SetField(popup, "cancel", Part<UIButton>(prefab, "cancel"));
-        SetField(popup, "message", Part<UILabel>(prefab, "message"));
-        var screens = Screens(popup);
+        var screens = Screens();
         forced = false;
         settings.profile.ServiceData.RequestId = "T-42";
         settings.profile.Account.ILocked = false;
