@@ -135,24 +135,8 @@ public class ShopTests
     }
 
 
-    /// <summary>A screen prefab as the game's Resources hold it (name as in GarageUI_types): made inactive, filled
-    /// and registered; the controller makes its live copy when the screen is asked for.</summary>
-    static T Prefab<T>(string name, Action<T> setUp = null) where T : IScreen
-    {
-        var loaded = (Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-        loaded.Remove(name);                                          // the controller's cache of an earlier test's prefab
-        var go = new GameObject(name);
-        go.SetActive(false);
-        var screen = go.AddComponent<T>();
-        go.AddComponent<ScreenController.ScreenInput>();
-        Fill(screen);
-        setUp?.Invoke(screen);
-        Resources.Register(name, go);
-        return screen;
-    }
-
     /// <summary>The garage scene's objects the shop screens lean on: the main camera with its fader, the car
-    /// shower, the info desk, and the garage, bank and lack-of-money screens.</summary>
+    /// shower, the info desk, and the garage screen on top.</summary>
     internal static ScreenController Garage()
     {
         var camera = new GameObject("Main Camera");
@@ -170,19 +154,6 @@ public class ShopTests
         Fill(desk.AddComponent<CarInfoDesk>());
         desk.SetActive(true);
         var controller = Controller();
-        Prefab<GarageMenu>("GarageScreen");
-        Prefab<MapScreen>("MapScreen_3dmap");
-        Prefab<GoToBank>("LackOfMoneyPopup");
-        Prefab<BankScreen>("Bank", bank =>
-        {
-            var list = (MultiPage)Get(bank, "list");
-            for (int i = 0; i < 2; i++)
-            {
-                var page = new GameObject("page" + i).AddComponent<UIWidget>();
-                page.transform.parent = list.transform;
-                list.pages.Add(page);
-            }
-        });
         controller.PushScreen<GarageMenu>();
         return controller;
     }
@@ -620,7 +591,6 @@ public class ShopTests
             Resources.Register("WebGlServer/WebGlServerSettingss", serverSettings);
             typeof(WebGlServerSettings).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             var controller = Controller();
-            Prefab<ConfirmPayScreen>("Confirm_pay");
 
             var loader = new WebGlStoreLoader();
             SoomlaStoreWebGlLoaderResultBase<string> page = null;
@@ -695,30 +665,6 @@ public class ShopTests
     /// `select` picked.</summary>
     static ShopMenu Shop(ScreenController controller, string select)
     {
-        if (controller.GetScreen<ShopMenu>(false) == null)
-            Prefab<ShopMenu>("ShopListScreen2", shop =>
-        {
-            var all = new GameObject("all").AddComponent<UIToggle>();
-            all.transform.parent = shop.transform;
-            all.value = true;
-            shop.carClasses.Add(new ShopMenu.CarClassToggle { toggle = all, carClass = InfoCarData.CarClass.All });
-            foreach (var button in new[] { shop.blueprintGetRace, shop.blueprintUpgradeRace, shop.blueprintGetStreet })
-                button.AddComponent<UIButton>();
-            foreach (var pin in new[] { shop.blackMarketStreet, shop.blackMarketRace })
-                Fill(pin.AddComponent<MapPinShop>(), 1);
-            foreach (var panel in new[] { shop.blueprintPanelStreet, shop.blueprintPanelRace })
-                new GameObject("count").AddComponent<UILabel>().transform.parent = panel.transform;
-            var proto = (GameObject)Get(shop.carList, "childProto");
-            Fill(proto.AddComponent<CarListElement>());
-            for (int i = 0; i < 6; i++)
-                foreach (var selector in new[] { shop.carColorMobile, shop.carRacePresetMobile })
-                {
-                    var toggle = new GameObject("t" + i).AddComponent<UIToggle>();
-                    toggle.transform.parent = selector.transform;
-                    toggle.gameObject.AddComponent<AnimatedColor>();
-                    selector.toggles.Add(toggle);
-                }
-        });
         var screen = controller.PushScreen<ShopMenu>();
         PlayerLoop.RunUntil(() =>
         {
@@ -903,13 +849,6 @@ public class ShopTests
             var car = settings.currentCar;
             Assert.Equal("compact_coupe", car.Model);
             var controller = Garage();
-            Prefab<UpgradeScreen>("UpgradeScreen4", screen =>
-            {
-                screen.upgradeCategorySelector.categories.AddRange(new[] { engine, UpgradeData2.UpgradeCategory.Tires });
-                var view = screen.carParamsView;
-                foreach (var bar in new[] { view.powerBar, view.weightBar, view.gripBar, view.shiftTimeBar, view.nitroBarTorque, view.nitroBarDuration })
-                    bar.format = "{0:0}";
-            });
             var upgrade = controller.PushScreen<UpgradeScreen>();
             PlayerLoop.Run(2);
             upgrade.upgradeCategorySelector.currentCategory = engine;
@@ -949,28 +888,6 @@ public class ShopTests
         BlackMarketTimer.instance.StartIronTimer();
         BlackMarketTimer.instance.StartPlatinumTimer();
         var controller = Garage();
-        Prefab<BlackMarketRewardScreen>("black_market_reward", reward =>
-        {
-            var box = new GameObject("box");
-            box.SetActive(false);
-            box.transform.parent = reward.transform;
-            var prize = Fill(box.AddComponent<UndegroundPrizeBox>());
-            box.SetActive(true);
-            reward.rewardList.Add(new BlackMarketRewardScreen.RewardList { root = box, boxList = new List<UndegroundPrizeBox> { prize } });
-        });
-        var card = new Reward(Reward.Type.UpgradeCard)
-        {
-            carClass = InfoCarData.CarClass.Chapter1, upgradeCategory = UpgradeData2.UpgradeCategory.Tires, upgradeGrade = UpgradeData2.UpgradeGrade.Street,
-        };
-        var cash = new Reward(Reward.Type.Money) { money = 300 };
-        Prefab<BlackMarketScreen>("black_market", market =>
-        {
-            var packs = (BlackMarketPacks)Get(market, "blackMarketPacks");
-            packs.ironX1.price = new Money(500, 0);
-            packs.platinumX1.price = new Money(0, 50);
-            foreach (var table in new[] { "blackMarketRewards", "blackMarketRewardsPlatinum" })
-                ((BlackMarketRewards)Get(market, table)).rewards.AddRange(new[] { cash, card });
-        });
         var screen = controller.PushScreen<BlackMarketScreen>();
         PlayerLoop.Run(2);
 
@@ -999,31 +916,6 @@ public class ShopTests
         CarData();
         Money.ResetBalance(0, 50, 0, 0);
         var controller = Garage();
-        var show = Prefab<UpgradeShopShow>("street_race_reward");
-        Prefab<UpgradeShop>("upgrade_shop", shop =>
-        {
-            var packGo = new GameObject("street");
-            packGo.transform.parent = shop.transform;
-            var pack = packGo.AddComponent<UpgradePack>();
-            pack.title = "Street";
-            pack.priceType = Money.Type.Premium;
-            pack.price = new Money(0, 30);
-            var card = new Reward(Reward.Type.UpgradeCard)
-            {
-                carClass = InfoCarData.CarClass.Chapter1, upgradeCategory = UpgradeData2.UpgradeCategory.Engine, upgradeGrade = UpgradeData2.UpgradeGrade.Street,
-            };
-            pack.packList.Add(new UpgradePack.PackList { possibleRewards = { new UpgradePack.PossibleReward { reward = card, count = 2 } } });
-            shop.packs.packs.Add(new UpgradePacks.PackRef { carClass = InfoCarData.CarClass.Chapter1, packs = new List<UpgradePack> { pack } });
-            shop.classList.Add(InfoCarData.CarClass.Chapter1);
-            shop.carClasses.toggles.Add(new GameObject("chapter1").AddComponent<UIToggle>());
-            var button = new GameObject("buy").AddComponent<UIButton>();
-            new GameObject("price").AddComponent<UILabel>().transform.parent = button.transform;
-            var title = new GameObject("title").AddComponent<UILabel>();
-            foreach (var part in new Component[] { button, title })
-                part.transform.parent = shop.transform;
-            shop.uiPacks.Add(new UpgradeShop.UiPack { title = title, button = button, root = button.gameObject });
-            shop.upgradeShopShow = show;
-        });
         var upgradeShop = controller.PushScreen<UpgradeShop>();
         PlayerLoop.Run(2);
 
@@ -1052,19 +944,6 @@ public class ShopTests
         location.SetActive(true);
         ShowCurrentCar(settings);
         var controller = Garage();
-        Prefab<CustomizationCustomScreen>("Customisation_custom", paint =>
-        {
-            var price = new PaintPrice.PaintPriceData("compact_coupe") { customPrice = new Money(0, 20) };
-            price.materialPrices.Add(new PaintPrice.PaintPriceData.MaterialPrice(ClearCoatType.METALLIC) { price = new Money(0, 5) });
-            paint.paintPrice.paintPrices.Add(price);
-            foreach (var finish in new[] { ClearCoatType.NORMAL, ClearCoatType.METALLIC })
-            {
-                paint.materialSelector.materials.Add(finish);
-                var toggle = new GameObject(finish.ToString()).AddComponent<UIToggle>();
-                toggle.transform.parent = paint.materialSelector.transform;
-                paint.materialSelector.toggles.Add(toggle);
-            }
-        });
         var screen = controller.PushScreen<CustomizationCustomScreen>();
         PlayerLoop.Run(2);
 
@@ -1100,18 +979,6 @@ public class ShopTests
         Set(library.AddComponent<CarRimsLibrary>(), "_rims", new[] { new CarRimsLibrary.CarRimItem { rimId = "Rim_sport", price = new Money(0, 30) } });
         Resources.Register("Rims/RimsLibrary", library);
         var controller = Garage();
-        Prefab<CustomizationWheelsScreen>("Customisation_wheels", wheels =>
-        {
-            var stock = new GameObject("rimIcon_Stock");                 // the list's stock rim icon and its icon prototype
-            stock.transform.parent = ((UIGrid)Get(wheels.rimList, "grid")).transform;
-            foreach (var icon in new[] { stock, (GameObject)Get(wheels.rimList, "childProto") })
-            {
-                Fill(icon.AddComponent<RimListElement>());
-                icon.AddComponent<UIToggle>();
-                icon.AddComponent<UIWidget>();
-                icon.AddComponent<Animator>();
-            }
-        });
         var screen = controller.PushScreen<CustomizationWheelsScreen>();
         PlayerLoop.Run(3);
 
