@@ -120,21 +120,6 @@ public class ShopTests
         return controller;
     }
 
-    /// <summary>A screen made inactive under the UI root, filled, then woken.</summary>
-    static T Screen<T>(ScreenController controller, Action<T> setUp = null) where T : IScreen
-    {
-        var go = new GameObject(typeof(T).Name);
-        go.SetActive(false);
-        go.transform.parent = controller.transform;
-        var screen = go.AddComponent<T>();
-        go.AddComponent<ScreenController.ScreenInput>();
-        Fill(screen);
-        setUp?.Invoke(screen);
-        go.SetActive(true);
-        return screen;
-    }
-
-
     /// <summary>The garage scene's objects the shop screens lean on: the main camera with its fader, the car
     /// shower, the info desk, and the garage screen on top.</summary>
     internal static ScreenController Garage()
@@ -1037,7 +1022,7 @@ public class ShopTests
         for (int i = 0; i < 5; i++)
             settings.AddUpgradeCard(chapter1, engine, UpgradeData2.UpgradeGrade.Common);
         var controller = Controller();
-        var workshop = Screen<WorkshopScreen>(controller);
+        var workshop = controller.PushScreen<WorkshopScreen>();
         var slots = workshop.workShopSlots;
         slots.workShopElement = new NetworkModel.WorkshopInfo { UpgradingElement = new NetworkModel.UpgradeCard((int)engine, (int)UpgradeData2.UpgradeGrade.Common) };
         for (int i = 0; i < 5; i++)                                   // the cards the player put on the slots
