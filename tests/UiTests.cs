@@ -40,13 +40,6 @@ public class UiTests
         Environment.SetEnvironmentVariable("UNITY_STUB_RESOURCES", string.Join(Path.PathSeparator.ToString(), folders));
     }
 
-    static T Widget<T>(Transform parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.parent = parent;
-        return go.AddComponent<T>();
-    }
-
     // The player owns street_sedan in paint preset A and picks preset B in the stock paint shop: buying it
     // takes the car's stock paint price from the player's money and makes B the car's paint in the profile.
     [Fact]
@@ -87,28 +80,7 @@ public class UiTests
         controller.lazyInitialization = true;                    // screens come when asked for
         ui.SetActive(true);
 
-        var screenGo = new GameObject("Customisation_stock");
-        screenGo.SetActive(false);
-        screenGo.transform.parent = ui.transform;
-        var screen = screenGo.AddComponent<CustomizationStockScreen>();
-        screenGo.AddComponent<ScreenController.ScreenInput>();
-        screen.carColor = Widget<CarColorList>(screenGo.transform, "colors");
-        for (int i = 0; i < 2; i++)
-        {
-            var toggle = Widget<UIToggle>(screen.carColor.transform, "color" + i);
-            toggle.group = 7;
-            toggle.gameObject.AddComponent<AnimatedColor>();
-            screen.carColor.toggles.Add(toggle);
-        }
-        screen.buyButton = Widget<UIButton>(screenGo.transform, "buy");
-        screen.commonPriceLabel = Widget<UILabel>(screenGo.transform, "price");
-        screen.premiumPriceLabel = Widget<UILabel>(screenGo.transform, "gold");
-        screen.paintPrice = Widget<PaintPrice>(screenGo.transform, "prices");
-        var price = new PaintPrice.PaintPriceData("street_sedan");
-        price.stockPrice = new Money(700, 0);
-        screen.paintPrice.paintPrices.Add(price);
-
-        controller.PushScreen(screen);
+        var screen = controller.PushScreen<CustomizationStockScreen>();
         Assert.Equal(0, screen.carColor.selected);              // the car's own preset is shown first
         Assert.False(screen.buyButton.isEnabled);                // which can't be bought again
 
@@ -117,7 +89,7 @@ public class UiTests
         Assert.True(screen.buyButton.isEnabled);
         screen.buyButton.SendMessage("OnClick");                 // ... and buys it
 
-        Assert.Equal(commonBefore - 700, (double)settings.fund.common, 3);
+        Assert.Equal(commonBefore - 700, (double)settings.fund.common, 3);      // the shop's stock paint price
         Assert.Equal(presetB.Id, settings.currentCar.PaintId);
         Assert.Equal(presetB.Id, settings.GetMyCar("street_sedan").PaintId);
     }
