@@ -38,17 +38,6 @@ public class BootTests
         return settings;
     }
 
-    // The "LoadingScreen2" prefab as the inspector sets it: a LoadingScreen with its "loading" widget.
-    static void RegisterLoadingScreenPrefab()
-    {
-        var prefab = PlayerLoop.CreatePrefab("LoadingScreen2");
-        var screen = prefab.AddComponent<LoadingScreen>();
-        var loading = new GameObject("loading").AddComponent<UIWidget>();
-        loading.transform.parent = prefab.transform;
-        Set(screen, "loading", loading);
-        Resources.Register("LoadingScreen2", prefab);
-    }
-
     static void Set(object target, string field, object value)
     {
         var t = target.GetType();
@@ -62,7 +51,6 @@ public class BootTests
     public void IntroLoadsStartSceneThroughLoadingScreen()
     {
         NewGame();
-        RegisterLoadingScreenPrefab();
         int startBuilt = 0;
         SceneManager.sceneBuilders["Start"] = () => startBuilt++;
 
@@ -160,7 +148,6 @@ public class BootTests
     public void LoadsAskedDuringALoadAreQueuedAndASecondScreenRefused()
     {
         NewGame();
-        RegisterLoadingScreenPrefab();
         var loaded = new List<string>();
         foreach (var name in new[] { "Garage", "Drag1" }) SceneManager.sceneBuilders[name] = () => loaded.Add(name);
 
@@ -187,9 +174,6 @@ public class BootTests
     }
 
     // ---------- the Jc services (login, jackpot, save) on one loopback double ----------
-
-    // A self-signed certificate made for these tests: the services' settings must hold a base64 X.509 certificate.
-    const string Certificate = "MIIBbjCCARWgAwIBAgIUUTzFyLqkt/lhTMzvnwd5xoywmiEwCgYIKoZIzj0EAwIwDDEKMAgGA1UEAwwBbDAgFw0yNjEyMTMxMTE2MDNaGA8yMTI2MTExOTExMTYwM1owDDEKMAgGA1UEAwwBbDBZMBMGByqGSM49AgEGCCqGSM49AwEHA0IABPvBC7eunHmY34HTM9uZSBhH2cZ4dcOQB3e2d4ADtpOELo3IhUrzvYdGQzNWjbVgawI7+XLQmGSIxSZeTVlxfmajUzBRMB0GA1UdDgQWBBTOgV2L1Nvbw31YxXw8z/xOn+IoazAfBgNVHSMEGDAWgBTOgV2L1Nvbw31YxXw8z/xOn+IoazAPBgNVHRMBAf8EBTADAQH/MAoGCCqGSM49BAMCA0cAMEQCIBqhv+RRupWLaDD9s+muCLAPQQoKxB0eHUDnsJXxsHsfAiAX4JXKdHNRhekf96x3+P+tYIz1o+Obz7wh1rDzUvKdnA==";
 
     // Answers each binary-protocol call on any number of connections with answer(name, protocol) (which reads the
     // call's args and returns the result struct, or throws to hang up) and records the call names in order.
@@ -266,18 +250,11 @@ public class BootTests
         return args;
     }
 
-    // The JCServices settings assets point at the double; the player has no stored login (first start).
+    // The shipped JCServices settings point at the double; the player has no stored login (first start).
     static void UseServices(Services services)
     {
-        foreach (var type in new[] { typeof(JcLoginServiceSettings), typeof(JcJackpotServiceSettings), typeof(JcSaveServiceSettings) })
-        {
-            var asset = ScriptableObject.CreateInstance(type);
-            Set(asset, "productionServerUrl", "127.0.0.1");
-            Set(asset, "productionServerPort", services.Port);
-            type.GetField("RSAB64PublicKey")?.SetValue(asset, Certificate);
-            Resources.Register("JCServices/" + type.Name, asset);
-            type.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
+        foreach (var name in new[] { "JcLoginServiceSettings", "JcJackpotServiceSettings", "JcSaveServiceSettings" })
+            Set(Resources.Load("JCServices/" + name), "productionServerPort", services.Port);
         Set(Resources.Load("JCServices/JcLoginServiceSettings"), "productionClientVersion", 42);
         // The managers keep the first address they read.
         foreach (var type in new[] { typeof(JcJackpotServiceManagerAbstract), typeof(JcSaveServiceManagerAbstract) })
@@ -313,7 +290,6 @@ public class BootTests
     // manager with the Career prefab.
     static GameObject BuildConnectScene()
     {
-        RegisterLoadingScreenPrefab();
         var career = PlayerLoop.CreatePrefab("Career");
         BuildUi();
         var manager = new GameObject("ConnectToServer");
@@ -335,45 +311,51 @@ public class BootTests
         return controller;
     }
 
+    // The game-server stand-in (stubs/Server) in this process on free ports of its own, its log kept; the shipped
+    // JCServices settings the game loads point at it.
+    static StringWriter StartServers()
+    {
+        var probes = Enumerable.Range(0, GameServers.Server.DefaultPorts.Length).Select(_ => new TcpListener(IPAddress.Loopback, 0)).ToList();
+        probes.ForEach(p => p.Start());
+        var ports = probes.Select(p => ((IPEndPoint)p.LocalEndpoint).Port).ToArray();
+        probes.ForEach(p => p.Stop());
+        var log = new StringWriter();
+        GameServers.Server.Log = log;
+        GameServers.Server.Start(ports);
+        var names = new[] { "JcLoginServiceSettings", "JcJackpotServiceSettings", "JcSaveServiceSettings" };
+        for (int i = 0; i < names.Length; i++)
+            Set(Resources.Load("JCServices/" + names[i]), "productionServerPort", ports[i]);
+        return log;
+    }
+
+    // The stand-in's log lines so far.
+    static string[] Logged(StringWriter log)
+    {
+        lock (log) return log.ToString().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+    }
+
     // Job 3: on the first start there is no account: the generated temporary login is refused, so the game registers
-    // it (salted password hash, client version, a nickname), keeps the access token and UUID, gets the jackpot, pulls
-    // the cloud save (empty, so the local profile is pushed) and activates the Career.
+    // it (salted password hash, client version, a nickname), keeps the access token and UUID, pings, gets the jackpot
+    // with the token, pulls the cloud save (empty, so the local profile is pushed) and activates the Career.
     [Fact]
     public void FirstStartCreatesTemporaryAccountAndConnects()
     {
         NewGame();
-        LoginService.Registration_args registered = null;
-        string refusedLogin = null;
-        using (var services = new Services((call, prot) =>
-        {
-            switch (call)
-            {
-                case "Login":
-                    refusedLogin = Args<LoginService.Login_args>(prot).UserName;
-                    return new LoginService.Login_result { Success = new LoginServiceResponse(LoginServiceResult.NotCorrectUserNameOrPassword, false) };
-                case "Registration":
-                    registered = Args<LoginService.Registration_args>(prot);
-                    return new LoginService.Registration_result { Success = new LoginServiceResponse(LoginServiceResult.Success, false) { AccessToken = "token-7", UUID = "uuid-7", NickName = registered.NickName, ServerTimeStamp = 1700000000000L } };
-            }
-            return AnswerJackpotAndSave(call, prot);
-        }))
-        {
-            UseServices(services);
-            var scene = BuildConnectScene();
-            var manager = scene.GetComponent<GSServerConnectionSceneManager>();
-            Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject")?.activeSelf == true));
+        var log = StartServers();
+        var manager = BuildConnectScene().GetComponent<GSServerConnectionSceneManager>();
+        Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject")?.activeSelf == true));
+        Assert.True(Wait(() => Logged(log).Any(l => l.Contains(" login PingV2 "))), "pinged");
 
-            Assert.Equal(new[] { "Login", "Registration", "GetJackpotInfo", "PullSaveData", "PushSaveData" }, services.CallsSoFar().Where(c => c != "PingV2"));
-            var login = JcConnectionHelper.JcLogin;
-            Assert.EndsWith("@fake.nns", refusedLogin);
-            Assert.Equal(refusedLogin, registered.UserName);
-            Assert.Equal(JcConnectionHelper.ComputeHash(login.Password), registered.PasswordHash);
-            Assert.Equal(42, registered.ClientVersion);
-            Assert.Equal(refusedLogin, KeyValueStorage.GetValue("JcConnectionHelper.Login"));
-            Assert.Equal("token-7", JcLoginServiceWorker.GetAccessToken());
-            Assert.Equal("uuid-7", JcConnectionHelper.JcUUID);
-            Assert.True(JcConnectionHelper.IsConnected(), "connected");
-        }
+        var calls = Logged(log).Select(l => l.Split(' ')).Where(w => w[1] != "server" && w[1] != "analytics" && w[2] != "PingV2").Select(w => w[1] + " " + w[2]);
+        Assert.Equal(new[] { "login Login", "login Registration", "jackpot GetJackpotInfo", "save PullSaveData", "save PushSaveData" }, calls);
+        var login = JcConnectionHelper.JcLogin;
+        Assert.EndsWith("@fake.nns", login.Login);
+        Assert.Equal(login.Login, KeyValueStorage.GetValue("JcConnectionHelper.Login"));
+        var registration = Logged(log).Single(l => l.Contains(" login Registration "));
+        Assert.Contains("{\"1\":{\"str\":\"" + login.Login + "\"},\"2\":{\"str\":\"" + JcConnectionHelper.ComputeHash(login.Password) + "\"},\"3\":{\"i64\":" + JcLoginServiceSettings.ProductionClientVersion + "}", registration);
+        Assert.Contains(JcLoginServiceWorker.GetAccessToken(), Logged(log).Single(l => l.Contains(" jackpot GetJackpotInfo ")));
+        Assert.Contains(JcConnectionHelper.JcUUID, registration);
+        Assert.True(JcConnectionHelper.IsConnected(), "connected");
     }
 
     // Every serialized widget/object field of the script set to a child object, and serialized plain classes and

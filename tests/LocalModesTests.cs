@@ -7,18 +7,14 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // Local modes (jobs.md D, jobs 26 and 28): the relay (two-car team) race's car picker, and split-screen play from the
-// map's pin to the race scene. The screens are built as their prefabs hold them, with each car's paint set, the
-// precached ratings and the upgrade price tables as the inspector and the game's (unshipped) assets give them.
+// map's pin to the race scene. The screens are built as their prefabs hold them, with the precached ratings as the
+// inspector gives them; each car's paint set and the opponents tables are the game's shipped data.
 public class LocalModesTests : IDisposable
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-    static readonly string[] tables = { "share", "parts", "quota", "upgradeBasePrice", "upgradeModPrice" };
-    readonly object[] oldTables = tables.Select(n => typeof(UpgradeData2).GetField(n).GetValue(null)).ToArray();
 
     public void Dispose()
     {
-        for (int i = 0; i < tables.Length; i++)
-            typeof(UpgradeData2).GetField(tables[i]).SetValue(null, oldTables[i]);
         Money.ResetBalance(0, 0, 0, 0);
         SecondCarSelect.currentLevel = null;
         PlayerLoop.Reset();
@@ -40,27 +36,13 @@ public class LocalModesTests : IDisposable
 
     static void Click(Component c) => c.SendMessage("OnClick");
 
-    /// <summary>A balance table as the upgrade data's spreadsheet holds it: "Table,column..." then "row,value...".</summary>
-    static Xml2Table.XmlTable<float> Table(params string[] rows)
-    {
-        var xml = new System.Text.StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>");
-        foreach (var r in rows)
-            xml.Append("<Row>").Append(string.Concat(r.Split(',').Select(c => "<Cell><Data>" + c + "</Data></Cell>"))).Append("</Row>");
-        var data = Xml2Table.LoadXmlFromString(xml.Append("</Table></Worksheet></Workbook>").ToString());
-        return Xml2Table.GetTable<float>(data, rows[0].Split(',')[0]);
-    }
-
-    /// <summary>A new player (compact_coupe) with the given gas, no money, in an empty world with the loading screen,
-    /// the race scene "drag_city" (count of its loads given), each car's paint set (a street preset and two race-only
-    /// ones), the opponents tables and the upgrade price tables.</summary>
+    /// <summary>A new player (compact_coupe) with the given gas, no money, in an empty world with the loading screen
+    /// and the race scene "drag_city" (count of its loads given).</summary>
     static int[] NewPlayer(float gas)
     {
         var settings = TestGame.NewPlayer();
         typeof(Fame).GetField("enable", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
         typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        var fame = PlayerLoop.CreatePrefab("Fame");
-        fame.AddComponent<Fame>();
-        Resources.Register("Fame", fame);
         Championship.Instance.productionAddr = "http://127.0.0.1:9/championship";
         Money.ResetBalance(0, 0, 0, 0);
         GasData.ResetGasSpendedState();
@@ -68,43 +50,6 @@ public class LocalModesTests : IDisposable
         settings.profile.Inventory.Gas = gas;
         settings.SetTimeStamp();
         settings.LocalMultiplayerCars = null;
-
-        var zeros = Table("T,Common", "Engine,0");
-        UpgradeData2.share = UpgradeData2.parts = UpgradeData2.quota = zeros;
-        UpgradeData2.upgradeBasePrice = Table("UpgradeBasePrice,Common", "Chapter1,100", "Chapter2,200");
-        UpgradeData2.upgradeModPrice = Table("UpgradeModPrice,Mod", "Engine,1", "Induction,1", "Drivetrain,1", "Intake,1", "Nitro,1", "Tires,1", "Weight,1");
-
-        ((System.Collections.IDictionary)typeof(CarVisualSettings).GetField("visualSettings", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-        foreach (var field in new[] { "_instance", "_instanceRace" })
-            typeof(Opponents).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        var street = ScriptableObject.CreateInstance<Opponents>();
-        var race = ScriptableObject.CreateInstance<Opponents>();
-        street.Cars = new List<Opponents.Car>();
-        race.Cars = new List<Opponents.Car>();
-        foreach (var car in InfoCarData.instance.carInfo.Select(c => c.id))
-        {
-            var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
-            visual.CreatePreset();
-            visual.CreatePreset().RaceOnly = true;
-            visual.CreatePreset().RaceOnly = true;
-            Resources.Register("CarVisualSettings/" + car + "_settings", visual);
-            foreach (var table in new[] { street, race })
-            {
-                var entry = new Opponents.Car { Name = car };
-                for (int d = 0; d < entry.RaceData.Count; d++)
-                {
-                    // The AI's times by quota: 16 s at the bottom of the range, 10 s at the top.
-                    entry.RaceData[d].raceCache.Add(new Opponents.QuotaStat(16f) { overallValue = 0 });
-                    entry.RaceData[d].raceCache.Add(new Opponents.QuotaStat(10f) { overallValue = 1 });
-                    foreach (var nitro in new[] { false, true })
-                        foreach (var turbo in new[] { false, true })
-                            entry.RaceData[d].playerBaseStats.Add(new Opponents.StatsPair { info = new Opponents.QuotaStat(14f) { forcedNitro = nitro, forcedTurbo = turbo } });
-                }
-                table.Cars.Add(entry);
-            }
-        }
-        Resources.Register("Opponents/Opponents", street);
-        Resources.Register("Opponents/RaceOpponents", race);
 
         LoadingScreen.loadingQueue.Clear();
         LoadingScreen.onLoadFinish = null;
@@ -189,9 +134,6 @@ public class LocalModesTests : IDisposable
 
     // ---------------------------------------------------------------- relay race (job 26)
 
-    /// <summary>A test certificate for the login service's settings (the shipped key is left out).</summary>
-    const string Cert = "MIICAjCCAWugAwIBAgIUZaqq4CzUGk5g2UKfKwa5LtTjrVUwDQYJKoZIhvcNAQELBQAwEzERMA8GA1UEAwwIbG9vcGJhY2swHhcNMjYxMjEzMTExNTEyWhcNMzYxMjEwMTExNTEyWjATMREwDwYDVQQDDAhsb29wYmFjazCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAyQiMRa8lX2E5qcEd5fSQlGu4JF87imgk+zrpJgMdIM3BP4mCl0WPwE2B78X4H4bBhauFVBjbA0vBrFqhEIF1kW7FzffYWP+ywnS8oqLWLfv7GH2H47IIi11/DAJsBqURcr0L9jR1c6ww1Qyn1LFafLe6elFD2bRwjiLwJ5Givq8CAwEAAaNTMFEwHQYDVR0OBBYEFD8hX1UVeGfxGQP/7SUPZv5hP2i9MB8GA1UdIwQYMBaAFD8hX1UVeGfxGQP/7SUPZv5hP2i9MA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADgYEAXUSlo+5sq/hQSSr/xv2dKAJiDSq5CbZyadnujAyFL1jQv36Xa2I/uBCo3BKmbXXJNGVR18YsiSCxKaEZj9pnOBNZUOyJwyF5NStc1WGxO5QpodaKWb/JlaahLamabHPxHV97VpwPqYGoQ4wUenNSmN4AJa2QOdtlmBRbv/aEQpA=";
-
     /// <summary>The player owns compact_coupe (current) and street_sedan; the relay screen's prefab holds the loaner
     /// (track_proto, a car outside the chapter lists) at 5 gold; the map opens it for a two-car level.</summary>
     static (ScreenController, SecondCarSelect, LevelData) OpenRelay()
@@ -200,10 +142,6 @@ public class LocalModesTests : IDisposable
         if (InfoCarData.instance.driverNames.fixedNames.Count == 0)
             InfoCarData.instance.driverNames.fixedNames.Add("Kristi");        // the team mate's name, as the asset holds it
         // Signed in to the login service as "Racer" (the relay names the player's car by the nickname).
-        var save = ScriptableObject.CreateInstance<JcSaveServiceSettings>();
-        save.RSAB64PublicKey = Cert;
-        Resources.Register("JCServices/JcSaveServiceSettings", save);
-        typeof(JcSaveServiceSettings).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, save);
         var worker = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();
         Set(worker, "__userNickName", "Racer");
         Set(worker, "_isConnected", true);
@@ -216,7 +154,6 @@ public class LocalModesTests : IDisposable
         // As MapScreen.OnRaceButtonClick opens it for a level needing two player cars.
         settings.levelData = level;
         var screen = controller.GetScreen<SecondCarSelect>();
-        screen.kristiPaint = CarVisualSettings.LoadSettingsByCarName("track_proto").Presets[1].Id;   // a race paint of the loaner's paint data
         SecondCarSelect.currentLevel = level;
         controller.PushScreen(screen);
         PlayerLoop.Run(5);
@@ -240,7 +177,7 @@ public class LocalModesTests : IDisposable
         PlayerLoop.Step();
         Assert.True(relay.buyCarGroup.activeSelf && !relay.raceGroup.activeSelf);
         Assert.Equal("90", relay.price.text);
-        Assert.Equal("7000$", relay.saveOnUpgradesLabed.text);         // 5 Common parts in each of 7 categories, 200 each
+        Assert.Equal("34000$", relay.saveOnUpgradesLabed.text);        // 5 Common parts in each of 7 categories: 800 x the mods (8.5)
 
         Money.ResetBalance(0, 100, 0, 0);
         Click(relay.buyButton);

@@ -258,9 +258,6 @@ public class MiscTests
     public void FameLevelUpPaysOnceAndTheScreenShowsTheGatheredRewards()
     {
         var settings = NewPlayer(Noon);
-        var famePrefab = PlayerLoop.CreatePrefab("Fame");
-        famePrefab.AddComponent<Fame>().defaultLevelReward = new List<Reward> { new Reward(Reward.Type.Premium) { premium = 5 } };
-        Resources.Register("Fame", famePrefab);
         var controller = Controller();
         PlayerLoop.Step();
         double premium = settings.fund.premium;
@@ -469,12 +466,8 @@ public class MiscTests
         settings.musicEnabled = true;
         typeof(MusicPlayer).GetField("_exiting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         ((List<MusicController>)typeof(MusicPlayer).GetField("stack", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-        AudioClip Clip(string name) => new AudioClip { name = name, samples = 44100 * 60 };
-        MusicController Controller(string name, int priority)
+        MusicController Controller(string name, int priority)   // a controller of the scene, on the shipped Tricolor/<name> music
         {
-            var asset = ScriptableObject.CreateInstance<MusicControllerAsset>();
-            asset.musicClips = new List<AudioClip> { Clip(name + "_track") };
-            Resources.Register("Tricolor/" + name, asset);
             var go = new GameObject(name);
             go.SetActive(false);
             var c = go.AddComponent<MusicController>();
@@ -709,21 +702,7 @@ public class MiscTests
     public void CarPickedInTheCarListBecomesTheCurrentCar()
     {
         var settings = NewPlayer(Noon);
-        int sedanPaint = 0;
-        foreach (var car in new[] { "compact_coupe", "street_sedan" })
-        {
-            // The cars' paint settings with a shop paint (the game keeps them once loaded, so an earlier test's may be used).
-            if (Resources.Load("CarVisualSettings/" + car + "_settings") == null)
-                Resources.Register("CarVisualSettings/" + car + "_settings", ScriptableObject.CreateInstance<CarVisualSettings>());
-            var visual = CarVisualSettings.LoadSettingsByCarName(car);
-            var shop = visual.Presets.Find(p => p.UseInRandom && !p.RaceOnly);
-            if (shop == null)
-            {
-                shop = visual.CreatePreset();
-                shop.UseInRandom = true;
-            }
-            sedanPaint = shop.Id;
-        }
+        int sedanPaint = CarVisualSettings.LoadSettingsByCarName("street_sedan").Presets.Find(p => p.UseInRandom && !p.RaceOnly).Id;   // a street paint
         settings.AddCar("street_sedan", sedanPaint);
         settings.profile.CurrentCar = "compact_coupe";
         var controller = Controller();

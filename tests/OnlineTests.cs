@@ -22,9 +22,6 @@ using Xunit;
 // servers: HTTP + compact Thrift (championship, group tournament, ladder) and the raw-TCP jackpot service.
 public class OnlineTests
 {
-    // A self-signed test certificate: the Jc service managers build an X509 from the key in their settings.
-    const string Cert = "MIICAjCCAWugAwIBAgIUZaqq4CzUGk5g2UKfKwa5LtTjrVUwDQYJKoZIhvcNAQELBQAwEzERMA8GA1UEAwwIbG9vcGJhY2swHhcNMjYxMjEzMTExNTEyWhcNMzYxMjEwMTExNTEyWjATMREwDwYDVQQDDAhsb29wYmFjazCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAyQiMRa8lX2E5qcEd5fSQlGu4JF87imgk+zrpJgMdIM3BP4mCl0WPwE2B78X4H4bBhauFVBjbA0vBrFqhEIF1kW7FzffYWP+ywnS8oqLWLfv7GH2H47IIi11/DAJsBqURcr0L9jR1c6ww1Qyn1LFafLe6elFD2bRwjiLwJ5Givq8CAwEAAaNTMFEwHQYDVR0OBBYEFD8hX1UVeGfxGQP/7SUPZv5hP2i9MB8GA1UdIwQYMBaAFD8hX1UVeGfxGQP/7SUPZv5hP2i9MA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADgYEAXUSlo+5sq/hQSSr/xv2dKAJiDSq5CbZyadnujAyFL1jQv36Xa2I/uBCo3BKmbXXJNGVR18YsiSCxKaEZj9pnOBNZUOyJwyF5NStc1WGxO5QpodaKWb/JlaahLamabHPxHV97VpwPqYGoQ4wUenNSmN4AJa2QOdtlmBRbv/aEQpA=";
-
     // A double of one HTTP Thrift service on 127.0.0.1: each POST holds one compact call, answered by the
     // handler of that method name (args struct in, result struct out); GETs are answered from Files.
     sealed class HttpDouble : IDisposable
@@ -135,10 +132,6 @@ public class OnlineTests
     static Settings SignedIn()
     {
         var settings = TestGame.NewPlayer();
-        var save = ScriptableObject.CreateInstance<JcSaveServiceSettings>();
-        save.RSAB64PublicKey = Cert;
-        Resources.Register("JCServices/JcSaveServiceSettings", save);
-        Set(typeof(JcSaveServiceSettings), "_instance", save);
         var worker = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();
         Set(worker, "_userUUID", "uuid-7");
         Set(worker, "_accessToken", "token-7");
@@ -282,16 +275,6 @@ public class OnlineTests
 
     static void Click(UIButton button) => button.SendMessage("OnClick");
 
-    // A balance table of UpgradeDataXml (not shipped) as the spreadsheet holds it: "Table,col..." then "row,value...".
-    static Xml2Table.XmlTable<T> Table<T>(params string[] rows)
-    {
-        var xml = new StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>");
-        foreach (var r in rows)
-            xml.Append("<Row>").Append(string.Concat(r.Split(',').Select(c => "<Cell><Data>" + c + "</Data></Cell>"))).Append("</Row>");
-        var data = Xml2Table.LoadXmlFromString(xml.Append("</Table></Worksheet></Workbook>").ToString());
-        return Xml2Table.GetTable<T>(data, rows[0].Split(',')[0]);
-    }
-
     // ---------------------------------------------------------------- tickets, lottery (31, 35)
 
     // Job 35 (and 31's tickets): the lottery screen shows the league lottery the group tournament server
@@ -301,16 +284,12 @@ public class OnlineTests
     public void LotteryPackSpendsPremiumAndAddsTicketsOnTheServer()
     {
         var settings = SignedIn();
-        var oldBooster = UpgradeData2.boosterData; var oldShare = UpgradeData2.share; var oldParts = UpgradeData2.parts; var oldQuota = UpgradeData2.quota;
         var added = new List<int>();
         bool failTickets = false;
         using (var gt = TournamentServer())
         using (var server = ChampionshipServer())
         {
-            try
             {
-                UpgradeData2.boosterData = Table<float>("BoosterData,PremiumPrice4Single,PremiumPrice", "TournamentTTVTicket,5,40");
-                UpgradeData2.share = UpgradeData2.parts = UpgradeData2.quota = UpgradeData2.boosterData;   // tables present
                 gt.On<GT.GroupTournamentService.lottery_args>("lottery", a => new GT.GroupTournamentService.lottery_result
                 {
                     Success = new GT.GroupTournamentLotteryResponse { Rank = 2, RaceCount = 5, RaceTotalCount = 100, WinChance = 0.05, RealCash = 1000 }
@@ -345,10 +324,6 @@ public class OnlineTests
                 Until(() => champ.TicketsCount == 0);
                 Assert.Equal(new[] { 10, 1 }, added);
                 Assert.Null(server.Error);
-            }
-            finally
-            {
-                UpgradeData2.boosterData = oldBooster; UpgradeData2.share = oldShare; UpgradeData2.parts = oldParts; UpgradeData2.quota = oldQuota;
             }
         }
     }
@@ -584,11 +559,7 @@ public class OnlineTests
             JackpotStartValue = start, JackpotPerday = 240, JackpotEndValue = 5000,
         }))
         {
-            var settings = ScriptableObject.CreateInstance<JcJackpotServiceSettings>();
-            settings.RSAB64PublicKey = Cert;
-            Set(settings, "productionServerUrl", "127.0.0.1");
-            Set(settings, "productionServerPort", server.Port);
-            Set(typeof(JcJackpotServiceSettings), "_instance", settings);
+            Set(Resources.Load("JCServices/JcJackpotServiceSettings"), "productionServerPort", server.Port);
             Set(typeof(JcJackpotServiceManager), "serverAddress", null);    // as at start-up
 
             bool? ok = null;
@@ -649,7 +620,6 @@ public class OnlineTests
     public void LadderDayIsPreparedAttemptsBoughtAndRaceResultReported()
     {
         var settings = SignedIn();
-        var oldLadder = UpgradeData2.onlineLadder;
         var now = Notifications.GetGlobalTime();
         Ladder.RaceEndRequest ended = null;
         int purchased = 0;
@@ -690,9 +660,7 @@ public class OnlineTests
             });
         using (ladderServer)
         {
-            try
             {
-                UpgradeData2.onlineLadder = Table<int>("OnlineLadder,1,2", "SinglePrices,20,30", "PacketPrices,45,60", "Attemps,3,3");
                 Money.ResetBalance(0, 50, 0, 1500);
                 var ladder = Create<OnlineLadder>(l => l.productionAddr_ol = ladderServer.Url);
                 var controller = Controller();
@@ -734,7 +702,6 @@ public class OnlineTests
                 Assert.Equal(12, info.Selected.Player.Rank);
                 Assert.Null(ladderServer.Error);
             }
-            finally { UpgradeData2.onlineLadder = oldLadder; }
         }
     }
 
@@ -900,10 +867,7 @@ public class OnlineTests
                 }
             }))
         {
-            var oldLadder = UpgradeData2.onlineLadder;
-            try
             {
-                UpgradeData2.onlineLadder = Table<int>("OnlineLadder,1", "SinglePrices,20", "PacketPrices,45", "Attemps,3");
                 settings.profile.Account.ILocked = true;
                 var champ = OnlineWorld(gt, server);
                 Create<OnlineLadder>(l => l.productionAddr_ol = ladderServer.Url);
@@ -924,7 +888,6 @@ public class OnlineTests
                 Assert.Null(settings.profile.ProgressEvents.OnlineLadder.Selected);
                 Assert.False(controller.ScreenInStack<LadderInit>());
             }
-            finally { UpgradeData2.onlineLadder = oldLadder; }
         }
     }
 

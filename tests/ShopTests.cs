@@ -27,16 +27,13 @@ public class ShopTests
         return f.GetValue(target);
     }
 
-    /// <summary>A new player with empty balances and no pending store records; Fame as the scene gives it.</summary>
+    /// <summary>A new player with empty balances and no pending store records.</summary>
     internal static Settings NewPlayer()
     {
         var settings = TestGame.NewPlayer();
         // A new start: the singletons that refuse to come back once destroyed (at quit) are allowed again.
         typeof(Fame).GetField("enable", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
         typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        var fame = PlayerLoop.CreatePrefab("Fame");
-        fame.AddComponent<Fame>();
-        Resources.Register("Fame", fame);
         KeyValueStorage.DeleteKeyValue("INTERNAL_PURCHASES");
         return settings;
     }
@@ -141,45 +138,6 @@ public class ShopTests
         var controller = Controller();
         controller.PushScreen<GarageMenu>();
         return controller;
-    }
-
-    /// <summary>The data the game ships for each car of the catalogue: a paint set (a special street preset and a race-only one),
-    /// the CarX physics prefab, and the opponents tables' player times (9 s on the quarter mile, 14 s on the
-    /// half, 30 s elsewhere, whatever the nitro and turbo).</summary>
-    internal static void CarData()
-    {
-        var cars = InfoCarData.instance.carInfo.Select(c => c.id).ToList();
-        ((System.Collections.IDictionary)typeof(CarVisualSettings).GetField("visualSettings", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
-        foreach (var field in new[] { "_instance", "_instanceRace" })
-            typeof(Opponents).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        var street = ScriptableObject.CreateInstance<Opponents>();
-        var race = ScriptableObject.CreateInstance<Opponents>();
-        street.Cars = new List<Opponents.Car>();
-        race.Cars = new List<Opponents.Car>();
-        foreach (var car in cars)
-        {
-            var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
-            visual.CreatePreset().Special = true;
-            visual.CreatePreset().RaceOnly = true;
-            Resources.Register("CarVisualSettings/" + car + "_settings", visual);
-            var carX = PlayerLoop.CreatePrefab(car);
-            carX.AddComponent<CarX.Car>();
-            Resources.Register("CarX/" + car, carX);
-            foreach (var table in new[] { street, race })
-            {
-                var entry = new Opponents.Car { Name = car };
-                for (int d = 0; d < entry.RaceData.Count; d++)
-                    foreach (var nitro in new[] { false, true })
-                        foreach (var turbo in new[] { false, true })
-                            entry.RaceData[d].playerBaseStats.Add(new Opponents.StatsPair
-                            {
-                                info = new Opponents.QuotaStat(d == Opponents.Distance.Quart ? 9f : d == Opponents.Distance.Half ? 14f : 30f) { forcedNitro = nitro, forcedTurbo = turbo },
-                            });
-                table.Cars.Add(entry);
-            }
-        }
-        Resources.Register("Opponents/Opponents", street);
-        Resources.Register("Opponents/RaceOpponents", race);
     }
 
     // ---------------------------------------------------------------- store (G)
@@ -405,13 +363,11 @@ public class ShopTests
                 : method == "logGooglePlayPurchase" ? new LogGooglePlayPurchaseResponse { Result = LogPurchaseResult.SUCCESS }
                 : (object)new StoreGetAllPurchasesResponse { Status = StoreStatus.SUCCESS, ItemsStoreInfoList = new List<StorePurchasedItem>() }))
             {
-                var serverSettings = ScriptableObject.CreateInstance<WebGlServerSettings>();
-                Set(serverSettings, "productionAddr", server.Address);
-                Set(serverSettings, "delaySecondsByTypeList", new List<WebGlDelaySecondsByType>
+                Set(WebGlServerSettings.Instance, "productionAddr", server.Address);
+                Set(WebGlServerSettings.Instance, "delaySecondsByTypeList", new List<WebGlDelaySecondsByType>
                 {
                     new WebGlDelaySecondsByType { delayType = SoomlaStoreWebGlLoaderCircleUpdateDelay.Fast, seconds = 600 },
                 });
-                Resources.Register("WebGlServer/WebGlServerSettingss", serverSettings);
                 Set(LogStoreSettings.Instance, "productionAddr", server.Address);
                 var item = Store().GetItem();
                 RunUntil(() => server.Requests<StoreGetAllPurchasesRequest>("storeGetAllPurchases").Count == 1);
@@ -467,7 +423,6 @@ public class ShopTests
     public void OfferIsGrantedOnlyWhenItsPurchaseIsPaidAndChecked()
     {
         var settings = NewPlayer();
-        CarData();
         Store();
         var offers = new GameObject("offers").AddComponent<PoorManOfferContainer>();
         var offerGo = new GameObject("poor_man_1");
@@ -505,16 +460,9 @@ public class ShopTests
         Assert.Contains("", settings.profile.ProgressEvents.VirtualGoods["com.game.offer1"].Payloads);
     }
 
-    // A self-signed test certificate: the Jc service managers build an X509 from the key in their settings.
-    const string Certificate = "MIICAjCCAWugAwIBAgIUA6xGyVqy0jFw3QicHP/aZoTjGCswDQYJKoZIhvcNAQELBQAwEzERMA8GA1UEAwwIbG9vcGJhY2swHhcNMjYxMjEzMTE0NjE1WhcNMzYxMjEwMTE0NjE1WjATMREwDwYDVQQDDAhsb29wYmFjazCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEAvm5F6iOYqqH+Qp4pNrk+zwoePtOBrH4GNCj3TEaLdF+rF9/PDJVQPha8vcnimG41LJn61uMzNvZ/l7VHgUno9GLkiDc9gnxyTYxbKUoJhWuIlO7c4aaObrFSz/sXUr1HK4J25x5O6K48EGxcOSfqdDK5nPIP4cFlvAuPxAUAgL0CAwEAAaNTMFEwHQYDVR0OBBYEFJeJ3X8CYRml91+sRUyqmQf0XWH0MB8GA1UdIwQYMBaAFJeJ3X8CYRml91+sRUyqmQf0XWH0MA8GA1UdEwEB/wQFMAMBAf8wDQYJKoZIhvcNAQELBQADgYEAccS85X5b9b4ZBbuLbMP343RyllBX830C7JWeNwta3HhvdZl4TmeJGx+rd/2pwol+ofDrf9dHsFyGP/xMhB2J3qVoPBF9uQ2SdvhlEy99scQnFY70lanmGys7H1qfjegROJ1Q8qf4wb8z4sv6nhAAjuJS8TaidjyRQmLusOSI5wk=";
-
     /// <summary>The player signed in to the game's services with this UUID.</summary>
     static void SignedIn(string uuid)
     {
-        var save = ScriptableObject.CreateInstance<JcSaveServiceSettings>();
-        save.RSAB64PublicKey = Certificate;
-        Resources.Register("JCServices/JcSaveServiceSettings", save);
-        typeof(JcSaveServiceSettings).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, save);
         Set(JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>(), "_userUUID", uuid);
     }
 
@@ -570,11 +518,7 @@ public class ShopTests
                 catch (ObjectDisposedException) { }
             }) { IsBackground = true };
             server.Start();
-            var serverSettings = ScriptableObject.CreateInstance<WebGlServerSettings>();
-            Set(serverSettings, "productionAddr", "http://127.0.0.1:" + port + "/store/");
-            Set(serverSettings, "delaySecondsByTypeList", new List<WebGlDelaySecondsByType>());
-            Resources.Register("WebGlServer/WebGlServerSettingss", serverSettings);
-            typeof(WebGlServerSettings).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            Set(WebGlServerSettings.Instance, "productionAddr", "http://127.0.0.1:" + port + "/store/");
             var controller = Controller();
 
             var loader = new WebGlStoreLoader();
@@ -635,17 +579,6 @@ public class ShopTests
 
     // ---------------------------------------------------------------- car economy (F)
 
-    /// <summary>A balance table of the upgrade data (UpgradeDataXml, not shipped) as its spreadsheet holds it:
-    /// "Table,column..." then "row,value...".</summary>
-    static Xml2Table.XmlTable<float> Table(params string[] rows)
-    {
-        var xml = new System.Text.StringBuilder("<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>");
-        foreach (var r in rows)
-            xml.Append("<Row>").Append(string.Concat(r.Split(',').Select(c => "<Cell><Data>" + c + "</Data></Cell>"))).Append("</Row>");
-        var data = Xml2Table.LoadXmlFromString(xml.Append("</Table></Worksheet></Workbook>").ToString());
-        return Xml2Table.GetTable<float>(data, rows[0].Split(',')[0]);
-    }
-
     /// <summary>The car shop (ShopListScreen2) over the garage, its list showing every car on sale, with
     /// `select` picked.</summary>
     static ShopMenu Shop(ScreenController controller, string select)
@@ -668,7 +601,6 @@ public class ShopTests
     {
         var settings = NewPlayer();
         Money.ResetBalance(0, 10, 0, 30000);
-        CarData();
         var controller = Garage();
         var shop = Shop(controller, "street_sedan");
         Assert.Equal("street_sedan", shop.currentCar.name);
@@ -699,7 +631,6 @@ public class ShopTests
     {
         var settings = NewPlayer();
         Money.ResetBalance(0, 150, 0, 1000);
-        CarData();
         var controller = Garage();
         Assert.False(CarBlueprints.AddBlueprintPart("muscle_gt", 39));
         Assert.True(CarBlueprints.AddBlueprintPart("muscle_gt"));     // the 40th street part completes it
@@ -728,7 +659,6 @@ public class ShopTests
     public void MultiplayerBlueprintsGiveTheCarWhenComplete()
     {
         var settings = NewPlayer();
-        CarData();
         settings.profile.Blueprints.Add(new NetworkModel.Blueprint("track_proto", 50, 15));
         CarBlueprints.CheckMultiplayerBlueprints();
         var bp = settings.profile.Blueprints.Single(b => b.Car == "track_proto");
@@ -747,40 +677,18 @@ public class ShopTests
     public void StockCarRatingComesFromTheOpponentsTimes()
     {
         var settings = NewPlayer();
-        CarData();
         var car = settings.AddCar("street_sedan", 1);
         car.Rating = 0;
 
         settings.UpdateRating(car, Settings.TimeType.Last, -1f, false);
         RunUntil(() => !settings.IsRatingUpdating);
 
-        Assert.Equal(Opponents.GetRating(9f, 14f), car.Rating, 3);
-        Assert.Equal(9.0, car.DragTimes[Opponents.Distance.Quart].TypeTime[0], 3);
-        Assert.Equal(14.0, car.DragTimes[Opponents.Distance.Half].TypeTime[0], 3);
-        Assert.Equal(30.0, car.DragTimes[Opponents.Distance.Mile].TypeTime[0], 3);
+        Assert.Equal(Opponents.GetRating(17.48f, 27.02f), car.Rating, 3);   // the catalogue's stock rating, 115
+        Assert.Equal(17.48, car.DragTimes[Opponents.Distance.Quart].TypeTime[0], 3);
+        Assert.Equal(27.02, car.DragTimes[Opponents.Distance.Half].TypeTime[0], 3);
+        Assert.Equal(43.141, car.DragTimes[Opponents.Distance.Mile].TypeTime[0], 3);
         UnityEngine.Object.DestroyImmediate(settings);              // the saved profile holds it
         Assert.Equal(car.Rating, Settings.Instance.GetMyCar("street_sedan").Rating, 3);
-    }
-
-    /// <summary>A balance table of zeros with a row for each value of R and a column for each value of C.</summary>
-    static Xml2Table.XmlTable<float> Zeros<R, C>(string name)
-    {
-        var columns = Enum.GetNames(typeof(C)).Distinct().ToList();
-        return Table(new[] { name + "," + string.Join(",", columns) }
-            .Concat(Enum.GetNames(typeof(R)).Distinct().Select(r => r + string.Concat(columns.Select(_ => ",0")))).ToArray());
-    }
-
-    /// <summary>A car's garage model (CarGarage/...): its visual with body, windows and wheel nodes.</summary>
-    static GameObject GarageModel(string car)
-    {
-        var model = PlayerLoop.CreatePrefab(car);
-        var visual = Fill(model.AddComponent<CarVisual>());
-        Fill(visual.carWindows.GetComponent<MaterialSetuper>());          // the windows' required shader setup
-        visual.carWheels.gameObject.AddComponent<MeshRenderer>();
-        foreach (var node in CarWheels.wheelToNodeName)
-            new GameObject(node).transform.parent = model.transform;
-        Resources.Register("CarGarage/" + car, model);
-        return model;
     }
 
     /// <summary>The garage scene's thumbnail render rig: where the car stands, the camera, the wheel poser.</summary>
@@ -802,7 +710,7 @@ public class ShopTests
         var shower = Fill(showerGo.AddComponent<CarShower>());
         shower.resetOnStart = false;
         showerGo.SetActive(true);
-        shower.car = (GameObject)UnityEngine.Object.Instantiate(GarageModel("compact_coupe"));
+        shower.car = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("CarGarage/compact_coupe"));
         var shipped = (CarVisualSettings)Resources.Load("CarVisualSettings/compact_coupe_settings");
         settings.currentCar.PaintId = shipped.Presets.Find(p => p.Special).Id;
         shower.carVisual.carPaint.Settings = CarVisualSettings.LoadSettingsByCarName("compact_coupe");
@@ -817,16 +725,7 @@ public class ShopTests
     public void UpgradePartIsInstalledAndPaidForOrTheBankOpens()
     {
         var settings = NewPlayer();
-        CarData();
-        var saved = new[] { UpgradeData2.share, UpgradeData2.parts, UpgradeData2.quota, UpgradeData2.upgradeBasePrice, UpgradeData2.upgradeModPrice };
-        try
         {
-            UpgradeData2.upgradeBasePrice = Table("UpgradeBasePrice,Common,Uncommon", "Chapter1,400,900");
-            UpgradeData2.upgradeModPrice = Table("UpgradeModPrice,Mod", "Engine,1.5", "Tires,1");
-            UpgradeData2.share = Zeros<UpgradeData2.UpgradeCategory, UpgradeData2.UpgradeEffect>("UpgradeShare");   // parts change
-            UpgradeData2.parts = Zeros<UpgradeData2.UpgradeCategory, UpgradeData2.UpgradeGrade>("UpgradePartEffect"); // nothing in
-            UpgradeData2.quota = Table(new[] { "UpgradeQuota," + string.Join(",", Enum.GetNames(typeof(UpgradeData2.UpgradeEffect))) }   // these
-                .Concat(InfoCarData.instance.carInfo.Select(c => c.id + string.Concat(Enum.GetNames(typeof(UpgradeData2.UpgradeEffect)).Select(_ => ",0")))).ToArray());
             const UpgradeData2.UpgradeCategory engine = UpgradeData2.UpgradeCategory.Engine;
             settings.AddUpgradeCard(InfoCarData.CarClass.Chapter1, engine, UpgradeData2.UpgradeGrade.Common);
             settings.AddUpgradeCard(InfoCarData.CarClass.Chapter1, engine, UpgradeData2.UpgradeGrade.Uncommon);
@@ -854,11 +753,6 @@ public class ShopTests
             Assert.True(controller.IsTop<GoToBank>());
             Assert.Equal("InstallUpgrade", BankScreen.Transition);
         }
-        finally
-        {
-            UpgradeData2.share = saved[0]; UpgradeData2.parts = saved[1]; UpgradeData2.quota = saved[2];
-            UpgradeData2.upgradeBasePrice = saved[3]; UpgradeData2.upgradeModPrice = saved[4];
-        }
     }
 
     // Job 50: the free crates taken (their timers running), an iron crate (500) from the black market: the price is
@@ -868,7 +762,6 @@ public class ShopTests
     public void BlackMarketCrateIsPaidAndGrantsTheNextRewardOrTheBankOpens()
     {
         var settings = NewPlayer();
-        CarData();
         Money.ResetBalance(0, 10, 0, 800);
         BlackMarketTimer.instance.StartIronTimer();
         BlackMarketTimer.instance.StartPlatinumTimer();
@@ -898,7 +791,6 @@ public class ShopTests
     public void UpgradePackIsPaidAndItsCardsAreGranted()
     {
         var settings = NewPlayer();
-        CarData();
         Money.ResetBalance(0, 50, 0, 0);
         var controller = Garage();
         var upgradeShop = controller.PushScreen<UpgradeShop>();
@@ -918,7 +810,6 @@ public class ShopTests
     public void CustomPaintIsPaidSavedAndItsThumbnailRendered()
     {
         var settings = NewPlayer();
-        CarData();
         Money.ResetBalance(0, 40, 0, 0);
         var png = System.IO.Path.Combine(CarThumbnails.APP_THUMBNAILS_PATH, CarThumbnails.ToTexName("compact_coupe", Settings.customPresetId) + ".png");
         System.IO.File.Delete(png);
@@ -955,14 +846,8 @@ public class ShopTests
     public void RimBoughtInTheWheelShopIsFittedToTheCar()
     {
         var settings = NewPlayer();
-        CarData();
         Money.ResetBalance(0, 50, 0, 0);
         ShowCurrentCar(settings);
-        foreach (var field in new[] { "_instance", "_libraryPrefab" })
-            typeof(CarRimsLibrary).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        var library = PlayerLoop.CreatePrefab("RimsLibrary");
-        Set(library.AddComponent<CarRimsLibrary>(), "_rims", new[] { new CarRimsLibrary.CarRimItem { rimId = "Rim_sport", price = new Money(0, 30) } });
-        Resources.Register("Rims/RimsLibrary", library);
         var controller = Garage();
         var screen = controller.PushScreen<CustomizationWheelsScreen>();
         PlayerLoop.Run(3);
@@ -985,11 +870,9 @@ public class ShopTests
     public void CarThumbnailIsRenderedOnceAndKeptAsPng()
     {
         NewPlayer();
-        CarData();
         var preset = CarVisualSettings.LoadSettingsByCarName("street_sedan").Presets.Find(p => p.Special).Id;
         var png = System.IO.Path.Combine(CarThumbnails.APP_THUMBNAILS_PATH, CarThumbnails.ToTexName("street_sedan", preset) + ".png");
         System.IO.File.Delete(png);
-        GarageModel("street_sedan");
         var thumbnails = ThumbnailRig();
 
         Texture icon = null;
@@ -1000,7 +883,6 @@ public class ShopTests
         var written = System.IO.File.GetLastWriteTimeUtc(png);
         Assert.Equal(CarThumbnails.ToTexName("street_sedan", preset), icon.name);
 
-        Resources.Register("CarGarage/street_sedan", null);            // no model to render now
         Texture again = null;
         thumbnails.GetThumbnailForCar("street_sedan", preset, t => again = t);
         PlayerLoop.RunUntil(() => again != null, 20000);
