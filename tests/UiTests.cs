@@ -99,7 +99,7 @@ public class UiTests
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
         var table = (Dictionary<Type, string>)typeof(ScreenController).GetField("GarageUI_types", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
         var push = typeof(ScreenController).GetMethods().Single(m => m.Name == "PushScreen" && m.IsGenericMethod);
-        foreach (var entry in table.Where(e => e.Key != typeof(LoadingMessage)))
+        foreach (var entry in table)
         {
             try { push.MakeGenericMethod(entry.Key).Invoke(controller, new object[] { false, true }); }
             catch (TargetInvocationException) { }
