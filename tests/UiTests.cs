@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Soomla.Store;
 using UnityEngine;
@@ -38,13 +40,6 @@ public class UiTests
         Environment.SetEnvironmentVariable("UNITY_STUB_RESOURCES", string.Join(Path.PathSeparator.ToString(), folders));
     }
 
-    static T Widget<T>(Transform parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.parent = parent;
-        return go.AddComponent<T>();
-    }
-
     // The player owns street_sedan in paint preset A and picks preset B in the stock paint shop: buying it
     // takes the car's stock paint price from the player's money and makes B the car's paint in the profile.
     [Fact]
@@ -74,28 +69,7 @@ public class UiTests
         controller.lazyInitialization = true;                    // screens come when asked for
         ui.SetActive(true);
 
-        var screenGo = new GameObject("Customisation_stock");
-        screenGo.SetActive(false);
-        screenGo.transform.parent = ui.transform;
-        var screen = screenGo.AddComponent<CustomizationStockScreen>();
-        screenGo.AddComponent<ScreenController.ScreenInput>();
-        screen.carColor = Widget<CarColorList>(screenGo.transform, "colors");
-        for (int i = 0; i < 2; i++)
-        {
-            var toggle = Widget<UIToggle>(screen.carColor.transform, "color" + i);
-            toggle.group = 7;
-            toggle.gameObject.AddComponent<AnimatedColor>();
-            screen.carColor.toggles.Add(toggle);
-        }
-        screen.buyButton = Widget<UIButton>(screenGo.transform, "buy");
-        screen.commonPriceLabel = Widget<UILabel>(screenGo.transform, "price");
-        screen.premiumPriceLabel = Widget<UILabel>(screenGo.transform, "gold");
-        screen.paintPrice = Widget<PaintPrice>(screenGo.transform, "prices");
-        var price = new PaintPrice.PaintPriceData("street_sedan");
-        price.stockPrice = new Money(700, 0);
-        screen.paintPrice.paintPrices.Add(price);
-
-        controller.PushScreen(screen);
+        var screen = controller.PushScreen<CustomizationStockScreen>();
         Assert.Equal(0, screen.carColor.selected);              // the car's own preset is shown first
         Assert.False(screen.buyButton.isEnabled);                // which can't be bought again
 
@@ -104,8 +78,34 @@ public class UiTests
         Assert.True(screen.buyButton.isEnabled);
         screen.buyButton.SendMessage("OnClick");                 // ... and buys it
 
-        Assert.Equal(commonBefore - 700, (double)settings.fund.common, 3);
+        Assert.Equal(commonBefore - 700, (double)settings.fund.common, 3);      // the shop's stock paint price
         Assert.Equal(presetB.Id, settings.currentCar.PaintId);
         Assert.Equal(presetB.Id, settings.GetMyCar("street_sedan").PaintId);
+    }
+
+    // Each screen of the garage's screen table opens by its type from the prefab the game ships: pushed on the UI
+    // root's controller, it is made from that prefab, named as the table names it, shown and on top. (Over an empty
+    // garage: a screen's own hooks that need the state of the job opening it, a race or a tournament, may throw.)
+    [Fact]
+    public void EveryScreenOfTheTableOpensFromItsShippedPrefab()
+    {
+        TestGame.NewPlayer();
+        var ui = new GameObject("UI");
+        ui.SetActive(false);
+        var controller = ui.AddComponent<ScreenController>();
+        controller.lazyInitialization = true;
+        TestGame.Set(controller, "_preloadList", new List<string>());
+        ui.SetActive(true);
+        controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+        var table = (Dictionary<Type, string>)typeof(ScreenController).GetField("GarageUI_types", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        var push = typeof(ScreenController).GetMethods().Single(m => m.Name == "PushScreen" && m.IsGenericMethod);
+        foreach (var entry in table)
+        {
+            try { push.MakeGenericMethod(entry.Key).Invoke(controller, new object[] { false, true }); }
+            catch (TargetInvocationException) { }
+            var screen = controller.current;
+            Assert.True(entry.Key.IsInstanceOfType(screen) && screen.name == entry.Value && screen.gameObject.activeSelf, entry.Value);
+            Assert.NotNull((Resources.Load(entry.Value) as GameObject)?.GetComponent(entry.Key));     // the shipped prefab
+        }
     }
 }
