@@ -35,8 +35,6 @@ public class VisualTests
     public void CarShadowIsDrawnOnTheRoadInTheSharedMesh()
     {
         PlayerLoop.Reset();
-        Resources.Register("suburban_occ", Tex("suburban_occ", 16));
-        Resources.Register("truck_occ_01", Tex("truck_occ_01", 16));
         var road = new GameObject("road").AddComponent<BoxCollider>();
         road.size = new Vector3(100, 1, 100);
         road.transform.position = new Vector3(0, -0.5f, 0);   // surface at y = 0
