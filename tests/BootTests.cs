@@ -694,7 +694,7 @@ public class BootTests
                         prot.WriteMessageEnd();
                         context.Response.OutputStream.Write(output.ToArray(), 0, (int)output.Length);
                     }
-                    catch (Exception) { context.Response.StatusCode = 500; }
+                    catch (Exception) { context.Response.Abort(); } // hangs up (also when the double closed meanwhile)
                     context.Response.Close();
                 }
             }) { IsBackground = true }.Start();

@@ -230,7 +230,7 @@ public class JcLoginServiceWorker : JcLoginServiceWorkerAbstract
 
         Thread timeOutThread = new Thread(() =>
         {
-            Thread.Sleep(CustomTimeOut);
+            thread.Join(CustomTimeOut);
 
             if (thread.IsAlive && loading)
             {
@@ -255,11 +255,6 @@ public class JcLoginServiceWorker : JcLoginServiceWorkerAbstract
         while (loading)
         {
             yield return null;
-        }
-
-        if (timeOutThread.IsAlive)
-        {
-           timeOutThread.Abort();
         }
 
         if (result != null)
@@ -312,7 +307,7 @@ public class JcLoginServiceWorker : JcLoginServiceWorkerAbstract
 
         Thread timeOutThread = new Thread(() =>
         {
-            Thread.Sleep(CustomTimeOut);
+            thread.Join(CustomTimeOut);
 
             if (thread.IsAlive && loading)
             {
@@ -336,11 +331,6 @@ public class JcLoginServiceWorker : JcLoginServiceWorkerAbstract
         while (loading)
         {
             yield return null;
-        }
-
-        if (timeOutThread.IsAlive)
-        {
-            timeOutThread.Abort();
         }
 
         if (result != null)
@@ -377,7 +367,7 @@ public class JcLoginServiceWorker : JcLoginServiceWorkerAbstract
 
         Thread timeOutThread = new Thread(() =>
         {
-            Thread.Sleep(CustomTimeOut);
+            thread.Join(CustomTimeOut);
 
             if (thread.IsAlive && loading)
             {
@@ -400,11 +390,6 @@ public class JcLoginServiceWorker : JcLoginServiceWorkerAbstract
         while (loading)
         {
             yield return null;
-        }
-
-        if (timeOutThread.IsAlive)
-        {
-            timeOutThread.Abort();
         }
 
         if (onReserveResult != null)
@@ -435,7 +420,7 @@ public class JcLoginServiceWorker : JcLoginServiceWorkerAbstract
 
         Thread timeOutThread = new Thread(() =>
         {
-            Thread.Sleep(CustomTimeOut);
+            thread.Join(CustomTimeOut);
 
             if (thread.IsAlive && loading)
             {
@@ -458,11 +443,6 @@ public class JcLoginServiceWorker : JcLoginServiceWorkerAbstract
         while (loading)
         {
             yield return null;
-        }
-
-        if (timeOutThread.IsAlive)
-        {
-            timeOutThread.Abort();
         }
 
         if (onReleaseResult != null)
@@ -496,7 +476,7 @@ public class JcLoginServiceWorker : JcLoginServiceWorkerAbstract
 
         Thread timeOutThread = new Thread(() =>
         {
-            Thread.Sleep(CustomTimeOut);
+            thread.Join(CustomTimeOut);
 
             if (thread.IsAlive && loading)
             {
@@ -520,11 +500,6 @@ public class JcLoginServiceWorker : JcLoginServiceWorkerAbstract
         while (loading)
         {
             yield return null;
-        }
-
-        if (timeOutThread.IsAlive)
-        {
-            timeOutThread.Abort();
         }
 
         if (onChangeResult != null)
