@@ -370,7 +370,9 @@ public class ShopTests
                 });
                 Set(LogStoreSettings.Instance, "productionAddr", server.Address);
                 var item = Store().GetItem();
-                RunUntil(() => server.Requests<StoreGetAllPurchasesRequest>("storeGetAllPurchases").Count == 1);
+                var sleepEnd = typeof(AndroidStoreLoader).GetField("_sleepEndTime", BindingFlags.NonPublic | BindingFlags.Static);
+                RunUntil(() => server.Requests<StoreGetAllPurchasesRequest>("storeGetAllPurchases").Count == 1
+                    && (float)sleepEnd.GetValue(null) > Time.unscaledTime);            // its answer taken, the loader waits
                 Assert.Equal("uuid-7", server.Requests<StoreGetAllPurchasesRequest>("storeGetAllPurchases")[0].UserUUID);
 
                 var receipt = Receipt();
