@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): Resources and TextAsset. Assets come from two places:
 //  1. Resources.Register(path, asset) — objects a start program or test put there (prefabs, settings assets, ...);
 //  2. files shipped under a resources root: the folders listed in env UNITY_STUB_RESOURCES (separated by the path
-//     separator), else every folder named "Resources" in the repository above the app's base dir (bin/obj skipped).
+//     separator), else every folder named "Resources" in the repository above the app's base dir, or else above the
+//     current directory (bin/obj skipped).
 //     .txt/.xml/.json/.bytes/.csv load as TextAsset; .png/.jpg as Texture2D (decoded by Texture2D.LoadImage);
 //     .prefab/.asset, Unity's text form, as the prefab or ScriptableObject they hold (read in UnityYaml.cs); .wav as
 //     AudioClip.
@@ -67,11 +68,16 @@ namespace UnityEngine
             if (s_Roots != null) return s_Roots;
             var env = Environment.GetEnvironmentVariable("UNITY_STUB_RESOURCES");
             if (!string.IsNullOrEmpty(env)) return s_Roots = env.Split(Path.PathSeparator).Where(Directory.Exists).ToList();
-            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, ".git")) && !Directory.Exists(Path.Combine(dir.FullName, "001_part"))) dir = dir.Parent;
+            var dir = Repository(AppDomain.CurrentDomain.BaseDirectory) ?? Repository(Environment.CurrentDirectory);
             s_Roots = new List<string>();
             if (dir != null) Collect(dir, s_Roots);
             return s_Roots;
+        }
+        static DirectoryInfo Repository(string start)
+        {
+            var dir = new DirectoryInfo(start);
+            while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, ".git")) && !Directory.Exists(Path.Combine(dir.FullName, "001_part"))) dir = dir.Parent;
+            return dir;
         }
         static void Collect(DirectoryInfo d, List<string> acc)
         {
