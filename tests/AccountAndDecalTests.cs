@@ -52,14 +52,7 @@ public class AccountAndDecalTests
 
     static ScreenController Ui()
     {
-        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        var ui = new GameObject("UI");
-        ui.SetActive(false);
-        var controller = ui.AddComponent<ScreenController>();
-        controller.lazyInitialization = true;
-        Set(controller, "_preloadList", new List<string>());
-        ui.SetActive(true);
-        return controller;
+        return TestGame.Ui();
     }
 
     // The championship service on 127.0.0.1: compact Thrift calls posted over HTTP; passwordRestore answered with the

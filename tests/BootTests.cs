@@ -72,7 +72,7 @@ public class BootTests
         new GameObject("AssetBundleLoader").AddComponent<AssetBundleLoader>();
         var boot = new GameObject("ODRLoader");
         boot.SetActive(false);
-        var loader = (ODRLoader)Fill(boot.AddComponent<ODRLoader>());
+        var loader = TestGame.Fill(boot.AddComponent<ODRLoader>());
         boot.SetActive(true);
         int startBuilt = 0;
         SceneManager.sceneBuilders["Start"] = () => startBuilt++;
@@ -302,13 +302,7 @@ public class BootTests
     // A scene's UI: a ScreenController that creates its screens when first asked for.
     static ScreenController BuildUi()
     {
-        var ui = new GameObject("UI");
-        ui.SetActive(false);
-        var controller = ui.AddComponent<ScreenController>();
-        controller.lazyInitialization = true;
-        Set(controller, "_preloadList", new List<string>());
-        ui.SetActive(true);
-        return controller;
+        return TestGame.Ui();
     }
 
     // The game-server stand-in (stubs/Server) in this process on free ports of its own, its log kept; the shipped
@@ -356,25 +350,6 @@ public class BootTests
         Assert.Contains(JcLoginServiceWorker.GetAccessToken(), Logged(log).Single(l => l.Contains(" jackpot GetJackpotInfo ")));
         Assert.Contains(JcConnectionHelper.JcUUID, registration);
         Assert.True(JcConnectionHelper.IsConnected(), "connected");
-    }
-
-    // Every serialized widget/object field of the script set to a child object, and serialized plain classes and
-    // lists made, as the inspector does.
-    static Component Fill(Component script)
-    {
-        for (var t = script.GetType(); t != typeof(IScreen) && t != typeof(MonoBehaviour); t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
-            {
-                bool serialized = (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized;
-                bool widget = f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract;
-                if (serialized && f.GetValue(script) == null && f.FieldType.IsClass && f.FieldType.IsSerializable && !f.FieldType.IsArray && f.FieldType != typeof(string))
-                    f.SetValue(script, Activator.CreateInstance(f.FieldType));
-                if (!serialized || !widget || f.GetValue(script) as UnityEngine.Object) continue;
-                var child = new GameObject(f.Name);
-                child.transform.parent = script.transform;
-                f.SetValue(script, f.FieldType == typeof(GameObject) ? (object)child : child.AddComponent(f.FieldType));
-            }
-        return script;
     }
 
     static Func<string, TProtocol, TBase> LoginAnswers(LoginServiceResponse response)

@@ -160,12 +160,7 @@ public class DragRaceTests : IDisposable
         proxy.AddComponent<EventsProxy>().proxyName = "player";
         proxy.SetActive(true);
         new GameObject("RaceStats").AddComponent<RaceStats>();
-        var ui = new GameObject("UI");   // the race's screens (no HUD widgets here)
-        ui.SetActive(false);
-        var screens = ui.AddComponent<ScreenController>();
-        screens.lazyInitialization = true;
-        SetField(screens, "_preloadList", new List<string>());
-        ui.SetActive(true);
+        TestGame.Ui();                    // the race's screens (no HUD widgets here)
         var lights = new GameObject("Svetofor").AddComponent<Svetofor>();   // the start lights of the HUD
         lights.red = new GameObject("red");
         lights.green = new GameObject("green");

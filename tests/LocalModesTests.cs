@@ -61,63 +61,15 @@ public class LocalModesTests : IDisposable
         return built;
     }
 
-    /// <summary>Gives a screen what its prefab holds: every empty object, component, list, settings asset and
-    /// serialised class field gets a new one (made inactive, filled, then woken), as the inspector's references would.</summary>
-    static T Fill<T>(T target, int depth = 3) where T : class
-    {
-        var owner = target as Component;
-        var later = new List<object>();
-        for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(IScreen) && t != typeof(object); t = t.BaseType)
-            foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
-            {
-                if (f.IsInitOnly || f.IsStatic || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetCustomAttribute<NonSerializedAttribute>() != null)
-                    continue;
-                var ft = f.FieldType;
-                var value = f.GetValue(target);
-                if (value is UnityEngine.Object o ? o : value != null)
-                    continue;
-                if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(IScreen).IsAssignableFrom(ft)))
-                {
-                    if (owner == null && depth <= 0) continue;
-                    var go = new GameObject(f.Name);
-                    go.SetActive(false);
-                    if (owner != null) go.transform.parent = owner.transform;
-                    object created = ft == typeof(GameObject) ? go : ft == typeof(Transform) ? (object)go.transform : go.AddComponent(ft);
-                    f.SetValue(target, created);
-                    if (created is Component c && depth > 0 && ft.Assembly == typeof(Settings).Assembly)
-                        Fill(c, depth - 1);
-                    later.Add(go);
-                }
-                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
-                    f.SetValue(target, Activator.CreateInstance(ft));
-                else if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract)
-                    f.SetValue(target, ScriptableObject.CreateInstance(ft));
-                else if (depth > 0 && ft.IsClass && ft.IsSerializable && ft.Assembly == typeof(Settings).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
-                {
-                    var created = Activator.CreateInstance(ft);
-                    f.SetValue(target, created);
-                    Fill(created, depth - 1);
-                }
-            }
-        foreach (GameObject go in later)
-            go.SetActive(true);
-        return target;
-    }
-
     /// <summary>The UI root's ScreenController (screens made from their prefabs when asked for) on the garage, with
     /// the garage's info desk.</summary>
     static ScreenController Controller()
     {
         var desk = new GameObject("CarInfoDesk");                       // the garage's info desk the bank turns on
         desk.SetActive(false);
-        Fill(desk.AddComponent<CarInfoDesk>());
+        TestGame.Fill(desk.AddComponent<CarInfoDesk>());
         desk.SetActive(true);
-        var ui = new GameObject("UI");
-        ui.SetActive(false);
-        var controller = ui.AddComponent<ScreenController>();
-        controller.lazyInitialization = true;
-        Set(controller, "_preloadList", new List<string>());
-        ui.SetActive(true);
+        var controller = TestGame.Ui();
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
         return controller;
     }

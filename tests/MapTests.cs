@@ -105,12 +105,7 @@ public class MapTests : IDisposable
     /// <summary>The UI root's ScreenController on the garage screen, then the map pushed over it.</summary>
     static (ScreenController, MapScreen) OpenMap()
     {
-        var ui = new GameObject("UI");
-        ui.SetActive(false);
-        var controller = ui.AddComponent<ScreenController>();
-        controller.lazyInitialization = true;
-        Set(controller, "_preloadList", new List<string>());
-        ui.SetActive(true);
+        var controller = TestGame.Ui();
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
         var map = controller.PushScreen<MapScreen>();
         PlayerLoop.Run(3);

@@ -28,69 +28,10 @@ public class MiscTests
     /// <summary>The UI root's ScreenController, creating its screens from their prefabs when asked for.</summary>
     static ScreenController Controller()
     {
-        // The prefab cache is static: it starts empty, as at the program's start.
-        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        var ui = new GameObject("UI");
-        ui.SetActive(false);
-        var controller = ui.AddComponent<ScreenController>();
-        controller.lazyInitialization = true;
-        Set(controller, "_preloadList", new List<string>());
-        ui.SetActive(true);
-        return controller;
+        return Ui();
     }
 
     static void Click(Component button) => button.SendMessage("OnClick");
-
-    /// <summary>Gives a screen what its prefab holds: every empty widget, object, component, settings asset and
-    /// serialised class field (down to `depth` levels) gets a new one, made inactive and filled before it wakes, as
-    /// the inspector's references would be.</summary>
-    static T Fill<T>(T target, int depth = 5, Dictionary<Type, Component> made = null) where T : class
-    {
-        var owner = target as Component;
-        made = made ?? new Dictionary<Type, Component>();           // one object per game type, as in one prefab
-        if (owner != null) made[owner.GetType()] = owner;
-        for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(IScreen) && t != typeof(object); t = t.BaseType)
-            foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
-            {
-                if (f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetCustomAttribute<NonSerializedAttribute>() != null)
-                    continue;
-                var ft = f.FieldType;
-                var value = f.GetValue(target);
-                if (value is UnityEngine.Object o ? o : value != null)
-                {
-                    if (depth > 0 && !(value is UnityEngine.Object) && ft.IsClass && ft.IsSerializable && ft.Assembly == typeof(Settings).Assembly)
-                        Fill(value, depth - 1, made);
-                    continue;
-                }
-                if (ft.Assembly == typeof(Settings).Assembly && made.TryGetValue(ft, out var same))
-                {
-                    f.SetValue(target, same);
-                    continue;
-                }
-                if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(IScreen).IsAssignableFrom(ft)))
-                {
-                    if (owner == null && depth <= 0) continue;
-                    var go = new GameObject(f.Name);
-                    go.SetActive(false);
-                    if (owner != null) go.transform.parent = owner.transform;
-                    object created = go;
-                    if (ft == typeof(Transform)) created = go.transform;
-                    else if (ft != typeof(GameObject)) created = go.AddComponent(ft);
-                    f.SetValue(target, created);
-                    if (created is Component c && depth > 0 && ft.Assembly == typeof(Settings).Assembly) Fill(c, depth - 1, made);
-                    go.SetActive(true);
-                }
-                else if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract)
-                    f.SetValue(target, ScriptableObject.CreateInstance(ft));
-                else if (depth > 0 && ft.IsClass && ft.IsSerializable && ft.Assembly == typeof(Settings).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
-                {
-                    var created = Activator.CreateInstance(ft);
-                    f.SetValue(target, created);
-                    Fill(created, depth - 1, made);
-                }
-            }
-        return target;
-    }
 
     /// <summary>The garage's daily prize manager with three days of prizes (100 money, 5 gold, 500 money) and its
     /// screen's prefab.</summary>

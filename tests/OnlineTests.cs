@@ -257,15 +257,7 @@ public class OnlineTests
     // their shipped prefabs.
     static ScreenController Controller()
     {
-        var ui = new GameObject("UI");
-        ui.SetActive(false);
-        var controller = ui.AddComponent<ScreenController>();
-        controller.lazyInitialization = true;
-        Set(controller, "_preloadList", new List<string>());
-        var garage = PlayerLoop.CreatePrefab("Garage");
-        garage.AddComponent<IScreen>();
-        controller.linked_prefabs_screens.Add(garage);
-        ui.SetActive(true);
+        var controller = TestGame.Ui("Garage");
         controller.PushScreen("Garage");
         return controller;
     }

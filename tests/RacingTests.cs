@@ -403,12 +403,7 @@ public class RacingTests : IDisposable
         var countdown = new GameObject("Countdown").AddComponent<Countdown>();
         countdown.gameObject.SetActive(false);
         countdown.activate();
-        var hud = new GameObject("HUD");
-        hud.SetActive(false);
-        var controller = hud.AddComponent<ScreenController>();
-        controller.lazyInitialization = true;
-        SetField(controller, "_preloadList", new List<string>());
-        hud.SetActive(true);
+        var controller = TestGame.Ui(null, "HUD");
         var go = controller.PushScreen<PauseScreen>().gameObject;
         var restart = (UIButton)typeof(PauseScreen).GetField("restartButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(go.GetComponent<PauseScreen>());
         Assert.False(restart.isEnabled);
@@ -440,15 +435,7 @@ public class RacingTests : IDisposable
             tournament.tournamentData = new GameObject("Underground_1").AddComponent<TournamentData>();
             settings.profile.CurrentTournament = new NetworkModel.TournamentInfo { Opponents = new List<NetworkModel.TournamentOpponent>(), FalseStartCount = 1 };
             typeof(Tournament).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, tournament);
-            var ui = new GameObject("UI");
-            ui.SetActive(false);
-            var controller = ui.AddComponent<ScreenController>();
-            controller.lazyInitialization = true;
-            SetField(controller, "_preloadList", new List<string>());
-            var garage = PlayerLoop.CreatePrefab("Garage");
-            garage.AddComponent<IScreen>();
-            controller.linked_prefabs_screens.Add(garage);
-            ui.SetActive(true);
+            var controller = TestGame.Ui("Garage");
             controller.PushScreen("Garage");
             PlayerLoop.Step();
 

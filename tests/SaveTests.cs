@@ -346,16 +346,7 @@ public class SaveTests : IDisposable
     /// screens come from their shipped prefabs.</summary>
     static ScreenController Screens()
     {
-        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        var ui = new GameObject("UI");
-        ui.SetActive(false);
-        var controller = ui.AddComponent<ScreenController>();
-        controller.lazyInitialization = true;
-        SetField(controller, "_preloadList", new List<string>());
-        var first = PlayerLoop.CreatePrefab("GarageMenu");
-        first.AddComponent<IScreen>();
-        controller.linked_prefabs_screens.Add(first);
-        ui.SetActive(true);
+        var controller = TestGame.Ui("GarageMenu");
         controller.SelectScreen("GarageMenu");
         return controller;
     }

@@ -38,83 +38,10 @@ public class ShopTests
         return settings;
     }
 
-
-    /// <summary>Gives a screen what its prefab holds: every empty widget, object, component, settings asset and
-    /// serialised class field (down to `depth` levels) gets a new one, made inactive and filled before it wakes, as
-    /// the inspector's references would be.</summary>
-    internal static T Fill<T>(T target, int depth = 5, Dictionary<Type, Component> made = null) where T : class
-    {
-        var owner = target as Component;
-        bool top = made == null;
-        made = made ?? new Dictionary<Type, Component>();           // the screen's own parts, which nested parts refer to
-        if (owner != null && top) made[owner.GetType()] = owner;
-        var later = new List<object>();                              // filled once the screen's own parts exist
-        for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(IScreen) && t != typeof(object); t = t.BaseType)
-            foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
-            {
-                if (f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetCustomAttribute<NonSerializedAttribute>() != null)
-                    continue;
-                var ft = f.FieldType;
-                var value = f.GetValue(target);
-                if (value is UnityEngine.Object o ? o : value != null)
-                {
-                    if (depth > 0 && !(value is UnityEngine.Object) && ft.IsClass && ft.IsSerializable && ft.Assembly == typeof(Settings).Assembly)
-                        Fill(value, depth - 1, made);
-                    continue;
-                }
-                if (!top && !typeof(ToggleSelector).IsAssignableFrom(ft) && made.TryGetValue(ft, out var same))
-                {
-                    f.SetValue(target, same);
-                    continue;
-                }
-                if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(IScreen).IsAssignableFrom(ft)))
-                {
-                    if (owner == null && depth <= 0) continue;
-                    var go = new GameObject(f.Name);
-                    go.SetActive(false);
-                    if (owner != null) go.transform.parent = owner.transform;
-                    object created = go;
-                    if (ft == typeof(Transform)) created = go.transform;
-                    else if (ft != typeof(GameObject)) created = go.AddComponent(ft);
-                    f.SetValue(target, created);
-                    if (top && created is Component part && ft.Assembly == typeof(Settings).Assembly && !made.ContainsKey(ft)) made[ft] = part;
-                    if (created is Component c && depth > 0 && ft.Assembly == typeof(Settings).Assembly)
-                    {
-                        if (top) later.Add(c);
-                        else Fill(c, depth - 1, made);
-                    }
-                    if (top) later.Add(go);
-                    else go.SetActive(true);
-                }
-                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
-                    f.SetValue(target, Activator.CreateInstance(ft));        // an empty list
-                else if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract)
-                    f.SetValue(target, ScriptableObject.CreateInstance(ft));
-                else if (depth > 0 && ft.IsClass && ft.IsSerializable && ft.Assembly == typeof(Settings).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
-                {
-                    var created = Activator.CreateInstance(ft);
-                    f.SetValue(target, created);
-                    Fill(created, depth - 1, made);
-                }
-            }
-        foreach (var part in later)
-        {
-            if (part is GameObject go) go.SetActive(true);
-            else Fill(part, depth - 1, made);
-        }
-        return target;
-    }
-
-    /// <summary>The UI root's ScreenController, creating screens when asked for (their prefabs are registered by
-    /// the tests that need them).</summary>
+    /// <summary>The UI root's ScreenController, creating screens from their shipped prefabs when asked for.</summary>
     static ScreenController Controller()
     {
-        var ui = new GameObject("UI");
-        ui.SetActive(false);
-        var controller = ui.AddComponent<ScreenController>();
-        controller.lazyInitialization = true;
-        ui.SetActive(true);
-        return controller;
+        return Ui();
     }
 
     /// <summary>The garage scene's objects the shop screens lean on: the main camera with its fader, the car

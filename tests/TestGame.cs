@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -59,5 +60,92 @@ public static class TestGame
         for (; f == null && t != null; t = t.BaseType)
             f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
         f.SetValue(target, value);
+    }
+
+    /// <summary>The scene's UI root: a ScreenController that makes the game's screens from their shipped prefabs when
+    /// first asked for (its prefab cache empty, as at the program's start), with a plain first screen linked in the
+    /// scene when one is named.</summary>
+    public static ScreenController Ui(string linkedScreen = null, string name = "UI")
+    {
+        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        var ui = new GameObject(name);
+        ui.SetActive(false);
+        var controller = ui.AddComponent<ScreenController>();
+        controller.lazyInitialization = true;
+        Set(controller, "_preloadList", new List<string>());
+        if (linkedScreen != null)
+        {
+            var first = PlayerLoop.CreatePrefab(linkedScreen);
+            first.AddComponent<IScreen>();
+            controller.linked_prefabs_screens.Add(first);
+        }
+        ui.SetActive(true);
+        return controller;
+    }
+
+    /// <summary>Gives a scene object what the inspector gives it: every empty widget, object, component, settings
+    /// asset and serialised class field (down to `depth` levels) gets a new one, made inactive and filled before it
+    /// wakes, as the inspector's references would be.</summary>
+    public static T Fill<T>(T target, int depth = 5, Dictionary<Type, Component> made = null) where T : class
+    {
+        var owner = target as Component;
+        bool top = made == null;
+        made = made ?? new Dictionary<Type, Component>();           // the screen's own parts, which nested parts refer to
+        if (owner != null && top) made[owner.GetType()] = owner;
+        var later = new List<object>();                              // filled once the screen's own parts exist
+        for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(IScreen) && t != typeof(object); t = t.BaseType)
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetCustomAttribute<NonSerializedAttribute>() != null)
+                    continue;
+                var ft = f.FieldType;
+                var value = f.GetValue(target);
+                if (value is UnityEngine.Object o ? o : value != null)
+                {
+                    if (depth > 0 && !(value is UnityEngine.Object) && ft.IsClass && ft.IsSerializable && ft.Assembly == typeof(Settings).Assembly)
+                        Fill(value, depth - 1, made);
+                    continue;
+                }
+                if (!top && !typeof(ToggleSelector).IsAssignableFrom(ft) && made.TryGetValue(ft, out var same))
+                {
+                    f.SetValue(target, same);
+                    continue;
+                }
+                if (ft == typeof(GameObject) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && !typeof(IScreen).IsAssignableFrom(ft)))
+                {
+                    if (owner == null && depth <= 0) continue;
+                    var go = new GameObject(f.Name);
+                    go.SetActive(false);
+                    if (owner != null) go.transform.parent = owner.transform;
+                    object created = go;
+                    if (ft == typeof(Transform)) created = go.transform;
+                    else if (ft != typeof(GameObject)) created = go.AddComponent(ft);
+                    f.SetValue(target, created);
+                    if (top && created is Component part && ft.Assembly == typeof(Settings).Assembly && !made.ContainsKey(ft)) made[ft] = part;
+                    if (created is Component c && depth > 0 && ft.Assembly == typeof(Settings).Assembly)
+                    {
+                        if (top) later.Add(c);
+                        else Fill(c, depth - 1, made);
+                    }
+                    if (top) later.Add(go);
+                    else go.SetActive(true);
+                }
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    f.SetValue(target, Activator.CreateInstance(ft));        // an empty list
+                else if (typeof(ScriptableObject).IsAssignableFrom(ft) && !ft.IsAbstract)
+                    f.SetValue(target, ScriptableObject.CreateInstance(ft));
+                else if (depth > 0 && ft.IsClass && ft.IsSerializable && ft.Assembly == typeof(Settings).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    var created = Activator.CreateInstance(ft);
+                    f.SetValue(target, created);
+                    Fill(created, depth - 1, made);
+                }
+            }
+        foreach (var part in later)
+        {
+            if (part is GameObject go) go.SetActive(true);
+            else Fill(part, depth - 1, made);
+        }
+        return target;
     }
 }
