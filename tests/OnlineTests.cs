@@ -346,6 +346,7 @@ public class OnlineTests
             var champ = OnlineWorld(gt, server);
             Until(() => server.Count("championshipTicketsStatus") == 1 && LeaguesManager.instance.inited);
             var level = PlayerLoop.CreatePrefab("Underground_level").AddComponent<LevelData>();
+            level.opponentData.Add(new LevelData.OpponentCar("opponent1", "street_sedan", "Rival"));
             var data = PlayerLoop.CreatePrefab("Underground_1").AddComponent<TournamentData>();
             data.tournamentLevel = level;
 
@@ -361,6 +362,9 @@ public class OnlineTests
             Assert.NotNull(Tournament.StartNewTournament(data, null, false));
             Assert.Equal(2, champ.TicketsCount);
             Assert.Equal("Underground_1", Settings.Instance.profile.CurrentTournament.Tournament);
+            var name = Tournament.current.driverNames[0].Split(' ');                          // from the shipped names
+            Assert.Contains(name[0], InfoCarData.instance.driverNames.firstNames);
+            Assert.Contains(name[1], InfoCarData.instance.driverNames.secondNames);
             Until(() => server.Count("enterChampionship") == 1 && gt.Count("startNewStage") == 1);
             Until(() => champ.TicketsCount == 2);
         }

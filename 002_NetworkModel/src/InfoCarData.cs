@@ -7,7 +7,7 @@ using UnityEngine;
 /// The car catalogue: class, names, prices, unlock rule and ratings of every car, with the gas,
 /// thumbnail and driver-name services that sit beside it. The catalogue is the serialized carInfo
 /// list; when that is empty it is read from the "Cars" table of the Resources spreadsheet
-/// "InfoCarData".
+/// "InfoCarData", as the driver names with no fixed name are from its "DriverNames" table.
 /// </summary>
 public class InfoCarData : MonoBehaviour
 {
@@ -121,8 +121,11 @@ public class InfoCarData : MonoBehaviour
         if (!gasData) gasData = GetComponent<GasData>() ?? gameObject.AddComponent<GasData>();
         if (!carThumbnails) carThumbnails = GetComponent<CarThumbnails>() ?? gameObject.AddComponent<CarThumbnails>();
         if (!driverNames) driverNames = GetComponent<DriverNames>() ?? gameObject.AddComponent<DriverNames>();
+        var data = Xml2Table.LoadXmlFromResources(resourceName);
         if (carInfo == null || carInfo.Count == 0)
-            carInfo = Load(Xml2Table.LoadXmlFromResources(resourceName));
+            carInfo = Load(data);
+        if (driverNames.fixedNames.Count == 0)
+            LoadNames(data, driverNames);
         RebuildCache();
     }
 
@@ -158,6 +161,17 @@ public class InfoCarData : MonoBehaviour
             list.Add(info);
         }
         return list;
+    }
+
+    /// <summary>Reads the "DriverNames" table: a column per list of names, a name a row (an empty cell adds none).</summary>
+    static void LoadNames(Xml2Table.XmlData data, DriverNames names)
+    {
+        var table = Xml2Table.GetTable<string>(data, "DriverNames");
+        var lists = new Dictionary<string, List<string>> { { "fixedNames", names.fixedNames }, { "firstNames", names.firstNames }, { "secondNames", names.secondNames } };
+        foreach (var row in table.rowNames)
+            foreach (var list in lists)
+                if (table.GetValue(row, list.Key) != string.Empty)
+                    list.Value.Add(table.GetValue(row, list.Key));
     }
 
     static Raiting ReadRaiting(Func<string, string, float> num, string id, string prefix)
