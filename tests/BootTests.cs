@@ -14,6 +14,7 @@ using Thrift.Transport;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestGame;
 
 public class BootTests
 {
@@ -229,19 +230,6 @@ public class BootTests
         }
     }
 
-    // Plays frames until the condition holds, giving the service threads real time (at most 10 s).
-    static bool Wait(Func<bool> condition)
-    {
-        var end = DateTime.Now.AddSeconds(10);
-        while (!condition())
-        {
-            if (DateTime.Now > end) return false;
-            PlayerLoop.Step();
-            Thread.Sleep(1);
-        }
-        return true;
-    }
-
     static T Args<T>(TProtocol prot) where T : TBase, new()
     {
         var args = new T();
@@ -303,23 +291,6 @@ public class BootTests
     static ScreenController BuildUi()
     {
         return TestGame.Ui();
-    }
-
-    // The game-server stand-in (stubs/Server) in this process on free ports of its own, its log kept; the shipped
-    // JCServices settings the game loads point at it.
-    static StringWriter StartServers()
-    {
-        var probes = Enumerable.Range(0, GameServers.Server.DefaultPorts.Length).Select(_ => new TcpListener(IPAddress.Loopback, 0)).ToList();
-        probes.ForEach(p => p.Start());
-        var ports = probes.Select(p => ((IPEndPoint)p.LocalEndpoint).Port).ToArray();
-        probes.ForEach(p => p.Stop());
-        var log = new StringWriter();
-        GameServers.Server.Log = log;
-        GameServers.Server.Start(ports);
-        var names = new[] { "JcLoginServiceSettings", "JcJackpotServiceSettings", "JcSaveServiceSettings" };
-        for (int i = 0; i < names.Length; i++)
-            Set(Resources.Load("JCServices/" + names[i]), "productionServerPort", ports[i]);
-        return log;
     }
 
     // The stand-in's log lines so far.

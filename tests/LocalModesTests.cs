@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using com.selsario.services;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -9,23 +10,9 @@ using Xunit;
 // Local modes (jobs.md D, jobs 26 and 28): the relay (two-car team) race's car picker, and split-screen play from the
 // map's pin to the race scene. The screens are built as their prefabs hold them, with the precached ratings as the
 // inspector gives them; each car's paint set and the opponents tables are the game's shipped data.
-public class LocalModesTests : IDisposable
+public class LocalModesTests
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-    public void Dispose()
-    {
-        Money.ResetBalance(0, 0, 0, 0);
-        SecondCarSelect.currentLevel = null;
-        PlayerLoop.Reset();
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        FieldInfo f = null;
-        for (var t = target.GetType(); f == null && t != null; t = t.BaseType) f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
-        f.SetValue(target, value);
-    }
 
     static object Get(object target, string field)
     {
@@ -35,31 +22,6 @@ public class LocalModesTests : IDisposable
     }
 
     static void Click(Component c) => c.SendMessage("OnClick");
-
-    /// <summary>A new player (compact_coupe) with the given gas, no money, in an empty world with the loading screen
-    /// and the race scene "drag_city" (count of its loads given).</summary>
-    static int[] NewPlayer(float gas)
-    {
-        var settings = TestGame.NewPlayer();
-        typeof(Fame).GetField("enable", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
-        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        Championship.Instance.productionAddr = "http://127.0.0.1:9/championship";
-        Money.ResetBalance(0, 0, 0, 0);
-        GasData.ResetGasSpendedState();
-        Set(InfoCarData.instance.gasData, "doNotSpendBefore", null);
-        settings.profile.Inventory.Gas = gas;
-        settings.SetTimeStamp();
-        settings.LocalMultiplayerCars = null;
-
-        LoadingScreen.loadingQueue.Clear();
-        LoadingScreen.onLoadFinish = null;
-        typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
-        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();
-        var built = new int[1];
-        SceneManager.sceneBuilders["drag_city"] = () => built[0]++;
-        return built;
-    }
 
     /// <summary>The UI root's ScreenController (screens made from their prefabs when asked for) on the garage, with
     /// the garage's info desk.</summary>
@@ -91,13 +53,12 @@ public class LocalModesTests : IDisposable
     static (ScreenController, SecondCarSelect, LevelData) OpenRelay()
     {
         var settings = Settings.Instance;
-        if (InfoCarData.instance.driverNames.fixedNames.Count == 0)
-            InfoCarData.instance.driverNames.fixedNames.Add("Kristi");        // the team mate's name, as the asset holds it
-        // Signed in to the login service as "Racer" (the relay names the player's car by the nickname).
-        var worker = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();
-        Set(worker, "__userNickName", "Racer");
-        Set(worker, "_isConnected", true);
-        typeof(JcLoginServiceWorker).GetField("_isPing", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+        // Signed up on the login server as "Racer", as the first start registers its account (the relay names the
+        // player's car by the nickname).
+        TestGame.StartServers();
+        var signedUp = LoginServiceResult.Fail;
+        CoroutineStarter.StartCoroutine(JcConnectionHelper.Registration("Racer", r => signedUp = r));
+        Assert.True(TestGame.Wait(() => signedUp == LoginServiceResult.Success));
         settings.AddCar("street_sedan", 0);
         settings.profile.CurrentCar = "compact_coupe";
         var controller = Controller();
@@ -118,8 +79,9 @@ public class LocalModesTests : IDisposable
     [Fact]
     public void RelayBuysTheSecondCarAndRacesBothCars()
     {
-        var built = NewPlayer(3);
+        var built = TestGame.NewPlayer(3);
         var (controller, relay, level) = OpenRelay();
+        Assert.Equal("Racer & Kristi", relay.playerCars.text);              // the team mate's name as shipped
         var list = relay.availableCars;
         Assert.Equal(new[] { "compact_coupe", "street_sedan", "track_proto", "ford_mustang_boss_302", "muscle_gt" }, list.cars.Select(c => c.name));
         Assert.Equal("street_sedan", list.currentCar.name);
@@ -159,7 +121,7 @@ public class LocalModesTests : IDisposable
     [Fact]
     public void RelayRefusedWithoutMoneyOrGasAndTheLoanerLastsOneRace()
     {
-        var built = NewPlayer(0);
+        var built = TestGame.NewPlayer(0);
         var (controller, relay, level) = OpenRelay();
         var list = relay.availableCars;
 
@@ -206,13 +168,13 @@ public class LocalModesTests : IDisposable
     [Fact]
     public void SplitScreenPlayersPickCarsAndTheRaceLoads()
     {
-        var built = NewPlayer(0);
+        var built = TestGame.NewPlayer(0);
         var level = Level("split_1", ("compact_coupe", 13f), ("street_sedan", 12f), ("compact_coupe", 11f));
         var controller = Controller();
         var main = controller.GetScreen<LocalMultiplayerMainScreen>();          // the chapter's level, from the scene
         var pick = controller.GetScreen<LocalMultiplayerSelectCarScreen>();
         ((SplitCars)Get(main, "splitCars")).level_1 = ((SplitCars)Get(pick, "splitCars")).level_1 = level;
-        Set(pick, "levels", new GameObject("split").AddComponent<LevelsSequence>());
+        TestGame.Set(pick, "levels", new GameObject("split").AddComponent<LevelsSequence>());
 
         var pin = new GameObject("splitPin");
         Click(pin.AddComponent<MapPinSplitScreen>());
@@ -279,7 +241,7 @@ public class LocalModesTests : IDisposable
     [Fact]
     public void SplitScreenWinsAreCountedAndTheMatchEndsOnTheFinalResult()
     {
-        NewPlayer(0);
+        TestGame.NewPlayer(0);
         var garage = new ScreenController[1];
         SceneManager.sceneBuilders["Garage"] = () => garage[0] = Controller();
         var holder = SplitCarsTexturesHolder.GetInstance();

@@ -8,59 +8,11 @@ using Xunit;
 
 // World map (jobs.md C, job 16): the map screen as its prefab holds it (a page of pins, each on a chapter's
 // LevelsSequence and LevelData), opened through the game's ScreenController; picking a pin and pressing race.
-public class MapTests : IDisposable
+public class MapTests
 {
-    const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-    /// <summary>Leaves an empty world with no money, and singletons that can come back (destroyed, the championship
-    /// and fame stay away as at quit).</summary>
-    public void Dispose()
-    {
-        Money.ResetBalance(0, 0, 0, 0);
-        PlayerLoop.Reset();
-        ReviveSingletons();
-    }
-
-    static void ReviveSingletons()
-    {
-        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        typeof(Fame).GetField("enable", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        FieldInfo f = null;
-        for (var t = target.GetType(); f == null && t != null; t = t.BaseType) f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
-        f.SetValue(target, value);
-    }
-
     static void Click(Component c) => c.SendMessage("OnClick");
 
-    /// <summary>A new player (compact_coupe, class Chapter1) with the given gas, in an empty world: the map's
-    /// first-start state, the loading screen prefab and the race scene "drag_city" (the count of its loads is given).</summary>
-    static int[] NewPlayer(float gas)
-    {
-        var settings = TestGame.NewPlayer();
-        ReviveSingletons();
-        Championship.Instance.productionAddr = "http://127.0.0.1:9/championship";   // money spent is reported there
-        Money.ResetBalance(0, 0, 0, 0);
-        GasData.ResetGasSpendedState();
-        Set(InfoCarData.instance.gasData, "doNotSpendBefore", null);
-        settings.profile.Inventory.Gas = gas;
-        settings.SetTimeStamp();
-        MapScreen.prevMapIdx = -1;
-        MapScreen.initialSwipe = true;
-        MapLevelSelector.firstLaunch = true;
-        MapScreen.CachePin(MapPin.GameMode.Story);
-        LoadingScreen.loadingQueue.Clear();
-        LoadingScreen.onLoadFinish = null;
-        typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
-        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the levels' difficulty ranges
-        var built = new int[1];
-        SceneManager.sceneBuilders["drag_city"] = () => built[0]++;
-        return built;
-    }
+    static int[] NewPlayer(float gas) => TestGame.NewPlayer(gas);
 
     static LevelsSequence Sequence(string name, LevelsSequence.RaceEventMode mode, params string[] levels)
     {

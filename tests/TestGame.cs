@@ -2,10 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using Soomla.Store;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>Shared set-up for the tests: the game's resources, its store currencies and a new player.</summary>
 public static class TestGame
@@ -50,6 +54,51 @@ public static class TestGame
             UnityEngine.Object.DestroyImmediate(Settings.WeakInstance);
         File.Delete(Settings.ProfilePath);
         return Settings.Instance;
+    }
+
+    /// <summary>A new player (compact_coupe) with the given gas and no money, in an empty world with the levels'
+    /// difficulty ranges and the race scene "drag_city" (the count of its loads is given).</summary>
+    public static int[] NewPlayer(float gas)
+    {
+        var settings = NewPlayer();
+        Championship.Instance.productionAddr = "http://127.0.0.1:9/championship";   // money spent is reported there
+        Money.ResetBalance(0, 0, 0, 0);
+        settings.profile.Inventory.Gas = gas;
+        settings.SetTimeStamp();
+        new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();
+        var built = new int[1];
+        SceneManager.sceneBuilders["drag_city"] = () => built[0]++;
+        return built;
+    }
+
+    /// <summary>The game-server stand-in (stubs/Server) in this process on free ports of its own, its log kept; the
+    /// shipped JCServices settings the game loads point at it.</summary>
+    public static StringWriter StartServers()
+    {
+        var probes = Enumerable.Range(0, GameServers.Server.DefaultPorts.Length).Select(_ => new TcpListener(IPAddress.Loopback, 0)).ToList();
+        probes.ForEach(p => p.Start());
+        var ports = probes.Select(p => ((IPEndPoint)p.LocalEndpoint).Port).ToArray();
+        probes.ForEach(p => p.Stop());
+        var log = new StringWriter();
+        GameServers.Server.Log = log;
+        GameServers.Server.Start(ports);
+        var names = new[] { "JcLoginServiceSettings", "JcJackpotServiceSettings", "JcSaveServiceSettings" };
+        for (int i = 0; i < names.Length; i++)
+            Set(Resources.Load("JCServices/" + names[i]), "productionServerPort", ports[i]);
+        return log;
+    }
+
+    /// <summary>Plays frames until the condition holds, giving the service threads real time (at most 10 s).</summary>
+    public static bool Wait(Func<bool> condition)
+    {
+        var end = DateTime.Now.AddSeconds(10);
+        while (!condition())
+        {
+            if (DateTime.Now > end) return false;
+            PlayerLoop.Step();
+            Thread.Sleep(1);
+        }
+        return true;
     }
 
     /// <summary>Sets a field as the inspector would, private ones and those of base classes included.</summary>
