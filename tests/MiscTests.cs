@@ -607,12 +607,15 @@ public class MiscTests
         try
         {
             settings.profile.DailyPrize.LastPrizeCollectedTime = Noon.AddHours(-30).Ticks;
-            settings.SharedData.Push("Screen", "TRICOLOR_customization");
+            settings.SharedData.Push("Screen", "UpgradeScreen4");
             var left = new GameObject("left from the race");
             GarageInitializer.destroyOnLoad.Add(left);
             DailyPrizes();
-                Resources.Register("TRICOLOR_customization", PlayerLoop.CreatePrefab("TRICOLOR_customization").AddComponent<IScreen>().gameObject);
             var controller = Controller();
+            var desk = new GameObject("TopInfoDesk");                  // the garage's info desk, whose back button the restored screen takes
+            desk.SetActive(false);
+            Fill(desk.AddComponent<CarInfoDesk>());
+            desk.SetActive(true);
             var garage = new GameObject("Garage");
             garage.SetActive(false);
             var init = garage.AddComponent<GarageInitializer>();
@@ -625,13 +628,13 @@ public class MiscTests
             Assert.True(PlayerLoop.RunUntil(() => controller.IsTop<DailyPrizeScreen>(), 600));
             Assert.True(init.IsInited);
             Assert.False(left);
-            Assert.Equal(new[] { "GarageScreen", "TRICOLOR_customization", "TRICOLOR_dailyreward" },
+            Assert.Equal(new[] { "GarageScreen", "UpgradeScreen4", "TRICOLOR_dailyreward" },
                 typeof(ScreenController).GetField("screenStack", Fields).GetValue(controller) is List<IScreen> stack ? stack.Select(x => x.name).ToArray() : null);
             Assert.False(settings.SharedData.Contains("Screen"));
 
             Click((UIButton)typeof(DailyPrizeScreen).GetField("collectBtn", Fields).GetValue(controller.GetScreen<DailyPrizeScreen>()));
             PlayerLoop.Run(3);
-            Assert.Equal("TRICOLOR_customization", controller.currentScreen);
+            Assert.Equal("UpgradeScreen4", controller.currentScreen);
             Assert.Equal(common + 100, (double)settings.fund.common, 3);
         }
         finally { UnbiasedTime.Instance.SetServerTime(DateTime.Now); }
