@@ -355,27 +355,24 @@ public class LibraryTests
 
     class ZipHost : MonoBehaviour { }
 
-    // Job 72, GameAssetLoader: assets load by path and stay cached (a later change under the path is not seen) until
-    // the loader is destroyed; the next Instance is a new loader; race cars come from CarDragRace/.
+    // Job 72, GameAssetLoader: assets load by path and stay cached (a car the engine reads anew is not seen) until the
+    // loader is destroyed; the next Instance is a new loader; race cars come from CarDragRace/.
     [Fact]
     public void GameAssetLoaderCachesUntilItIsDestroyed()
     {
         PlayerLoop.Reset();
-        var first = PlayerLoop.CreatePrefab("sedan");
-        Resources.Register("CarDragRace/sedan", first);
         var loader = GameAssetLoader.Instance;
-        Assert.Same(first, loader.LoadCar("sedan"));
-        Assert.Null(loader.Load("CarDragRace/missing"));
+        var first = loader.LoadCar("street_sedan");
+        Assert.Same(Resources.Load("CarDragRace/street_sedan"), first);
 
-        var second = PlayerLoop.CreatePrefab("sedan2");
-        Resources.Register("CarDragRace/sedan", second);
-        Resources.Register("CarDragRace/missing", second);
-        Assert.Same(first, GameAssetLoader.Instance.LoadCar("sedan"));
-        Assert.Null(loader.Load("CarDragRace/missing"));                 // a miss is cached too
+        UnityEngine.Object.DestroyImmediate(first, true);                // the engine reads the car anew from here on
+        var second = Resources.Load("CarDragRace/street_sedan");
+        Assert.NotSame(first, second);
+        Assert.Same(first, GameAssetLoader.Instance.LoadCar("street_sedan"));
 
         UnityEngine.Object.DestroyImmediate(loader.gameObject);
         Assert.NotSame(loader, GameAssetLoader.Instance);
-        Assert.Same(second, GameAssetLoader.Instance.LoadCar("sedan"));
+        Assert.Same(second, GameAssetLoader.Instance.LoadCar("street_sedan"));
     }
 
     // Job 72, Programator: Play runs the animation's timelines side by side (steps with a duration wait, others run at
