@@ -11,20 +11,12 @@ using Thrift.Protocol;
 using Thrift.Transport;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Account screens left from job 6 (password restore, account activation), decal placement (job 47) and the local
 // push notifications (job 62), through the game's own code.
 public class AccountAndDecalTests
 {
-    static void Set(object target, string field, object value)
-    {
-        for (var t = target is Type st ? st : target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f != null) { f.SetValue(f.IsStatic ? null : target, value); return; }
-        }
-        throw new MissingFieldException(field);
-    }
 
     static T Get<T>(object target, string field)
     {

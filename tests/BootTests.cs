@@ -14,6 +14,7 @@ using Thrift.Transport;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestGame;
 
 public class BootTests
 {
@@ -36,14 +37,6 @@ public class BootTests
         ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         SceneManager.sceneBuilders.Clear();
         return settings;
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        var t = target.GetType();
-        FieldInfo f = null;
-        for (; f == null && t != null; t = t.BaseType) f = t.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
-        f.SetValue(target, value);
     }
 
     // Job 1: the Intro scene's script moves on to the Start scene through the loading screen, which then goes away.

@@ -5,6 +5,7 @@ using System.Reflection;
 using dependency;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Job 19: a drag race against an AI opponent run through the game's own Race in the engine stand-in's player loop.
 // The race scene isn't shipped, so the test builds what the scene holds (track, markers, road, stages with their
@@ -16,22 +17,7 @@ public class DragRaceTests : IDisposable
     public void Dispose()
     {
         PlayerLoop.Reset();
-        SetStatic(typeof(Fame), "enable", true);
-    }
-
-    internal static void SetField(object target, string name, object value)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new MissingFieldException(name);
-    }
-
-    internal static void SetStatic(Type type, string name, object value)
-    {
-        type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).SetValue(null, value);
+        Set(typeof(Fame), "enable", true);
     }
 
     internal static AnimationCurve Flat(float v) => new AnimationCurve(new Keyframe { time = 0f, value = v }, new Keyframe { time = 1000f, value = v });
@@ -67,7 +53,7 @@ public class DragRaceTests : IDisposable
         paint.transform.parent = go.transform;
         var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
         visual.Presets.Add(new CarVisualPreset());
-        SetField(paint, "_settings", visual);
+        Set(paint, "_settings", visual);
         Resources.Register("CarDragRace/" + model, go);
     }
 
@@ -152,7 +138,7 @@ public class DragRaceTests : IDisposable
         level.winConditionals.Add(new SettingWinConditional());   // beat the opponent
         settings.levelData = level;
         new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the difficulty ranges
-        SetStatic(typeof(Fame), "enable", true);                               // gone with the last world, as at quit
+        Set(typeof(Fame), "enable", true);                                     // gone with the last world, as at quit
 
         Track();
         var proxy = new GameObject("EventsProxy");   // the player's input events

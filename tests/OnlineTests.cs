@@ -17,6 +17,7 @@ using Thrift.Protocol;
 using Thrift.Transport;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 // Online competitive jobs (jobs.md section E) through the game's own code, against loopback doubles of its
 // servers: HTTP + compact Thrift (championship, group tournament, ladder) and the raw-TCP jackpot service.
@@ -103,16 +104,6 @@ public class OnlineTests
         }
 
         public void Dispose() { listener.Stop(); thread.Join(2000); }
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        for (var t = target is Type st ? st : target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f != null) { f.SetValue(f.IsStatic ? null : target, value); return; }
-        }
-        throw new MissingFieldException(field);
     }
 
     // Steps the player loop in real time (the game's network calls run on threads) until cond holds.

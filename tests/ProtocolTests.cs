@@ -1,10 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
-using com.cyrevex.dragracing.protocol.common;
-using com.cyrevex.dragracing.protocol.ladder;
 using com.selsario.services;
 using Thrift.Protocol;
 using Thrift.Transport;
@@ -95,7 +92,7 @@ public class ProtocolTests
             }
         }))
         {
-            SetField(UnityEngine.Resources.Load("JCServices/JcLoginServiceSettings"), "productionServerPort", server.Port);
+            TestGame.Set(UnityEngine.Resources.Load("JCServices/JcLoginServiceSettings"), "productionServerPort", server.Port);
             try
             {
                 LoginServiceResponse login = JcLoginServiceManager.Login("player@example", "secret");
@@ -115,42 +112,5 @@ public class ProtocolTests
             }
             Assert.Null(server.Error);
         }
-    }
-
-    // Online ladder job: a race start is a compact-protocol call; a ServiceException the server
-    // declares comes back as that exception, which the ladder code catches apart from other errors.
-    [Fact]
-    public void LadderRaceStartReturnsContextOrDeclaredServiceException()
-    {
-        using (var server = new LoopbackServer(t => new TCompactProtocol(t), (msg, iprot, oprot) =>
-        {
-            Assert.Equal("raceStart", msg.Name);
-            var args = new OnlineLadderService.raceStart_args();
-            args.Read(iprot);
-            iprot.ReadMessageEnd();
-            var result = new OnlineLadderService.raceStart_result();
-            if (args.Request.Replay) result.Se = new ServiceException { Reason = "no replays left" };
-            else result.Success = new RaceStartResponse { RaceContextSigned = new RaceContextSigned { RaceContext = args.Request.RaceContextSigned.RaceContext } };
-            Reply(oprot, msg, result);
-        }))
-        {
-            var transport = new TSocket("127.0.0.1", server.Port, 5000);
-            transport.Open();
-            using (var client = new OnlineLadderService.Client(new TCompactProtocol(transport)))
-            {
-                var signed = new RaceContextSigned { RaceContext = new byte[] { 1, 2, 3 } };
-                var response = client.raceStart(new RaceStartRequest { RaceContextSigned = signed, Replay = false });
-                Assert.Equal(new byte[] { 1, 2, 3 }, response.RaceContextSigned.RaceContext);
-
-                var e = Assert.Throws<ServiceException>(() => client.raceStart(new RaceStartRequest { RaceContextSigned = signed, Replay = true }));
-                Assert.Equal("no replays left", e.Reason);
-            }
-            Assert.Null(server.Error);
-        }
-    }
-
-    static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
     }
 }

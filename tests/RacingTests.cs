@@ -5,6 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestGame;
 
 // Racing jobs (jobs.md D): what the game's own code computes around a race — gas, false start and restart, skill
 // money, stats and fame saved, rewards, career, daily races, tutorials. The car physics and the race scenes are not
@@ -24,11 +25,6 @@ public class RacingTests : IDisposable
         global::Money.ResetBalance(0, 0, 0, 0);
         PlayerLoop.Reset();
         ReviveSingletons();
-    }
-
-    static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
     /// <summary>A new player whose money requests go nowhere but loopback.</summary>
@@ -121,7 +117,7 @@ public class RacingTests : IDisposable
         Assert.Equal(20, Settings.Instance.profile.Inventory.Gas, 2);   // saved
 
         var tutorialEnd = Level("tutorial_3");
-        SetField(gas, "doNotSpendBefore", tutorialEnd);
+        Set(gas, "doNotSpendBefore", tutorialEnd);
         GasData.ResetGasSpendedState();
         Assert.True(GasData.SpendGasForRace());
         Assert.Equal(20, gas.GetAmountInt());                   // free before the tutorial is won
@@ -234,7 +230,7 @@ public class RacingTests : IDisposable
         var go = new GameObject("RaceRewards");
         go.SetActive(false);
         var rewards = go.AddComponent<RaceRewardsController>();
-        SetField(rewards, "_raceRewardsData", data);
+        Set(rewards, "_raceRewardsData", data);
         go.SetActive(true);
         global::Money.ResetBalance(0, 0, 0, 0);
 
@@ -332,7 +328,7 @@ public class RacingTests : IDisposable
         var hard = Level("street_hard", street);
         hard.difficulty = LevelData.Difficulty.Hard;
         var points = new GameObject("StreetRacePoints").AddComponent<StreetRacePoints>();
-        SetField(points, "_pointsByDifficulty", new List<StreetRacePoints.WinPoints> { new StreetRacePoints.WinPoints { difficulty = LevelData.Difficulty.Hard, points = 25 } });
+        Set(points, "_pointsByDifficulty", new List<StreetRacePoints.WinPoints> { new StreetRacePoints.WinPoints { difficulty = LevelData.Difficulty.Hard, points = 25 } });
         points.needPointsForPrize.AddRange(new[] { 100f, 200f });
         points.rewards.Add(Money(300));
         var go = new GameObject("MapPinStreetRace");

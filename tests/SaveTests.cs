@@ -18,6 +18,7 @@ using Thrift.Transport;
 using UnityEngine;
 using Soomla.Store;
 using Xunit;
+using static TestGame;
 
 /// <summary>Cloud save, support service and analytics jobs, against test doubles of the servers on 127.0.0.1.</summary>
 public class SaveTests : IDisposable
@@ -141,19 +142,18 @@ public class SaveTests : IDisposable
     public void Dispose()
     {
         PlayerLoop.Reset();
-        SetStatic(typeof(Championship), "_exit", false);
-        SetStatic(typeof(JcSaveServiceManagerAbstract), "serverAddress", null);
-        SetStatic(typeof(SupportRequest), "tcpRequest", null);
+        Set(typeof(Championship), "_exit", false);
+        Set(typeof(JcSaveServiceManagerAbstract), "serverAddress", null);
+        Set(typeof(SupportRequest), "tcpRequest", null);
     }
 
     /// <summary>A new player with the game's own store currencies (the old premium ones included, which a
     /// restored profile clears).</summary>
     static Settings NewPlayer()
     {
-        TestGame.NewPlayer();
-        SetStatic(typeof(Championship), "_exit", false);   // set when an earlier world's Championship was destroyed
-        SoomlaStore.Initialize(() => false, new ShopDescription.StoreAssetsImpl(new VirtualCurrencyPack[0], new Soomla.Store.VirtualGood[0]), Settings.DeviceId, null, null);
-        return Settings.Instance;
+        var settings = TestGame.NewPlayer();
+        Set(typeof(Championship), "_exit", false);   // set when an earlier world's Championship was destroyed
+        return settings;
     }
 
     /// <summary>The shipped Jc*ServiceSettings assets, pointed at the save server double.</summary>
@@ -163,8 +163,8 @@ public class SaveTests : IDisposable
         saveServer.Error = null;
         saveServer.Serve = cloud.Serve;
         foreach (var name in new[] { "JcLoginServiceSettings", "JcSaveServiceSettings" })
-            SetField(Resources.Load("JCServices/" + name), "productionServerPort", saveServer.Port);
-        SetStatic(typeof(JcSaveServiceManagerAbstract), "serverAddress", null);
+            Set(Resources.Load("JCServices/" + name), "productionServerPort", saveServer.Port);
+        Set(typeof(JcSaveServiceManagerAbstract), "serverAddress", null);
         return cloud;
     }
 
@@ -184,9 +184,9 @@ public class SaveTests : IDisposable
         supportServer.Error = null;
         supportServer.Serve = Support(answer);
         var session = new GameObject("SessionInfo").AddComponent<SessionInfo>();
-        SetField(session, "serviceAddr", "127.0.0.1");
-        SetField(session, "servicePort", supportServer.Port);
-        SetStatic(typeof(SupportRequest), "tcpRequest", null);
+        Set(session, "serviceAddr", "127.0.0.1");
+        Set(session, "servicePort", supportServer.Port);
+        Set(typeof(SupportRequest), "tcpRequest", null);
     }
 
     static RSACryptoServiceProvider SupportKey([CallerFilePath] string testFile = "")
@@ -240,11 +240,6 @@ public class SaveTests : IDisposable
         Assert.True(Wait(() => done));
     }
     static IEnumerator Then(IEnumerator routine, Action after) { yield return routine; after(); }
-
-    static void SetField(object target, string name, object value) =>
-        target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-    static void SetStatic(Type type, string name, object value) =>
-        type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
 
     static Profile SavedProfile() => TMemoryBuffer.DeSerialize<Profile>(File.ReadAllBytes(Settings.ProfilePath));
 
@@ -385,7 +380,7 @@ public class SaveTests : IDisposable
         garage.SetActive(false);
         garage.AddComponent<GarageInitializer>().enabled = false;
         garage.SetActive(true);
-        SetField(GarageInitializer.Instance, "inited", true);
+        Set(GarageInitializer.Instance, "inited", true);
 
         var social = new GameObject("Social");
         social.AddComponent<GooglePlay>();
@@ -470,10 +465,10 @@ public class SaveTests : IDisposable
         var request = new GameObject("request").AddComponent<UIButton>();
         var code = new GameObject("code").AddComponent<UILabel>();
         var codeRoot = new GameObject("codeRoot");
-        SetField(button, "request", request);
-        SetField(button, "supportCode", code);
-        SetField(button, "supportCodeRoot", codeRoot);
-        SetField(button, "timeout_mins", 60);
+        Set(button, "request", request);
+        Set(button, "supportCode", code);
+        Set(button, "supportCodeRoot", codeRoot);
+        Set(button, "timeout_mins", 60);
         go.SetActive(true);
         Assert.False(codeRoot.activeSelf);
         Assert.True(request.enabled);

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Soomla.Store;
+using Thrift.Transport;
 using UnityEngine;
 using Xunit;
 
@@ -36,5 +37,23 @@ public class SettingsTests
         Assert.Equal(3500, loaded.fund.common);
         Assert.Equal(25, loaded.fund.premium);
         Assert.False(loaded.SpendUpgradeCard(InfoCarData.CarClass.Chapter2, UpgradeData2.UpgradeCategory.Engine, UpgradeData2.UpgradeGrade.Street));
+    }
+
+    // Job 10: a save that cannot be read (here cut short) is not loaded; the game starts a new profile with the
+    // starter car and saves it over the broken one.
+    [Fact]
+    public void BrokenSaveStartsANewProfile()
+    {
+        var settings = TestGame.NewPlayer();
+        settings.AddCar("street_sedan", 2);
+        settings.profile.CurrentCar = "street_sedan";
+        settings.SaveProfile();
+        File.WriteAllBytes(Settings.ProfilePath, File.ReadAllBytes(Settings.ProfilePath).Take(40).ToArray());
+        UnityEngine.Object.DestroyImmediate(settings);
+
+        var loaded = Settings.Instance;
+        Assert.False(loaded.HasCar("street_sedan"));
+        Assert.Equal("compact_coupe", loaded.currentCar.Model);
+        Assert.Equal(loaded.profile.Version.UniqSaveId, TMemoryBuffer.DeSerialize<NetworkModel.Profile>(File.ReadAllBytes(Settings.ProfilePath)).Version.UniqSaveId);
     }
 }

@@ -20,7 +20,7 @@ public class StuntTests : IDisposable
         global::Money.ResetBalance(0, 0, 0, 0);
         PlayerLoop.Reset();
         typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        SetStatic(typeof(Fame), "enable", true);
+        TestGame.Set(typeof(Fame), "enable", true);
     }
 
     /// <summary>The road's ground (the flat road is not a collider for the cars' wheels; knocked bodies land on it).</summary>
@@ -136,7 +136,7 @@ public class StuntTests : IDisposable
         ui.SetActive(false);
         var screens = ui.AddComponent<ScreenController>();
         screens.lazyInitialization = true;
-        SetField(screens, "_preloadList", new List<string>());
+        TestGame.Set(screens, "_preloadList", new List<string>());
         ui.SetActive(true);
         var lights = new GameObject("Svetofor").AddComponent<Svetofor>();
         lights.red = new GameObject("red");
@@ -287,7 +287,7 @@ public class StuntTests : IDisposable
         var go = new GameObject("RaceRewards");
         go.SetActive(false);
         var rewards = go.AddComponent<RaceRewardsController>();
-        SetField(rewards, "_raceRewardsData", data);
+        TestGame.Set(rewards, "_raceRewardsData", data);
         go.SetActive(true);
         global::Money.ResetBalance(0, 0, 0, 0);   // the store's balances outlive the profile
         var player = CarDragRace.holder.Resolve("player");
