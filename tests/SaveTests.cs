@@ -16,7 +16,6 @@ using NetworkModel.Support;
 using Thrift.Protocol;
 using Thrift.Transport;
 using UnityEngine;
-using Soomla.Store;
 using Xunit;
 using static TestGame;
 
