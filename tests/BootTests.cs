@@ -39,14 +39,6 @@ public class BootTests
         return settings;
     }
 
-    static void Set(object target, string field, object value)
-    {
-        var t = target.GetType();
-        FieldInfo f = null;
-        for (; f == null && t != null; t = t.BaseType) f = t.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static);
-        f.SetValue(target, value);
-    }
-
     // Job 1: the Intro scene's script moves on to the Start scene through the loading screen, which then goes away.
     [Fact]
     public void IntroLoadsStartSceneThroughLoadingScreen()
