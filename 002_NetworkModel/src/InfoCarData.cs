@@ -163,7 +163,8 @@ public class InfoCarData : MonoBehaviour
         return list;
     }
 
-    /// <summary>Reads the "DriverNames" table: a column per list of names, a name a row (an empty cell adds none).</summary>
+    /// <summary>Reads the "DriverNames" table: a column per list of names, a name a row (an empty cell adds none), and the
+    /// player's own name, used while the nickname is unset, in the first row.</summary>
     static void LoadNames(Xml2Table.XmlData data, DriverNames names)
     {
         var table = Xml2Table.GetTable<string>(data, "DriverNames");
@@ -172,6 +173,7 @@ public class InfoCarData : MonoBehaviour
             foreach (var list in lists)
                 if (table.GetValue(row, list.Key) != string.Empty)
                     list.Value.Add(table.GetValue(row, list.Key));
+        names.playerName = table.GetValue(table.rowNames[0], "playerName");
     }
 
     static Raiting ReadRaiting(Func<string, string, float> num, string id, string prefix)
