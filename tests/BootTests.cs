@@ -316,11 +316,14 @@ public class BootTests
         var log = new StringWriter();
         GameServers.Server.Log = log;
         GameServers.Server.Start(ports);
+        supportPort = ports[3];
         var names = new[] { "JcLoginServiceSettings", "JcJackpotServiceSettings", "JcSaveServiceSettings" };
         for (int i = 0; i < names.Length; i++)
             Set(Resources.Load("JCServices/" + names[i]), "productionServerPort", ports[i]);
         return log;
     }
+
+    static int supportPort;
 
     // The stand-in's log lines so far.
     static string[] Logged(StringWriter log)
@@ -586,6 +589,7 @@ public class BootTests
             ConnectAndGoToGarage(services);
             var options = ScreenController.instance.PushScreen<GSOptionsScreen>();
             PlayerLoop.Step();
+            Assert.Equal("ВРЕМЕННЫЙ", Get<UILabel>(options, "AccountNameLabel").text);   // the account tab names the temporary account
 
             options.OnButtonAccountChangeClick();
             PlayerLoop.Step();
@@ -601,6 +605,26 @@ public class BootTests
             Assert.Equal(new[] { "racer@example.com", "racer@example.com" }, logins.Skip(1));
             Assert.Equal("u-racer@example.com", JcConnectionHelper.JcUUID);
         }
+    }
+
+    // Job 11: the support button of the options sends the player's profile as a ticket to the support server (the
+    // stand-in, at the address the scene's SessionInfo holds); the ticket's code is kept and shown on the button.
+    [Fact]
+    public void OptionsSupportButtonSendsATicket()
+    {
+        var settings = NewGame();
+        var log = StartServers();
+        var session = new GameObject("SessionInfo").AddComponent<SessionInfo>();
+        Set(session, "serviceAddr", "127.0.0.1");
+        Set(session, "servicePort", supportPort);
+        BuildUi();
+        var button = ScreenController.instance.PushScreen<GSOptionsScreen>().GetComponentInChildren<SupportRequestButton>();
+        PlayerLoop.Step();
+
+        Click(button, "request");
+        Assert.True(Wait(() => settings.profile.ServiceData.RequestId != null));
+        Assert.Contains(Logged(log), l => l.Contains(" support SupportRequest ") && l.Contains(settings.profile.ServiceData.RequestId));
+        Assert.Equal(settings.profile.ServiceData.RequestId, Get<UILabel>(button, "supportCode").text);
     }
 
     // The championship server double: Thrift compact calls posted over HTTP to 127.0.0.1, answered like Services.

@@ -324,6 +324,7 @@ public class MiscTests
         PlayerLoop.Run(2);
         Assert.True(Field(options, "sound").value && Field(options, "music").value && Field(options, "vibration").value && Field(options, "metric").value);
         Assert.False(Field(options, "imperial").value);
+        Assert.False(ScreenController.ScreenInput.GetInput(Field(options, "metric").gameObject));   // the unit in use takes no press
         Assert.True(options.langTouggles[1].button.value);               // the locale in use
 
         Click(Field(options, "sound"));
