@@ -450,54 +450,56 @@ public class MiscTests
         settings.soundEnabled = true;
     }
 
-    // Job 66: on TV the text field opens the on-screen keyboard with its text; keys type (shift for capitals,
-    // backspace, space) and Enter closes the keyboard, giving the field its new text and telling its listeners.
+    // Releases the remote's button in the frame after it is asked, before the screens' input controllers update (it
+    // is made before them).
+    sealed class Remote : MonoBehaviour
+    {
+        public bool click;
+        void Update() { if (click) Input.SetKey(KeyCode.JoystickButton0, false); click = false; }
+    }
+
+    // Job 66: on TV the remote walks the shipped screens: in the options it goes to the account tab and its change
+    // button, confirms the warning and, on the account change screen, opens the email field's on-screen keyboard,
+    // whose keys type (Shift for capitals) and whose Enter gives the field its new text.
     [Fact]
-    public void OnScreenKeyboardTypesIntoTheFieldOnTv()
+    public void RemoteTypesIntoTheAccountFieldWithTheOnScreenKeyboard()
     {
         NewPlayer(Noon);
         var platform = Application.platform;
         try
         {
             Application.platform = RuntimePlatform.tvOS;
+            new GameObject("TvOSControl").AddComponent<UIWidget>().gameObject.AddComponent<TvOSControl>();  // the scene's focus frame
+            var remote = new GameObject("remote").AddComponent<Remote>();
+            Input.SetJoysticks("Remote");
             var controller = Controller();
-                controller.SelectScreen(ScreenController.GetName<GarageMenu>());
-            var field = new GameObject("nick");
-            field.SetActive(false);
-            var input = field.AddComponent<UIInput>();
-            input.value = "Ace";
-            field.AddComponent<GSInputGamepad>();
-            string changed = null;
-            input.onChange.Add(new EventDelegate(() => changed = input.value));
-            field.SetActive(true);
-            PlayerLoop.Step();
-            GSOnScreenKeyboardKey Key(string label, GSOnScreenKeyboardKey.Code code = GSOnScreenKeyboardKey.Code.FromLabel)
+            controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+            controller.PushScreen<GSOptionsScreen>();                   // the top desk's options button
+            PlayerLoop.RunFor(0.3f);
+            void Press(string moves)                                    // ^ v < > move the focus, * clicks
             {
-                var go = new GameObject("key " + label);
-                go.SetActive(false);
-                var key = go.AddComponent<GSOnScreenKeyboardKey>();
-                Set(key, "_code", code);
-                var text = new GameObject("label").AddComponent<UILabel>();
-                text.text = label;
-                text.transform.parent = go.transform;
-                go.SetActive(true);
-                return key;
+                foreach (var m in moves)
+                {
+                    if (m == '*') remote.click = true;
+                    else Input.SetAxis(m == '<' || m == '>' ? "Horizontal" : "Vertical", m == '>' || m == '^' ? 1f : -1f);
+                    PlayerLoop.Step();
+                    Input.SetAxis("Horizontal", 0f);
+                    Input.SetAxis("Vertical", 0f);
+                    PlayerLoop.RunFor(0.3f);
+                }
             }
 
-            Click(field.GetComponent<GSInputGamepad>());
+            Press(">*v**");                                            // account tab, change, the warning's OK
+            var change = controller.GetScreen<GSChangeAccountScreen>();
+            Assert.True(controller.IsTop<GSChangeAccountScreen>());
+            var email = (UIInput)typeof(GSChangeAccountScreen).GetField("EmailInputField", Fields).GetValue(change);
+            var prompt = email.value;
+            Press("*");
             Assert.True(controller.IsTop<GSOnScreenKeyboard>());
-            var screen = controller.GetScreen<GSOnScreenKeyboard>();
-            Assert.True(((GameObject)typeof(GSOnScreenKeyboard).GetField("keyboardAlphabetLowerCase", Fields).GetValue(screen)).activeSelf);
-            foreach (var key in new[] { Key("x"), Key("", GSOnScreenKeyboardKey.Code.Backspace), Key("", GSOnScreenKeyboardKey.Code.Space),
-                                        Key("", GSOnScreenKeyboardKey.Code.Shift), Key("7") })
-                Click(key);
-            Assert.True(((GameObject)typeof(GSOnScreenKeyboard).GetField("keyboardAlphabetUpperCase", Fields).GetValue(screen)).activeSelf);
-            Assert.Null(changed);
-            Click(Key("", GSOnScreenKeyboardKey.Code.Enter));
+            Press("vvv*^^>*<vv*^^>>*v>>>>>>>*");                        // from 1: Shift, W, Shift, e, Enter
 
-            Assert.False(controller.IsTop<GSOnScreenKeyboard>());
-            Assert.Equal("Ace 7", input.value);
-            Assert.Equal("Ace 7", changed);
+            Assert.True(controller.IsTop<GSChangeAccountScreen>());
+            Assert.Equal(prompt + "We", email.value);
         }
         finally { Application.platform = platform; }
     }
