@@ -18,16 +18,6 @@ using static TestGame;
 public class AccountAndDecalTests
 {
 
-    static T Get<T>(object target, string field)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (f != null) return (T)f.GetValue(target);
-        }
-        throw new MissingFieldException(field);
-    }
-
     static bool Wait(Func<bool> cond)
     {
         var end = DateTime.UtcNow.AddSeconds(10);

@@ -158,7 +158,6 @@ public class BootTests
         Assert.Null(UnityEngine.Object.FindObjectOfType<LoadingScreen>());
     }
 
-    static T Get<T>(object target, string field) => (T)target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 
     static T Find<T>(Component root, string name) where T : Component
     {
@@ -549,6 +548,7 @@ public class BootTests
             ConnectAndGoToGarage(services);
             var options = ScreenController.instance.PushScreen<GSOptionsScreen>();
             PlayerLoop.Step();
+            Assert.Equal("ВРЕМЕННЫЙ", Get<UILabel>(options, "AccountNameLabel").text);   // the account tab names the temporary account
 
             options.OnButtonAccountChangeClick();
             PlayerLoop.Step();

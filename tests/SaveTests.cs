@@ -458,17 +458,12 @@ public class SaveTests : IDisposable
         MessageWrap received = null;
         UseSupport(m => { received = m; return new SupportRequestAnswer { Uid = "T-42" }; });
 
-        var go = new GameObject("SupportRequestButton");
-        go.SetActive(false);
-        var button = go.AddComponent<SupportRequestButton>();
-        var request = new GameObject("request").AddComponent<UIButton>();
-        var code = new GameObject("code").AddComponent<UILabel>();
-        var codeRoot = new GameObject("codeRoot");
-        Set(button, "request", request);
-        Set(button, "supportCode", code);
-        Set(button, "supportCodeRoot", codeRoot);
-        Set(button, "timeout_mins", 60);
-        go.SetActive(true);
+        TestGame.Ui();
+        var button = ScreenController.instance.PushScreen<GSOptionsScreen>().GetComponentInChildren<SupportRequestButton>();
+        PlayerLoop.Step();
+        var request = Get<UIButton>(button, "request");
+        var code = Get<UILabel>(button, "supportCode");
+        var codeRoot = Get<GameObject>(button, "supportCodeRoot");
         Assert.False(codeRoot.activeSelf);
         Assert.True(request.enabled);
 

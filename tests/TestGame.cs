@@ -64,11 +64,15 @@ public static class TestGame
         var log = new StringWriter();
         GameServers.Server.Log = log;
         GameServers.Server.Start(ports);
+        ServerPorts = ports;
         var names = new[] { "JcLoginServiceSettings", "JcJackpotServiceSettings", "JcSaveServiceSettings" };
         for (int i = 0; i < names.Length; i++)
             Set(Resources.Load("JCServices/" + names[i]), "productionServerPort", ports[i]);
         return log;
     }
+
+    /// <summary>The ports of the stand-in that StartServers started: login, jackpot, save, support, analytics, HTTP.</summary>
+    public static int[] ServerPorts;
 
     /// <summary>Plays frames until the condition holds, giving the service threads real time (at most 10 s).</summary>
     public static bool Wait(Func<bool> condition)
@@ -92,6 +96,17 @@ public static class TestGame
         for (; f == null && t != null; t = t.BaseType)
             f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
         f.SetValue(f.IsStatic ? null : target, value);
+    }
+
+    /// <summary>Reads a field, private ones and those of base classes included.</summary>
+    public static T Get<T>(object target, string field)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f != null) return (T)f.GetValue(target);
+        }
+        throw new MissingFieldException(field);
     }
 
     /// <summary>The scene's UI root: a ScreenController that makes the game's screens from their shipped prefabs when
