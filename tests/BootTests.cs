@@ -109,6 +109,7 @@ public class BootTests
         Set(screen, "loading", loading);
         Set(screen, "raceBtn", race);
         Set(screen, "raceLabel", raceLabel);
+        new GameObject("camera").AddComponent<Camera>().transform.parent = comics.transform;   // a shown phrase turns on the camera's parts
 
         var level = new GameObject("level_1").AddComponent<LevelData>();
         level.sceneName = "Drag1";

@@ -575,6 +575,7 @@ public class MiscTests
             var loading = new GameObject("loading").AddComponent<UIWidget>();
             loading.transform.parent = comics.transform;
             Set(comics.AddComponent<LoadingScreen>(), "loading", loading);
+            new GameObject("camera").AddComponent<Camera>().transform.parent = comics.transform;   // a shown phrase turns on the camera's parts
             var level = new GameObject("level_1").AddComponent<LevelData>();
             level.comics.screen = comics;
             level.comics.phrases.Add(new LevelData.Comics.Phrase { person = LevelData.Comics.PersonList.DaFly, text = "Go!" });
@@ -587,7 +588,7 @@ public class MiscTests
             PlayerLoop.Run(20);
 
             var shots = System.IO.Directory.GetFiles("Screens").Select(System.IO.Path.GetFileName).OrderBy(n => n);
-            Assert.Equal(new[] { "0_level_1_Start0.png" }, shots);
+            Assert.Equal(new[] { "0_level_1_Start0.png", "1_level_1_Start1.png" }, shots);   // the screen as opened, then its text
             var png = new Texture2D(2, 2);
             Assert.True(png.LoadImage(System.IO.File.ReadAllBytes("Screens/0_level_1_Start0.png")));
             Assert.Equal(Screen.width, png.width);

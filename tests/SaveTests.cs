@@ -340,6 +340,29 @@ public class SaveTests : IDisposable
         Assert.Null(saveServer.Error);
     }
 
+    // A profile this build makes reads as converted: 50 gold pushed from one device is pulled on another with 50 gold.
+    [Fact]
+    public void PushedGoldIsPulledUnscaledOnAnotherDevice()
+    {
+        NewPlayer();
+        var cloud = UseCloud();
+        try
+        {
+            SignIn();
+            Money.ResetBalance(0, 50, 0, 0);
+            Play(GSGroupSaveManager.InitSaveData());   // the cloud is empty: the profile is pushed
+            Assert.Single(cloud.Pushes);
+
+            NewPlayer();                                // the other device: a new profile, no gold
+            Money.ResetBalance(0, 0, 0, 0);
+            SignIn();
+            Play(GSGroupSaveManager.InitSaveData());
+            Assert.Equal(50, Settings.Instance.fund.premium);
+        }
+        finally { JcLoginServiceWorker.Disconnect(); }
+        Assert.Null(saveServer.Error);
+    }
+
     // ---------- job 9: Google Play saved games ----------
 
     /// <summary>The garage's UI root: a lazy ScreenController on a first screen (linked in the scene); the game's

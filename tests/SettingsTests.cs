@@ -37,4 +37,43 @@ public class SettingsTests
         Assert.Equal(25, loaded.fund.premium);
         Assert.False(loaded.SpendUpgradeCard(InfoCarData.CarClass.Chapter2, UpgradeData2.UpgradeCategory.Engine, UpgradeData2.UpgradeGrade.Street));
     }
+
+    // Job 2: a level's comics show their phrases in turn under the loading screen, the next button moving on; the
+    // AddRewards phrase pays its reward when shown.
+    [Fact]
+    public void ComicsShowTheirPhrasesInTurnAndPayTheRewardOne()
+    {
+        var settings = TestGame.NewPlayer();
+        var comics = PlayerLoop.CreatePrefab("Comics");
+        var screen = comics.AddComponent<LoadingScreen>();
+        foreach (var part in new[] { "textLabel", "nextBtn", "raceBtn", "loading" })
+        {
+            var go = new GameObject(part);
+            go.transform.parent = comics.transform;
+            TestGame.Set(screen, part, part == "textLabel" ? go.AddComponent<UILabel>() : part == "loading" ? go.AddComponent<UIWidget>() : (object)go.AddComponent<UIButton>());
+        }
+        new GameObject("camera").AddComponent<Camera>().transform.parent = comics.transform;
+        var level = new GameObject("level_1").AddComponent<LevelData>();
+        level.sceneName = "Drag1";
+        level.comics.screen = comics;
+        level.comics.phrases.Add(new LevelData.Comics.Phrase { person = LevelData.Comics.PersonList.DaFly, text = "Ready?" });
+        level.comics.phrases.Add(new LevelData.Comics.Phrase { person = LevelData.Comics.PersonList.DaFly, text = "Take this.",
+            action = LevelData.Comics.Phrase.PhraseAction.AddRewards, additionalRewards = { new Reward(Reward.Type.Premium) { premium = 5 } } });
+        var premium = settings.fund.premium;
+
+        ActionButton.LoadScene(level.sceneName, level);
+        PlayerLoop.Run(5);
+        var shown = UnityEngine.Object.FindObjectOfType<LoadingScreen>();
+        var text = shown.GetComponentInChildren<UILabel>(true);
+        var next = shown.GetComponentsInChildren<UIButton>(true).First(b => b.name == "nextBtn");
+        Assert.Equal("Ready?", text.text);
+        Assert.True(next.gameObject.activeSelf);
+        Assert.Equal(premium, Settings.Instance.fund.premium);
+
+        next.SendMessage("OnClick");
+        PlayerLoop.Step();
+        Assert.Equal("Take this.", text.text);
+        Assert.False(next.gameObject.activeSelf);
+        Assert.Equal(premium + 5, Settings.Instance.fund.premium);
+    }
 }

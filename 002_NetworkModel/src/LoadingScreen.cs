@@ -175,14 +175,13 @@ public class LoadingScreen : MonoBehaviour
     HashSet<Texture> loadedAssets = new HashSet<Texture>();
 
     /// <summary>
-    /// Always a fresh empty list, so phrase count is 0 and ShowDialog is never reached through
-    /// NextPhrase.
+    /// The comics' own phrases, shown one by one through NextPhrase; none without comics.
     /// </summary>
     List<LevelData.Comics.Phrase> phrases
     {
         get
         {
-            return new List<LevelData.Comics.Phrase>();
+            return comics != null ? comics.phrases : new List<LevelData.Comics.Phrase>();
         }
     }
 

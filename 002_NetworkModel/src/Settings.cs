@@ -169,8 +169,15 @@ public class Settings : MonoBehaviour
         LoadProfile();
     }
 
+    void OnApplicationPause(bool pause)
+    {
+        if (pause)
+            SaveProfile();
+    }
+
     void OnApplicationQuit()
     {
+        SaveProfile();
         Exiting = true;
     }
 
@@ -238,6 +245,7 @@ public class Settings : MonoBehaviour
         p.Version.UniqSaveId = Guid.NewGuid().ToString();
         p.DeviceId = DeviceId;
         p.TimeStamp = DateTime.UtcNow.ToString("o");
+        p.Account.CurrencyConversion = 1;
         p.Options.SoundEnabled = true;
         p.Options.MusicEnabled = true;
         return p;
@@ -245,9 +253,9 @@ public class Settings : MonoBehaviour
 
     /// <summary>
     /// Parts whose absence means something to the game: no running tournament, no workshop job,
-    /// no online ladder day or game.
+    /// no online ladder day or game, no analytics action waiting to be sent.
     /// </summary>
-    static readonly HashSet<string> absentMeansNone = new HashSet<string> { "CurrentTournament", "Workshop", "Timer", "Selected" };
+    static readonly HashSet<string> absentMeansNone = new HashSet<string> { "CurrentTournament", "Workshop", "Timer", "Selected", "LastAction" };
 
     /// <summary>
     /// Gives every struct, list and map the profile leaves empty a fresh value, so a new or older
@@ -401,10 +409,12 @@ public class Settings : MonoBehaviour
         }
     }
 
-    /// <summary>The profile with both balances, bought and earned, as one save.</summary>
+    /// <summary>The profile with both balances, bought and earned, as one save; its premium money is
+    /// in the converted currency, so the profile is marked converted.</summary>
     public GoogleSave CreateNetworkSave()
     {
         UpdateAndGetFund();
+        profile.Account.CurrencyConversion = 1;
         var save = new GoogleSave();
         save.DeviceId = DeviceId;
         save.Profile = profile;
