@@ -319,8 +319,12 @@ public class BootTests
         var names = new[] { "JcLoginServiceSettings", "JcJackpotServiceSettings", "JcSaveServiceSettings" };
         for (int i = 0; i < names.Length; i++)
             Set(Resources.Load("JCServices/" + names[i]), "productionServerPort", ports[i]);
+        Set(WebGlServerSettings.Instance, "productionAddr", GameServers.Server.HttpAddress + "/store");
+        serverPorts = ports;
         return log;
     }
+
+    static int[] serverPorts;
 
     // The stand-in's log lines so far.
     static string[] Logged(StringWriter log)
@@ -764,5 +768,105 @@ public class BootTests
                 Assert.Equal(ours ? "Garage" : "ConnectToServer", SceneManager.GetActiveScene().name);
             }
         }
+    }
+
+    // ---------- the operator's decisions, typed into the game-server stand-in ----------
+
+    // Lines typed into the stand-in, read as it reads its standard input.
+    static void TypeIn(params string[] lines) => GameServers.Operator.Read(new StringReader(string.Join("\n", lines)));
+
+    // The scene objects the stand-in's other addresses are set in (SessionInfo, the online modes), in the inspector.
+    static void SceneObjects(bool online)
+    {
+        var session = new GameObject("SessionInfo");
+        session.SetActive(false);
+        Set(session.AddComponent<SessionInfo>(), "serviceAddr", "127.0.0.1");
+        Set(session.GetComponent<SessionInfo>(), "servicePort", serverPorts[3]);
+        session.SetActive(true);
+        if (!online) return;
+        var http = GameServers.Server.HttpAddress;
+        new GameObject("GroupTournament").AddComponent<GroupTournament>().productionAddr = http + "/grouptournament";
+        var leagues = new GameObject("LeaguesManager");
+        leagues.SetActive(false);
+        leagues.AddComponent<LeaguesManager>().leagues = new List<League> { new League { name = "Gold" }, new League { name = "Silver" }, new League { name = "Bronze" } };
+        leagues.SetActive(true);
+        var championship = new GameObject("Championship");
+        championship.SetActive(false);
+        championship.AddComponent<Championship>().productionAddr = http + "/championship";
+        championship.SetActive(true);
+    }
+
+    // The game started against the stand-in: ConnectToServer (with SessionInfo) connects, then the player is in the
+    // garage, whose scene garage() fills.
+    static ScreenController StartGame(Action<ScreenController> garage = null, bool online = false)
+    {
+        SceneManager.sceneBuilders["Garage"] = () =>
+        {
+            var ui = BuildUi();
+            SceneObjects(online);
+            if (garage != null) garage(ui);
+            else ui.SelectScreen(ScreenController.GetName<GarageMenu>());
+        };
+        var manager = BuildConnectScene().GetComponent<GSServerConnectionSceneManager>();
+        SceneObjects(false);
+        Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject")?.activeSelf == true), "connected");
+        SceneManager.LoadScene("Garage");
+        PlayerLoop.Step();
+        return ScreenController.instance;
+    }
+
+    // The player quits and starts the game again: the program's statics as at its start; the saved profile and the
+    // stored login are kept.
+    static void Quit()
+    {
+        Settings.Instance.SaveProfile();
+        var profile = File.ReadAllBytes(Settings.ProfilePath);
+        JcLoginServiceWorker.LogOut();
+        NewGame();
+        File.WriteAllBytes(Settings.ProfilePath, profile);
+        UnityEngine.Object.DestroyImmediate(Settings.WeakInstance);          // the next Settings reads the saved profile
+        JcConnectionHelper.InGamePopup = null;
+        typeof(GiftManager).GetField("gift", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(UnbiasedTime).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        typeof(Championship).GetField("_exit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        Tournament.ResetData();
+    }
+
+    static string Line(StringWriter log, string call) => Logged(log).Last(l => l.Contains(call));
+
+    // Jobs 3 and 4, as the operator decides: the connected player's login is banned, so the next ping answers BANNED
+    // and the ban screen shows the reason, as it does at the next start's login; once the lowest client version
+    // accepted is above the game's, a start gets the update message, whose button opens the market.
+    [Fact]
+    public void OperatorBansALoginAndRefusesOldClients()
+    {
+        NewGame();
+        var log = StartServers();
+        var banned = Type.GetType("GSBannedScreen, Assembly-CSharp");
+        StartGame();
+        var login = JcConnectionHelper.JcLogin.Login;
+
+        TypeIn("ban " + login + " cheating in races");
+        Assert.True(Wait(() => ScreenController.instance.current?.GetType() == banned), "banned by ping");
+        Assert.Equal("cheating in races", Get<UILabel>(ScreenController.instance.current, "_banReasonLabel").text);
+        Assert.False(JcConnectionHelper.IsConnected());
+        Assert.Contains("cheating in races", Line(log, " login PingV2 "));
+
+        Quit();
+        BuildConnectScene();
+        Assert.True(Wait(() => ScreenController.instance.current?.GetType() == banned), "banned at login");
+        Assert.Equal("cheating in races", Get<UILabel>(ScreenController.instance.current, "_banReasonLabel").text);
+
+        TypeIn("version " + (JcLoginServiceSettings.ProductionClientVersion + 1));
+        Quit();
+        var scene = BuildConnectScene();
+        Set(scene.GetComponent<GSServerConnectionSceneManager>(), "ClientVersionExpiredMsg", "Please update the game");
+        Assert.True(Wait(() => ScreenController.instance.current is MsgBox && !LoadingScreen.loadingInProgress));
+        Assert.Equal("Please update the game", ((MsgBox)ScreenController.instance.current).label.text);
+        ((MsgBox)ScreenController.instance.current).button.SendMessage("OnClick");
+        Assert.Equal("market://details?id=" + Application.identifier, Application.openedURLs.Last());
+        Assert.False(JcConnectionHelper.IsConnected());
+        Assert.Contains("\"i32\":6", Line(log, " login Login "));                          // VersionExpired
+        Console.Write(log);                                                                  // the stand-in's log, as it prints it
     }
 }

@@ -29,6 +29,7 @@ public class GiftManager : SingletonMonoBehaviour<GiftManager>
 
         // Kept across scene loads so the show-and-apply coroutine survives scene changes.
         DontDestroyOnLoad(this);
+        TryingToShowScreen();
     }
 
     public static void SetupGifts(Gift g)

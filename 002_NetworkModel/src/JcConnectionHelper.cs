@@ -439,6 +439,6 @@ public class JcConnectionHelper : MonoBehaviour
         }
 
         //Ban screen
-        ScreenController.instance.PushScreen<GSBannedScreen>();
+        ScreenController.instance.PushScreen<GSBannedScreen>().Setup(BanInfo);
     }
 }

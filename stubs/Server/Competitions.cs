@@ -1,7 +1,8 @@
 // Stand-in for the game's championship and group tournament servers (ChampionshipService, GroupTournamentService):
 // weekly stages of seven days, the points each race sent, leaderboards ranked by those points, leagues a player moves
 // up through, lottery chances from the races run, tickets that come back with time, device codes activated once.
-// The championship service also confirms emails and restores passwords for the login server's accounts.
+// The championship service also confirms emails and restores passwords for the login server's accounts, and hands
+// each player the resources the operator (Operator.cs) granted, once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +30,7 @@ public static class Competitions
     static readonly Dictionary<string, (int count, DateTime next)> tickets = new Dictionary<string, (int, DateTime)>();
     static readonly Dictionary<string, string> deviceCodes = new Dictionary<string, string>();
     static readonly HashSet<string> bonusesPaid = new HashSet<string>();
+    static readonly Dictionary<string, AddResourceToPlayerCheckResponse> grants = new Dictionary<string, AddResourceToPlayerCheckResponse>();
     public static readonly HashSet<string> Cheaters = new HashSet<string>();
 
     // Bonuses in percent of a race's points; the lottery's prize; tickets; leagues (group 1 is the top one).
@@ -93,8 +95,10 @@ public static class Competitions
         {
             Success = new AddTicketsToPlayerResponse { RequestResult = a.Request.TicketsToAdd > 0 && Tickets(a.Request.PlayerId.Uuid, a.Request.TicketsToAdd) > 0 }
         })
-        // No operator grants resources to players here.
-        .On((ChampionshipService.addResourceToPlayerCheck_args a) => new ChampionshipService.addResourceToPlayerCheck_result { Success = new AddResourceToPlayerCheckResponse { ContainsResource = false } })
+        .On((ChampionshipService.addResourceToPlayerCheck_args a) => new ChampionshipService.addResourceToPlayerCheck_result
+        {
+            Success = grants.TryGetValue(a.Request.PlayerId.Uuid, out var granted) && grants.Remove(a.Request.PlayerId.Uuid) ? granted : new AddResourceToPlayerCheckResponse { ContainsResource = false }
+        })
         .On((ChampionshipService.cheaterAlert_args a) => new ChampionshipService.cheaterAlert_result { Success = Flag(a.Request.PlayerId.Uuid) })
         .On((ChampionshipService.sendBalanceInfo_args a) => new ChampionshipService.sendBalanceInfo_result { Success = new BalanceInfoResponse() });
 
@@ -249,6 +253,18 @@ public static class Competitions
         var bonuses = new List<ExtraBonus>();
         if (last?.Prize != null && bonusesPaid.Add(uuid + " " + (Week.Now - 1))) bonuses.Add(new ExtraBonus { Cash = last.Prize.Cash, Gold = 0 });
         return bonuses;
+    }
+
+    // What the operator grants a player waits for the player's next check: money (SOFT), gold (HARD) or a car.
+    public static void Grant(string uuid, ResourceType? resource, int count, string car, string comment)
+    {
+        if (!grants.TryGetValue(uuid, out var granted))
+            grants[uuid] = granted = new AddResourceToPlayerCheckResponse
+            {
+                ContainsResource = true, ResourceList = new List<AddingResource>(), CarList = new List<string>(), CareerStatus = CareerStatus.NONE
+            };
+        if (resource != null) granted.ResourceList.Add(new AddingResource { ResourceType = resource.Value, Count = count, Comment = comment });
+        if (car != null) granted.CarList.Add(car);
     }
 
     static DeviceCodeActivationResult Activate(string code, string user)

@@ -1,7 +1,8 @@
 // Stand-in for the game's servers: one program on 127.0.0.1 answering every service the game calls. Login, jackpot
 // and save are binary Thrift RPC on TCP; support is a compact struct in a 4-byte big-endian length frame on TCP;
 // analytics is the same framing with no reply; championship, group tournament and online ladder are compact RPC
-// posted over HTTP, store and store log JSON RPC over HTTP. State is kept in memory; each call is one log line.
+// posted over HTTP, store and store log JSON RPC over HTTP, and the WebGL store's payment page. State is kept in
+// memory; each call is one log line. The operator's lines are read from the standard input (Operator.cs).
 // usage: mono Server.exe [loginPort jackpotPort savePort supportPort analyticsPort httpPort]
 using System;
 using System.Collections.Generic;
@@ -22,6 +23,7 @@ public static class Server
     public static readonly int[] DefaultPorts = { 9090, 9091, 9092, 9093, 9094, 9095 };
     public static TextWriter Log = Console.Out;
     public static readonly object State = new object();
+    public static string HttpAddress;
 
     static readonly Dictionary<string, Service> paths = new Dictionary<string, Service>
     {
@@ -32,6 +34,7 @@ public static class Server
     static int Main(string[] args)
     {
         Start(args.Length > 0 ? args.Select(int.Parse).ToArray() : DefaultPorts);
+        Operator.Read(Console.In);
         Thread.Sleep(Timeout.Infinite);
         return 0;
     }
@@ -44,7 +47,8 @@ public static class Server
         Listen(ports[3], stream => WriteFrame(stream, Support.Answer(ReadFrame(stream))));
         Listen(ports[4], stream => { while (true) Analytics.Read(ReadFrame(stream)); });
         var http = new HttpListener();
-        http.Prefixes.Add("http://127.0.0.1:" + ports[5] + "/");
+        HttpAddress = "http://127.0.0.1:" + ports[5];
+        http.Prefixes.Add(HttpAddress + "/");
         http.Start();
         Background(() => { while (true) ServeHttp(http.GetContext()); });
         Write("server", "start", "127.0.0.1 ports " + string.Join(" ", ports));
@@ -78,12 +82,21 @@ public static class Server
         var output = new MemoryStream();
         try
         {
-            if (paths.TryGetValue(context.Request.Url.AbsolutePath.TrimEnd('/'), out var service))
+            if (context.Request.Url.AbsolutePath == "/pay")
+            {
+                var page = Encoding.UTF8.GetBytes(Store.Page(context.Request.QueryString["product"], context.Request.QueryString["player"]));
+                context.Response.ContentType = "text/html; charset=utf-8";
+                context.Response.OutputStream.Write(page, 0, page.Length);
+            }
+            else if (paths.TryGetValue(context.Request.Url.AbsolutePath.TrimEnd('/'), out var service))
                 service.Serve(new TStreamTransport(context.Request.InputStream, output));
             else
                 context.Response.StatusCode = 404;
-            context.Response.ContentType = "application/x-thrift";
-            context.Response.OutputStream.Write(output.ToArray(), 0, (int)output.Length);
+            if (output.Length > 0)
+            {
+                context.Response.ContentType = "application/x-thrift";
+                context.Response.OutputStream.Write(output.ToArray(), 0, (int)output.Length);
+            }
         }
         catch (Exception e)
         {

@@ -1,7 +1,10 @@
 // Stand-in for the game's store server (StoreService, also the store log): nothing is ever paid here, as the billing
-// stand-in answers: a purchase validation answers unpaid, the player has no paid purchases, the WebGL store has no
-// payment page and no items; logged purchases are kept in the store log.
+// stand-in answers: a purchase validation answers unpaid, the player has no paid purchases, the WebGL store's payment
+// page (served by the stand-in's HTTP address, for the product and player asked) takes no payment and the store lists
+// no items; logged purchases are kept in the store log.
+using System;
 using System.Collections.Generic;
+using System.Net;
 using com.cyrevex.dragracing.protocol.store;
 using Thrift;
 using Thrift.Protocol;
@@ -13,7 +16,13 @@ public static class Store
     static readonly List<TBase> purchaseLog = new List<TBase>();
 
     public static readonly Service Service = new Service("store", t => new TJSONProtocol(t))
-        .On((StoreService.getWebGlPurchaseUrl_args a) => new StoreService.getWebGlPurchaseUrl_result { Success = new WebGlStoreGetPurchaseUrlResponse { Status = WebGlStoreStatus.ERROR } })
+        .On((StoreService.getWebGlPurchaseUrl_args a) => new StoreService.getWebGlPurchaseUrl_result
+        {
+            Success = new WebGlStoreGetPurchaseUrlResponse
+            {
+                Status = WebGlStoreStatus.SUCCESS, PurchaseUrl = Server.HttpAddress + "/pay?product=" + Uri.EscapeDataString(a.Request.ItemStoreId) + "&player=" + Uri.EscapeDataString(a.Request.UserUUID)
+            }
+        })
         .On((StoreService.getWebGlWaitedPurchases_args a) => new StoreService.getWebGlWaitedPurchases_result
         {
             Success = new WebGlStoreGetWaitedPurchasesResponse { Status = WebGlStoreStatus.SUCCESS, ItemsStoreInfoList = new List<WebGlStorePurchasedItem>() }
@@ -33,6 +42,13 @@ public static class Store
         .On((StoreService.logGooglePlayPurchase_args a) => new StoreService.logGooglePlayPurchase_result { Success = new LogGooglePlayPurchaseResponse { Result = Logged(a.Request) } })
         .On((StoreService.logIOSPurchase_args a) => new StoreService.logIOSPurchase_result { Success = new LogIOSPurchaseResponse { Result = Logged(a.Request) } })
         .On((StoreService.logGameKitPurchase_args a) => new StoreService.logGameKitPurchase_result { Success = new LogGameKitPurchaseResponse { Result = Logged(a.Request) } });
+
+    public static string Page(string product, string player)
+    {
+        Server.Write("store", "page", product + " " + player + " -> no payment");
+        return "<html><body><h1>" + WebUtility.HtmlEncode(product) + "</h1><p>For player " + WebUtility.HtmlEncode(player)
+            + ". No payment is taken here: nothing is paid.</p></body></html>";
+    }
 
     static LogPurchaseResult Logged(TBase purchase)
     {

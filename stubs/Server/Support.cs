@@ -1,7 +1,8 @@
 // Stand-in for the game's support server (TcpRequest: one compact MessageWrap in a 4-byte big-endian length frame per
-// connection, answered by one frame): a support request or a profile check opens a ticket; a solution check for an
-// open ticket gets a Solution with no actions, encrypted with the session's AES key, which the private half of
-// public_rsa unlocks; a championship support request gets a request id.
+// connection, answered by one frame): a support request or a profile check opens a ticket; a solution check for a
+// ticket the operator (Operator.cs) has answered gets that Solution once, encrypted with the session's AES key, which
+// the private half of public_rsa unlocks, and one for a ticket still open gets no solution; a championship support
+// request gets a request id.
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
@@ -16,7 +17,7 @@ namespace GameServers;
 public static class Support
 {
     static readonly RSACryptoServiceProvider rsa = PrivateKey();
-    static readonly HashSet<string> tickets = new HashSet<string>();
+    static readonly Dictionary<string, Solution> tickets = new Dictionary<string, Solution>();
 
     static RSACryptoServiceProvider PrivateKey()
     {
@@ -42,8 +43,9 @@ public static class Support
             case ServiceOpp.SupportChampionship:
                 return new SupportChampionshipAnswer { RequestId = Ticket() };
             case ServiceOpp.SolutionCheck:
-                if (message.RequestUid == null || !tickets.Remove(message.RequestUid)) return new SupportRequestAnswer { Uid = message.RequestUid };
-                var solution = new Solution { RequestUid = message.RequestUid, Forced = false, Actions = new List<SolutionAction>() };
+                if (message.RequestUid == null || !tickets.TryGetValue(message.RequestUid, out var solution) || solution == null)
+                    return new SupportRequestAnswer { Uid = message.RequestUid };
+                tickets.Remove(message.RequestUid);
                 return new SupportRequestAnswer { Uid = message.RequestUid, Solution = Encrypt(message.Session, TMemoryBuffer.SerializeCompact(solution)) };
             default:
                 return new SupportRequestAnswer { Uid = Ticket() };
@@ -53,8 +55,15 @@ public static class Support
     static string Ticket()
     {
         var id = Guid.NewGuid().ToString("N");
-        tickets.Add(id);
+        tickets.Add(id, null);
         return id;
+    }
+
+    public static void Solve(string ticket, Solution solution)
+    {
+        if (!tickets.ContainsKey(ticket)) throw new ArgumentException("no open ticket " + ticket);
+        solution.RequestUid = ticket;
+        tickets[ticket] = solution;
     }
 
     // AES-CBC with PKCS7 padding (the provider's defaults) under the session key.
