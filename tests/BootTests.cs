@@ -822,7 +822,7 @@ public class BootTests
         Settings.Instance.SaveProfile();
         var profile = File.ReadAllBytes(Settings.ProfilePath);
         JcLoginServiceWorker.LogOut();
-        NewGame();
+        NewStoreGame();
         File.WriteAllBytes(Settings.ProfilePath, profile);
         UnityEngine.Object.DestroyImmediate(Settings.WeakInstance);          // the next Settings reads the saved profile
         JcConnectionHelper.InGamePopup = null;
@@ -830,6 +830,13 @@ public class BootTests
         typeof(UnbiasedTime).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(Championship).GetField("_exit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         Tournament.ResetData();
+    }
+
+    // A new player with the game's own store currencies (a profile restored from the cloud save clears the old ones).
+    static void NewStoreGame()
+    {
+        NewGame();
+        Soomla.Store.SoomlaStore.Initialize(() => false, new ShopDescription.StoreAssetsImpl(new Soomla.Store.VirtualCurrencyPack[0], new Soomla.Store.VirtualGood[0]), Settings.DeviceId, null, null);
     }
 
     static string Line(StringWriter log, string call) => Logged(log).Last(l => l.Contains(call));
@@ -840,7 +847,7 @@ public class BootTests
     [Fact]
     public void OperatorBansALoginAndRefusesOldClients()
     {
-        NewGame();
+        NewStoreGame();
         var log = StartServers();
         var banned = Type.GetType("GSBannedScreen, Assembly-CSharp");
         StartGame();
@@ -869,4 +876,55 @@ public class BootTests
         Assert.Contains("\"i32\":6", Line(log, " login Login "));                          // VersionExpired
         Console.Write(log);                                                                  // the stand-in's log, as it prints it
     }
+
+    // Jobs 7 and 60, as the operator decides: a popup and a gift queued for the player's login come with the next
+    // start's login: the popup (GSMessageOnLogin) holds the game until the player closes it, then the gift shows in the
+    // garage and its crates are granted; the start after brings neither.
+    [Fact]
+    public void OperatorsPopupAndGiftComeWithTheNextLogin()
+    {
+        NewStoreGame();
+        var log = StartServers();
+        StartGame();
+        var login = JcConnectionHelper.JcLogin.Login;
+        TypeIn("popup " + login + " News|Double cash this weekend", "gift " + login + " welcome-2026 box_iron:2 Welcome back!");
+        int iron = Championship.ChampionshipResult.IronCrates;
+        Quit();
+
+        var manager = BuildConnectScene().GetComponent<GSServerConnectionSceneManager>();
+        Assert.True(Wait(() => ScreenController.instance.current is GSMessageOnLogin));
+        PlayerLoop.Step();
+        Assert.Equal("News", Get<UILabel>(ScreenController.instance.current, "_headerLabel").text);
+        Assert.Equal("Double cash this weekend", Get<UILabel>(ScreenController.instance.current, "_bodyLabel").text);
+        Assert.False(Get<GameObject>(manager, "_careerGameObject").activeSelf);
+        ScreenController.instance.PopScreen();
+        Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject").activeSelf));
+        SceneManager.sceneBuilders["Garage"] = () =>
+        {
+            BuildUi().SelectScreen(ScreenController.GetName<GarageMenu>());
+            new GameObject("Gifts").AddComponent<GiftManager>();
+        };
+        SceneManager.LoadScene("Garage");
+        Assert.True(Wait(() => ScreenController.instance.IsTop<GiftScreen>()));
+        var gift = ScreenController.instance.GetScreen<GiftScreen>();
+        Assert.Equal("Welcome back!", gift.giftText.text);
+        gift.button.SendMessage("OnClick");
+        Assert.True(Wait(() => !ScreenController.instance.IsTop<GiftScreen>()));
+        Assert.Equal(iron + 2, Championship.ChampionshipResult.IronCrates);
+
+        Quit();
+        StartGame(ui =>
+        {
+            ui.SelectScreen(ScreenController.GetName<GarageMenu>());
+            new GameObject("Gifts").AddComponent<GiftManager>();
+        });
+        PlayerLoop.RunFor(3);
+        Assert.True(ScreenController.instance.IsTop<GarageMenu>());
+        Assert.IsNotType<GSMessageOnLogin>(ScreenController.instance.current);
+        Assert.Equal(3, Logged(log).Count(l => l.Contains(" login Login ")));
+        Assert.Contains("welcome-2026", Logged(log).Where(l => l.Contains(" login Login ")).ElementAt(1));
+        Assert.DoesNotContain("welcome-2026", Line(log, " login Login "));
+        Console.Write(log);
+    }
 }
+
