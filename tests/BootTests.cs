@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Threading;
 using com.cyrevex.dragracing.protocol.championship;
 using com.selsario.services;
+using Soomla.Store;
 using Soomla;
 using Thrift.Protocol;
 using Thrift.Transport;
@@ -924,6 +925,137 @@ public class BootTests
         Assert.Equal(3, Logged(log).Count(l => l.Contains(" login Login ")));
         Assert.Contains("welcome-2026", Logged(log).Where(l => l.Contains(" login Login ")).ElementAt(1));
         Assert.DoesNotContain("welcome-2026", Line(log, " login Login "));
+        Console.Write(log);
+    }
+
+    // Job 11, as the operator decides: the support request of the player in the garage opens a ticket on the stand-in,
+    // which the operator answers with a car and 30 premium; the game's check for the ticket's solution gets it, the
+    // garage shows it for confirmation and OK applies it: the car is the player's, the premium credited, the ticket
+    // closed.
+    [Fact]
+    public void OperatorsSupportSolutionIsApplied()
+    {
+        NewStoreGame();
+        var log = StartServers();
+        StartGame();
+        var settings = Settings.Instance;
+        SupportRequest.OnSendRequestNoParams();                                 // the support button
+        Assert.True(Wait(() => settings.profile.ServiceData.RequestId != null));
+        var ticket = settings.profile.ServiceData.RequestId;
+        Assert.Contains(ticket, Line(log, " support SupportRequest "));
+        var car = InfoCarData.instance.carInfo.Select(c => c.id).First(id => !settings.HasCar(id));
+        TypeIn("solve " + ticket + " addcar=" + car + " premium=30 Sorry for the lost car");
+        double premium = settings.fund.premium;
+
+        SupportRequest.CheckForSolution();
+        Assert.True(Wait(() => SupportRequest.CheckSolution()));               // as the garage asks at its start
+        var shown = Assert.IsType<ConfirmSolutionScreen>(ScreenController.instance.current);
+        Assert.Equal("Sorry for the lost car", Get<UILabel>(shown, "message").text);
+        Get<UIButton>(shown, "ok").SendMessage("OnClick");
+        Assert.True(settings.HasCar(car));
+        Assert.Equal(premium + 30, settings.fund.premium, 3);
+        Assert.Null(settings.profile.ServiceData.RequestId);
+        Console.Write(log);
+    }
+
+    // Job 53 against the stand-in: the WebGL store's loader gets the stand-in's payment page for the product and the
+    // player; the pay popup refuses an empty e-mail, then opens the page with the e-mail as the customer's contact; the
+    // page takes no payment, so the purchases waiting for the player stay none.
+    [Fact]
+    public void WebStoreOpensTheStandInsPaymentPage()
+    {
+        NewStoreGame();
+        var log = StartServers();
+        StartGame();
+        var loader = new WebGlStoreLoader();
+        SoomlaStoreWebGlLoaderResultBase<string> page = null;
+        loader.GetStoreUrl("com.game.gold100", "p5", r => page = r);
+        Assert.True(Wait(() => page != null));
+        Assert.Null(page.ErrorMessage);
+        Assert.Equal(GameServers.Server.HttpAddress + "/pay?product=com.game.gold100&player=" + JcConnectionHelper.JcUUID, page.Data);
+
+        loader.OpenUrl(page.Data);
+        var popup = Assert.IsType<ConfirmPayScreen>(ScreenController.instance.current);
+        Get<UIInput>(popup, "_email").value = "";
+        Get<UIButton>(popup, "_confirmButton").SendMessage("OnClick");
+        Assert.True(Get<UILabel>(popup, "_errorLabel").enabled);
+        Assert.Equal("Пожалуйста, введите ваш e-mail", Get<UILabel>(popup, "_errorLabel").text);
+        Assert.Same(popup, ScreenController.instance.current);
+        Get<UIInput>(popup, "_email").value = "racer@mail.example";
+        Get<UIButton>(popup, "_confirmButton").SendMessage("OnClick");
+        Assert.Equal(page.Data + "&customerContact=racer@mail.example", Application.openedURLs.Last());
+        Assert.NotSame(popup, ScreenController.instance.current);
+        using (var browser = new WebClient())
+            Assert.Contains("No payment is taken here", browser.DownloadString(Application.openedURLs.Last()));
+
+        bool collected = false;
+        loader.StartCycleLoadingNotGrabbedItems(r => collected = true);
+        Assert.True(Wait(() => Logged(log).Any(l => l.Contains(" store getWebGlWaitedPurchases "))));
+        PlayerLoop.Run(10);
+        Assert.False(collected);
+        Console.Write(log);
+    }
+
+    // Job 37, as the operator decides: 1000 money granted to the player in the garage come with the championship's
+    // next check: credited and shown on GSResourcesGettingScreen with the operator's comment, and not again at the
+    // checks after.
+    [Fact]
+    public void OperatorsGrantIsCreditedOnce()
+    {
+        NewStoreGame();
+        var log = StartServers();
+        StartGame(online: true);
+        var settings = Settings.Instance;
+        double cash = settings.fund.common;
+        TypeIn("grant " + JcConnectionHelper.JcLogin.Login + " money 1000 From the operator");
+
+        Assert.True(Wait(() => ScreenController.instance.current is GSResourcesGettingScreen));
+        var screen = (GSResourcesGettingScreen)ScreenController.instance.current;
+        Assert.Equal(cash + 1000, settings.fund.common, 3);
+        Assert.Equal("From the operator", Get<UILabel>(screen, "_commentLabel").text);
+        screen.PopMe();
+        int checks = Logged(log).Count(l => l.Contains(" championship addResourceToPlayerCheck "));
+        Assert.True(Wait(() => Logged(log).Count(l => l.Contains(" championship addResourceToPlayerCheck ")) == checks + 1));
+        PlayerLoop.Run(10);
+        Assert.IsNotType<GSResourcesGettingScreen>(ScreenController.instance.current);
+        Assert.Equal(cash + 1000, settings.fund.common, 3);
+        Console.Write(log);
+    }
+
+    // Job 32, as the operator decides: the player's race in the group tournament's week counts on the stand-in; the
+    // operator ends the week, so at the next start it is last week: the prize screen shows the player's prize (first
+    // place in league 3: 150 premium) and closing it pays it.
+    [Fact]
+    public void PrizeOfTheWeekTheOperatorEndedIsPaid()
+    {
+        NewStoreGame();
+        var log = StartServers();
+        StartGame(online: true);
+        var leagues = LeaguesManager.instance;
+        Assert.True(Wait(() => leagues.inited));
+        var level = PlayerLoop.CreatePrefab("Underground_level").AddComponent<LevelData>();
+        level.opponentData.Add(new LevelData.OpponentCar("opponent1", "street_sedan", "Rival") { RuntimeRating = 131.7f });
+        var data = PlayerLoop.CreatePrefab("Underground_1").AddComponent<TournamentData>();
+        data.tournamentLevel = level;
+        Assert.NotNull(Tournament.StartNewTournament(data, null, true));
+        Settings.Instance.levelData = level;
+        bool raced = false;
+        leagues.onRaceProcessed = r => raced = true;
+        leagues.ProcessRace(true);
+        Assert.True(Wait(() => raced));
+        Assert.True(leagues.currentVp > 0);
+
+        TypeIn("endweek");
+        Quit();
+        StartGame(online: true);
+        Assert.True(Wait(() => LeaguesManager.instance.inited));
+        double premium = Settings.Instance.fund.premium;
+        CoroutineStarter.StartCoroutine(ChampionshipPrizeManager.ShowChampPrizeScreenEnumerator());    // as the garage does
+        Assert.True(Wait(() => ScreenController.instance.current is GSChampionshipEndScreen));
+        var screen = (GSChampionshipEndScreen)ScreenController.instance.current;
+        Assert.Equal(Money.ToStringPremium(150), Get<UILabel>(screen, "champWinnerGoldLabel").text);
+        screen.PopMe();
+        Assert.Equal(premium + 150, Settings.Instance.fund.premium, 3);
         Console.Write(log);
     }
 }
