@@ -799,7 +799,7 @@ public class BootTests
 
     // The game started against the stand-in: ConnectToServer (with SessionInfo) connects, then the player is in the
     // garage, whose scene garage() fills.
-    static ScreenController StartGame(Action<ScreenController> garage = null, bool online = false)
+    static void StartGame(Action<ScreenController> garage = null, bool online = false)
     {
         SceneManager.sceneBuilders["Garage"] = () =>
         {
@@ -813,7 +813,6 @@ public class BootTests
         Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject")?.activeSelf == true), "connected");
         SceneManager.LoadScene("Garage");
         PlayerLoop.Step();
-        return ScreenController.instance;
     }
 
     // The player quits and starts the game again: the program's statics as at its start; the saved profile and the
@@ -837,7 +836,7 @@ public class BootTests
     static void NewStoreGame()
     {
         NewGame();
-        Soomla.Store.SoomlaStore.Initialize(() => false, new ShopDescription.StoreAssetsImpl(new Soomla.Store.VirtualCurrencyPack[0], new Soomla.Store.VirtualGood[0]), Settings.DeviceId, null, null);
+        SoomlaStore.Initialize(() => false, new ShopDescription.StoreAssetsImpl(new VirtualCurrencyPack[0], new VirtualGood[0]), Settings.DeviceId, null, null);
     }
 
     static string Line(StringWriter log, string call) => Logged(log).Last(l => l.Contains(call));

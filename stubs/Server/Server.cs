@@ -82,21 +82,18 @@ public static class Server
         var output = new MemoryStream();
         try
         {
-            if (context.Request.Url.AbsolutePath == "/pay")
+            bool page = context.Request.Url.AbsolutePath == "/pay";
+            if (page)
             {
-                var page = Encoding.UTF8.GetBytes(Store.Page(context.Request.QueryString["product"], context.Request.QueryString["player"]));
-                context.Response.ContentType = "text/html; charset=utf-8";
-                context.Response.OutputStream.Write(page, 0, page.Length);
+                var html = Encoding.UTF8.GetBytes(Store.Page(context.Request.QueryString["product"], context.Request.QueryString["player"]));
+                output.Write(html, 0, html.Length);
             }
             else if (paths.TryGetValue(context.Request.Url.AbsolutePath.TrimEnd('/'), out var service))
                 service.Serve(new TStreamTransport(context.Request.InputStream, output));
             else
                 context.Response.StatusCode = 404;
-            if (output.Length > 0)
-            {
-                context.Response.ContentType = "application/x-thrift";
-                context.Response.OutputStream.Write(output.ToArray(), 0, (int)output.Length);
-            }
+            context.Response.ContentType = page ? "text/html; charset=utf-8" : "application/x-thrift";
+            context.Response.OutputStream.Write(output.ToArray(), 0, (int)output.Length);
         }
         catch (Exception e)
         {
