@@ -54,7 +54,7 @@ public static class TestGame
     }
 
     /// <summary>The game-server stand-in (stubs/Server) in this process on free ports of its own, its log kept; the
-    /// shipped JCServices settings the game loads point at it.</summary>
+    /// shipped JCServices settings and the WebGL store settings the game loads point at it.</summary>
     public static StringWriter StartServers()
     {
         var probes = Enumerable.Range(0, GameServers.Server.DefaultPorts.Length).Select(_ => new TcpListener(IPAddress.Loopback, 0)).ToList();
@@ -68,6 +68,7 @@ public static class TestGame
         var names = new[] { "JcLoginServiceSettings", "JcJackpotServiceSettings", "JcSaveServiceSettings" };
         for (int i = 0; i < names.Length; i++)
             Set(Resources.Load("JCServices/" + names[i]), "productionServerPort", ports[i]);
+        Set(WebGlServerSettings.Instance, "productionAddr", GameServers.Server.HttpAddress + "/store");
         return log;
     }
 
