@@ -57,49 +57,10 @@ public class MapTests : IDisposable
         typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
         ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the levels' difficulty ranges
+        new GameObject("LeaguesManager").AddComponent<LeaguesManager>();     // the garage's leagues, not started
         var built = new int[1];
         SceneManager.sceneBuilders["drag_city"] = () => built[0]++;
         return built;
-    }
-
-    static LevelsSequence Sequence(string name, LevelsSequence.RaceEventMode mode, params string[] levels)
-    {
-        var seq = new GameObject(name).AddComponent<LevelsSequence>();
-        seq.mode = mode;
-        seq.chapterName = name.ToUpper();
-        foreach (var n in levels)
-        {
-            var level = new GameObject(n).AddComponent<LevelData>();
-            level.transform.parent = seq.transform;
-            level.levelsSequence = seq;
-            level.sceneName = "drag_city";
-            level.carClass = InfoCarData.CarClass.Chapter1;
-            level.winConditionals.Add(new SettingWinConditional { type = WinConditionalController.Type.Time, arg = 12 });
-            seq.levelsSequence.Add(level);
-        }
-        return seq;
-    }
-
-    /// <summary>The campaign's pins on the shipped map's first page, one per sequence in that order (a toggle and a
-    /// widget each), and the level counters' strip texture (art, which the game doesn't ship).</summary>
-    static void MapPins(params (LevelsSequence levels, MapPin.GameMode mode)[] pins)
-    {
-        var screen = ((GameObject)Resources.Load(ScreenController.GetName<MapScreen>())).GetComponent<MapScreen>();
-        var page = screen.mapSelector.pages[0];
-        var map = page.GetComponent<MapLevelSelector>();
-        foreach (var (levels, mode) in pins)
-        {
-            var go = PlayerLoop.CreatePrefab("pin_" + levels.name);
-            go.transform.parent = page.transform;
-            go.AddComponent<UIWidget>();
-            go.AddComponent<UIToggle>().group = 3;
-            var pin = go.AddComponent<MapPin>();
-            pin.levels = levels;
-            pin.gameMode = mode;
-            map.pins.Add(pin);
-        }
-        foreach (var counter in new[] { screen.levelsCounter, screen.levelsCounterBkg })   // a strip tiled by its material
-            counter.texture.material = new Material((Shader)null) { mainTexture = new Texture2D(64, 8) };
     }
 
     /// <summary>The UI root's ScreenController on the garage screen, then the map pushed over it.</summary>
@@ -112,78 +73,114 @@ public class MapTests : IDisposable
         return (controller, map);
     }
 
-    static MapPin Pin(MapScreen map, string levels) => map.mapSelector.currentMap.pins.Single(p => p.levels.name == levels);
+    static MapPin Pin(MapScreen map, string name) => map.mapSelector.currentMap.pins.Single(p => p.name == name);
 
-    // Job 16: on the map the first story pin is selected; picking another pin shows its chapter, and the race button
-    // starts that pin's race: the level is set in Settings with its sequence, a unit of gas is spent, the race type
-    // kept for stats, and the race scene loads through the loading screen.
-    [Fact]
-    public void PickedPinLoadsItsRace()
+    static void Won(params string[] levels)
     {
-        var built = NewPlayer(3);
-        var story = Sequence("Story_Chapter1", LevelsSequence.RaceEventMode.Story, "story_1", "story_2");
-        var division = Sequence("Division_1", LevelsSequence.RaceEventMode.Division, "division_1");
-        MapPins((story, MapPin.GameMode.Story), (division, MapPin.GameMode.Ladder));
+        foreach (var l in levels)
+            Settings.Instance.profile.Stats[l] = new NetworkModel.LevelStats { LevelName = l, IsWon = true };
+    }
+
+    // Job 16 with the campaign's modes (25, 27): on the shipped map the first story pin is selected with its chapter
+    // and level count; picking a race pin and pressing race starts that pin's race: its level is set in Settings with
+    // its sequence, a unit of gas is spent, the race type kept for stats, and the race scene loads through the
+    // loading screen. The pro street chapter waits for the story chapter.
+    [Fact]
+    public void EachShippedRacePinLoadsItsRace()
+    {
+        var built = NewPlayer(4);
+        SceneManager.sceneBuilders["slalom_city"] = () => built[0]++;
+        Won("story_1");
         var progress = Settings.Instance.profile.CareerData.CurrentChapter;
-        Settings.Instance.profile.Stats["story_1"] = new NetworkModel.LevelStats { LevelName = "story_1", IsWon = true };
         var (controller, map) = OpenMap();
 
         Assert.True(controller.IsTop<MapScreen>());
-        Assert.Same(story, map.currentPin.levels);
-        Assert.Equal("STORY_CHAPTER1", map.title.text);
+        Assert.Equal("pin_story", map.currentPin.name);
+        Assert.Equal("CHAPTER 1", map.title.text);
         Assert.Equal("2/2", map.levelsCounterLabel.text);
-        Assert.Equal(1, progress.Chapter);
         Assert.Equal(1, progress.ModeProgress[(int)LevelsSequence.RaceEventMode.Story]);   // kept for the career's reports
+        Assert.False(Pin(map, "pin_pro").gameObject.activeSelf);
 
-        Click(Pin(map, "Division_1"));
-        PlayerLoop.Step();
-        Assert.Same(division, map.currentPin.levels);
-        Assert.Equal("DIVISION_1", map.title.text);
-        Assert.True(map.raceButton.gameObject.activeSelf && map.raceButton.isEnabled);
-
-        Click(map.raceButton);
-        var level = division.levelsSequence[0];
-        Assert.Same(level, Settings.Instance.levelData);
-        Assert.Same(division, Settings.Instance.levelData.levelsSequence);
-        Assert.Equal(2, InfoCarData.instance.gasData.GetAmountInt());
-        Assert.Equal("Ladder", Settings.Instance.profile.GetInfo("LastRaceType"));
-        Assert.True(PlayerLoop.RunUntil(() => built[0] == 1 && !LoadingScreen.loadingInProgress, 300));
-        Assert.Equal("drag_city", SceneManager.GetActiveScene().name);
+        int races = 0;
+        foreach (var (pin, level, scene, type) in new[] { ("pin_story", "story_2", "drag_city", "Story"), ("pin_street", "street_easy", "slalom_city", "Slalom"),
+            ("pin_daily", "daily_1", "drag_city", "DailyRace"), ("pin_pro", "pro_1", "drag_city", "Ladder") })
+        {
+            if (races > 0)
+                map = OpenMap().Item2;
+            GasData.ResetGasSpendedState();                                      // each race charges its gas
+            Click(Pin(map, pin));
+            PlayerLoop.Step();
+            Assert.Equal(pin, map.currentPin.name);
+            Assert.True(map.raceButton.gameObject.activeSelf && map.raceButton.isEnabled, pin);
+            Click(map.raceButton);
+            Assert.Equal(level, Settings.Instance.levelData.name);
+            Assert.Same(map.currentPin.levels, Settings.Instance.levelData.levelsSequence);
+            Assert.Equal(3 - races, InfoCarData.instance.gasData.GetAmountInt());
+            Assert.Equal(type, Settings.Instance.profile.GetInfo("LastRaceType"));
+            Assert.True(PlayerLoop.RunUntil(() => built[0] == races + 1 && !LoadingScreen.loadingInProgress, 300), pin);
+            Assert.Equal(scene, SceneManager.GetActiveScene().name);
+            Assert.Equal(level, Settings.Instance.levelData.name);                  // the level outlives the garage
+            races++;
+            Won("story_2");                                                      // the story chapter done
+        }
     }
 
-    // Job 16 (checks): the unlock rules hold (the debug bypass is off): a pin whose chapter needs an unfinished one
-    // is hidden, and a lost first level is raced again rather than the locked next one. A pin of another car class
-    // can't be raced: the button is off, the class is named, and the garage button sends to the car list with that
-    // class (the player owns such a car). With an empty tank the race stops at the gas popup; paying for a refill
-    // starts the race.
+    // Jobs 16, 28, 42, 43, 50: the pins that open a screen: the split-screen pin opens the two-player set-up, the
+    // workshop and upgrade shop pins show their button, which opens their screen, and the black market pin opens the
+    // black market. The underground pin waits for the championship, and the online ladder pin stays off the map.
     [Fact]
-    public void LockedLevelsWrongCarClassAndNoGasAreRefused()
+    public void ShippedScreenPinsOpenTheirScreens()
+    {
+        NewPlayer(3);
+        var (controller, map) = OpenMap();
+        Assert.False(Pin(map, "pin_underground").gameObject.activeSelf);
+        Assert.False(Pin(map, "pin_ladder").gameObject.activeSelf);
+
+        Click(Pin(map, "pin_split"));
+        Assert.True(controller.IsTop<LocalMultiplayerMainScreen>());
+        controller.PopScreen();
+        PlayerLoop.Step();
+
+        Click(Pin(map, "pin_workshop"));
+        PlayerLoop.Step();
+        Assert.False(map.raceButton.gameObject.activeSelf);
+        Click(map.workshopButton);
+        Assert.True(controller.IsTop<WorkshopScreen>());
+        controller.PopScreen();
+        PlayerLoop.Step();
+
+        Click(Pin(map, "pin_upgrade_shop"));
+        PlayerLoop.Step();
+        Click(map.upgradeShopButton);
+        Assert.True(controller.IsTop<UpgradeShop>());
+        controller.PopScreen();
+        PlayerLoop.Step();
+
+        Click(Pin(map, "blackMarketPin"));
+        Assert.True(controller.IsTop<BlackMarketScreen>());
+    }
+
+    // Job 16 (checks): the unlock rules hold (the debug bypass is off): a lost first level is raced again rather
+    // than the locked next one. With a car of another class the pins can't be raced: the button is off, the class is
+    // named, and the garage button sends to the car list with that class (the player owns such a car). With an empty
+    // tank the race stops at the gas popup; paying for a refill starts the race.
+    [Fact]
+    public void WrongCarClassAndNoGasAreRefused()
     {
         var built = NewPlayer(0);
         Assert.False(CheatMenu.unlockAll);
         var settings = Settings.Instance;
         settings.AddCar("ford_mustang_boss_302", 0);                            // a Chapter2 car
+        settings.profile.CurrentCar = "ford_mustang_boss_302";
         settings.profile.Stats["story_1"] = new NetworkModel.LevelStats { LevelName = "story_1", IsWon = false };
-        var story = Sequence("Story_Chapter1", LevelsSequence.RaceEventMode.Story, "story_1", "story_2");
-        var boss = Sequence("Boss_1", LevelsSequence.RaceEventMode.StoryBoss, "boss_1");
-        boss.previousSequences.Add(story);
-        var pro = Sequence("ProStreet_2", LevelsSequence.RaceEventMode.ProStreet, "pro_1");
-        pro.levelsSequence[0].carClass = InfoCarData.CarClass.Chapter2;
-        MapPins((story, MapPin.GameMode.Story), (boss, MapPin.GameMode.StoryBoss), (pro, MapPin.GameMode.Ladder));
         var (controller, map) = OpenMap();
 
-        // Locked: the boss chapter waits for chapter 1.
-        Assert.False(Pin(map, "Boss_1").gameObject.activeSelf);
-        Assert.False(boss.ChapterIsAvailable());
-
         // Wrong car class.
-        Click(Pin(map, "ProStreet_2"));
-        PlayerLoop.Step();
-        Assert.Same(pro, map.currentPin.levels);
+        Assert.Equal("pin_story", map.currentPin.name);
         Assert.False(map.carClassCheck);
         Assert.False(map.raceButton.isEnabled);
         Assert.True(map.wrongCarClassLabel.gameObject.activeSelf);
-        Assert.Equal(string.Format("{0} REQUIRED", InfoCarData.CarClassToShotName(InfoCarData.CarClass.Chapter2).ToUpper()), map.wrongCarClassLabel.text);
+        Assert.Equal(string.Format("{0} REQUIRED", InfoCarData.CarClassToShotName(InfoCarData.CarClass.Chapter1).ToUpper()), map.wrongCarClassLabel.text);
         Assert.True(map.garageButton.gameObject.activeSelf);
         Assert.False(map.shopButton.gameObject.activeSelf);
         Click(map.raceButton);
@@ -192,17 +189,16 @@ public class MapTests : IDisposable
         Click(map.garageButton);
         Assert.True(controller.IsTop<CarListScreen>());
         PlayerLoop.Run(5);
-        Assert.Equal("ford_mustang_boss_302", controller.GetScreen<CarListScreen>().carList.currentCar.name);   // the class's car picked
+        Assert.Equal("compact_coupe", controller.GetScreen<CarListScreen>().carList.currentCar.name);   // the class's car picked
+        settings.profile.CurrentCar = "compact_coupe";
         controller.PopScreen();
         PlayerLoop.Step();
-        Assert.Same(pro, map.currentPin.levels);                                  // back on the map, on the pin left
+        Assert.Equal("pin_story", map.currentPin.name);                          // back on the map, on the pin left
 
         // The lost first level is offered again; no gas: the popup, no race.
-        Click(Pin(map, "Story_Chapter1"));
-        PlayerLoop.Step();
         Assert.True(map.carClassCheck && map.raceButton.isEnabled);
         Click(map.raceButton);
-        Assert.Same(story.levelsSequence[0], settings.levelData);
+        Assert.Equal("story_1", settings.levelData.name);
         Assert.True(controller.IsTop<GasPopup>());
         PlayerLoop.Run(3);
         Assert.Equal(0, built[0]);

@@ -244,6 +244,7 @@ namespace UnityEngine
         public int renderQueue { get; set; } = -1;
 
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
+        Material() : this((Shader)null) { }   // one that a shipped prefab holds
         public Material(Material source)
         {
             shader = source.shader; renderQueue = source.renderQueue; m_Props = source.m_Props.Clone(); name = source.name;
