@@ -321,8 +321,9 @@ public class OnlineTests
     }
 
     // Job 31: an underground tournament needs a server ticket: with none, StartNewTournament starts nothing and
-    // asks nothing of the servers; with one, it spends it (enterChampionship, the server's count then kept) and
-    // tells the group tournament a new stage began.
+    // asks nothing of the servers; with one, the map's underground pin starts it: it spends the ticket
+    // (enterChampionship, the server's count then kept), tells the group tournament a new stage began and opens the
+    // tournament screen.
     [Fact]
     public void UndergroundTournamentSpendsAServerTicketToStart()
     {
@@ -358,7 +359,22 @@ public class OnlineTests
             tickets = 3;
             champ.Connect(false);                                           // the next status poll
             Until(() => champ.TicketsCount == 3);
-            Assert.NotNull(Tournament.StartNewTournament(data, null, false));
+            new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the garage's level difficulty ranges
+            Money.ResetBalance(0, 0, 0, 10000);                             // the entry fee, by the car's rating
+            var controller = Controller();
+            var map = controller.PushScreen<MapScreen>();                   // the race button of the map's underground pin
+            PlayerLoop.Run(3);
+            var pin = map.mapSelector.currentMap.GetPinByMode(MapPin.GameMode.Tournament);
+            champ.tournamentLevel = pin.levels;                             // the championship's tutorial passed
+            var desk = new GameObject("CarInfoDesk");                       // the garage's info desk
+            desk.SetActive(false);
+            TestGame.Fill(desk.AddComponent<CarInfoDesk>());
+            desk.SetActive(true);
+            pin.SendMessage("OnClick");
+            PlayerLoop.Step();
+            Click(map.raceButton);
+            Assert.True(controller.IsTop<UndergroundScreen>());
+            Assert.NotNull(Tournament.current);
             Assert.Equal(2, champ.TicketsCount);
             Assert.Equal("Underground_1", Settings.Instance.profile.CurrentTournament.Tournament);
             Until(() => server.Count("enterChampionship") == 1 && gt.Count("startNewStage") == 1);
@@ -378,9 +394,7 @@ public class OnlineTests
             OnlineWorld(gt, server);
             var controller = Controller();
             Until(() => LeaguesManager.instance.inited);
-            var mapGo = new GameObject("Map");
-            mapGo.SetActive(false);                                             // the map screen, not shown
-            var map = mapGo.AddComponent<MapScreen>();
+            var map = controller.GetScreen<MapScreen>();                        // the shipped map screen, not shown
 
             map.StartTournament(false);
             var box = Assert.IsType<MsgBox>(controller.current);
