@@ -394,6 +394,7 @@ public class OnlineTests
             OnlineWorld(gt, server);
             var controller = Controller();
             Until(() => LeaguesManager.instance.inited);
+            new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the garage's level difficulty ranges
             var map = controller.GetScreen<MapScreen>();                        // the shipped map screen, not shown
 
             map.StartTournament(false);
