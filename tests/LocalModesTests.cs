@@ -214,8 +214,10 @@ public class LocalModesTests : IDisposable
         ((SplitCars)Get(main, "splitCars")).level_1 = ((SplitCars)Get(pick, "splitCars")).level_1 = level;
         Set(pick, "levels", new GameObject("split").AddComponent<LevelsSequence>());
 
-        var pin = new GameObject("splitPin");
-        Click(pin.AddComponent<MapPinSplitScreen>());
+        new GameObject("LeaguesManager").AddComponent<LeaguesManager>();     // the garage's leagues, not started
+        var map = controller.PushScreen<MapScreen>();
+        PlayerLoop.Run(3);
+        Click(map.splitPin);
         Assert.True(controller.IsTop<LocalMultiplayerMainScreen>());
         PlayerLoop.Run(2);
         Assert.True(((UIButton)Get(main, "raceBtn")).gameObject.activeSelf);

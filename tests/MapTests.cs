@@ -125,9 +125,9 @@ public class MapTests : IDisposable
         }
     }
 
-    // Jobs 16, 28, 42, 43, 50: the pins that open a screen: the split-screen pin opens the two-player set-up, the
-    // workshop and upgrade shop pins show their button, which opens their screen, and the black market pin opens the
-    // black market. The underground pin waits for the championship, and the online ladder pin stays off the map.
+    // Jobs 16, 42, 43, 50: the pins that open a screen (the split-screen pin's is in LocalModesTests): the workshop
+    // and upgrade shop pins show their button, which opens their screen, and the black market pin opens the black
+    // market. The underground pin waits for the championship, and the online ladder pin stays off the map.
     [Fact]
     public void ShippedScreenPinsOpenTheirScreens()
     {
@@ -135,11 +135,6 @@ public class MapTests : IDisposable
         var (controller, map) = OpenMap();
         Assert.False(Pin(map, "pin_underground").gameObject.activeSelf);
         Assert.False(Pin(map, "pin_ladder").gameObject.activeSelf);
-
-        Click(Pin(map, "pin_split"));
-        Assert.True(controller.IsTop<LocalMultiplayerMainScreen>());
-        controller.PopScreen();
-        PlayerLoop.Step();
 
         Click(Pin(map, "pin_workshop"));
         PlayerLoop.Step();

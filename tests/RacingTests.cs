@@ -61,6 +61,18 @@ public class RacingTests : IDisposable
         return seq;
     }
 
+    /// <summary>The shipped map's page, opened on the UI root, with what the garage scene holds beside it (the leagues,
+    /// the levels' difficulty ranges).</summary>
+    static MapLevelSelector Map()
+    {
+        new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();
+        new GameObject("LeaguesManager").AddComponent<LeaguesManager>();
+        var controller = TestGame.Ui();
+        controller.SelectScreen(ScreenController.GetName<MapScreen>());
+        PlayerLoop.Run(2);
+        return controller.GetScreen<MapScreen>().mapSelector.currentMap;
+    }
+
     /// <summary>A race car as the car prefabs hold it (CarX car, upgrade data, locators), registered under its driver.</summary>
     static CarDragRace Car(string driver, string model, bool player)
     {
@@ -251,26 +263,16 @@ public class RacingTests : IDisposable
         Assert.Equal(1060, settings.fund.common);
     }
 
-    // Job 27: the daily-race pin opens the day's three races on first sight (timer one day ahead, shown as hours
+    // Job 27: the shipped daily-race pin opens the day's three races on first sight (timer one day ahead, shown as hours
     // left), each race start takes the next unplayed race, the pin locks when all three are played and daily races
     // can't be restarted; when the day's timer has run out a new day of races starts.
     [Fact]
     public void DailyRacesRunThreeADayAndRenewWhenTheTimerEnds()
     {
         var settings = NewPlayer();
-        var seq = Sequence("DailyRaces", LevelsSequence.RaceEventMode.DailyRaces);
-        for (int i = 1; i <= 3; i++)
-            Level("daily_" + i, seq);
-        var go = new GameObject("MapPinDailyRace");
-        go.SetActive(false);
-        var pin = go.AddComponent<MapPinDailyRace>();
-        pin.gameMode = MapPin.GameMode.DailyRace;
-        pin.levels = seq;
-        pin.timerGroup = new GameObject("timer");
-        pin.timeLabelHours = new GameObject("h").AddComponent<UILabel>();
-        pin.timeLabelMin = new GameObject("m").AddComponent<UILabel>();
-        pin.timeLabelSec = new GameObject("s").AddComponent<UILabel>();
-        go.SetActive(true);
+        var pin = (MapPinDailyRace)Map().GetPinByMode(MapPin.GameMode.DailyRace);
+        var seq = pin.levels;
+        seq.levelsSequence[0].levelsSequence = seq;            // as the map's race button sets it
         PlayerLoop.Step();
 
         var daily = settings.profile.ProgressEvents.DailyRace;
@@ -295,7 +297,7 @@ public class RacingTests : IDisposable
     }
 
     // Job 25: a won story race opens the next level of the chapter, the next chapter opens when the previous one is
-    // complete, and street-race wins fill the pin's prize bar by the difficulty's points; collecting the prize
+    // complete, and street-race wins fill the shipped pin's prize bar by the difficulty's points; collecting the prize
     // moves the bar to the next stage.
     [Fact]
     public void CareerOpensLevelsAndChaptersAndStreetPrizesFillUp()
@@ -328,27 +330,17 @@ public class RacingTests : IDisposable
         Assert.True(chapter2.ChapterIsAvailable());
         Assert.Null(chapter1.LastAvailableLevel());            // the chapter is done
 
-        var street = Sequence("StreetRaces", LevelsSequence.RaceEventMode.StreetRaces);
-        var hard = Level("street_hard", street);
-        hard.difficulty = LevelData.Difficulty.Hard;
-        var points = new GameObject("StreetRacePoints").AddComponent<StreetRacePoints>();
-        SetField(points, "_pointsByDifficulty", new List<StreetRacePoints.WinPoints> { new StreetRacePoints.WinPoints { difficulty = LevelData.Difficulty.Hard, points = 25 } });
-        points.needPointsForPrize.AddRange(new[] { 100f, 200f });
-        points.rewards.Add(Money(300));
-        var go = new GameObject("MapPinStreetRace");
-        go.SetActive(false);
-        var pin = go.AddComponent<MapPinStreetRace>();
-        pin.levels = street;
-        pin.streetRaceData = points;
-        pin.rewardBar = go.AddComponent<UISprite>();
-        go.SetActive(true);
+        var pin = (MapPinStreetRace)Map().GetPinByMode(MapPin.GameMode.Slalom);   // 25 points a hard win, a prize each 100
+        var hard = pin.levels.levelsSequence[1];
+        Assert.Equal(LevelData.Difficulty.Hard, hard.difficulty);
         Settings.Instance.levelData = hard;
+        hard.levelsSequence = pin.levels;                      // as the map's race button sets them
         for (int i = 0; i < 5; i++)
             stats.SaveStatsToProfile();
         Assert.Equal(1f, pin.progress01);                      // 125 of 100 points
-        Assert.Equal(300, pin.rewards[0].money, 3);
+        Assert.Equal(500, pin.rewards[0].money, 3);
         pin.OnCollected();
-        Assert.Equal(25f / 200f, pin.progress01, 3);
+        Assert.Equal(25f / 100f, pin.progress01, 3);
     }
 
     // Job 29: the tutorials under Career read the tips shown from the profile; stopping them switches them off,
