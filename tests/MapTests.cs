@@ -6,8 +6,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// World map (jobs.md C, job 16): the map screen as its prefab holds it (a page of pins, each on a chapter's
-// LevelsSequence and LevelData), opened through the game's ScreenController; picking a pin and pressing race.
+// World map (jobs.md C, job 16): the map screen as it ships (a page with a pin of each kind, the campaign pins on the
+// chapters of the shipped levels asset), opened through the game's ScreenController; picking a pin and pressing race.
 public class MapTests : IDisposable
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
