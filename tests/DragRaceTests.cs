@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using dependency;
 using UnityEngine;
 using Xunit;
 
@@ -35,41 +34,6 @@ public class DragRaceTests : IDisposable
     }
 
     internal static AnimationCurve Flat(float v) => new AnimationCurve(new Keyframe { time = 0f, value = v }, new Keyframe { time = 1000f, value = v });
-
-    /// <summary>A car prefab the level's scene names and the game doesn't ship (the police's), as CarDragRace/&lt;model&gt;
-    /// holds it: CarX car, body, upgrade data, the race car with its locators, tachometer, sound, start physics and paint.</summary>
-    internal static void CarPrefab(string model, float maxTorque)
-    {
-        var go = PlayerLoop.CreatePrefab(model);
-        go.AddComponent<CARXCar>().GetCarDescRef().engine.maxTorque = maxTorque;
-        go.AddComponent<Rigidbody>().mass = 1300f;
-        var body = go.AddComponent<BoxCollider>();   // the body above the wheels
-        body.size = new Vector3(1.8f, 1.4f, 4.4f);
-        body.center = new Vector3(0f, 0.75f, 0f);
-        go.AddComponent<CarUpgradeData>();
-        var car = go.AddComponent<CarDragRace>();
-        Transform Locator(string name, Vector3 at)
-        {
-            var t = new GameObject(name).transform;
-            t.parent = go.transform;
-            t.localPosition = at;
-            return t;
-        }
-        car.setFrontPoint(Locator("front", new Vector3(0f, 0f, 2.2f)));
-        car.setWheelsLocators(Locator("fl", new Vector3(-0.8f, 0f, 1.4f)), Locator("fr", new Vector3(0.8f, 0f, 1.4f)),
-            Locator("rl", new Vector3(-0.8f, 0f, -1.4f)), Locator("rr", new Vector3(0.8f, 0f, -1.4f)));
-        car.DisableShading = true;
-        go.AddComponent<CarRpmInterpolator>();
-        go.AddComponent<CarSound>();
-        var fake = go.AddComponent<FakeCarPhysic>();
-        fake.frictionByWheelTerm = Flat(1f);
-        var paint = new GameObject("body").AddComponent<CarPaint>();
-        paint.transform.parent = go.transform;
-        var visual = ScriptableObject.CreateInstance<CarVisualSettings>();
-        visual.Presets.Add(new CarVisualPreset());
-        SetField(paint, "_settings", visual);
-        Resources.Register("CarDragRace/" + model, go);
-    }
 
     /// <summary>Two straight lanes along +x from the start line (x = 0), the markers, the flat road and the progress.</summary>
     internal static TrackControl Track()
@@ -160,11 +124,8 @@ public class DragRaceTests : IDisposable
         proxy.AddComponent<EventsProxy>().proxyName = "player";
         proxy.SetActive(true);
         new GameObject("RaceStats").AddComponent<RaceStats>();
-        TestGame.Ui();                    // the race's screens (no HUD widgets here)
-        var lights = new GameObject("Svetofor").AddComponent<Svetofor>();   // the start lights of the HUD
-        lights.red = new GameObject("red");
-        lights.green = new GameObject("green");
-        lights.RegisterDependency<Svetofor>();
+        var hud = TestGame.Ui(null, "HUD");   // the race's screens: the shipped HUD with its start lights, made while
+        hud.isHud = hud.createButHide = true;   // the loading screen is still up
 
         var welcome = Stage<Welcome>("Welcome");
         var countdown = Stage<Countdown>("Countdown");
@@ -202,6 +163,8 @@ public class DragRaceTests : IDisposable
     public void DragRaceAgainstAiRunsToTheFinish()
     {
         var settings = TestGame.NewPlayer();
+        var exceptions = new List<string>();
+        ApplicationEventDispatcher.OnLogError += (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
         int races = settings.profile.Account.TotalRaceCount;
         var over = Scene(settings, LevelData.StartType.Normal);
         Assert.Equal(races + 1, settings.profile.Account.TotalRaceCount);
@@ -223,6 +186,7 @@ public class DragRaceTests : IDisposable
             PlayerLoop.Step();
         }
         Assert.True(over.stageActive);
+        Assert.Empty(exceptions);   // none from the shipped HUD's widgets
 
         var times = RaceStats.Instance.GetDriversStats();   // by place
         Assert.Equal(new[] { "opponent1", "player" }, times.Select(t => t.driverName));
@@ -253,10 +217,10 @@ public class DragRaceTests : IDisposable
         var settings = TestGame.NewPlayer();
         var over = Scene(settings, LevelData.StartType.Launch);
         var player = CarDragRace.holder.Resolve("player");
-        var lights = UnityEngine.Object.FindObjectOfType<Svetofor>();
         bool raceOver = false;
         StagesManager.SetupProcessor((car, e) => { raceOver = true; return false; }, StageBase.StageEvent.RaceOver);
         Assert.True(PlayerLoop.RunUntil(() => StagesManager.CurrentStages().Exists(s => s is Countdown), 100));
+        var lights = UnityEngine.Object.FindObjectOfType<Svetofor>();   // the HUD's
         PlayerLoop.RunFor(0.5f);
 
         EventsProxy.holder.Resolve("player").OnPress(EventIds.LAUNCH, true);

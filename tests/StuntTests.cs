@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using dependency;
 using UnityEngine;
 using Xunit;
 using static DragRaceTests;
@@ -132,16 +131,8 @@ public class StuntTests : IDisposable
         proxy.AddComponent<EventsProxy>().proxyName = "player";
         proxy.SetActive(true);
         new GameObject("RaceStats").AddComponent<RaceStats>();
-        var ui = new GameObject("UI");
-        ui.SetActive(false);
-        var screens = ui.AddComponent<ScreenController>();
-        screens.lazyInitialization = true;
-        SetField(screens, "_preloadList", new List<string>());
-        ui.SetActive(true);
-        var lights = new GameObject("Svetofor").AddComponent<Svetofor>();
-        lights.red = new GameObject("red");
-        lights.green = new GameObject("green");
-        lights.RegisterDependency<Svetofor>();
+        var hud = TestGame.Ui(null, "HUD");   // the shipped HUD with its start lights and parts
+        hud.isHud = hud.createButHide = true;
 
         var welcome = Stage<Welcome>("Welcome");
         var countdown = Stage<Countdown>("Countdown");
@@ -372,14 +363,8 @@ public class StuntTests : IDisposable
     {
         var settings = TestGame.NewPlayer();
         var (raceStage, over) = Scene(settings, new SettingWinConditional());
-        CarPrefab("police", 500f);   // a police car has no upgrades
-        UnityEngine.Object.DestroyImmediate(Resources.Load<GameObject>("CarDragRace/police").GetComponent<CarUpgradeData>());
         var preloaded = new GameObject("PreloaderPoliceCars").AddComponent<PreloaderPoliceCars>();
-        preloaded.carsToLoad = new List<string> { "police" };
-        var hud = new GameObject("HUD");   // the police icon's place on the HUD
-        hud.SetActive(false);
-        hud.AddComponent<HudParts>().parts = new List<HudParts.HudUIPart> { new HudParts.HudUIPart { name = "PoliceIcon", part = new GameObject("PoliceIcon") } };
-        hud.SetActive(true);
+        preloaded.carsToLoad = new List<string> { RivalModel };
 
         var agent = Template<PoliceAgent>();
         agent.initialSpeedMPH = Flat(80f);
@@ -408,8 +393,12 @@ public class StuntTests : IDisposable
 
         Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
         var officer = CarDragRace.holder.Resolve("officer_0");
+        foreach (var car in new[] { officer, preloaded.bust_officier })   // a police car has no upgrades
+            UnityEngine.Object.DestroyImmediate(car.GetComponent<CarUpgradeData>());
         Assert.True(PlayerLoop.RunUntil(() => officer.gameObject.activeSelf, 1000));
         PlayerLoop.Step();
+        var icons = ScreenController.instance.GetScreen<HudParts>().GetComponentsInChildren<SnappedIcon>(true);
+        Assert.Equal(2, icons.Length);   // the HUD's police icon and the officer's own copy of it
         Assert.InRange(officer.carX.speedKMH, 120f, 135f);   // 80 mph
         Assert.True(officer.transform.position.x < player.transform.position.x);
         Assert.True(PlayerLoop.RunUntil(() => busted, 1000));
@@ -491,8 +480,6 @@ public class StuntTests : IDisposable
         var settings = TestGame.NewPlayer();
         ShootTrafficTarget shooter = null;
         TrafficTarget traffic = null;
-        TargetSight sight = null;
-        AmmoClip ammo = null;
         var (raceStage, over) = Scene(settings, new SettingWinConditional(), stage =>
         {
             var input = stage.controllers.Find(c => c.GetType() == typeof(CarInputController));
@@ -518,13 +505,6 @@ public class StuntTests : IDisposable
             traffic.lockIcon.spriteName = "lock";
             bus.SetActive(true);
 
-            sight = new GameObject("TargetSight").AddComponent<TargetSight>();   // the HUD's widgets
-            sight.countLabel = new GameObject("count").AddComponent<UILabel>();
-            sight.RegisterDependency<TargetSight>();
-            ammo = new GameObject("AmmoClip").AddComponent<AmmoClip>();
-            for (int i = 0; i < 3; i++)
-                ammo.patrons.Add(new GameObject("patron"));
-            ammo.RegisterDependency<AmmoClip>();
             var main = new GameObject("Main Camera") { tag = "MainCamera" };
             main.AddComponent<Camera>();
             main.transform.position = new Vector3(0f, 2f, 2f);
@@ -534,6 +514,9 @@ public class StuntTests : IDisposable
         var events = EventsProxy.holder.Resolve("player");
         var controls = Race.Instance.enabledControls;
         Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
+        var hud = ScreenController.instance.GetScreen<HudParts>();   // the shipped HUD's sight and clip of three
+        var sight = hud.targetSight;
+        var ammo = hud.ammoClip;
 
         Assert.True(PlayerLoop.RunUntil(() => sight.target == traffic.targets[0] && sight.GetCurrentZoneIdx() == 0, 300));
         Assert.Equal("1/2", sight.countLabel.text);
