@@ -72,9 +72,9 @@ public class ShopTests
     static MoneyPack goldPack;
     static ShopProduct offerProduct;
 
-    /// <summary>The scene's ShopDescription with one gold pack (100 gold for 1.99) and one product (an offer, 4.99):
-    /// it sets up the store and its purchase check once per run, as the first scene does; later tests give its
-    /// catalogue to the store again.</summary>
+    /// <summary>The scene's ShopDescription with the bank's packs (the gold one: 100 gold for 1.99) and one product (an
+    /// offer, 4.99): it sets up the store and its purchase check once per run, as the first scene does; later tests
+    /// give its catalogue to the store again.</summary>
     static MoneyPack Store()
     {
         if (ShopDescription.IsInited())
@@ -83,15 +83,8 @@ public class ShopTests
         }
         else
         {
-            var packGo = PlayerLoop.CreatePrefab("gold_100");
-            Resources.Register("ShopTests/gold_100", packGo);
-            goldPack = packGo.AddComponent<MoneyPack>();
-            goldPack.packName = "gold_100";
-            goldPack.defaultPrice = 1.99f;
-            goldPack.currencyType = Money.Type.Premium;
-            goldPack.currencyAmount = 100;
-            goldPack.uniqItemId = 7;
-            Set(goldPack, "productMarketId_google_play", "com.game.gold100");
+            var packs = Resources.Load<GameObject>("Bank").GetComponentsInChildren<MoneyPack>(true).ToList();
+            goldPack = packs.Find(p => p.currencyType == Money.Type.Premium);
             var productGo = PlayerLoop.CreatePrefab("offer_1");
             Resources.Register("ShopTests/offer_1", productGo);
             offerProduct = productGo.AddComponent<ShopProduct>();
@@ -102,7 +95,7 @@ public class ShopTests
             var go = new GameObject("Shop");
             go.SetActive(false);
             var shop = go.AddComponent<ShopDescription>();
-            Set(shop, "moneyPacks", new List<MoneyPack> { goldPack });
+            Set(shop, "moneyPacks", packs);
             Set(shop, "products", new List<ShopProduct> { offerProduct });
             Set(shop, "specialMoneyProducts", new List<ShopProduct>());
             go.SetActive(true);
@@ -187,28 +180,26 @@ public class ShopTests
         Assert.Empty(Pending());
     }
 
-    // Job 51 in the bank: a pack button's purchase that the billing refuses is cancelled by the store, which ends the
-    // button's wait at once (its loading icon goes, not after the 10 s timeout), so the next tap buys: paid, it is
-    // credited.
+    // Job 51 in the bank: the gold pack's button of the bank opened from the garage starts its purchase; the billing
+    // refuses it (unpaid: nothing credited) and the store's cancel ends the button's wait at once (its loading icon
+    // goes, not after the 10 s timeout), so the next tap buys: paid, it is credited.
     [Fact]
     public void RefusedPurchaseUnlocksTheBankAtOnce()
     {
         var settings = NewPlayer();
-        var pack = Store();
-        var row = new GameObject("row");
-        var loading = new GameObject("icon_loading");
-        loading.transform.parent = row.transform;
-        var go = new GameObject("gold_100");
-        go.SetActive(false);
-        go.transform.parent = row.transform;
-        var button = Fill(go.AddComponent<MoneyPackButton>());
-        Set(button, "moneyPack", pack);
-        go.SetActive(true);
+        Store();
+        var controller = Garage();
+        controller.ShowBank(ScreenController.Transition2Bank.ShopCommon, Money.Type.Premium);
+        Assert.True(controller.IsTop<BankScreen>());
+        var button = controller.GetScreen<BankScreen>().GetComponentsInChildren<MoneyPackButton>()
+            .Single(b => b.MoneyPack.currencyType == Money.Type.Premium);
+        var loading = button.transform.parent.Find("icon_loading").gameObject;
 
         button.SendMessage("OnClick");
         Assert.True(loading.activeSelf);
         PlayerLoop.Run(2);
         Assert.False(loading.activeSelf);
+        Assert.Equal(10, settings.UpdateAndGetFund().premium);
 
         SoomlaStore.SetTestPurchase("com.game.gold100", Receipt());
         button.SendMessage("OnClick");
