@@ -104,7 +104,7 @@ public class DragRaceTests : IDisposable
     /// <summary>The race scene: the level (the rival drives as "opponent1", the
     /// name the launch looks for), the track, the player's input events, the stats, the screens and the stage chain
     /// Welcome -> Countdown (warm-up controllers) -> RaceStage (player input, AI, steering) -> RaceOver.</summary>
-    static RaceOver Scene(Settings settings, LevelData.StartType start)
+    internal static RaceOver Scene(Settings settings, LevelData.StartType start)
     {
         settings.profile.CurrentCar = PlayerModel;
 

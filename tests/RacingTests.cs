@@ -374,24 +374,35 @@ public class RacingTests : IDisposable
         Assert.Contains("CustomizationMainWheels", Settings.Instance.profile.CareerData.TipsShowed);   // saved
     }
 
-    /// <summary>The race scene "drag_city" of a story level, loaded; loads again go through the shipped
-    /// "LoadingScreen2" prefab. Gives the count of times the scene was built.</summary>
-    static int[] RaceScene()
+    /// <summary>The race scene "drag_city" of a story level, loaded with what <paramref name="build"/> puts in it; loads
+    /// again go through the shipped "LoadingScreen2" prefab. Gives the count of times the scene was built.</summary>
+    static int[] RaceScene(Action build = null)
     {
         LoadingScreen.loadingQueue.Clear();
         LoadingScreen.onLoadFinish = null;
         typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
         ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         var built = new int[1];
-        SceneManager.sceneBuilders["drag_city"] = () => built[0]++;
+        SceneManager.sceneBuilders["drag_city"] = () => { built[0]++; build?.Invoke(); };
         SceneManager.LoadScene("drag_city");
         PlayerLoop.Step();
         StoryLevel().sceneName = "drag_city";
         return built;
     }
 
+    /// <summary>The race scene's info desk (money, back and bank buttons), which the bank's screens lean on.</summary>
+    static void InfoDesk()
+    {
+        var desk = new GameObject("CarInfoDesk");
+        desk.SetActive(false);
+        TestGame.Fill(desk.AddComponent<CarInfoDesk>());
+        desk.SetActive(true);
+    }
+
     // Job 20: restarting from the pause screen charges the race's gas and loads the race scene again through the
-    // loading screen; during the countdown the restart button is off and a click does nothing.
+    // loading screen; during the countdown the restart button is off and a click does nothing. Job 30: with an empty
+    // tank the restart waits at the gas popup, whose refill short of premium brings the bank's popup on top; refilled,
+    // the restart goes on.
     [Fact]
     public void PauseRestartSpendsGasAndReloadsTheRace()
     {
@@ -404,6 +415,7 @@ public class RacingTests : IDisposable
         countdown.gameObject.SetActive(false);
         countdown.activate();
         var controller = TestGame.Ui(null, "HUD");
+        InfoDesk();
         var go = controller.PushScreen<PauseScreen>().gameObject;
         var restart = (UIButton)typeof(PauseScreen).GetField("restartButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(go.GetComponent<PauseScreen>());
         Assert.False(restart.isEnabled);
@@ -416,28 +428,37 @@ public class RacingTests : IDisposable
         UnityEngine.Object.DestroyImmediate(countdown.gameObject);
         go.SetActive(true);
         Assert.True(restart.isEnabled);
+        InfoCarData.instance.gasData.EmptyGas();
         restart.SendMessage("OnClick");
+        Assert.True(controller.IsTop<GasPopup>());
+        var refill = controller.GetScreen<GasPopup>().refillButton;
+        refill.SendMessage("OnClick");
+        Assert.True(controller.IsTop<GoToBank>());
+        Assert.Equal("RefillGas", BankScreen.Transition);
+        controller.PopScreen();
+        global::Money.ResetBalance(0, 10, 0, 0);
+        refill.SendMessage("OnClick");
         Assert.True(PlayerLoop.RunUntil(() => built[0] == 2 && !LoadingScreen.loadingInProgress, 300));
-        Assert.Equal(2, InfoCarData.instance.gasData.GetAmountInt());
+        Assert.Equal(9, InfoCarData.instance.gasData.GetAmountInt());
     }
 
     // Job 20: after a false start in a tournament with no free false start left, the popup offers a relaunch at the
-    // booster table's "StartInsuranceInRace" premium price; paying it spends the premium, marks the relaunch and
-    // loads the race again. Without the premium nothing is spent and the race isn't relaunched.
+    // booster table's "StartInsuranceInRace" premium price. Without the premium nothing is spent, the race isn't
+    // relaunched and the bank's popup comes up on top; paying it spends the premium, marks the relaunch and builds the
+    // race again under the loading screen, whose launch finds the HUD's start lights.
     [Fact]
     public void FalseStartRelaunchCostsTheBoosterPrice()
     {
         var settings = NewPlayer();
-        var built = RaceScene();
+        var built = RaceScene(() => DragRaceTests.Scene(Settings.Instance, LevelData.StartType.Launch));
         global::Money.ResetBalance(0, 10, 0, 0);
         {
             var tournament = new GameObject("Tournament").AddComponent<Tournament>();
             tournament.tournamentData = new GameObject("Underground_1").AddComponent<TournamentData>();
             settings.profile.CurrentTournament = new NetworkModel.TournamentInfo { Opponents = new List<NetworkModel.TournamentOpponent>(), FalseStartCount = 1 };
             typeof(Tournament).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, tournament);
-            var controller = TestGame.Ui("Garage");
-            controller.PushScreen("Garage");
-            PlayerLoop.Step();
+            InfoDesk();
+            var controller = ScreenController.instance;
 
             controller.PushScreen<FalseStartScreen>(true, true);
             PlayerLoop.Step();
@@ -445,16 +466,22 @@ public class RacingTests : IDisposable
             Assert.Equal("15", popup.priceText.text);
             Assert.True(popup.payAndRelaunch.gameObject.activeSelf);
             Assert.False(popup.useBooster.gameObject.activeSelf);
-            popup.payAndRelaunch.SendMessage("OnClick");              // 10 premium: short (the bank it opens needs the HUD)
+            popup.payAndRelaunch.SendMessage("OnClick");              // 10 premium: short
             Assert.Equal(10, settings.fund.premium);
             Assert.False(tournament.LaunchRestart);
+            Assert.True(controller.IsTop<GoToBank>());
+            Assert.Equal("FalseStartRelaunch", BankScreen.Transition);
+            controller.PopScreen();
             Assert.Equal(1, built[0]);
 
             global::Money.ResetBalance(0, 20, 0, 0);
+            var errors = new List<string>();
+            ApplicationEventDispatcher.OnLogError += (text, stack, type) => errors.Add(text);
             popup.payAndRelaunch.SendMessage("OnClick");
             Assert.Equal(5, settings.fund.premium);
             Assert.True(tournament.LaunchRestart);
             Assert.True(PlayerLoop.RunUntil(() => built[0] == 2 && !LoadingScreen.loadingInProgress, 300));
+            Assert.DoesNotContain(errors, e => e.Contains("Unable resolve"));
         }
     }
 }
