@@ -319,7 +319,7 @@ public class OnlineTests
     public void UndergroundTournamentSpendsAServerTicketToStart()
     {
         SignedIn();
-        int tickets = 0;
+        int tickets = 3;
         using (var gt = TournamentServer())
         using (var server = ChampionshipServer())
         {
@@ -335,8 +335,7 @@ public class OnlineTests
             {
                 Success = new GT.GroupTournamentStartNewStageResponse()
             });
-            var champ = OnlineWorld(gt, server);
-            Until(() => server.Count("championshipTicketsStatus") == 1 && LeaguesManager.instance.inited);
+            var champ = OnlineWorld(gt, server);                            // no ticket until the server's answer
             var level = PlayerLoop.CreatePrefab("Underground_level").AddComponent<LevelData>();
             level.opponentData.Add(new LevelData.OpponentCar("opponent1", "street_sedan", "Rival"));
             var data = PlayerLoop.CreatePrefab("Underground_1").AddComponent<TournamentData>();
@@ -348,9 +347,7 @@ public class OnlineTests
             Assert.Equal(0, server.Count("enterChampionship"));
             Assert.Equal(0, gt.Count("startNewStage"));
 
-            tickets = 3;
-            champ.Connect(false);                                           // the next status poll
-            Until(() => champ.TicketsCount == 3);
+            Until(() => champ.TicketsCount == 3 && LeaguesManager.instance.inited);
             new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the garage's level difficulty ranges
             Money.ResetBalance(0, 0, 0, 10000);                             // the entry fee, by the car's rating
             var controller = Controller();
