@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
@@ -12,44 +9,12 @@ using Xunit;
 // ScreenController, its preset list (CarColorList, a ToggleSelector) and its buy button.
 public class UiTests
 {
-    class Currencies : IStoreAssets
-    {
-        public int GetVersion() { return 1; }
-        public VirtualCurrency[] GetCurrencies()
-        {
-            return new[]
-            {
-                new VirtualCurrency("Gold", "", "currency_premium10"),
-                new VirtualCurrency("Gold_bought", "", "currency_premium10_bought"),
-                new VirtualCurrency("Dollars", "", "currency_common"),
-                new VirtualCurrency("Dollars_bought", "", "currency_common_bought"),
-            };
-        }
-        public VirtualGood[] GetGoods() { return new VirtualGood[0]; }
-        public VirtualCurrencyPack[] GetCurrencyPacks() { return new VirtualCurrencyPack[0]; }
-        public VirtualCategory[] GetCategories() { return new VirtualCategory[0]; }
-    }
-
-    static void UseRepositoryResources([CallerFilePath] string testFile = "")
-    {
-        if (Environment.GetEnvironmentVariable("UNITY_STUB_RESOURCES") != null)
-            return;
-        var root = Path.GetDirectoryName(Path.GetDirectoryName(testFile));
-        var folders = Directory.GetDirectories(root, "Resources", SearchOption.AllDirectories)
-            .Where(d => !d.Contains("/bin/") && !d.Contains("/obj/"));
-        Environment.SetEnvironmentVariable("UNITY_STUB_RESOURCES", string.Join(Path.PathSeparator.ToString(), folders));
-    }
-
     // The player owns street_sedan in paint preset A and picks preset B in the stock paint shop: buying it
     // takes the car's stock paint price from the player's money and makes B the car's paint in the profile.
     [Fact]
     public void StockPaintBoughtInTheShopIsPaidAndBecomesTheCarsPaint()
     {
-        UseRepositoryResources();
-        SoomlaStore.Initialize(() => false, new Currencies(), Settings.DeviceId, null, null);
-        if (Settings.WeakInstance != null)
-            UnityEngine.Object.DestroyImmediate(Settings.WeakInstance);
-        File.Delete(Settings.ProfilePath);
+        var settings = TestGame.NewPlayer();
 
         // The car's shipped paint settings: its shop presets are the special ones that aren't race-only, as the preset list shows.
         var visual = CarVisualSettings.LoadSettingsByCarName("street_sedan");
@@ -57,17 +22,12 @@ public class UiTests
         var presetA = shop[0];
         var presetB = shop[1];
 
-        var settings = Settings.Instance;
         settings.AddCar("street_sedan", presetA.Id);
         settings.profile.CurrentCar = "street_sedan";
         Money.ResetBalance(5, 20, 1000, 2500);
         double commonBefore = settings.fund.common;
 
-        var ui = new GameObject("UI");
-        ui.SetActive(false);
-        var controller = ui.AddComponent<ScreenController>();
-        controller.lazyInitialization = true;                    // screens come when asked for
-        ui.SetActive(true);
+        var controller = TestGame.Ui();
 
         var screen = controller.PushScreen<CustomizationStockScreen>();
         Assert.Equal(0, screen.carColor.selected);              // the car's own preset is shown first
@@ -90,12 +50,7 @@ public class UiTests
     public void EveryScreenOfTheTableOpensFromItsShippedPrefab()
     {
         TestGame.NewPlayer();
-        var ui = new GameObject("UI");
-        ui.SetActive(false);
-        var controller = ui.AddComponent<ScreenController>();
-        controller.lazyInitialization = true;
-        TestGame.Set(controller, "_preloadList", new List<string>());
-        ui.SetActive(true);
+        var controller = TestGame.Ui();
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
         var table = (Dictionary<Type, string>)typeof(ScreenController).GetField("GarageUI_types", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
         var push = typeof(ScreenController).GetMethods().Single(m => m.Name == "PushScreen" && m.IsGenericMethod);
