@@ -144,6 +144,7 @@ public class DragRaceTests : IDisposable
     // AI shifts its own gears and the player shifts with the gear button; both cross the finish, their times go to
     // RaceStats by place and the race is over. Job 24: the last stage saves the player's level stats (a lost race)
     // and adds the fame for second place in a hard race (the car's rated time near the rival's) to the profile.
+    // Job 30: a started race has had its gas, so a restart charges again.
     [Fact]
     public void DragRaceAgainstAiRunsToTheFinish()
     {
@@ -151,8 +152,14 @@ public class DragRaceTests : IDisposable
         var exceptions = new List<string>();
         ApplicationEventDispatcher.OnLogError += (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
         int races = settings.profile.Account.TotalRaceCount;
+        settings.profile.Inventory.Gas = 3;
+        settings.SetTimeStamp();
+        Assert.True(GasData.SpendGasForRace());                        // the map charges the race's gas
         var over = Scene(settings, LevelData.StartType.Normal);
         Assert.Equal(races + 1, settings.profile.Account.TotalRaceCount);
+        var gas = InfoCarData.instance.gasData.GetAmountInt();
+        Assert.True(GasData.SpendGasForRace());                        // a restart
+        Assert.Equal(gas - 1, InfoCarData.instance.gasData.GetAmountInt());
         settings.currentCar.DragTimes[(int)LevelData.DragDistance.mile_1_4].TypeTime[0] = 12.95;
 
         var player = CarDragRace.holder.Resolve("player");

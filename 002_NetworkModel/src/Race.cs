@@ -252,6 +252,8 @@ public class Race:MonoBehaviour
         CurrentGenerators = new List<TrafficGenerator>();
         enabledControls = gameObject.GetOrCreate<EnabledControls>();
         TimeLimit.Clear();
+        // This race's gas was charged when it was started: the next start charges again.
+        GasData.ResetGasSpendedState();
 
         if (Settings.Instance.levelData != null)
         {
