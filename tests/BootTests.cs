@@ -888,9 +888,9 @@ public class BootTests
     }
 
     // Job 11, as the operator decides: the support request of the player in the garage opens a ticket on the stand-in,
-    // which the operator answers with a car and 30 premium; the game's check for the ticket's solution gets it, the
-    // garage shows it for confirmation and OK applies it: the car is the player's, the premium credited, the ticket
-    // closed.
+    // which the operator answers with a car and 30 premium; the ticket goes up with the cloud save, the next start's
+    // check for its solution gets it, the garage shows it for confirmation and OK applies it: the car is the player's,
+    // the premium credited, the ticket closed.
     [Fact]
     public void OperatorsSupportSolutionIsApplied()
     {
@@ -904,9 +904,12 @@ public class BootTests
         Assert.Contains(ticket, Line(log, " support SupportRequest "));
         var car = InfoCarData.instance.carInfo.Select(c => c.id).First(id => !settings.HasCar(id));
         TypeIn("solve " + ticket + " addcar=" + car + " premium=30 Sorry for the lost car");
-        double premium = settings.fund.premium;
+        Assert.True(Wait(() => Logged(log).SkipWhile(l => !l.Contains(ticket)).Any(l => l.Contains(" save PushSaveData "))));   // the ticket's save
 
-        SupportRequest.CheckForSolution();
+        Quit();                                                                 // the next start checks the ticket
+        StartGame();
+        settings = Settings.Instance;
+        double premium = settings.fund.premium;
         Assert.True(Wait(() => SupportRequest.CheckSolution()));               // as the garage asks at its start
         var shown = Assert.IsType<ConfirmSolutionScreen>(ScreenController.instance.current);
         Assert.Equal("Sorry for the lost car", Get<UILabel>(shown, "message").text);

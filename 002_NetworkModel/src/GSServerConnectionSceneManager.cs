@@ -117,6 +117,7 @@ public class GSServerConnectionSceneManager : MonoBehaviour
     }
     private IEnumerator OnSuccessConnect() {
         yield return GSGroupSaveManager.InitSaveData();
+        SupportRequest.CheckForSolution();
 
         NetworkModel.Profile profile = Settings.Instance.profile;
         int session = profile.TryGetInfo("Session", 0);

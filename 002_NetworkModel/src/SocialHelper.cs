@@ -5,8 +5,8 @@ using UnityEngine;
 /// <summary>
 /// Front for the game network (the SocialBase the object carries: GooglePlay, GSGroupSocial or
 /// SocialBaseTricolor; this build's own is SocialBaseTricolor, which keeps the profile in the
-/// publisher's cloud save): sign-in state, player identity, achievements. Long operations run as
-/// coroutines and keep busy set until they end.
+/// publisher's cloud save): sign-in state, player identity, achievements, the cloud copy of each saved
+/// profile. Long operations run as coroutines and keep busy set until they end.
 /// </summary>
 public class SocialHelper : MonoBehaviour
 {
@@ -47,12 +47,27 @@ public class SocialHelper : MonoBehaviour
         }
         _instance = this;
         social = GetComponent<SocialBase>() ?? gameObject.AddComponent<SocialBaseTricolor>();
+        Settings.Instance.OnSave += OnProfileSaved;
     }
 
     void OnDestroy()
     {
         if (_instance == this)
             _instance = null;
+        if (Settings.WeakInstance != null)
+            Settings.WeakInstance.OnSave -= OnProfileSaved;
+    }
+
+    void OnProfileSaved()
+    {
+        social.needSave = true;
+    }
+
+    /// <summary>A saved profile goes to the cloud once no other operation runs.</summary>
+    void Update()
+    {
+        if (social.needSave && !busy)
+            StartCoroutine(Run(social.SaveToCloud(false)));
     }
 
     public void AssociateWithGameNetwork()
