@@ -782,7 +782,7 @@ public class BootTests
         Settings.Instance.SaveProfile();
         var profile = File.ReadAllBytes(Settings.ProfilePath);
         JcLoginServiceWorker.LogOut();
-        NewStoreGame();
+        NewGame();
         File.WriteAllBytes(Settings.ProfilePath, profile);
         UnityEngine.Object.DestroyImmediate(Settings.WeakInstance);          // the next Settings reads the saved profile
         JcConnectionHelper.InGamePopup = null;
@@ -790,13 +790,6 @@ public class BootTests
         typeof(UnbiasedTime).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(Championship).GetField("_exit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         Tournament.ResetData();
-    }
-
-    // A new player with the game's own store currencies (a profile restored from the cloud save clears the old ones).
-    static void NewStoreGame()
-    {
-        NewGame();
-        SoomlaStore.Initialize(() => false, new ShopDescription.StoreAssetsImpl(new VirtualCurrencyPack[0], new VirtualGood[0]), Settings.DeviceId, null, null);
     }
 
     static string Line(StringWriter log, string call) => Logged(log).Last(l => l.Contains(call));
@@ -807,7 +800,7 @@ public class BootTests
     [Fact]
     public void OperatorBansALoginAndRefusesOldClients()
     {
-        NewStoreGame();
+        NewGame();
         var log = StartServers();
         var banned = Type.GetType("GSBannedScreen, Assembly-CSharp");
         StartGame();
@@ -843,7 +836,7 @@ public class BootTests
     [Fact]
     public void OperatorsPopupAndGiftComeWithTheNextLogin()
     {
-        NewStoreGame();
+        NewGame();
         var log = StartServers();
         StartGame();
         var login = JcConnectionHelper.JcLogin.Login;
@@ -894,7 +887,7 @@ public class BootTests
     [Fact]
     public void OperatorsSupportSolutionIsApplied()
     {
-        NewStoreGame();
+        NewGame();
         var log = StartServers();
         StartGame();
         var settings = Settings.Instance;
@@ -926,7 +919,7 @@ public class BootTests
     [Fact]
     public void WebStoreOpensTheStandInsPaymentPage()
     {
-        NewStoreGame();
+        NewGame();
         var log = StartServers();
         StartGame();
         var loader = new WebGlStoreLoader();
@@ -964,7 +957,7 @@ public class BootTests
     [Fact]
     public void OperatorsGrantIsCreditedOnce()
     {
-        NewStoreGame();
+        NewGame();
         var log = StartServers();
         StartGame(online: true);
         var settings = Settings.Instance;
@@ -990,7 +983,7 @@ public class BootTests
     [Fact]
     public void PrizeOfTheWeekTheOperatorEndedIsPaid()
     {
-        NewStoreGame();
+        NewGame();
         var log = StartServers();
         StartGame(online: true);
         var leagues = LeaguesManager.instance;
