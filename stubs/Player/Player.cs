@@ -1,6 +1,7 @@
 // Stand-in for the Unity player that starts the game. Scenes are not shipped, so the first scene holds one object with
 // the start-up script named on the command line (Intro by default, as the game's first scene does), and frames are
-// played through the engine stand-in's player loop until the game quits or the frame count runs out.
+// played through the engine stand-in's player loop until the game quits or the frame count runs out, when the player
+// quits.
 // usage: mono Player.exe [StartupScript] [frames]
 using System;
 using UnityEngine;
@@ -20,6 +21,8 @@ static class Player
         new GameObject(script).AddComponent(type);
         PlayerLoop.Run(frames);
         Debug.Log("player stopped at frame " + Time.frameCount + ", scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Application.Quit();      // the player closes as at a quit: the game's quit handlers run, its threads end with it
+        Environment.Exit(0);
         return 0;
     }
 }
