@@ -14,13 +14,6 @@ public class LocalModesTests
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-    static object Get(object target, string field)
-    {
-        FieldInfo f = null;
-        for (var t = target.GetType(); f == null && t != null; t = t.BaseType) f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
-        return f.GetValue(target);
-    }
-
     static void Click(Component c) => c.SendMessage("OnClick");
 
     /// <summary>The UI root's ScreenController (screens made from their prefabs when asked for) on the garage, with
@@ -173,7 +166,7 @@ public class LocalModesTests
         var controller = Controller();
         var main = controller.GetScreen<LocalMultiplayerMainScreen>();          // the chapter's level, from the scene
         var pick = controller.GetScreen<LocalMultiplayerSelectCarScreen>();
-        ((SplitCars)Get(main, "splitCars")).level_1 = ((SplitCars)Get(pick, "splitCars")).level_1 = level;
+        (TestGame.Get<SplitCars>(main, "splitCars")).level_1 = (TestGame.Get<SplitCars>(pick, "splitCars")).level_1 = level;
         TestGame.Set(pick, "levels", new GameObject("split").AddComponent<LevelsSequence>());
 
         new GameObject("LeaguesManager").AddComponent<LeaguesManager>();     // the garage's leagues, not started
@@ -182,9 +175,9 @@ public class LocalModesTests
         Click(map.splitPin);
         Assert.True(controller.IsTop<LocalMultiplayerMainScreen>());
         PlayerLoop.Run(2);
-        Assert.True(((UIButton)Get(main, "raceBtn")).gameObject.activeSelf);
-        ((ToggleSelector)Get(main, "opponentSelector")).selected = 1;
-        Click((UIButton)Get(main, "raceBtn"));
+        Assert.True((TestGame.Get<UIButton>(main, "raceBtn")).gameObject.activeSelf);
+        (TestGame.Get<ToggleSelector>(main, "opponentSelector")).selected = 1;
+        Click(TestGame.Get<UIButton>(main, "raceBtn"));
         Assert.Equal(1, SplitCarsTexturesHolder.Instance.wins);
         Assert.Equal(1, SplitCarsTexturesHolder.Instance.aiOpponents);
         Assert.Equal(InfoCarData.CarClass.Chapter1, SplitCarsTexturesHolder.Instance.carClass);
@@ -193,15 +186,15 @@ public class LocalModesTests
         PlayerLoop.Run(2);
         Assert.Equal("compact_coupe", pick.playerLeft.selected.name);
         Assert.Equal("street_sedan", pick.playerRight.selected.name);
-        var left = (List<CarList.CarData>)Get(pick.playerLeft, "_carDataList");
-        var right = (List<CarList.CarData>)Get(pick.playerRight, "_carDataList");
+        var left = TestGame.Get<List<CarList.CarData>>(pick.playerLeft, "_carDataList");
+        var right = TestGame.Get<List<CarList.CarData>>(pick.playerRight, "_carDataList");
         Assert.All(left.Concat(right), c => Assert.True(c.paintData.Presets[c.presetIdx].RaceOnly));
         Assert.NotEqual(left[0].presetIdx, right[0].presetIdx);            // each side its own race paint
-        Click((CarListElement)Get(pick.playerRight, "opponent3"));
+        Click(TestGame.Get<CarListElement>(pick.playerRight, "opponent3"));
         Assert.Equal("ford_mustang_boss_302", pick.playerRight.selected.name);
 
-        Click((UIButton)Get(pick.playerLeft, "selectBtn"));
-        Click((UIButton)Get(pick.playerRight, "selectBtn"));
+        Click(TestGame.Get<UIButton>(pick.playerLeft, "selectBtn"));
+        Click(TestGame.Get<UIButton>(pick.playerRight, "selectBtn"));
         Assert.True(pick.playerLeft.isCarSelected && pick.playerRight.isCarSelected);
         Assert.True(PlayerLoop.RunUntil(() => built[0] == 1 && !LoadingScreen.loadingInProgress, 1200));
 
@@ -276,11 +269,11 @@ public class LocalModesTests
         Assert.True(PlayerLoop.RunUntil(() => garage[0] != null && !LoadingScreen.loadingInProgress, 300));
 
         var final = garage[0].PushScreen<LocalMultiplayerFinalResultScreen>();    // as the garage opens the screen left
-        Assert.True(((GameObject)Get(final, "player1LabelGO")).activeSelf);
-        Assert.False(((GameObject)Get(final, "player2LabelGO")).activeSelf);
-        Assert.Equal("2", ((UILabel)Get(final, "leftScoreTxt")).text);
-        Assert.Equal("0", ((UILabel)Get(final, "rightScoreTxt")).text);
-        Assert.Same(holder.carTextureLeft, ((CarTextureWinScreen)Get(final, "winnerCarTexture")).GetTexture());
+        Assert.True((TestGame.Get<GameObject>(final, "player1LabelGO")).activeSelf);
+        Assert.False((TestGame.Get<GameObject>(final, "player2LabelGO")).activeSelf);
+        Assert.Equal("2", (TestGame.Get<UILabel>(final, "leftScoreTxt")).text);
+        Assert.Equal("0", (TestGame.Get<UILabel>(final, "rightScoreTxt")).text);
+        Assert.Same(holder.carTextureLeft, (TestGame.Get<CarTextureWinScreen>(final, "winnerCarTexture")).GetTexture());
         PlayerLoop.Step();
         Assert.Null(SplitCarsTexturesHolder.Instance);                   // the match is over
     }

@@ -253,9 +253,6 @@ public class OnlineTests
         return controller;
     }
 
-    static T Field<T>(object target, string name) =>
-        (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-
     static void Click(UIButton button) => button.SendMessage("OnClick");
 
     // ---------------------------------------------------------------- tickets, lottery (31, 35)
@@ -288,12 +285,12 @@ public class OnlineTests
                 Until(() => champ.TicketsCount == 4 && LeaguesManager.instance.inited);
 
                 var screen = controller.PushScreen<GSLotteryInfoScreen>();
-                Until(() => !Field<GameObject>(screen, "loadingRoot").activeSelf);
-                Assert.Equal("5.00%", Field<UILabel>(screen, "chancePercentLabel").text);
-                Assert.Equal("40", Field<UILabel>(screen, "ticketPackPriceLabel").text);
-                Assert.True(Field<GameObject>(screen, "pretendRoot").activeSelf);         // place 2 in a league: a winner
+                Until(() => !TestGame.Get<GameObject>(screen, "loadingRoot").activeSelf);
+                Assert.Equal("5.00%", TestGame.Get<UILabel>(screen, "chancePercentLabel").text);
+                Assert.Equal("40", TestGame.Get<UILabel>(screen, "ticketPackPriceLabel").text);
+                Assert.True(TestGame.Get<GameObject>(screen, "pretendRoot").activeSelf);         // place 2 in a league: a winner
 
-                Click(Field<UIButton>(screen, "ticketPackBuyButton"));
+                Click(TestGame.Get<UIButton>(screen, "ticketPackBuyButton"));
                 Assert.Equal(5, settings.fund.premium, 3);
                 Assert.Equal(14, champ.TicketsCount);
                 Assert.False(screen.isCurrent);
@@ -302,7 +299,7 @@ public class OnlineTests
 
                 failTickets = true;
                 controller.PushScreen<GSLotteryInfoScreen>();
-                Click(Field<UIButton>(screen, "ticket1BuyButton"));
+                Click(TestGame.Get<UIButton>(screen, "ticket1BuyButton"));
                 Assert.Equal(0, settings.fund.premium, 3);
                 Until(() => champ.TicketsCount == 0);
                 Assert.Equal(new[] { 10, 1 }, added);
@@ -423,32 +420,32 @@ public class OnlineTests
             OnlineWorld(gt, server);
             var controller = Controller();
             var screen = controller.PushScreen<GSEnterAbonentIDScreen>();
-            var input = Field<UIInput>(screen, "idInput");
+            var input = TestGame.Get<UIInput>(screen, "idInput");
 
             screen.onSendClick();                                         // nothing typed
-            Assert.True(Field<GameObject>(screen, "errorStatusGO").activeSelf);
+            Assert.True(TestGame.Get<GameObject>(screen, "errorStatusGO").activeSelf);
             input.value = "1112222";
-            Click(Field<UIButton>(screen, "againButton"));
-            Until(() => Field<GameObject>(screen, "alreadyActivatedStatusGO").activeSelf);
+            Click(TestGame.Get<UIButton>(screen, "againButton"));
+            Until(() => TestGame.Get<GameObject>(screen, "alreadyActivatedStatusGO").activeSelf);
             Assert.False(settings.IsGameKitEnterDeviceIdScreenShowed);
-            Assert.False(Field<UIButton>(screen, "getPrizeButton").gameObject.activeSelf);
+            Assert.False(TestGame.Get<UIButton>(screen, "getPrizeButton").gameObject.activeSelf);
             input.value = "5551234";
-            Click(Field<UIButton>(screen, "againButton"));
-            Until(() => Field<GameObject>(screen, "okStatusGO").activeSelf);
+            Click(TestGame.Get<UIButton>(screen, "againButton"));
+            Until(() => TestGame.Get<GameObject>(screen, "okStatusGO").activeSelf);
             Assert.True(settings.IsGameKitEnterDeviceIdScreenShowed);
-            Assert.True(Field<UIButton>(screen, "getPrizeButton").gameObject.activeSelf);
+            Assert.True(TestGame.Get<UIButton>(screen, "getPrizeButton").gameObject.activeSelf);
             Assert.Equal(new[] { "1112222/uuid-7", "5551234/uuid-7" }, codes);
 
             double gold = settings.fund.premium;
             var prizeScreen = controller.PushScreen<GSDealerPrizeScreen>();
-            Assert.Equal("x2", Field<UILabel>(prizeScreen, "ironCratesLabel").text);
-            Click(Field<UIButton>(prizeScreen, "getBtn"));
+            Assert.Equal("x2", TestGame.Get<UILabel>(prizeScreen, "ironCratesLabel").text);
+            Click(TestGame.Get<UIButton>(prizeScreen, "getBtn"));
             Assert.Equal(gold + 15, settings.fund.premium, 3);
             Assert.Equal(2, settings.profile.ProgressEvents.ChampResult.IronCrates);
             Assert.True(settings.profile.ProgressEvents.IsRecieveGSBonus);
             controller.PushScreen<GSDealerPrizeScreen>();                  // a second visit grants nothing
             Assert.False(prizeScreen.isCurrent);
-            Assert.Equal("0", Field<UILabel>(prizeScreen, "goldLabel").text);
+            Assert.Equal("0", TestGame.Get<UILabel>(prizeScreen, "goldLabel").text);
             Assert.Equal(gold + 15, settings.fund.premium, 3);
         }
     }
@@ -492,10 +489,10 @@ public class OnlineTests
             var screen = (GSResourcesGettingScreen)controller.current;
             Assert.Equal(gold + 5, settings.fund.premium, 3);
             Assert.Equal(cash + 300, settings.fund.common, 3);
-            Assert.Equal("Gold from support", Field<UILabel>(screen, "_commentLabel").text);
+            Assert.Equal("Gold from support", TestGame.Get<UILabel>(screen, "_commentLabel").text);
             screen.PopMe();
             Until(() => controller.current is GSResourcesGettingScreen);
-            Assert.Equal("Cash from support", Field<UILabel>(screen, "_commentLabel").text);
+            Assert.Equal("Cash from support", TestGame.Get<UILabel>(screen, "_commentLabel").text);
             Until(() => { lock (balances) return balances.Any(b => b.HardGain >= 5 && b.SoftGain >= 300); });
         }
     }
@@ -734,15 +731,15 @@ public class OnlineTests
             leagues.CheckAndAskUserAboutNextLeague(() => done++);
             Until(() => controller.current is ConfirmMoveToNextLeagueScreen);
             var confirm = (ConfirmMoveToNextLeagueScreen)controller.current;
-            Assert.Equal("Silver", Field<UILeaguePrize>(confirm, "nextLeague").title.text);
-            Click(Field<UIButton>(confirm, "cancelButton"));
+            Assert.Equal("Silver", TestGame.Get<UILeaguePrize>(confirm, "nextLeague").title.text);
+            Click(TestGame.Get<UIButton>(confirm, "cancelButton"));
             Until(() => done == 1);
             Assert.Equal("Bronze", leagues.current.name);
             Assert.Equal(0, gt.Count("moveToNextGroup"));
 
             leagues.CheckAndAskUserAboutNextLeague(() => done++);
             Until(() => controller.current is ConfirmMoveToNextLeagueScreen);
-            Click(Field<UIButton>(confirm, "confirmButton"));
+            Click(TestGame.Get<UIButton>(confirm, "confirmButton"));
             Until(() => controller.current is LeagueEntryRewardScreen);
             Assert.Equal("Silver", leagues.current.name);
             Assert.Equal(gold + 25, settings.fund.premium, 3);
@@ -834,14 +831,14 @@ public class OnlineTests
             Until(() => LeaguesManager.instance.inited);
 
             var screen = controller.PushScreen<GSResultTableScreen>();
-            Until(() => !Field<GameObject>(screen, "loadingRoot").activeSelf);
-            Assert.Equal("Bronze", Field<UILabel>(screen, "currentLeagueLabel").text);
-            Assert.Equal("5", Field<UILabel>(screen, "myPlaceLabel").text);
-            Assert.EndsWith("250", Field<UILabel>(screen, "nextLeagueVPLabel").text);
-            Assert.False(Field<UIButton>(screen, "enterIntoNextLeagueButton").gameObject.activeSelf);
-            var items = Field<GSResultTableItem[]>(screen, "items");
-            Assert.Equal("Leader", Field<UILabel>(items[0], "nickname").text);
-            Assert.Equal("700", Field<UILabel>(items[1], "vpScore").text);
+            Until(() => !TestGame.Get<GameObject>(screen, "loadingRoot").activeSelf);
+            Assert.Equal("Bronze", TestGame.Get<UILabel>(screen, "currentLeagueLabel").text);
+            Assert.Equal("5", TestGame.Get<UILabel>(screen, "myPlaceLabel").text);
+            Assert.EndsWith("250", TestGame.Get<UILabel>(screen, "nextLeagueVPLabel").text);
+            Assert.False(TestGame.Get<UIButton>(screen, "enterIntoNextLeagueButton").gameObject.activeSelf);
+            var items = TestGame.Get<GSResultTableItem[]>(screen, "items");
+            Assert.Equal("Leader", TestGame.Get<UILabel>(items[0], "nickname").text);
+            Assert.Equal("700", TestGame.Get<UILabel>(items[1], "vpScore").text);
             Assert.False(items[2].gameObject.activeSelf);
             Assert.Equal(3, gt.Calls.Count(c => c == "getState" || c == "leaderboard" || c == "leaderboardPlayer"));
         }
@@ -919,7 +916,7 @@ public class OnlineTests
             CoroutineStarter.StartCoroutine(ChampionshipPrizeManager.ShowChampPrizeScreenEnumerator());
             Until(() => controller.current is GSChampionshipEndScreen);
             var screen = (GSChampionshipEndScreen)controller.current;
-            Assert.Equal(Money.ToStringPremium(100), Field<UILabel>(screen, "champWinnerGoldLabel").text);
+            Assert.Equal(Money.ToStringPremium(100), TestGame.Get<UILabel>(screen, "champWinnerGoldLabel").text);
             screen.PopMe();
             Assert.Equal(gold + 100, settings.fund.premium, 3);                  // only the premium part is paid
             Assert.Equal(cash, settings.fund.common, 3);

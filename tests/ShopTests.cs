@@ -17,16 +17,6 @@ using static TestGame;
 // receipt the market hands on); the store's market-purchase event then runs the game's purchase check.
 public class ShopTests
 {
-    const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-    static object Get(object target, string field)
-    {
-        var t = target.GetType();
-        FieldInfo f = null;
-        for (; f == null && t != null; t = t.BaseType) f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
-        return f.GetValue(target);
-    }
-
     /// <summary>A new player with empty balances and no pending store records.</summary>
     internal static Settings NewPlayer()
     {
@@ -454,8 +444,8 @@ public class ShopTests
             loader.OpenUrl(page.Data);
             var popup = controller.GetScreen<ConfirmPayScreen>();
             Assert.True(controller.IsTop<ConfirmPayScreen>());
-            ((UIInput)Get(popup, "_email")).value = "racer@mail.example";
-            ((UIButton)Get(popup, "_confirmButton")).SendMessage("OnClick");
+            (TestGame.Get<UIInput>(popup, "_email")).value = "racer@mail.example";
+            (TestGame.Get<UIButton>(popup, "_confirmButton")).SendMessage("OnClick");
             Assert.Equal("https://pay.example/order?id=41&customerContact=racer@mail.example", Application.openedURLs.Last());
             Assert.False(controller.IsTop<ConfirmPayScreen>());
 
