@@ -17,19 +17,6 @@ using static TestGame;
 // push notifications (job 62), through the game's own code.
 public class AccountAndDecalTests
 {
-
-    static bool Wait(Func<bool> cond)
-    {
-        var end = DateTime.UtcNow.AddSeconds(10);
-        while (!cond())
-        {
-            if (DateTime.UtcNow > end) return false;
-            PlayerLoop.Step();
-            Thread.Sleep(2);
-        }
-        return true;
-    }
-
     static void Click(Component screen, string button) => Get<UIButton>(screen, button).SendMessage("OnClick");
 
     static ScreenController Ui()

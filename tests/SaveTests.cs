@@ -219,19 +219,6 @@ public class SaveTests : IDisposable
 
     static T Clone<T>(T value) where T : TBase, new() => TMemoryBuffer.DeSerialize<T>(TMemoryBuffer.Serialize(value));
 
-    /// <summary>Plays frames (letting the service threads run) until the condition holds or 10 s pass.</summary>
-    static bool Wait(Func<bool> condition)
-    {
-        var end = DateTime.UtcNow.AddSeconds(10);
-        while (!condition())
-        {
-            if (DateTime.UtcNow > end) return false;
-            PlayerLoop.Step();
-            System.Threading.Thread.Sleep(1);
-        }
-        return true;
-    }
-
     static void Play(IEnumerator routine)
     {
         bool done = false;
