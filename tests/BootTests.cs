@@ -827,7 +827,6 @@ public class BootTests
         Assert.Equal("market://details?id=" + Application.identifier, Application.openedURLs.Last());
         Assert.False(JcConnectionHelper.IsConnected());
         Assert.Contains("\"i32\":6", Line(log, " login Login "));                          // VersionExpired
-        Console.Write(log);                                                                  // the stand-in's log, as it prints it
     }
 
     // Jobs 7 and 60, as the operator decides: a popup and a gift queued for the player's login come with the next
@@ -877,7 +876,6 @@ public class BootTests
         Assert.Equal(3, Logged(log).Count(l => l.Contains(" login Login ")));
         Assert.Contains("welcome-2026", Logged(log).Where(l => l.Contains(" login Login ")).ElementAt(1));
         Assert.DoesNotContain("welcome-2026", Line(log, " login Login "));
-        Console.Write(log);
     }
 
     // Job 11, as the operator decides: the support request of the player in the garage opens a ticket on the stand-in,
@@ -910,7 +908,6 @@ public class BootTests
         Assert.True(settings.HasCar(car));
         Assert.Equal(premium + 30, settings.fund.premium, 3);
         Assert.Null(settings.profile.ServiceData.RequestId);
-        Console.Write(log);
     }
 
     // Job 53 against the stand-in: the WebGL store's loader gets the stand-in's payment page for the product and the
@@ -948,7 +945,6 @@ public class BootTests
         Assert.True(Wait(() => Logged(log).Any(l => l.Contains(" store getWebGlWaitedPurchases "))));
         PlayerLoop.Run(10);
         Assert.False(collected);
-        Console.Write(log);
     }
 
     // Job 37, as the operator decides: 1000 money granted to the player in the garage come with the championship's
@@ -974,7 +970,6 @@ public class BootTests
         PlayerLoop.Run(10);
         Assert.IsNotType<GSResourcesGettingScreen>(ScreenController.instance.current);
         Assert.Equal(cash + 1000, settings.fund.common, 3);
-        Console.Write(log);
     }
 
     // Job 32, as the operator decides: the player's race in the group tournament's week counts on the stand-in; the
@@ -1011,7 +1006,6 @@ public class BootTests
         Assert.Equal(Money.ToStringPremium(150), Get<UILabel>(screen, "champWinnerGoldLabel").text);
         screen.PopMe();
         Assert.Equal(premium + 150, Settings.Instance.fund.premium, 3);
-        Console.Write(log);
     }
 }
 
