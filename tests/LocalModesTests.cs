@@ -166,7 +166,7 @@ public class LocalModesTests
         var controller = Controller();
         var main = controller.GetScreen<LocalMultiplayerMainScreen>();          // the chapter's level, from the scene
         var pick = controller.GetScreen<LocalMultiplayerSelectCarScreen>();
-        (TestGame.Get<SplitCars>(main, "splitCars")).level_1 = (TestGame.Get<SplitCars>(pick, "splitCars")).level_1 = level;
+        TestGame.Get<SplitCars>(main, "splitCars").level_1 = TestGame.Get<SplitCars>(pick, "splitCars").level_1 = level;
         TestGame.Set(pick, "levels", new GameObject("split").AddComponent<LevelsSequence>());
 
         new GameObject("LeaguesManager").AddComponent<LeaguesManager>();     // the garage's leagues, not started
@@ -175,8 +175,8 @@ public class LocalModesTests
         Click(map.splitPin);
         Assert.True(controller.IsTop<LocalMultiplayerMainScreen>());
         PlayerLoop.Run(2);
-        Assert.True((TestGame.Get<UIButton>(main, "raceBtn")).gameObject.activeSelf);
-        (TestGame.Get<ToggleSelector>(main, "opponentSelector")).selected = 1;
+        Assert.True(TestGame.Get<UIButton>(main, "raceBtn").gameObject.activeSelf);
+        TestGame.Get<ToggleSelector>(main, "opponentSelector").selected = 1;
         Click(TestGame.Get<UIButton>(main, "raceBtn"));
         Assert.Equal(1, SplitCarsTexturesHolder.Instance.wins);
         Assert.Equal(1, SplitCarsTexturesHolder.Instance.aiOpponents);
@@ -269,11 +269,11 @@ public class LocalModesTests
         Assert.True(PlayerLoop.RunUntil(() => garage[0] != null && !LoadingScreen.loadingInProgress, 300));
 
         var final = garage[0].PushScreen<LocalMultiplayerFinalResultScreen>();    // as the garage opens the screen left
-        Assert.True((TestGame.Get<GameObject>(final, "player1LabelGO")).activeSelf);
-        Assert.False((TestGame.Get<GameObject>(final, "player2LabelGO")).activeSelf);
-        Assert.Equal("2", (TestGame.Get<UILabel>(final, "leftScoreTxt")).text);
-        Assert.Equal("0", (TestGame.Get<UILabel>(final, "rightScoreTxt")).text);
-        Assert.Same(holder.carTextureLeft, (TestGame.Get<CarTextureWinScreen>(final, "winnerCarTexture")).GetTexture());
+        Assert.True(TestGame.Get<GameObject>(final, "player1LabelGO").activeSelf);
+        Assert.False(TestGame.Get<GameObject>(final, "player2LabelGO").activeSelf);
+        Assert.Equal("2", TestGame.Get<UILabel>(final, "leftScoreTxt").text);
+        Assert.Equal("0", TestGame.Get<UILabel>(final, "rightScoreTxt").text);
+        Assert.Same(holder.carTextureLeft, TestGame.Get<CarTextureWinScreen>(final, "winnerCarTexture").GetTexture());
         PlayerLoop.Step();
         Assert.Null(SplitCarsTexturesHolder.Instance);                   // the match is over
     }

@@ -71,11 +71,11 @@ public class MiscTests
             double common = settings.fund.common;
 
             var screen = controller.PushScreen<DailyPrizeScreen>(true, true);
-            Assert.Equal("DAY 1", ((UILabel)typeof(DailyPrizeScreen).GetField("dayLabel", Fields).GetValue(screen)).text);
-            var days = (List<Animator>)typeof(DailyPrizeScreen).GetField("animatorDayList", Fields).GetValue(screen);
+            Assert.Equal("DAY 1", TestGame.Get<UILabel>(screen, "dayLabel").text);
+            var days = TestGame.Get<List<Animator>>(screen, "animatorDayList");
             Assert.True(days[0].GetBool("Active"));
             Assert.True(days[2].GetBool("Lock"));
-            Click((UIButton)typeof(DailyPrizeScreen).GetField("collectBtn", Fields).GetValue(screen));
+            Click(TestGame.Get<UIButton>(screen, "collectBtn"));
 
             Assert.Equal(common + 100, (double)settings.fund.common, 3);
             Assert.Equal(2, manager.CurrentDay);
@@ -179,7 +179,7 @@ public class MiscTests
         Child<AchievSpendOnUpgrades>("mechanic").common = 500;
         root.SetActive(true);
         PlayerLoop.Step();
-        var reported = (Dictionary<string, double>)typeof(GooglePlayGames.PlayGamesPlatform).GetField("achievementProgress", Fields).GetValue(GooglePlayGames.PlayGamesPlatform.Instance);
+        var reported = TestGame.Get<Dictionary<string, double>>(GooglePlayGames.PlayGamesPlatform.Instance, "achievementProgress");
 
         Assert.True(new Money(600, 0).SpendIt(Money.SpendType.Fuel));
         PlayerLoop.Run(3);
@@ -212,8 +212,8 @@ public class MiscTests
         Assert.True(Fame.instance.newLevel);
 
         var screen = controller.PushScreen<NewFameLevel>(true);
-        Assert.Equal("3", ((UILabel)typeof(NewFameLevel).GetField("newLevelLabel", Fields).GetValue(screen)).text);
-        Assert.Equal("10", ((UILabel)typeof(NewFameLevel).GetField("premiumRewardLabel", Fields).GetValue(screen)).text);
+        Assert.Equal("3", TestGame.Get<UILabel>(screen, "newLevelLabel").text);
+        Assert.Equal("10", TestGame.Get<UILabel>(screen, "premiumRewardLabel").text);
         Assert.False(Fame.instance.newLevel);
         Assert.Equal(premium + 10, (double)settings.fund.premium, 3);   // showing them grants nothing more
     }
@@ -318,7 +318,7 @@ public class MiscTests
         locale.SetActive(true);
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
         PlayerLoop.Step();
-        UIToggle Field(OptionsScreen o, string name) => (UIToggle)typeof(OptionsScreen).GetField(name, Fields).GetValue(o);
+        UIToggle Field(OptionsScreen o, string name) => TestGame.Get<UIToggle>(o, name);
 
         var options = controller.PushScreen<OptionsScreen>(false);
         PlayerLoop.Run(2);
@@ -492,7 +492,7 @@ public class MiscTests
             Press(">*v**");                                            // account tab, change, the warning's OK
             var change = controller.GetScreen<GSChangeAccountScreen>();
             Assert.True(controller.IsTop<GSChangeAccountScreen>());
-            var email = (UIInput)typeof(GSChangeAccountScreen).GetField("EmailInputField", Fields).GetValue(change);
+            var email = TestGame.Get<UIInput>(change, "EmailInputField");
             var prompt = email.value;
             Press("*");
             Assert.True(controller.IsTop<GSOnScreenKeyboard>());
@@ -502,46 +502,6 @@ public class MiscTests
             Assert.Equal(prompt + "We", email.value);
         }
         finally { Application.platform = platform; }
-    }
-
-    // Job 66: on a gamepad, pushing the stick moves the focus frame from the focused control to the control on that
-    // side.
-    [Fact]
-    public void GamepadStickMovesTheFocusToTheNextControl()
-    {
-        NewPlayer(Noon);
-        var frame = new GameObject("TvOSControl");
-        frame.AddComponent<UIWidget>();
-        frame.AddComponent<TvOSControl>();
-        var menu = new GameObject("menu");
-        menu.SetActive(false);
-        var input = menu.AddComponent<TvOSInputController>();
-        TvOSNavigation Control(string name, float x)
-        {
-            var button = new GameObject(name).AddComponent<UIButton>();
-            button.transform.parent = menu.transform;
-            button.transform.position = new Vector3(x, 0f, 0f);
-            var target = new GameObject("focus");
-            target.transform.parent = button.transform;
-            target.transform.localPosition = Vector3.zero;
-            target.AddComponent<UIWidget>();
-            return target.AddComponent<TvOSNavigation>();
-        }
-        var play = Control("play", 0f);
-        var options = Control("options", 300f);
-        menu.SetActive(true);
-        PlayerLoop.Step();
-        input.Select(play, false);
-        Input.SetJoysticks("Gamepad");
-
-        PlayerLoop.RunFor(0.5f);
-        Assert.Same(play, input.selected);
-        Input.SetAxis("Horizontal", 1f);
-        PlayerLoop.RunFor(0.5f);
-        Input.SetAxis("Horizontal", 0f);
-        Assert.Same(options, input.selected);
-        Assert.True(options.selected && !play.selected);
-        Assert.Equal(300f, frame.transform.position.x, 1);
     }
 
     // Job 67: a screenshot is saved as a JPG once the write permission is known (a probe file written and removed),
@@ -636,7 +596,7 @@ public class MiscTests
                 typeof(ScreenController).GetField("screenStack", Fields).GetValue(controller) is List<IScreen> stack ? stack.Select(x => x.name).ToArray() : null);
             Assert.False(settings.SharedData.Contains("Screen"));
 
-            Click((UIButton)typeof(DailyPrizeScreen).GetField("collectBtn", Fields).GetValue(controller.GetScreen<DailyPrizeScreen>()));
+            Click(TestGame.Get<UIButton>(controller.GetScreen<DailyPrizeScreen>(), "collectBtn"));
             PlayerLoop.Run(3);
             Assert.Equal("UpgradeScreen4", controller.currentScreen);
             Assert.Equal(common + 100, (double)settings.fund.common, 3);

@@ -405,7 +405,7 @@ public class RacingTests : IDisposable
         var controller = TestGame.Ui(null, "HUD");
         InfoDesk();
         var go = controller.PushScreen<PauseScreen>().gameObject;
-        var restart = (UIButton)typeof(PauseScreen).GetField("restartButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(go.GetComponent<PauseScreen>());
+        var restart = TestGame.Get<UIButton>(go.GetComponent<PauseScreen>(), "restartButton");
         Assert.False(restart.isEnabled);
         restart.SendMessage("OnClick");
         PlayerLoop.Run(5);

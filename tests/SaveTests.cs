@@ -535,9 +535,9 @@ public class SaveTests : IDisposable
         SupportRequest.CheckForSolution();
         Assert.True(Wait(() => SupportRequest.CheckSolution()));
         var shown = Assert.IsType<ConfirmSolutionScreen>(screens.current);
-        Assert.Equal("Refund", ((UILabel)typeof(ConfirmSolutionScreen).GetField("message", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shown)).text);
+        Assert.Equal("Refund", TestGame.Get<UILabel>(shown, "message").text);
         Assert.Equal(15, settings.fund.premium);
-        Click((UIButton)typeof(ConfirmSolutionScreen).GetField("ok", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shown));
+        Click(TestGame.Get<UIButton>(shown, "ok"));
         Assert.Equal(20, settings.fund.premium);
         Assert.Null(settings.profile.ServiceData.RequestId);
         Assert.IsNotType<ConfirmSolutionScreen>(screens.current);

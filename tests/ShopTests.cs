@@ -444,8 +444,8 @@ public class ShopTests
             loader.OpenUrl(page.Data);
             var popup = controller.GetScreen<ConfirmPayScreen>();
             Assert.True(controller.IsTop<ConfirmPayScreen>());
-            (TestGame.Get<UIInput>(popup, "_email")).value = "racer@mail.example";
-            (TestGame.Get<UIButton>(popup, "_confirmButton")).SendMessage("OnClick");
+            TestGame.Get<UIInput>(popup, "_email").value = "racer@mail.example";
+            TestGame.Get<UIButton>(popup, "_confirmButton").SendMessage("OnClick");
             Assert.Equal("https://pay.example/order?id=41&customerContact=racer@mail.example", Application.openedURLs.Last());
             Assert.False(controller.IsTop<ConfirmPayScreen>());
 
