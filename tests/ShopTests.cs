@@ -376,22 +376,19 @@ public class ShopTests
         Set(JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>(), "_userUUID", uuid);
     }
 
-    // Job 53: on the web build the gold pack is bought on the store's payment page. The store loader asks the
-    // store server (JSON Thrift over HTTP, here a double on 127.0.0.1) for the page of the product, with the
-    // player's UUID; the pay popup asks for an e-mail and opens the page with it as the customer's contact. A
-    // server status other than SUCCESS gives no page but the status as the error.
+    // Job 53 (the page itself: BootTests.WebStoreOpensTheStandInsPaymentPage): when the store server (JSON Thrift
+    // over HTTP, here a double on 127.0.0.1) answers the page request with a status other than SUCCESS, the store
+    // loader gives no page but the status as the error.
     [Fact]
-    public void WebStorePaymentPageOpensWithThePlayersEmail()
+    public void WebStoreErrorStatusGivesNoPage()
     {
-        var settings = NewPlayer();
+        NewPlayer();
         SignedIn("uuid-7");
 
         var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);    // a free loopback port
         probe.Start();
         var port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
-        var requests = new List<WebGlStoreGetPurchaseUrlRequest>();
-        var status = WebGlStoreStatus.SUCCESS;
         using (var listener = new HttpListener())
         {
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/store/");
@@ -410,13 +407,12 @@ public class ShopTests
                         var args = new StoreService.getWebGlPurchaseUrl_args();
                         args.Read(input);
                         input.ReadMessageEnd();
-                        lock (requests) requests.Add(args.Request);
                         var output = new Thrift.Transport.TMemoryBuffer();
                         var reply = new TJSONProtocol(output);
                         reply.WriteMessageBegin(new TMessage(call.Name, TMessageType.Reply, call.SeqID));
                         new StoreService.getWebGlPurchaseUrl_result
                         {
-                            Success = new WebGlStoreGetPurchaseUrlResponse { Status = status, PurchaseUrl = "https://pay.example/order?id=41" },
+                            Success = new WebGlStoreGetPurchaseUrlResponse { Status = WebGlStoreStatus.ERROR },
                         }.Write(reply);
                         reply.WriteMessageEnd();
                         var bytes = output.GetBuffer();
@@ -429,28 +425,8 @@ public class ShopTests
             }) { IsBackground = true };
             server.Start();
             Set(WebGlServerSettings.Instance, "productionAddr", "http://127.0.0.1:" + port + "/store/");
-            var controller = Controller();
-
             var loader = new WebGlStoreLoader();
             SoomlaStoreWebGlLoaderResultBase<string> page = null;
-            loader.GetStoreUrl("com.game.gold100", "p5", r => page = r);
-            RunUntil(() => page != null);
-            Assert.Null(page.ErrorMessage);
-            Assert.Equal("https://pay.example/order?id=41", page.Data);
-            Assert.Equal("uuid-7", requests[0].UserUUID);
-            Assert.Equal("com.game.gold100", requests[0].ItemStoreId);
-            Assert.Equal("p5", requests[0].Payload);
-
-            loader.OpenUrl(page.Data);
-            var popup = controller.GetScreen<ConfirmPayScreen>();
-            Assert.True(controller.IsTop<ConfirmPayScreen>());
-            TestGame.Get<UIInput>(popup, "_email").value = "racer@mail.example";
-            TestGame.Get<UIButton>(popup, "_confirmButton").SendMessage("OnClick");
-            Assert.Equal("https://pay.example/order?id=41&customerContact=racer@mail.example", Application.openedURLs.Last());
-            Assert.False(controller.IsTop<ConfirmPayScreen>());
-
-            status = WebGlStoreStatus.ERROR;
-            page = null;
             loader.GetStoreUrl("com.game.gold100", "p6", r => page = r);
             RunUntil(() => page != null);
             Assert.Null(page.Data);
