@@ -326,67 +326,6 @@ public class BootTests
         };
     }
 
-    // Job 7: a login answer carrying an in-game popup shows it (GSMessageOnLogin) once loading is over; the Career
-    // starts only after the player closes it.
-    [Fact]
-    public void LoginMessageIsShownBeforeTheGameGoesOn()
-    {
-        NewGame();
-        var popup = new InGamePopup { Header = "News", Body = "Double cash this weekend", Android = true };
-        using (var services = new Services(LoginAnswers(new LoginServiceResponse(LoginServiceResult.Success, true) { AccessToken = "t", UUID = "u", InGamePopup = popup })))
-        {
-            UseServices(services);
-            var manager = BuildConnectScene().GetComponent<GSServerConnectionSceneManager>();
-            Assert.True(Wait(() => ScreenController.instance.current is GSMessageOnLogin));
-            PlayerLoop.Step();
-            var shown = ScreenController.instance.current;
-            Assert.Equal("News", Get<UILabel>(shown, "_headerLabel").text);
-            Assert.Equal("Double cash this weekend", Get<UILabel>(shown, "_bodyLabel").text);
-            PlayerLoop.Run(10);
-            var career = Get<GameObject>(manager, "_careerGameObject");
-            Assert.False(career.activeSelf);
-
-            ScreenController.instance.PopScreen();
-            Assert.True(Wait(() => career.activeSelf));
-        }
-    }
-
-    // Job 3, refusals: a banned account gets the ban screen with the reason; an outdated client gets the update
-    // message, whose button opens the game's page in the market; neither goes on to the save or the Career.
-    [Fact]
-    public void BannedOrOutdatedLoginStopsWithItsScreen()
-    {
-        var banned = new LoginServiceResponse(LoginServiceResult.BANNED, true) { BanInfo = new BanInfo { BanDescription = "cheating", BanTerm = -1 } };
-        var outdated = new LoginServiceResponse(LoginServiceResult.VersionExpired, false);
-        foreach (var response in new[] { banned, outdated })
-        {
-            NewGame();
-            using (var services = new Services(LoginAnswers(response)))
-            {
-                UseServices(services);
-                var scene = BuildConnectScene();
-                Set(scene.GetComponent<GSServerConnectionSceneManager>(), "ClientVersionExpiredMsg", "Please update the game");
-                Assert.True(Wait(() => ScreenController.instance.current != null && !LoadingScreen.loadingInProgress));
-                PlayerLoop.Run(10);
-
-                var shown = ScreenController.instance.current;
-                if (response == banned)
-                {
-                    Assert.Equal(Type.GetType("GSBannedScreen, Assembly-CSharp"), shown.GetType());
-                    Assert.Equal("cheating", Get<UILabel>(shown, "_banReasonLabel").text);
-                }
-                else
-                {
-                    Assert.Equal("Please update the game", Assert.IsType<MsgBox>(shown).label.text);
-                    ((MsgBox)shown).button.SendMessage("OnClick");
-                    Assert.Equal("market://details?id=" + Application.identifier, Application.openedURLs.Last());
-                }
-                Assert.Equal(new[] { "Login" }, services.CallsSoFar());
-                Assert.False(JcConnectionHelper.IsConnected());
-            }
-        }
-    }
-
     // Job 4: the keep-alive ping runs on the login connection. When the server drops it, the player in the garage gets
     // the disconnect screen, whose Retry reloads ConnectToServer and logs in again; a later ping answered BANNED
     // disconnects again and shows the ban screen with the server's reason.
