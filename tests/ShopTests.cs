@@ -384,54 +384,14 @@ public class ShopTests
     {
         NewPlayer();
         SignedIn("uuid-7");
-
-        var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);    // a free loopback port
-        probe.Start();
-        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        using (var listener = new HttpListener())
+        using (var server = new StoreServer(method => new WebGlStoreGetPurchaseUrlResponse { Status = WebGlStoreStatus.ERROR }))
         {
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/store/");
-            listener.Start();
-            var server = new Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        var context = listener.GetContext();
-                        var body = new System.IO.MemoryStream();
-                        context.Request.InputStream.CopyTo(body);
-                        var input = new TJSONProtocol(new Thrift.Transport.TMemoryBuffer(body.ToArray()));
-                        var call = input.ReadMessageBegin();
-                        var args = new StoreService.getWebGlPurchaseUrl_args();
-                        args.Read(input);
-                        input.ReadMessageEnd();
-                        var output = new Thrift.Transport.TMemoryBuffer();
-                        var reply = new TJSONProtocol(output);
-                        reply.WriteMessageBegin(new TMessage(call.Name, TMessageType.Reply, call.SeqID));
-                        new StoreService.getWebGlPurchaseUrl_result
-                        {
-                            Success = new WebGlStoreGetPurchaseUrlResponse { Status = WebGlStoreStatus.ERROR },
-                        }.Write(reply);
-                        reply.WriteMessageEnd();
-                        var bytes = output.GetBuffer();
-                        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                        context.Response.Close();
-                    }
-                }
-                catch (HttpListenerException) { }
-                catch (ObjectDisposedException) { }
-            }) { IsBackground = true };
-            server.Start();
-            Set(WebGlServerSettings.Instance, "productionAddr", "http://127.0.0.1:" + port + "/store/");
-            var loader = new WebGlStoreLoader();
+            Set(WebGlServerSettings.Instance, "productionAddr", server.Address);
             SoomlaStoreWebGlLoaderResultBase<string> page = null;
-            loader.GetStoreUrl("com.game.gold100", "p6", r => page = r);
+            new WebGlStoreLoader().GetStoreUrl("com.game.gold100", "p6", r => page = r);
             RunUntil(() => page != null);
             Assert.Null(page.Data);
             Assert.Equal("ERROR", page.ErrorMessage);
-            listener.Stop();
         }
     }
 
