@@ -219,8 +219,8 @@ public class MiscTests
     }
 
     // Job 60: a gift from the login answer is shown once the garage menu is on top, one page per button press; its
-    // items (crates) are granted when the last page is dismissed and its id is recorded, so the same gift is not
-    // shown or granted again.
+    // items (crates and a car, on the shipped slots) are granted when the last page is dismissed and its id is recorded,
+    // so the same gift is not shown or granted again.
     [Fact]
     public void ServerGiftIsGrantedOnceAfterItsScreen()
     {
@@ -228,17 +228,22 @@ public class MiscTests
         var controller = Controller();
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
         var gifts = new GameObject("Gifts").AddComponent<GiftManager>();
+        ShopTests.ThumbnailRig();
         PlayerLoop.Step();
         int iron = Championship.ChampionshipResult.IronCrates, platinum = Championship.ChampionshipResult.PlatinumCrates;
-        var gift = new Gift { GiftId = "welcome-2026", Comment = "Welcome back!", Items = new List<GiftItem> { new GiftItem { Id = "box_iron", Count = 2 }, new GiftItem { Id = "box_platinum", Count = 1 } } };
+        var gift = new Gift { GiftId = "welcome-2026", Comment = "Welcome back!", Items = new List<GiftItem> { new GiftItem { Id = "box_iron", Count = 2 }, new GiftItem { Id = "box_platinum", Count = 1 }, new GiftItem { Id = "street_sedan", Count = 1 } } };
 
         GiftManager.SetupGifts(gift);                                   // as the login answer does
         gifts.TryingToShowScreen();
         Assert.True(PlayerLoop.RunUntil(() => controller.IsTop<GiftScreen>(), 300));
         var screen = controller.GetScreen<GiftScreen>();
         Assert.Equal("Welcome back!", screen.giftText.text);
-        Assert.True(screen.slots[1].gameObject.activeSelf);
-        Assert.Equal("x2", screen.slots[1].slots[0].counter.text);
+        Assert.True(screen.slots[2].gameObject.activeSelf);
+        Assert.Equal("x2", screen.slots[2].slots[0].counter.text);
+        var car = screen.slots[2].slots[2].carTexture;
+        Assert.True(car.gameObject.activeSelf);
+        Assert.Equal("Street Sedan", Get<UILabel>(car, "carNameTxt").text);
+        Assert.True(PlayerLoop.RunUntil(() => car.GetTexture() != null, 300));
         Assert.Equal(iron, Championship.ChampionshipResult.IronCrates);  // nothing before the press
 
         Click(screen.button);
@@ -246,6 +251,7 @@ public class MiscTests
         Assert.False(controller.IsTop<GiftScreen>());
         Assert.Equal(iron + 2, Championship.ChampionshipResult.IronCrates);
         Assert.Equal(platinum + 1, Championship.ChampionshipResult.PlatinumCrates);
+        Assert.True(settings.HasCar("street_sedan"));
         Assert.Contains("welcome-2026".GetHashCode(), settings.profile.ProgressEvents.AddedGiftsHashList);
 
         GiftManager.SetupGifts(gift);                                   // the next login brings it again
@@ -459,8 +465,9 @@ public class MiscTests
     }
 
     // Job 66: on TV the remote walks the shipped screens: in the options it goes to the account tab and its change
-    // button, confirms the warning and, on the account change screen, opens the email field's on-screen keyboard,
-    // whose keys type (Shift for capitals) and whose Enter gives the field its new text.
+    // button, confirms the warning (job 5: its shipped texts) and, on the account change screen, opens the email
+    // field's on-screen keyboard, whose keys type (Shift for capitals, the symbols layout for '@' and '.') and whose
+    // Enter gives the field an address that the screen's Done takes.
     [Fact]
     public void RemoteTypesIntoTheAccountFieldWithTheOnScreenKeyboard()
     {
@@ -489,17 +496,28 @@ public class MiscTests
                 }
             }
 
-            Press(">*v**");                                            // account tab, change, the warning's OK
+            Press(">*v*");                                             // account tab, change
+            var dialog = controller.GetScreen<DialogBox>();
+            Assert.True(controller.IsTop<DialogBox>());
+            Assert.Equal("CHANGE ACCOUNT", TestGame.Get<UILabel>(dialog, "_headerLabel").text);
+            Assert.StartsWith("This account is temporary.", TestGame.Get<UILabel>(dialog, "_mainLabel").text);
+            Press("*");                                                 // the warning's OK
             var change = controller.GetScreen<GSChangeAccountScreen>();
             Assert.True(controller.IsTop<GSChangeAccountScreen>());
             var email = TestGame.Get<UIInput>(change, "EmailInputField");
-            var prompt = email.value;
             Press("*");
             Assert.True(controller.IsTop<GSOnScreenKeyboard>());
-            Press("vvv*^^>*<vv*^^>>*v>>>>>>>*");                        // from 1: Shift, W, Shift, e, Enter
+            Press("vvv>>>>>>>>>" + new string('*', email.value.Length) + "<<<<<<<<<"); // from 1: the prompt erased
+            Press("*^^>*<vv*^^>>*");                                    // Shift, W, Shift, e
+            Press("vv<<v*^*v*");                                        // symbols, @, letters
+            Press("^>>>>>*<<<<<v*^>*<v*");                              // b, symbols, '.', letters
+            Press("^>>>*^^>>>>>*v>*");                                  // c, o, Enter
 
             Assert.True(controller.IsTop<GSChangeAccountScreen>());
-            Assert.Equal(prompt + "We", email.value);
+            Assert.Equal("We@b.co", email.value);
+            Click(TestGame.Get<UIButton>(change, "ButtonDone"));
+            Assert.False(TestGame.Get<UILabel>(change, "WarningLabel").gameObject.activeSelf);
+            Assert.True(TestGame.Get<GameObject>(change, "LoadingContainer").activeSelf);   // the login with it has begun
         }
         finally { Application.platform = platform; }
     }
@@ -563,11 +581,13 @@ public class MiscTests
 
     // Job 15: the garage starts on its start screen, destroys what other scenes left for it, restores the screen the
     // player left (kept in the shared data) and, the daily prize being due, shows the prize screen over it; once
-    // collected the player is back on the restored screen.
+    // collected the player is back on the restored screen. The map pins of the shipped screens anchor their widgets.
     [Fact]
     public void GarageStartRestoresTheScreenAndShowsTheDueDailyPrize()
     {
         var settings = NewPlayer(Noon);
+        var pinExceptions = new List<string>();
+        ApplicationEventDispatcher.OnLogError += (text, stack, type) => { if (type == LogType.Exception && stack.Contains("MapPin")) pinExceptions.Add(text); };
         try
         {
             settings.profile.DailyPrize.LastPrizeCollectedTime = Noon.AddHours(-30).Ticks;
@@ -600,6 +620,7 @@ public class MiscTests
             PlayerLoop.Run(3);
             Assert.Equal("UpgradeScreen4", controller.currentScreen);
             Assert.Equal(common + 100, (double)settings.fund.common, 3);
+            Assert.Empty(pinExceptions);
         }
         finally { UnbiasedTime.Instance.SetServerTime(DateTime.Now); }
     }

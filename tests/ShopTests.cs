@@ -538,7 +538,7 @@ public class ShopTests
     }
 
     /// <summary>The garage scene's thumbnail render rig: where the car stands, the camera, the wheel poser.</summary>
-    static CarThumbnails ThumbnailRig()
+    internal static CarThumbnails ThumbnailRig()
     {
         var thumbnails = InfoCarData.instance.carThumbnails;
         thumbnails.rendPosition = new GameObject("rendPosition").transform;
