@@ -19,11 +19,6 @@ public class AccountAndDecalTests
 {
     static void Click(Component screen, string button) => Get<UIButton>(screen, button).SendMessage("OnClick");
 
-    static ScreenController Ui()
-    {
-        return TestGame.Ui();
-    }
-
     // The championship service on 127.0.0.1: compact Thrift calls posted over HTTP; passwordRestore answered with the
     // next queued result, any other call with an unknown-method exception.
     sealed class ChampionshipDouble : IDisposable
@@ -92,7 +87,6 @@ public class AccountAndDecalTests
         TestGame.NewPlayer();
         using (var server = new ChampionshipDouble())
         {
-            Set(typeof(Championship), "_exit", false);
             Set(typeof(Championship), "_instance", null);
             new GameObject("Championship").AddComponent<Championship>().productionAddr = server.Url;
             var ui = Ui();

@@ -35,7 +35,7 @@ public class BootTests
         foreach (var flag in new[] { "_showErrorDisconnectAsap", "_needShowingConfirmEmailScreen" })
             typeof(GSServerConnectionSceneManager).GetField(flag, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         GSServerConnectionSceneManager.StopTrackDisconnect();
-        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        ClearScreenCache();
         SceneManager.sceneBuilders.Clear();
         return settings;
     }
@@ -267,25 +267,6 @@ public class BootTests
         throw new InvalidOperationException("unexpected call " + call);
     }
 
-    // The ConnectToServer scene as the inspector sets it up: its UI (a lazy ScreenController) and the connection
-    // manager with the Career prefab.
-    static GameObject BuildConnectScene()
-    {
-        var career = PlayerLoop.CreatePrefab("Career");
-        BuildUi();
-        var manager = new GameObject("ConnectToServer");
-        manager.SetActive(false);
-        Set(manager.AddComponent<GSServerConnectionSceneManager>(), "CareerPrefab", career);
-        manager.SetActive(true);
-        return manager;
-    }
-
-    // A scene's UI: a ScreenController that creates its screens when first asked for.
-    static ScreenController BuildUi()
-    {
-        return TestGame.Ui();
-    }
-
     // The stand-in's log lines so far.
     static string[] Logged(StringWriter log)
     {
@@ -347,7 +328,7 @@ public class BootTests
             var banned = Type.GetType("GSBannedScreen, Assembly-CSharp");
             int connectScenes = 0;
             SceneManager.sceneBuilders["ConnectToServer"] = () => { connectScenes++; BuildConnectScene(); };
-            SceneManager.sceneBuilders["Garage"] = () => BuildUi();
+            SceneManager.sceneBuilders["Garage"] = () => Ui();
             var manager = BuildConnectScene().GetComponent<GSServerConnectionSceneManager>();
             Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject")?.activeSelf == true));
             SceneManager.LoadScene("Garage");
@@ -403,7 +384,7 @@ public class BootTests
         NewGame();
         var keyboard = new GameObject("keyboard").AddComponent<Keyboard>();
         foreach (var name in new[] { "Main", "Shop", "Popup", "Options" }) BackScreenPrefab(name);
-        var ui = BuildUi();
+        var ui = Ui();
         PlayerLoop.Step();
         ui.SelectScreen("Main");
         var push = Button(ActionButton.Action.PushScreen, "Shop");
@@ -461,7 +442,7 @@ public class BootTests
     {
         UseServices(services);
         SceneManager.sceneBuilders["ConnectToServer"] = () => BuildConnectScene();
-        SceneManager.sceneBuilders["Garage"] = () => BuildUi();
+        SceneManager.sceneBuilders["Garage"] = () => Ui();
         var manager = BuildConnectScene().GetComponent<GSServerConnectionSceneManager>();
         Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject")?.activeSelf == true));
         SceneManager.LoadScene("Garage");
@@ -675,40 +656,28 @@ public class BootTests
     // Lines typed into the stand-in, read as it reads its standard input.
     static void TypeIn(params string[] lines) => GameServers.Operator.Read(new StringReader(string.Join("\n", lines)));
 
-    // The scene objects the stand-in's other addresses are set in (SessionInfo, the online modes), in the inspector.
-    static void SceneObjects(bool online)
+    // The scene object the stand-in's support address is set in (SessionInfo), in the inspector.
+    static void SceneObjects()
     {
         var session = new GameObject("SessionInfo");
         session.SetActive(false);
         Set(session.AddComponent<SessionInfo>(), "serviceAddr", "127.0.0.1");
         Set(session.GetComponent<SessionInfo>(), "servicePort", ServerPorts[3]);
         session.SetActive(true);
-        if (!online) return;
-        var http = GameServers.Server.HttpAddress;
-        new GameObject("GroupTournament").AddComponent<GroupTournament>().productionAddr = http + "/grouptournament";
-        var leagues = new GameObject("LeaguesManager");
-        leagues.SetActive(false);
-        leagues.AddComponent<LeaguesManager>().leagues = new List<League> { new League { name = "Gold" }, new League { name = "Silver" }, new League { name = "Bronze" } };
-        leagues.SetActive(true);
-        var championship = new GameObject("Championship");
-        championship.SetActive(false);
-        championship.AddComponent<Championship>().productionAddr = http + "/championship";
-        championship.SetActive(true);
     }
 
     // The game started against the stand-in: ConnectToServer (with SessionInfo) connects, then the player is in the
-    // garage, whose scene garage() fills.
-    static void StartGame(Action<ScreenController> garage = null, bool online = false)
+    // garage.
+    static void StartGame()
     {
         SceneManager.sceneBuilders["Garage"] = () =>
         {
-            var ui = BuildUi();
-            SceneObjects(online);
-            if (garage != null) garage(ui);
-            else ui.SelectScreen(ScreenController.GetName<GarageMenu>());
+            var ui = Ui();
+            SceneObjects();
+            ui.SelectScreen(ScreenController.GetName<GarageMenu>());
         };
         var manager = BuildConnectScene().GetComponent<GSServerConnectionSceneManager>();
-        SceneObjects(false);
+        SceneObjects();
         Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject")?.activeSelf == true), "connected");
         SceneManager.LoadScene("Garage");
         PlayerLoop.Step();
@@ -727,34 +696,27 @@ public class BootTests
         JcConnectionHelper.InGamePopup = null;
         typeof(GiftManager).GetField("gift", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         typeof(UnbiasedTime).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        typeof(Championship).GetField("_exit", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         Tournament.ResetData();
     }
 
-    static string Line(StringWriter log, string call) => Logged(log).Last(l => l.Contains(call));
-
-    // Jobs 3 and 4, as the operator decides: the connected player's login is banned, so the next ping answers BANNED
-    // and the ban screen shows the reason, as it does at the next start's login; once the lowest client version
-    // accepted is above the game's, a start gets the update message, whose button opens the market.
+    // Job 3, as the operator decides: once the player's login is banned, the next start's login shows the ban screen
+    // with the reason; once the lowest client version accepted is above the game's, a start gets the update message,
+    // whose button opens the market.
     [Fact]
     public void OperatorBansALoginAndRefusesOldClients()
     {
         NewGame();
-        var log = StartServers();
+        StartServers();
         var banned = Type.GetType("GSBannedScreen, Assembly-CSharp");
         StartGame();
         var login = JcConnectionHelper.JcLogin.Login;
 
         TypeIn("ban " + login + " cheating in races");
-        Assert.True(Wait(() => ScreenController.instance.current?.GetType() == banned), "banned by ping");
-        Assert.Equal("cheating in races", Get<UILabel>(ScreenController.instance.current, "_banReasonLabel").text);
-        Assert.False(JcConnectionHelper.IsConnected());
-        Assert.Contains("cheating in races", Line(log, " login PingV2 "));
-
         Quit();
         BuildConnectScene();
         Assert.True(Wait(() => ScreenController.instance.current?.GetType() == banned), "banned at login");
         Assert.Equal("cheating in races", Get<UILabel>(ScreenController.instance.current, "_banReasonLabel").text);
+        Assert.False(JcConnectionHelper.IsConnected());
 
         TypeIn("version " + (JcLoginServiceSettings.ProductionClientVersion + 1));
         Quit();
@@ -765,21 +727,17 @@ public class BootTests
         ((MsgBox)ScreenController.instance.current).button.SendMessage("OnClick");
         Assert.Equal("market://details?id=" + Application.identifier, Application.openedURLs.Last());
         Assert.False(JcConnectionHelper.IsConnected());
-        Assert.Contains("\"i32\":6", Line(log, " login Login "));                          // VersionExpired
     }
 
-    // Jobs 7 and 60, as the operator decides: a popup and a gift queued for the player's login come with the next
-    // start's login: the popup (GSMessageOnLogin) holds the game until the player closes it, then the gift shows in the
-    // garage and its crates are granted; the start after brings neither.
+    // Job 7, as the operator decides: a popup queued for the player's login comes with the next start's login
+    // (GSMessageOnLogin) and holds the game until the player closes it. (The gift a login brings: MiscTests.)
     [Fact]
     public void OperatorsPopupAndGiftComeWithTheNextLogin()
     {
         NewGame();
-        var log = StartServers();
+        StartServers();
         StartGame();
-        var login = JcConnectionHelper.JcLogin.Login;
-        TypeIn("popup " + login + " News|Double cash this weekend", "gift " + login + " welcome-2026 box_iron:2 Welcome back!");
-        int iron = Championship.ChampionshipResult.IronCrates;
+        TypeIn("popup " + JcConnectionHelper.JcLogin.Login + " News|Double cash this weekend");
         Quit();
 
         var manager = BuildConnectScene().GetComponent<GSServerConnectionSceneManager>();
@@ -790,73 +748,15 @@ public class BootTests
         Assert.False(Get<GameObject>(manager, "_careerGameObject").activeSelf);
         ScreenController.instance.PopScreen();
         Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject").activeSelf));
-        SceneManager.sceneBuilders["Garage"] = () =>
-        {
-            BuildUi().SelectScreen(ScreenController.GetName<GarageMenu>());
-            new GameObject("Gifts").AddComponent<GiftManager>();
-        };
-        SceneManager.LoadScene("Garage");
-        Assert.True(Wait(() => ScreenController.instance.IsTop<GiftScreen>()));
-        var gift = ScreenController.instance.GetScreen<GiftScreen>();
-        Assert.Equal("Welcome back!", gift.giftText.text);
-        gift.button.SendMessage("OnClick");
-        Assert.True(Wait(() => !ScreenController.instance.IsTop<GiftScreen>()));
-        Assert.Equal(iron + 2, Championship.ChampionshipResult.IronCrates);
-
-        Quit();
-        StartGame(ui =>
-        {
-            ui.SelectScreen(ScreenController.GetName<GarageMenu>());
-            new GameObject("Gifts").AddComponent<GiftManager>();
-        });
-        PlayerLoop.RunFor(3);
-        Assert.True(ScreenController.instance.IsTop<GarageMenu>());
-        Assert.IsNotType<GSMessageOnLogin>(ScreenController.instance.current);
-        Assert.Equal(3, Logged(log).Count(l => l.Contains(" login Login ")));
-        Assert.Contains("welcome-2026", Logged(log).Where(l => l.Contains(" login Login ")).ElementAt(1));
-        Assert.DoesNotContain("welcome-2026", Line(log, " login Login "));
-    }
-
-    // Job 11, as the operator decides: the support request of the player in the garage opens a ticket on the stand-in,
-    // which the operator answers with a car and 30 premium; the ticket goes up with the cloud save, the next start's
-    // check for its solution gets it, the garage shows it for confirmation and OK applies it: the car is the player's,
-    // the premium credited, the ticket closed.
-    [Fact]
-    public void OperatorsSupportSolutionIsApplied()
-    {
-        NewGame();
-        var log = StartServers();
-        StartGame();
-        var settings = Settings.Instance;
-        SupportRequest.OnSendRequestNoParams();                                 // the support button
-        Assert.True(Wait(() => settings.profile.ServiceData.RequestId != null));
-        var ticket = settings.profile.ServiceData.RequestId;
-        Assert.Contains(ticket, Line(log, " support SupportRequest "));
-        var car = InfoCarData.instance.carInfo.Select(c => c.id).First(id => !settings.HasCar(id));
-        TypeIn("solve " + ticket + " addcar=" + car + " premium=30 Sorry for the lost car");
-        Assert.True(Wait(() => Logged(log).SkipWhile(l => !l.Contains(ticket)).Any(l => l.Contains(" save PushSaveData "))));   // the ticket's save
-
-        Quit();                                                                 // the next start checks the ticket
-        StartGame();
-        settings = Settings.Instance;
-        double premium = settings.fund.premium;
-        Assert.True(Wait(() => SupportRequest.CheckSolution()));               // as the garage asks at its start
-        var shown = Assert.IsType<ConfirmSolutionScreen>(ScreenController.instance.current);
-        Assert.Equal("Sorry for the lost car", Get<UILabel>(shown, "message").text);
-        Get<UIButton>(shown, "ok").SendMessage("OnClick");
-        Assert.True(settings.HasCar(car));
-        Assert.Equal(premium + 30, settings.fund.premium, 3);
-        Assert.Null(settings.profile.ServiceData.RequestId);
     }
 
     // Job 53 against the stand-in: the WebGL store's loader gets the stand-in's payment page for the product and the
-    // player; the pay popup refuses an empty e-mail, then opens the page with the e-mail as the customer's contact; the
-    // page takes no payment, so the purchases waiting for the player stay none.
+    // player; the pay popup refuses an empty e-mail, then opens the page with the e-mail as the customer's contact.
     [Fact]
     public void WebStoreOpensTheStandInsPaymentPage()
     {
         NewGame();
-        var log = StartServers();
+        StartServers();
         StartGame();
         var loader = new WebGlStoreLoader();
         SoomlaStoreWebGlLoaderResultBase<string> page = null;
@@ -876,75 +776,5 @@ public class BootTests
         Get<UIButton>(popup, "_confirmButton").SendMessage("OnClick");
         Assert.Equal(page.Data + "&customerContact=racer@mail.example", Application.openedURLs.Last());
         Assert.NotSame(popup, ScreenController.instance.current);
-        using (var browser = new WebClient())
-            Assert.Contains("No payment is taken here", browser.DownloadString(Application.openedURLs.Last()));
-
-        bool collected = false;
-        loader.StartCycleLoadingNotGrabbedItems(r => collected = true);
-        Assert.True(Wait(() => Logged(log).Any(l => l.Contains(" store getWebGlWaitedPurchases "))));
-        PlayerLoop.Run(10);
-        Assert.False(collected);
-    }
-
-    // Job 37, as the operator decides: 1000 money granted to the player in the garage come with the championship's
-    // next check: credited and shown on GSResourcesGettingScreen with the operator's comment, and not again at the
-    // checks after.
-    [Fact]
-    public void OperatorsGrantIsCreditedOnce()
-    {
-        NewGame();
-        var log = StartServers();
-        StartGame(online: true);
-        var settings = Settings.Instance;
-        double cash = settings.fund.common;
-        TypeIn("grant " + JcConnectionHelper.JcLogin.Login + " money 1000 From the operator");
-
-        Assert.True(Wait(() => ScreenController.instance.current is GSResourcesGettingScreen));
-        var screen = (GSResourcesGettingScreen)ScreenController.instance.current;
-        Assert.Equal(cash + 1000, settings.fund.common, 3);
-        Assert.Equal("From the operator", Get<UILabel>(screen, "_commentLabel").text);
-        screen.PopMe();
-        int checks = Logged(log).Count(l => l.Contains(" championship addResourceToPlayerCheck "));
-        Assert.True(Wait(() => Logged(log).Count(l => l.Contains(" championship addResourceToPlayerCheck ")) == checks + 1));
-        PlayerLoop.Run(10);
-        Assert.IsNotType<GSResourcesGettingScreen>(ScreenController.instance.current);
-        Assert.Equal(cash + 1000, settings.fund.common, 3);
-    }
-
-    // Job 32, as the operator decides: the player's race in the group tournament's week counts on the stand-in; the
-    // operator ends the week, so at the next start it is last week: the prize screen shows the player's prize (first
-    // place in league 3: 150 premium) and closing it pays it.
-    [Fact]
-    public void PrizeOfTheWeekTheOperatorEndedIsPaid()
-    {
-        NewGame();
-        var log = StartServers();
-        StartGame(online: true);
-        var leagues = LeaguesManager.instance;
-        Assert.True(Wait(() => leagues.inited));
-        var level = PlayerLoop.CreatePrefab("Underground_level").AddComponent<LevelData>();
-        level.opponentData.Add(new LevelData.OpponentCar("opponent1", "street_sedan", "Rival") { RuntimeRating = 131.7f });
-        var data = PlayerLoop.CreatePrefab("Underground_1").AddComponent<TournamentData>();
-        data.tournamentLevel = level;
-        Assert.NotNull(Tournament.StartNewTournament(data, null, true));
-        Settings.Instance.levelData = level;
-        bool raced = false;
-        leagues.onRaceProcessed = r => raced = true;
-        leagues.ProcessRace(true);
-        Assert.True(Wait(() => raced));
-        Assert.True(leagues.currentVp > 0);
-
-        TypeIn("endweek");
-        Quit();
-        StartGame(online: true);
-        Assert.True(Wait(() => LeaguesManager.instance.inited));
-        double premium = Settings.Instance.fund.premium;
-        CoroutineStarter.StartCoroutine(ChampionshipPrizeManager.ShowChampPrizeScreenEnumerator());    // as the garage does
-        Assert.True(Wait(() => ScreenController.instance.current is GSChampionshipEndScreen));
-        var screen = (GSChampionshipEndScreen)ScreenController.instance.current;
-        Assert.Equal(Money.ToStringPremium(150), Get<UILabel>(screen, "champWinnerGoldLabel").text);
-        screen.PopMe();
-        Assert.Equal(premium + 150, Settings.Instance.fund.premium, 3);
     }
 }
-

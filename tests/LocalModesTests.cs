@@ -20,10 +20,7 @@ public class LocalModesTests
     /// the garage's info desk.</summary>
     static ScreenController Controller()
     {
-        var desk = new GameObject("CarInfoDesk");                       // the garage's info desk the bank turns on
-        desk.SetActive(false);
-        TestGame.Fill(desk.AddComponent<CarInfoDesk>());
-        desk.SetActive(true);
+        TestGame.InfoDesk();                                            // the garage's info desk the bank turns on
         var controller = TestGame.Ui();
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
         return controller;

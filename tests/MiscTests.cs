@@ -13,23 +13,15 @@ public class MiscTests
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-    /// <summary>A new player in an empty world, the server's clock at a fixed time, Fame as the scene gives it.</summary>
+    /// <summary>A new player in an empty world, the server's clock at a fixed time.</summary>
     static Settings NewPlayer(DateTime now)
     {
         var settings = TestGame.NewPlayer();
         UnbiasedTime.Instance.SetServerTime(now);
-        typeof(Fame).GetField("enable", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
-        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         return settings;
     }
 
     static readonly DateTime Noon = new DateTime(2026, 3, 2, 12, 0, 0);
-
-    /// <summary>The UI root's ScreenController, creating its screens from their prefabs when asked for.</summary>
-    static ScreenController Controller()
-    {
-        return Ui();
-    }
 
     static void Click(Component button) => button.SendMessage("OnClick");
 
@@ -62,7 +54,7 @@ public class MiscTests
         try
         {
             var manager = DailyPrizes();
-            var controller = Controller();
+            var controller = Ui();
             PlayerLoop.Step();
 
             Assert.False(manager.isAvailablePrize());                   // a new player starts the count now
@@ -199,7 +191,7 @@ public class MiscTests
     public void FameLevelUpPaysOnceAndTheScreenShowsTheGatheredRewards()
     {
         var settings = NewPlayer(Noon);
-        var controller = Controller();
+        var controller = Ui();
         PlayerLoop.Step();
         double premium = settings.fund.premium;
 
@@ -225,7 +217,7 @@ public class MiscTests
     public void ServerGiftIsGrantedOnceAfterItsScreen()
     {
         var settings = NewPlayer(Noon);
-        var controller = Controller();
+        var controller = Ui();
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
         var gifts = new GameObject("Gifts").AddComponent<GiftManager>();
         PlayerLoop.Step();
@@ -261,7 +253,7 @@ public class MiscTests
     public void FollowUsRewardIsPaidOnceAndLinksOpen()
     {
         var settings = NewPlayer(Noon);
-        var controller = Controller();
+        var controller = Ui();
         var follow = new GameObject("Facebook").AddComponent<FollowSocialReward>();
         follow.url = "https://social.example/game";
         follow.rewards.Add(new Reward(Reward.Type.Premium) { premium = 10 });
@@ -304,11 +296,8 @@ public class MiscTests
         settings.musicEnabled = true;
         settings.vibraEnabled = true;
         settings.metric = true;
-        var controller = Controller();
-        var desk = new GameObject("TopInfoDesk");
-        desk.SetActive(false);
-        Fill(desk.AddComponent<CarInfoDesk>());
-        desk.SetActive(true);
+        var controller = Ui();
+        InfoDesk();
         var locale = new GameObject("Locale");
         locale.SetActive(false);
         var container = locale.AddComponent<LocaleContainer>();
@@ -472,7 +461,7 @@ public class MiscTests
             new GameObject("TvOSControl").AddComponent<UIWidget>().gameObject.AddComponent<TvOSControl>();  // the scene's focus frame
             var remote = new GameObject("remote").AddComponent<Remote>();
             Input.SetJoysticks("Remote");
-            var controller = Controller();
+            var controller = Ui();
             controller.SelectScreen(ScreenController.GetName<GarageMenu>());
             controller.PushScreen<GSOptionsScreen>();                   // the top desk's options button
             PlayerLoop.RunFor(0.3f);
@@ -575,11 +564,8 @@ public class MiscTests
             var left = new GameObject("left from the race");
             GarageInitializer.destroyOnLoad.Add(left);
             DailyPrizes();
-            var controller = Controller();
-            var desk = new GameObject("TopInfoDesk");                  // the garage's info desk, whose back button the restored screen takes
-            desk.SetActive(false);
-            Fill(desk.AddComponent<CarInfoDesk>());
-            desk.SetActive(true);
+            var controller = Ui();
+            InfoDesk();                                                 // the garage's info desk, whose back button the restored screen takes
             var garage = new GameObject("Garage");
             garage.SetActive(false);
             var init = garage.AddComponent<GarageInitializer>();
@@ -613,7 +599,7 @@ public class MiscTests
         int sedanPaint = CarVisualSettings.LoadSettingsByCarName("street_sedan").Presets.Find(p => p.UseInRandom && !p.RaceOnly).Id;   // a street paint
         settings.AddCar("street_sedan", sedanPaint);
         settings.profile.CurrentCar = "compact_coupe";
-        var controller = Controller();
+        var controller = Ui();
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
         PlayerLoop.Step();
 

@@ -106,18 +106,6 @@ public class OnlineTests
         public void Dispose() { listener.Stop(); thread.Join(2000); }
     }
 
-    // Steps the player loop in real time (the game's network calls run on threads) until cond holds.
-    static void Until(Func<bool> cond, double seconds = 15)
-    {
-        var end = DateTime.UtcNow.AddSeconds(seconds);
-        while (!cond())
-        {
-            Assert.True(DateTime.UtcNow < end, "timed out");
-            PlayerLoop.Step();
-            Thread.Sleep(2);
-        }
-    }
-
     // A new player who has signed in to the login service (its worker holds the session's UUID and is
     // connected), as LoadingScreen leaves it before any online screen opens.
     static Settings SignedIn()
@@ -129,8 +117,7 @@ public class OnlineTests
         Set(worker, "__userNickName", "Racer");
         Set(worker, "_isConnected", true);
         Set(typeof(JcLoginServiceWorker), "_isPing", true);
-        Set(typeof(Championship), "_exit", false);      // a fresh run: the singletons of the last test are gone,
-        Set(typeof(OnlineLadder), "_exit", false);      // not shutting down
+        Set(typeof(OnlineLadder), "_exit", false);      // a fresh run: the ladder of the last test is gone, not shutting down
         Tournament.ResetData();                         // and no tournament running
         return settings;
     }
@@ -352,10 +339,7 @@ public class OnlineTests
             PlayerLoop.Run(3);
             var pin = map.mapSelector.currentMap.GetPinByMode(MapPin.GameMode.Tournament);
             champ.tournamentLevel = pin.levels;                             // the championship's tutorial passed
-            var desk = new GameObject("CarInfoDesk");                       // the garage's info desk
-            desk.SetActive(false);
-            TestGame.Fill(desk.AddComponent<CarInfoDesk>());
-            desk.SetActive(true);
+            InfoDesk();                                                     // the garage's info desk
             pin.SendMessage("OnClick");
             PlayerLoop.Step();
             Click(map.raceButton);
@@ -932,11 +916,5 @@ public class OnlineTests
             Until(() => settings.fund.premium >= gold + 105);
             Assert.Equal(cash + 200, settings.fund.common, 3);
         }
-    }
-
-    static System.Collections.IEnumerator Then(System.Collections.IEnumerator routine, Action done)
-    {
-        yield return routine;
-        done();
     }
 }

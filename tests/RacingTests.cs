@@ -12,26 +12,17 @@ using static TestGame;
 // here, so the tests build the objects a job needs the way a scene would hold them.
 public class RacingTests : IDisposable
 {
-    /// <summary>The championship and fame singletons stay away once destroyed, as at quit; a new world has them again.</summary>
-    static void ReviveSingletons()
-    {
-        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        typeof(Fame).GetField("enable", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
-    }
-
     /// <summary>Leaves an empty world with no money whose singletons can come back, for the tests that follow.</summary>
     public void Dispose()
     {
         global::Money.ResetBalance(0, 0, 0, 0);
         PlayerLoop.Reset();
-        ReviveSingletons();
     }
 
     /// <summary>A new player whose money requests go nowhere but loopback.</summary>
     static Settings NewPlayer()
     {
         var settings = TestGame.NewPlayer();
-        ReviveSingletons();
         Championship.Instance.productionAddr = "http://127.0.0.1:9/championship";
         GasData.ResetGasSpendedState();
         global::Money.ResetBalance(0, 0, 0, 0);   // the store's balances outlive the profile
@@ -369,22 +360,13 @@ public class RacingTests : IDisposable
         LoadingScreen.loadingQueue.Clear();
         LoadingScreen.onLoadFinish = null;
         typeof(LoadingScreen).GetProperty("loadingInProgress").SetValue(null, false);
-        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        ClearScreenCache();
         var built = new int[1];
         SceneManager.sceneBuilders["drag_city"] = () => { built[0]++; build?.Invoke(); };
         SceneManager.LoadScene("drag_city");
         PlayerLoop.Step();
         StoryLevel().sceneName = "drag_city";
         return built;
-    }
-
-    /// <summary>The race scene's info desk (money, back and bank buttons), which the bank's screens lean on.</summary>
-    static void InfoDesk()
-    {
-        var desk = new GameObject("CarInfoDesk");
-        desk.SetActive(false);
-        TestGame.Fill(desk.AddComponent<CarInfoDesk>());
-        desk.SetActive(true);
     }
 
     // Job 20: restarting from the pause screen charges the race's gas and loads the race scene again through the

@@ -146,15 +146,6 @@ public class SaveTests : IDisposable
         Set(typeof(SupportRequest), "tcpRequest", null);
     }
 
-    /// <summary>A new player with the game's own store currencies (the old premium ones included, which a
-    /// restored profile clears).</summary>
-    static Settings NewPlayer()
-    {
-        var settings = TestGame.NewPlayer();
-        Set(typeof(Championship), "_exit", false);   // set when an earlier world's Championship was destroyed
-        return settings;
-    }
-
     /// <summary>The shipped Jc*ServiceSettings assets, pointed at the save server double.</summary>
     static Cloud UseCloud()
     {
@@ -225,7 +216,6 @@ public class SaveTests : IDisposable
         CoroutineStarter.StartCoroutine(Then(routine, () => done = true));
         Assert.True(Wait(() => done));
     }
-    static IEnumerator Then(IEnumerator routine, Action after) { yield return routine; after(); }
 
     static Profile SavedProfile() => TMemoryBuffer.DeSerialize<Profile>(File.ReadAllBytes(Settings.ProfilePath));
 
@@ -497,7 +487,7 @@ public class SaveTests : IDisposable
     // the answer's Solution, AES-encrypted under it, is kept until the garage asks (CheckSolution),
     // and a forced one is applied: money deltas, the lock flag, the ticket closed. One not forced is
     // shown in the confirmation popup with its message and applied on OK. A solution for another
-    // ticket is dropped with the stored id.
+    // ticket is dropped with the stored id. The connection at the game's start asks for the solution.
     [Fact]
     public void SupportSolutionIsDecryptedAndApplied()
     {
@@ -549,6 +539,13 @@ public class SaveTests : IDisposable
         Assert.False(SupportRequest.CheckSolution());
         Assert.Equal(20, settings.fund.premium);
         Assert.False(settings.profile.Account.ILocked);
+
+        solutionFor = settings.profile.ServiceData.RequestId = "T-44";   // the connection asks once the cloud save is pulled
+        forced = true;
+        StartServers();
+        BuildConnectScene();
+        Assert.True(Wait(() => { SupportRequest.CheckSolution(); return settings.profile.ServiceData.RequestId == null; }, 15));
+        Assert.Equal(25, settings.fund.premium);
         Assert.Null(supportServer.Error);
     }
 

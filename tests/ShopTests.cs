@@ -21,17 +21,8 @@ public class ShopTests
     internal static Settings NewPlayer()
     {
         var settings = TestGame.NewPlayer();
-        // A new start: the singletons that refuse to come back once destroyed (at quit) are allowed again.
-        typeof(Fame).GetField("enable", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
-        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         KeyValueStorage.DeleteKeyValue("INTERNAL_PURCHASES");
         return settings;
-    }
-
-    /// <summary>The UI root's ScreenController, creating screens from their shipped prefabs when asked for.</summary>
-    static ScreenController Controller()
-    {
-        return Ui();
     }
 
     /// <summary>The garage scene's objects the shop screens lean on: the main camera with its fader, the car
@@ -48,11 +39,8 @@ public class ShopTests
         shower.SetActive(false);
         Fill(shower.AddComponent<CarShowerTwoCars>());
         shower.SetActive(true);
-        var desk = new GameObject("CarInfoDesk");
-        desk.SetActive(false);
-        Fill(desk.AddComponent<CarInfoDesk>());
-        desk.SetActive(true);
-        var controller = Controller();
+        InfoDesk();
+        var controller = Ui();
         controller.PushScreen<GarageMenu>();
         return controller;
     }
@@ -749,7 +737,7 @@ public class ShopTests
         var chapter1 = InfoCarData.CarClass.Chapter1;
         for (int i = 0; i < 5; i++)
             settings.AddUpgradeCard(chapter1, engine, UpgradeData2.UpgradeGrade.Common);
-        var controller = Controller();
+        var controller = Ui();
         var workshop = controller.PushScreen<WorkshopScreen>();
         var slots = workshop.workShopSlots;
         slots.workShopElement = new NetworkModel.WorkshopInfo { UpgradingElement = new NetworkModel.UpgradeCard((int)engine, (int)UpgradeData2.UpgradeGrade.Common) };

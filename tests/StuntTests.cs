@@ -18,8 +18,6 @@ public class StuntTests : IDisposable
         TimeLimit.mainTimeLimit = null;
         global::Money.ResetBalance(0, 0, 0, 0);
         PlayerLoop.Reset();
-        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-        TestGame.Set(typeof(Fame), "enable", true);
     }
 
     /// <summary>The road's ground (the flat road is not a collider for the cars' wheels; knocked bodies land on it).</summary>
@@ -114,7 +112,6 @@ public class StuntTests : IDisposable
     /// own controllers to the race stage. Stages: Welcome -> Countdown -> RaceStage -> RaceOver.</summary>
     internal static (RaceStage race, RaceOver over) Scene(Settings settings, SettingWinConditional win, Action<RaceStage> raceControllers = null)
     {
-        typeof(Championship).GetField("_exit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         Championship.Instance.productionAddr = "http://127.0.0.1:9/championship";   // its reports go to loopback
         settings.profile.CurrentCar = PlayerModel;
         var level = new GameObject("quarter").AddComponent<LevelData>();

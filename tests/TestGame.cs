@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -10,6 +11,7 @@ using System.Threading;
 using Soomla.Store;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 /// <summary>Shared set-up for the tests: the game's resources, its store currencies and a new player.</summary>
 public static class TestGame
@@ -26,11 +28,14 @@ public static class TestGame
         Environment.SetEnvironmentVariable("UNITY_STUB_RESOURCES", string.Join(Path.PathSeparator.ToString(), folders));
     }
 
-    /// <summary>An empty world, the store's currencies and a new player with no saved profile.</summary>
+    /// <summary>An empty world, the store's currencies and a new player with no saved profile; the singletons that
+    /// refuse to come back once destroyed (as at quit) are allowed again, as at the program's start.</summary>
     public static Settings NewPlayer()
     {
         UseRepositoryResources();
         PlayerLoop.Reset();
+        Set(typeof(Fame), "enable", true);
+        Set(typeof(Championship), "_exit", false);
         SoomlaStore.Initialize(() => false, new ShopDescription.StoreAssetsImpl(new VirtualCurrencyPack[0], new VirtualGood[0]), Settings.DeviceId, null, null);
         if (Settings.WeakInstance != null)
             UnityEngine.Object.DestroyImmediate(Settings.WeakInstance);
@@ -68,6 +73,8 @@ public static class TestGame
         var names = new[] { "JcLoginServiceSettings", "JcJackpotServiceSettings", "JcSaveServiceSettings" };
         for (int i = 0; i < names.Length; i++)
             Set(Resources.Load("JCServices/" + names[i]), "productionServerPort", ports[i]);
+        foreach (var manager in new[] { typeof(JcJackpotServiceManagerAbstract), typeof(JcSaveServiceManagerAbstract) })
+            Set(manager, "serverAddress", null);                    // they keep the first address they read
         Set(WebGlServerSettings.Instance, "productionAddr", GameServers.Server.HttpAddress + "/store");
         return log;
     }
@@ -76,9 +83,9 @@ public static class TestGame
     public static int[] ServerPorts;
 
     /// <summary>Plays frames until the condition holds, giving the service threads real time (at most 10 s).</summary>
-    public static bool Wait(Func<bool> condition)
+    public static bool Wait(Func<bool> condition, double seconds = 10)
     {
-        var end = DateTime.Now.AddSeconds(10);
+        var end = DateTime.Now.AddSeconds(seconds);
         while (!condition())
         {
             if (DateTime.Now > end) return false;
@@ -86,6 +93,16 @@ public static class TestGame
             Thread.Sleep(1);
         }
         return true;
+    }
+
+    /// <summary>Wait, failing the test when the condition does not come (at most 15 s).</summary>
+    public static void Until(Func<bool> condition) => Assert.True(Wait(condition, 15), "timed out");
+
+    /// <summary>The coroutine, then the action when it ends.</summary>
+    public static IEnumerator Then(IEnumerator routine, Action after)
+    {
+        yield return routine;
+        after();
     }
 
     /// <summary>Sets a field as the inspector would, private ones and those of base classes included; a static one
@@ -115,7 +132,7 @@ public static class TestGame
     /// scene when one is named.</summary>
     public static ScreenController Ui(string linkedScreen = null, string name = "UI")
     {
-        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        ClearScreenCache();
         var ui = new GameObject(name);
         ui.SetActive(false);
         var controller = ui.AddComponent<ScreenController>();
@@ -129,6 +146,35 @@ public static class TestGame
         }
         ui.SetActive(true);
         return controller;
+    }
+
+    /// <summary>Empties the ScreenController's cache of screen prefabs, as at the program's start.</summary>
+    public static void ClearScreenCache()
+    {
+        ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+    }
+
+    /// <summary>The scene's info desk (money, back and bank buttons) as the inspector fills it; the bank's and the
+    /// garage's screens lean on it.</summary>
+    public static void InfoDesk()
+    {
+        var desk = new GameObject("CarInfoDesk");
+        desk.SetActive(false);
+        Fill(desk.AddComponent<CarInfoDesk>());
+        desk.SetActive(true);
+    }
+
+    /// <summary>The ConnectToServer scene as the inspector sets it up: its UI (a lazy ScreenController) and the
+    /// connection manager with the Career prefab; it connects as it starts.</summary>
+    public static GameObject BuildConnectScene()
+    {
+        var career = PlayerLoop.CreatePrefab("Career");
+        Ui();
+        var manager = new GameObject("ConnectToServer");
+        manager.SetActive(false);
+        Set(manager.AddComponent<GSServerConnectionSceneManager>(), "CareerPrefab", career);
+        manager.SetActive(true);
+        return manager;
     }
 
     /// <summary>Gives a scene object what the inspector gives it: every empty widget, object, component, settings
