@@ -788,7 +788,7 @@ public class BootTests
         Assert.Equal("News", Get<UILabel>(ScreenController.instance.current, "_headerLabel").text);
         Assert.Equal("Double cash this weekend", Get<UILabel>(ScreenController.instance.current, "_bodyLabel").text);
         Assert.False(Get<GameObject>(manager, "_careerGameObject").activeSelf);
-        ScreenController.instance.PopScreen();
+        ScreenController.instance.current.transform.Find("close").SendMessage("OnClick");
         Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject").activeSelf));
         SceneManager.sceneBuilders["Garage"] = () =>
         {
@@ -903,7 +903,8 @@ public class BootTests
         var screen = (GSResourcesGettingScreen)ScreenController.instance.current;
         Assert.Equal(cash + 1000, settings.fund.common, 3);
         Assert.Equal("From the operator", Get<UILabel>(screen, "_commentLabel").text);
-        screen.PopMe();
+        PlayerLoop.Step();
+        screen.transform.Find("close").SendMessage("OnClick");
         int checks = Logged(log).Count(l => l.Contains(" championship addResourceToPlayerCheck "));
         Assert.True(Wait(() => Logged(log).Count(l => l.Contains(" championship addResourceToPlayerCheck ")) == checks + 1));
         PlayerLoop.Run(10);
@@ -943,7 +944,8 @@ public class BootTests
         Assert.True(Wait(() => ScreenController.instance.current is GSChampionshipEndScreen));
         var screen = (GSChampionshipEndScreen)ScreenController.instance.current;
         Assert.Equal(Money.ToStringPremium(150), Get<UILabel>(screen, "champWinnerGoldLabel").text);
-        screen.PopMe();
+        PlayerLoop.Step();
+        screen.transform.Find("close").SendMessage("OnClick");
         Assert.Equal(premium + 150, Settings.Instance.fund.premium, 3);
     }
 }

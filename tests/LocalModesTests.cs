@@ -232,7 +232,7 @@ public class LocalModesTests
 
     // Job 28 (checks): after each race the faster finisher scores a win and a crashed car none; the next button
     // waits for the countdown; once a player reaches the wins set, the garage opens on the final result screen,
-    // which names the winner with the score and ends the match.
+    // which names the winner with the score and ends the match; its close button closes it.
     [Fact]
     public void SplitScreenWinsAreCountedAndTheMatchEndsOnTheFinalResult()
     {
@@ -276,5 +276,7 @@ public class LocalModesTests
         Assert.Same(holder.carTextureLeft, TestGame.Get<CarTextureWinScreen>(final, "winnerCarTexture").GetTexture());
         PlayerLoop.Step();
         Assert.Null(SplitCarsTexturesHolder.Instance);                   // the match is over
+        final.transform.Find("close").SendMessage("OnClick");
+        Assert.False(garage[0].ScreenInStack<LocalMultiplayerFinalResultScreen>());
     }
 }

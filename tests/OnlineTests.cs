@@ -490,7 +490,8 @@ public class OnlineTests
             Assert.Equal(gold + 5, settings.fund.premium, 3);
             Assert.Equal(cash + 300, settings.fund.common, 3);
             Assert.Equal("Gold from support", TestGame.Get<UILabel>(screen, "_commentLabel").text);
-            screen.PopMe();
+            PlayerLoop.Step();
+            screen.transform.Find("close").SendMessage("OnClick");
             Until(() => controller.current is GSResourcesGettingScreen);
             Assert.Equal("Cash from support", TestGame.Get<UILabel>(screen, "_commentLabel").text);
             Until(() => { lock (balances) return balances.Any(b => b.HardGain >= 5 && b.SoftGain >= 300); });
@@ -673,7 +674,8 @@ public class OnlineTests
                 Assert.Equal("17", screen.place.text);
                 Assert.False(screen.raceButton.gameObject.activeSelf);               // no attempts left
                 Assert.Equal("45", screen.buyPackLabel.text);
-                controller.PopScreen();
+                PlayerLoop.Step();
+                controller.current.transform.Find("close").SendMessage("OnClick");
 
                 Click(screen.buyPack);
                 Assert.Equal(25, settings.fund.premium, 3);
@@ -747,7 +749,8 @@ public class OnlineTests
             var reward = (LeagueEntryRewardScreen)controller.current;
             Assert.True(reward.gold.activeSelf);
             Assert.False(reward.money.activeSelf);
-            reward.PopMe();
+            PlayerLoop.Step();
+            reward.transform.Find("close").SendMessage("OnClick");
             Until(() => done == 2);
 
             leagues.CheckAndAskUserAboutNextLeague(() => done++);          // Gold needs 1000 VP
@@ -917,7 +920,8 @@ public class OnlineTests
             Until(() => controller.current is GSChampionshipEndScreen);
             var screen = (GSChampionshipEndScreen)controller.current;
             Assert.Equal(Money.ToStringPremium(100), TestGame.Get<UILabel>(screen, "champWinnerGoldLabel").text);
-            screen.PopMe();
+            PlayerLoop.Step();
+            screen.transform.Find("close").SendMessage("OnClick");
             Assert.Equal(gold + 100, settings.fund.premium, 3);                  // only the premium part is paid
             Assert.Equal(cash, settings.fund.common, 3);
             Assert.True(Championship.IsCollectedPrize);

@@ -339,8 +339,10 @@ public class RacingTests : IDisposable
         Assert.Equal(25f / 100f, pin.progress01, 3);
     }
 
-    // Job 29: the tutorials under Career read the tips shown from the profile; stopping them switches them off,
-    // marks every tip as shown and saves it, and a new profile restarts the tutorials that are running.
+    // Job 29: the tutorials under Career read the tips shown from the profile. In a launch race the launch tutorial
+    // waits for the intro fly-over, then shows its tip (from the shipped MenuTips) once, records it and leaves the
+    // player only the gas, which starts the race. Stopping the tutorials switches them off, takes the tip down, marks
+    // every tip as shown and saves it, and a new profile restarts the tutorials that are running.
     [Fact]
     public void StoppedTutorialsStayShownInTheProfile()
     {
@@ -351,15 +353,54 @@ public class RacingTests : IDisposable
         Assert.False(Career.TipWasShowed(MenuTips.TipType.ResultScreenUpgradeButton));
         Assert.False(Career.upgradeActive);
 
+        DragRaceTests.Scene(settings, LevelData.StartType.Launch);
+        InfoDesk();
+        var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+        camera.AddComponent<Camera>();
+        camera.AddComponent<PostProcessor>();
+        var welcome = (Welcome)Race.Instance.stage;                  // the intro: a fly-over, then the player's gas
+        welcome.gameObject.AddComponent<EnabledControls>().controls.Add(Race.Controls.GAS);
+        DragRaceTests.Controller<WarmUp>(welcome, "player", false);
+        var flyover = new GameObject("Flyover");
+        flyover.SetActive(false);
+        var cutScene = flyover.AddComponent<CutSceneCameraFlyover>();
+        cutScene.points = new[] { new GameObject("p0").transform, new GameObject("p1").transform };
+        var follower = flyover.AddComponent<CutSceneFollower>();
+        follower.cutScene = cutScene;
+        follower.controlled = flyover.transform;
+        flyover.SetActive(true);
+        welcome.followers.Add(follower);
+        var launch = new GameObject("TutorialLaunch");
+        launch.SetActive(false);
+        launch.transform.parent = career.transform;
+        launch.AddComponent<TutorialLaunch>().blackWhitePostProcess = launch.AddComponent<PostProcessorParams>();
+        launch.SetActive(true);
+
+        Assert.True(PlayerLoop.RunUntil(() => ScreenController.instance.current is MenuTips, 300));
+        Assert.True(cutScene.isFinished());
+        var tips = (MenuTips)ScreenController.instance.current;
+        Assert.Equal(MenuTips.TipType.LaunchButtonStart, tips.currentTipType);
+        PlayerLoop.Run(5);
+        Assert.Equal(new[] { "LaunchButtonStart" }, settings.profile.CareerData.TipsShowed);       // shown once
+        Assert.Equal(Race.Controls.GAS, Assert.Single(Race.Instance.enabledControls.GetList()));
+        EventsProxy.holder.Resolve("player").OnPress(EventIds.GAS, true);
+        Assert.True(PlayerLoop.RunUntil(() => StagesManager.CurrentStages().Exists(s => s is Countdown), 100));
+        PlayerLoop.Step();
+        Assert.Same(tips, ScreenController.instance.current);                                      // the countdown's tip
+        Assert.Equal(MenuTips.TipType.LaunchButtonCountDown, tips.currentTipType);
+
         MenuTips.MarkAsShown(MenuTips.TipType.Bank);
         Assert.True(MenuTips.TipIsShowed(MenuTips.TipType.Bank));
         career.StopAllTutorials();
 
         Assert.False(tutorial.activeSelf);
+        Assert.False(launch.activeSelf);
+        Assert.False(ScreenController.instance.ScreenInStack<MenuTips>());
         Assert.True(Career.TipWasShowed(MenuTips.TipType.ResultScreenUpgradeButton));
         Assert.True(Career.upgradeActive);
         UnityEngine.Object.DestroyImmediate(settings);
         Assert.Contains("CustomizationMainWheels", Settings.Instance.profile.CareerData.TipsShowed);   // saved
+        Assert.Equal(2, Settings.Instance.profile.CareerData.TipsShowed.Count(t => t == "LaunchButtonStart"));   // shown, stopped
     }
 
     /// <summary>The race scene "drag_city" of a story level, loaded with what <paramref name="build"/> puts in it; loads

@@ -172,7 +172,7 @@ public class ShopTests
 
     // Job 51 in the bank: the gold pack's button of the bank opened from the garage starts its purchase; the billing
     // refuses it (unpaid: nothing credited) and the store's cancel ends the button's wait at once (its loading icon
-    // goes, not after the 10 s timeout), so the next tap buys: paid, it is credited.
+    // goes, not after the 10 s timeout), so the next tap buys: paid, it is credited. The bank's close button leads back.
     [Fact]
     public void RefusedPurchaseUnlocksTheBankAtOnce()
     {
@@ -196,6 +196,8 @@ public class ShopTests
         RunUntil(() => settings.UpdateAndGetFund().premium == 110 && Pending() == "");
         Assert.Equal(110, settings.UpdateAndGetFund().premium);
         Assert.False(loading.activeSelf);
+        controller.GetScreen<BankScreen>().transform.Find("close").SendMessage("OnClick");
+        Assert.True(controller.IsTop<GarageMenu>());
     }
 
     /// <summary>A loopback double of the game's store and log servers (StoreService, JSON Thrift over HTTP): it keeps
