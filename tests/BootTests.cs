@@ -746,7 +746,7 @@ public class BootTests
         Assert.Equal("News", Get<UILabel>(ScreenController.instance.current, "_headerLabel").text);
         Assert.Equal("Double cash this weekend", Get<UILabel>(ScreenController.instance.current, "_bodyLabel").text);
         Assert.False(Get<GameObject>(manager, "_careerGameObject").activeSelf);
-        ScreenController.instance.PopScreen();
+        ScreenController.instance.current.transform.Find("close").SendMessage("OnClick");
         Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject").activeSelf));
     }
 
