@@ -86,9 +86,7 @@ public class DragRaceTests : IDisposable
         s.additionalSteeringSpeed = s.retreatRemoval = Flat(0f);
     }
 
-    /// <summary>The race scene: the level (the rival drives as "opponent1", the
-    /// name the launch looks for), the track, the player's input events, the stats, the screens and the stage chain
-    /// Welcome -> Countdown (warm-up controllers) -> RaceStage (player input, AI, steering) -> RaceOver.</summary>
+    /// <summary>The race scene with its level (the rival drives as "opponent1", the name the launch looks for).</summary>
     internal static RaceOver Scene(Settings settings, LevelData.StartType start)
     {
         settings.profile.CurrentCar = PlayerModel;
@@ -100,6 +98,14 @@ public class DragRaceTests : IDisposable
         level.opponentData.Add(new LevelData.OpponentCar("opponent1", RivalModel, "Rival") { Time = 13f });
         level.winConditionals.Add(new SettingWinConditional());   // beat the opponent
         settings.levelData = level;
+        return Scene();
+    }
+
+    /// <summary>The drag race scene for the level in Settings: the track, the player's input events, the stats, the
+    /// screens and the stage chain Welcome -> Countdown (warm-up controllers) -> RaceStage (player input, AI "opponent1",
+    /// steering) -> RaceOver.</summary>
+    internal static RaceOver Scene()
+    {
         new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the difficulty ranges
         Set(typeof(Fame), "enable", true);                                     // gone with the last world, as at quit
 
@@ -139,6 +145,26 @@ public class DragRaceTests : IDisposable
         return over;
     }
 
+    /// <summary>Plays the race until it is over, the player pressing the gear button when the tachometer reaches the
+    /// shift point (a perfect shift); gives the number of shifts.</summary>
+    internal static int Drive(RaceOver over)
+    {
+        var player = CarDragRace.holder.Resolve("player");
+        var events = EventsProxy.holder.Resolve("player");
+        int shifts = 0;
+        for (int i = 0; i < 3000 && !over.stageActive; i++)
+        {
+            var rpm = player.rpmInterpolator;
+            if (!player.onStart && !player.carX.isShifting && rpm.rpm >= rpm.optimal && player.carX.gear < player.carX.numGears - 1)
+            {
+                events.OnPress(EventIds.GEAR, true);
+                shifts++;
+            }
+            PlayerLoop.Step();
+        }
+        return shifts;
+    }
+
     // Job 19: Race.Awake builds both cars from their prefabs, counts the race and saves the profile; Race.Start puts
     // them on the start line and starts the stages: the countdown warms them up, the race stage launches them, the
     // AI shifts its own gears and the player shifts with the gear button; both cross the finish, their times go to
@@ -164,19 +190,7 @@ public class DragRaceTests : IDisposable
 
         var player = CarDragRace.holder.Resolve("player");
         var rival = CarDragRace.holder.Resolve("opponent1");
-        var events = EventsProxy.holder.Resolve("player");
-        int shifts = 0;
-        for (int i = 0; i < 3000 && !over.stageActive; i++)
-        {
-            // The player presses the gear button when the tachometer reaches the shift zone.
-            var rpm = player.rpmInterpolator;
-            if (!player.onStart && !player.carX.isShifting && rpm.rpm >= rpm.optimal - rpm.greenZoneWidth && player.carX.gear < player.carX.numGears - 1)
-            {
-                events.OnPress(EventIds.GEAR, true);
-                shifts++;
-            }
-            PlayerLoop.Step();
-        }
+        int shifts = Drive(over);
         Assert.True(over.stageActive);
         Assert.Empty(exceptions);   // none from the shipped HUD's widgets
 

@@ -29,20 +29,11 @@ public class LocalModesTests
         return controller;
     }
 
-    static LevelData Level(string name, params (string car, float time)[] opponents)
-    {
-        var level = new GameObject(name).AddComponent<LevelData>();
-        level.sceneName = "drag_city";
-        level.carClass = InfoCarData.CarClass.Chapter1;
-        foreach (var (car, time) in opponents)
-            level.opponentData.Add(new LevelData.OpponentCar("opp_" + car, car, "Rival " + car) { Time = time });
-        return level;
-    }
-
     // ---------------------------------------------------------------- relay race (job 26)
 
-    /// <summary>The player owns compact_coupe (current) and street_sedan; the relay screen's prefab holds the loaner
-    /// (track_proto, a car outside the chapter lists) at 5 gold; the map opens it for a two-car level.</summary>
+    /// <summary>The player owns compact_coupe (current) and street_sedan and has won the story chapter's first two
+    /// levels; the relay screen's prefab holds the loaner (track_proto, a car outside the chapter lists) at 5 gold; the
+    /// shipped map's story pin offers the chapter's relay level (two player cars), whose race button opens the screen.</summary>
     static (ScreenController, SecondCarSelect, LevelData) OpenRelay()
     {
         var settings = Settings.Instance;
@@ -54,16 +45,20 @@ public class LocalModesTests
         Assert.True(TestGame.Wait(() => signedUp == LoginServiceResult.Success));
         settings.AddCar("street_sedan", 0);
         settings.profile.CurrentCar = "compact_coupe";
+        foreach (var won in new[] { "story_1", "story_2" })
+            settings.profile.Stats[won] = new NetworkModel.LevelStats { LevelName = won, IsWon = true };
         var controller = Controller();
-        var level = Level("relay_1", ("street_sedan", 12.5f), ("compact_coupe", 13f));
-        level.requirePlayerCars = 2;
-        // As MapScreen.OnRaceButtonClick opens it for a level needing two player cars.
-        settings.levelData = level;
-        var screen = controller.GetScreen<SecondCarSelect>();
-        SecondCarSelect.currentLevel = level;
-        controller.PushScreen(screen);
+        new GameObject("LeaguesManager").AddComponent<LeaguesManager>();     // the garage's leagues, not started
+        var map = controller.PushScreen<MapScreen>();
+        PlayerLoop.Run(3);
+        Assert.Equal("pin_story", map.currentPin.name);
+        Click(map.raceButton);
+        Assert.True(controller.IsTop<SecondCarSelect>());
+        var level = SecondCarSelect.currentLevel;
+        Assert.Same(level, Settings.Instance.levelData);
+        Console.WriteLine("{0} (requirePlayerCars {1}) opened SecondCarSelect", level.name, level.requirePlayerCars);
         PlayerLoop.Run(5);
-        return (controller, screen, level);
+        return (controller, controller.GetScreen<SecondCarSelect>(), level);
     }
 
     // Job 26: the relay screen pairs the current car with the player's other car; a shop car picked in the list is
@@ -162,12 +157,10 @@ public class LocalModesTests
     public void SplitScreenPlayersPickCarsAndTheRaceLoads()
     {
         var built = TestGame.NewPlayer(0);
-        var level = Level("split_1", ("compact_coupe", 13f), ("street_sedan", 12f), ("compact_coupe", 11f));
         var controller = Controller();
-        var main = controller.GetScreen<LocalMultiplayerMainScreen>();          // the chapter's level, from the scene
+        var main = controller.GetScreen<LocalMultiplayerMainScreen>();
         var pick = controller.GetScreen<LocalMultiplayerSelectCarScreen>();
-        TestGame.Get<SplitCars>(main, "splitCars").level_1 = TestGame.Get<SplitCars>(pick, "splitCars").level_1 = level;
-        TestGame.Set(pick, "levels", new GameObject("split").AddComponent<LevelsSequence>());
+        var level = TestGame.Get<SplitCars>(pick, "splitCars").level_1;         // the first class's level, as shipped
 
         new GameObject("LeaguesManager").AddComponent<LeaguesManager>();     // the garage's leagues, not started
         var map = controller.PushScreen<MapScreen>();
@@ -199,14 +192,16 @@ public class LocalModesTests
         Assert.True(PlayerLoop.RunUntil(() => built[0] == 1 && !LoadingScreen.loadingInProgress, 1200));
 
         var raced = Settings.Instance.levelData;
+        Console.WriteLine("split race loaded: {0} from {1} ({2})", SceneManager.GetActiveScene().name, level.name, raced.levelsSequence.chapterName);
         Assert.NotSame(level, raced);
+        Assert.Equal(LevelsSequence.RaceEventMode.SplitScreen, raced.levelsSequence.mode);
         Assert.True(raced.SplitScreen && Settings.SplitScreen);
         Assert.Equal(new[] { "compact_coupe", "ford_mustang_boss_302" }, raced.playerData.Select(p => p.car));
         Assert.Equal(new[] { "player1", "player2" }, raced.playerData.Select(p => p.storyName));
         Assert.Equal(pick.playerRight.selected.presetId, raced.playerData[1].PresetId);
         Assert.Equal(2, raced.playerData[0].upgrades.Count(UpgradeData2.UpgradeCategory.Engine, UpgradeData2.UpgradeGrade.Street));
         Assert.Single(raced.opponentData);
-        Assert.Equal(3, level.opponentData.Count);
+        Assert.Equal(2, level.opponentData.Count);
         Assert.Equal("Mustang Boss 302", SplitCarsTexturesHolder.Instance.carNameRight);
         Assert.Equal("drag_city", SceneManager.GetActiveScene().name);
     }
@@ -245,7 +240,7 @@ public class LocalModesTests
         holder.carNameLeft = "Compact Coupe";
         holder.carNameRight = "Street Sedan";
         holder.carTextureLeft = new Texture2D(4, 4);
-        var level = Level("split_race");
+        var level = new GameObject("split_race").AddComponent<LevelData>();
         level.SplitScreen = true;
         UnityEngine.Object.DontDestroyOnLoad(level);
         Settings.Instance.levelData = level;

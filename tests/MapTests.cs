@@ -40,26 +40,28 @@ public class MapTests
     // Job 16 with the campaign's modes (25, 27): on the shipped map the first story pin is selected with its chapter
     // and level count; picking a race pin and pressing race starts that pin's race: its level is set in Settings with
     // its sequence, a unit of gas is spent, the race type kept for stats, and the race scene loads through the
-    // loading screen. The pro street chapter waits for the story chapter.
+    // loading screen. Job 25: a new player's stock car wins story_1 against its shipped rival, which opens story_2,
+    // whose rival asks for more; the pro street chapter waits for the story chapter, and once it is won its pin
+    // gives the chapter's prize.
     [Fact]
     public void EachShippedRacePinLoadsItsRace()
     {
-        var built = NewPlayer(4);
+        var built = NewPlayer(5);
         SceneManager.sceneBuilders["slalom_city"] = () => built[0]++;
-        Won("story_1");
+        RaceOver over = null;
+        SceneManager.sceneBuilders["drag_city"] = () => { built[0]++; over = built[0] == 1 ? DragRaceTests.Scene() : null; };
         var progress = Settings.Instance.profile.CareerData.CurrentChapter;
         var (controller, map) = OpenMap();
 
         Assert.True(controller.IsTop<MapScreen>());
         Assert.Equal("pin_story", map.currentPin.name);
         Assert.Equal("CHAPTER 1", map.title.text);
-        Assert.Equal("2/2", map.levelsCounterLabel.text);
-        Assert.Equal(1, progress.ModeProgress[(int)LevelsSequence.RaceEventMode.Story]);   // kept for the career's reports
+        Assert.Equal("1/3", map.levelsCounterLabel.text);
         Assert.False(Pin(map, "pin_pro").gameObject.activeSelf);
 
         int races = 0;
-        foreach (var (pin, level, scene, type) in new[] { ("pin_story", "story_2", "drag_city", "Story"), ("pin_street", "street_easy", "slalom_city", "Slalom"),
-            ("pin_daily", "daily_1", "drag_city", "DailyRace"), ("pin_pro", "pro_1", "drag_city", "Ladder") })
+        foreach (var (pin, level, scene, type) in new[] { ("pin_story", "story_1", "drag_city", "Story"), ("pin_story", "story_2", "drag_city", "Story"),
+            ("pin_street", "street_easy", "slalom_city", "Slalom"), ("pin_daily", "daily_1", "drag_city", "DailyRace"), ("pin_pro", "pro_1", "drag_city", "Ladder") })
         {
             if (races > 0)
                 map = OpenMap().Item2;
@@ -71,14 +73,38 @@ public class MapTests
             Click(map.raceButton);
             Assert.Equal(level, Settings.Instance.levelData.name);
             Assert.Same(map.currentPin.levels, Settings.Instance.levelData.levelsSequence);
-            Assert.Equal(3 - races, InfoCarData.instance.gasData.GetAmountInt());
+            Assert.Equal(4 - races, InfoCarData.instance.gasData.GetAmountInt());
             Assert.Equal(type, Settings.Instance.profile.GetInfo("LastRaceType"));
             Assert.True(PlayerLoop.RunUntil(() => built[0] == races + 1 && !LoadingScreen.loadingInProgress, 300), pin);
             Assert.Equal(scene, SceneManager.GetActiveScene().name);
             Assert.Equal(level, Settings.Instance.levelData.name);                  // the level outlives the garage
+            if (level == "story_1")
+            {
+                DragRaceTests.Drive(over);                                       // the stock compact_coupe
+                var times = RaceStats.Instance.GetDriversStats();
+                Console.WriteLine("story_1: " + string.Join(", ", times.Select(t => t.driverName + " " + t.raceTime.ToString("0.000") + " s")));
+                Assert.Equal(new[] { "player", "opponent1" }, times.Select(t => t.driverName));
+                Assert.True(Settings.Instance.profile.Stats["story_1"].IsWon);
+            }
+            if (level == "story_2")
+            {
+                Assert.Equal(1, progress.ModeProgress[(int)LevelsSequence.RaceEventMode.Story]);   // kept for the career's reports
+                Assert.True(Settings.Instance.levelData.opponentData[0].Time < Settings.Instance.profile.Stats["story_1"].Time);
+                Won("story_2", "story_3");                                       // the story chapter done
+            }
             races++;
-            Won("story_2");                                                      // the story chapter done
         }
+
+        Won("pro_1");
+        (controller, map) = OpenMap();
+        Click(Pin(map, "pin_pro"));
+        PlayerLoop.Step();
+        Assert.True(map.getPrizeButton.gameObject.activeSelf);
+        Assert.False(map.raceButton.gameObject.activeSelf);
+        Click(map.getPrizeButton);
+        Assert.True(controller.IsTop<UpgradeShopShow>());
+        Assert.Equal(5, (double)Settings.Instance.fund.premium, 3);
+        Assert.True(Pin(map, "pin_pro").isCompleted);
     }
 
     // Jobs 16, 42, 43, 50: the pins that open a screen (the split-screen pin's is in LocalModesTests): the workshop
