@@ -46,7 +46,7 @@ public class MapTests
     {
         var built = NewPlayer(4);
         SceneManager.sceneBuilders["slalom_city"] = () => built[0]++;
-        Won("story_1");
+        Won("Career1_1");
         var progress = Settings.Instance.profile.CareerData.CurrentChapter;
         var (controller, map) = OpenMap();
 
@@ -58,12 +58,13 @@ public class MapTests
         Assert.False(Pin(map, "pin_pro").gameObject.activeSelf);
 
         int races = 0;
-        foreach (var (pin, level, scene, type) in new[] { ("pin_story", "story_2", "drag_city", "Story"), ("pin_street", "street_easy", "slalom_city", "Slalom"),
+        foreach (var (pin, level, scene, type) in new[] { ("pin_story", "Career1_2", "drag_city", "Story"), ("pin_street", "street_easy", "slalom_city", "Slalom"),
             ("pin_daily", "daily_1", "drag_city", "DailyRace"), ("pin_pro", "pro_1", "drag_city", "Ladder") })
         {
             if (races > 0)
                 map = OpenMap().Item2;
             GasData.ResetGasSpendedState();                                      // each race charges its gas
+            Settings.Instance.profile.ProgressEvents.DailyRace.LastDailyRaceEnd = 0;   // the daily races' timer has run out
             Click(Pin(map, pin));
             PlayerLoop.Step();
             Assert.Equal(pin, map.currentPin.name);
@@ -77,7 +78,7 @@ public class MapTests
             Assert.Equal(scene, SceneManager.GetActiveScene().name);
             Assert.Equal(level, Settings.Instance.levelData.name);                  // the level outlives the garage
             races++;
-            Won("story_2");                                                      // the story chapter done
+            Won("Career1_2");                                                      // the story chapter done
         }
     }
 
@@ -123,7 +124,7 @@ public class MapTests
         var settings = Settings.Instance;
         settings.AddCar("ford_mustang_boss_302", 0);                            // a Chapter2 car
         settings.profile.CurrentCar = "ford_mustang_boss_302";
-        settings.profile.Stats["story_1"] = new NetworkModel.LevelStats { LevelName = "story_1", IsWon = false };
+        settings.profile.Stats["Career1_1"] = new NetworkModel.LevelStats { LevelName = "Career1_1", IsWon = false };
         var (controller, map) = OpenMap();
 
         // Wrong car class.
@@ -149,7 +150,7 @@ public class MapTests
         // The lost first level is offered again; no gas: the popup, no race.
         Assert.True(map.carClassCheck && map.raceButton.isEnabled);
         Click(map.raceButton);
-        Assert.Equal("story_1", settings.levelData.name);
+        Assert.Equal("Career1_1", settings.levelData.name);
         Assert.True(controller.IsTop<GasPopup>());
         PlayerLoop.Run(3);
         Assert.Equal(0, built[0]);

@@ -497,6 +497,51 @@ public class OnlineTests
         }
     }
 
+    // Job 37, career sync: a check whose answer names a story level (CareerStatus) moves the story progress there on
+    // the shipped map: ahead of the player, the levels up to it are won, with their rewards, and the map is shown;
+    // behind the player, the levels past it are taken back.
+    [Fact]
+    public void CareerStatusFromTheServerMovesTheStoryProgress()
+    {
+        var settings = SignedIn();
+        var gate = new object();
+        CareerStatus? next = CareerStatus.CAREER1_2;
+        using (var gt = TournamentServer())
+        using (var server = ChampionshipServer())
+        {
+            server.On<ChampionshipService.addResourceToPlayerCheck_args>("addResourceToPlayerCheck", a =>
+            {
+                lock (gate)
+                {
+                    var status = next;
+                    next = null;
+                    return new ChampionshipService.addResourceToPlayerCheck_result
+                    {
+                        Success = new AddResourceToPlayerCheckResponse { ContainsResource = status != null, CareerStatus = status ?? CareerStatus.NONE }
+                    };
+                }
+            });
+            double cash = settings.fund.common;
+            OnlineWorld(gt, server);
+            new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();            // the garage scene's levels
+            var controller = Controller();
+            var story = controller.GetScreen<MapScreen>().mapSelector.currentMap.GetPinByMode(MapPin.GameMode.Story).levels;
+            Create<LevelDataContainer>(c => Set(c, "levelSequences", new[] { story }));
+
+            Assert.True(Wait(() => controller.IsTop<MapScreen>()));
+            var stats = settings.profile.Stats;
+            Assert.True(stats["Career1_1"].IsWon && stats["Career1_2"].IsWon);
+            Assert.Null(story.LastAvailableLevel());                                        // the chapter done
+            Assert.Equal(cash + 100 + 200, settings.fund.common, 3);
+
+            lock (gate) next = CareerStatus.CAREER1_1;
+            Assert.True(Wait(() => !stats.ContainsKey("Career1_2")));
+            Assert.True(stats["Career1_1"].IsWon);
+            Assert.Same(story.levelsSequence[1], story.LastAvailableLevel());
+            Assert.Equal(1, settings.profile.CareerData.CurrentChapter.Chapter);
+        }
+    }
+
     // ---------------------------------------------------------------- jackpot (38)
 
     // A double of the jackpot service: raw TCP, binary Thrift, one call per connection.

@@ -259,33 +259,61 @@ public class RacingTests : IDisposable
         Assert.Equal(1060, settings.fund.common);
     }
 
-    // Job 27: the shipped daily-race pin opens the day's three races on first sight (timer one day ahead, shown as hours
-    // left), each race start takes the next unplayed race, the pin locks when all three are played and daily races
-    // can't be restarted; when the day's timer has run out a new day of races starts.
+    // Job 27: the shipped daily-race pin sets the day's three races on first sight with a day's timer (shown as hours
+    // left), which opens them when it runs out. The map's race button takes the next unplayed race (daily races can't
+    // be restarted); a won race is recorded at the finish, so back on the map the next level is offered, the progress
+    // bar shows the win and the next race counts it. The pin locks when all three are played, and the map's next
+    // opening sets a new three behind a new day's timer.
     [Fact]
     public void DailyRacesRunThreeADayAndRenewWhenTheTimerEnds()
     {
         var settings = NewPlayer();
+        settings.profile.Inventory.Gas = 1;
+        settings.SetTimeStamp();
         var pin = (MapPinDailyRace)Map().GetPinByMode(MapPin.GameMode.DailyRace);
         var seq = pin.levels;
-        seq.levelsSequence[0].levelsSequence = seq;            // as the map's race button sets it
         PlayerLoop.Step();
 
         var daily = settings.profile.ProgressEvents.DailyRace;
         Assert.True(daily.Activated);
         Assert.Equal(3, daily.Elements.Count);
         Assert.Equal("23", pin.timeLabelHours.text);
-        Assert.False(pin.isLocked);
-        Assert.False(seq.levelsSequence[0].IsRestartable());
-        for (int i = 0; i < 3; i++)
-        {
-            DailyRaceController.PrepareDaily();
-            Assert.Equal(i, DailyRaceController.stage);
-        }
         Assert.True(pin.isLocked);
-
         daily.LastDailyRaceEnd = UnbiasedTime.Instance.Now().ToUniversalTime().AddSeconds(-1).Ticks;
         Assert.False(pin.isLocked);
+
+        pin.SendMessage("OnClick");
+        ScreenController.instance.GetScreen<MapScreen>().raceButton.SendMessage("OnClick");
+        Assert.True(daily.Elements[0].Played);
+        Assert.Same(seq.levelsSequence[0], settings.levelData);
+        Assert.False(settings.levelData.IsRestartable());
+        Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "drag_city" && !LoadingScreen.loadingInProgress, 300));
+        new GameObject("Race").AddComponent<WinConditionalController>();
+        var stats = new GameObject("RaceStats").AddComponent<RaceStats>();
+        var player = Car("player", "compact_coupe", true);
+        var rival = Car("Rival", "street_sedan", false);
+        PlayerLoop.Step();
+        Finish(stats, player, 10f);
+        Finish(stats, rival, 11f);
+        stats.SaveStatsToProfile();
+
+        pin = (MapPinDailyRace)Map().GetPinByMode(MapPin.GameMode.DailyRace);     // back in the garage, on the map
+        var map = ScreenController.instance.GetScreen<MapScreen>();
+        pin.SendMessage("OnClick");
+        PlayerLoop.Step();
+        Assert.Equal("daily_2", map.currentLevelData.name);
+        var bar = map.dailyProgressBar;
+        Assert.True(bar.progressGroup.activeSelf);
+        Assert.True(bar.items[0].win.gameObject.activeSelf);
+        Assert.False(bar.items[0].lose.gameObject.activeSelf);
+        Assert.False(bar.items[1].win.gameObject.activeSelf || bar.items[1].lose.gameObject.activeSelf);
+        DailyRaceController.PrepareDaily();
+        Assert.Equal(1, DailyRaceController.stage);
+        Assert.Equal(1, DailyRaceController.stagesWin);
+        DailyRaceController.PrepareDaily();
+        Assert.True(pin.isLocked);
+
+        Map();
         Assert.False(daily.Elements.Exists(e => e.Played));
         Assert.InRange(new TimeSpan(daily.LastDailyRaceEnd - UnbiasedTime.Instance.Now().ToUniversalTime().Ticks).TotalHours, 23.9, 24);
         UnityEngine.Object.DestroyImmediate(settings);

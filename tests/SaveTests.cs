@@ -639,13 +639,17 @@ public class SaveTests : IDisposable
         finally { typeof(JAnalytics).GetProperty("Instance").SetValue(null, null); }
     }
 
-    // GameEvents counts what the game pushes in the profile: a tutorial step (a scene's PushEvent, on Awake and again
-    // by hand) once, kept as the last tutorial step; InfoEvents' hardware info once per profile, however many times it
-    // starts, and its level stats (events from 50 up) for every level played.
+    // GameEvents counts what the game pushes in the profile and hands each event it counts, with its parameters, to
+    // analytics: a tutorial step (a scene's PushEvent, on Awake and again by hand) once, kept as the last tutorial step;
+    // InfoEvents' hardware info once per profile, however many times it starts, which reaches the analytics server
+    // (the stand-in) with the device's values; its level stats (events from 50 up) for every level played.
     [Fact]
     public void PushedEventsAreCountedInTheProfile()
     {
         var settings = NewPlayer();
+        StartServers();
+        Set(Resources.Load("JCServices/JcLoginServiceSettings"), "analyticsServerPort", ServerPorts[4]);
+        new GameObject("JAnalytics").AddComponent<JAnalytics>();              // the scene's analytics object
         var counts = settings.profile.ProgressEvents.Tutorial;
         var step = new GameObject("BankTip");
         step.SetActive(false);
@@ -670,5 +674,13 @@ public class SaveTests : IDisposable
         Assert.Equal(1, counts[(int)GameEvents.Event.HardwareInfo]);
         Assert.Equal(2, counts[(int)GameEvents.Event.LevelStats]);
         Assert.Equal((int)GameEvents.Event.TutorialBankScreenOpen, settings.profile.ProgressEvents.LastTutorEvent);
+
+        var received = GameServers.Analytics.Received;
+        Func<com.selsario.analytics.UserAction> hardwareInfo = () => { lock (received) return received.Select(m => m.Action).FirstOrDefault(a => a?.Action == (int)GameEvents.Event.HardwareInfo); };
+        Assert.True(Wait(() => hardwareInfo() != null));
+        var hardware = hardwareInfo();
+        Assert.Equal(new[] { "Device", SystemInfo.graphicsDeviceName, "SystemMemorySize", SystemInfo.systemMemorySize.ToString(),
+            "GraphicsMemorySize", SystemInfo.graphicsMemorySize.ToString() }, hardware.Params);
+        Assert.Equal(settings.profile.Version.StrId, hardware.StrId);
     }
 }

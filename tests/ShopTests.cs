@@ -304,26 +304,33 @@ public class ShopTests
         finally { Application.platform = platform; }
     }
 
-    // Job 52: a purchase recorded before the app stopped (INTERNAL_PURCHASES) is checked on the next start by
-    // StartDelayedCheck and credited; a record missing its signature is dropped without crediting.
+    // Job 52: a purchase paid at the billing (the test's own call) whose check the app stopped before stays recorded
+    // (INTERNAL_PURCHASES), as does one whose payment never came; the next start's garage (GarageInitializer, through
+    // ShopDescription.OnLoaded) checks them: the paid one is credited, the unpaid one dropped without crediting.
     [Fact]
     public void PendingPurchaseIsCheckedAndCreditedOnNextStart()
     {
-        var settings = NewPlayer();
+        NewPlayer();
         var item = Store().GetItem();
-        SoomlaStore.SetTestPurchase("com.game.gold100");
-        ShopDescription.Purchase(item, "p3", null, null);           // paid, then the app stopped before the check
-        PurchaseCheck.AddInternal("{\"productId\":\"com.game.gold100\"}", "c2ln", item.ID, "p3");
-        var broken = PurchaseCheck.AddInternal("{}", "c2ln", item.ID, "p4");
-        KeyValueStorage.DeleteKeyValue(broken + "SIGN");
+        SoomlaStore.SetTestPurchase("com.game.gold100", Receipt());
+        ShopDescription.Purchase(item, "p3", null, null);
+        PlayerLoop.Step();                                          // paid: recorded, its check starts
+        PurchaseCheck.AddInternal("{\"productId\":\"com.game.gold100\"}", "c2ln", item.ID, "p4");   // never paid
         Assert.Equal(2, Pending().Split(';').Length);
+        PlayerLoop.Reset();                                         // the app stops before the check ends
 
-        ShopDescription.StartDelayedCheck();
+        var garage = new GameObject("Garage");
+        garage.SetActive(false);
+        var init = garage.AddComponent<GarageInitializer>();
+        init.screenController = Ui();
+        init.startScreen = new GameObject(ScreenController.GetName<GarageMenu>());
+        init.carViewScreen = new GameObject("CarView");
+        garage.SetActive(true);
         RunUntil(() => Pending() == "");
 
         Assert.Empty(Pending());
-        Assert.Equal(110, settings.UpdateAndGetFund().premium);
-        Assert.Null(KeyValueStorage.GetValue(broken + "ID"));
+        Assert.Equal(110, Settings.Instance.UpdateAndGetFund().premium);
+        Assert.Equal(0, StoreInfo.GetItemByItemId("currency_premium_unchecked").GetBalance());
     }
 
     // Job 54: the poor-man offer (a Street Engine card, a turbo and 5000 for 4.99) started for the current car.

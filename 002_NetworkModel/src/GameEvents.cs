@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -330,9 +331,9 @@ public class GameEvents : MonoBehaviour {
   /// Every event below TutorLast is stored as LastTutorEvent, even when it is not counted. Events
   /// from 50 up are counted on every call unless forceCheckUnique is set; all others only the first
   /// time. Example: TutorialDialog1 (1) counts once, TutorialRace2Finish (50) counts each call.
-  /// Returns true when a count was added.
+  /// Returns true when a count was added; a counted event goes to analytics with its parameters.
   /// </summary>
-  static bool Process(Event evt, bool forceCheckUnique)
+  static bool Process(Event evt, bool forceCheckUnique, params string[] evtParams)
   {
     if (evt < Event.TutorLast)
     {
@@ -341,6 +342,7 @@ public class GameEvents : MonoBehaviour {
     if (evt != Event.Last && ((!forceCheckUnique && (int)evt >= 50) || Settings.Instance.profile.ProgressEvents.Tutorial[(int)evt] == 0))
     {
       Settings.Instance.profile.ProgressEvents.Tutorial[(int)evt]++;
+      JAnalytics.SendEvent(evt, evtParams);
       return true;
     }
     return false;
@@ -366,17 +368,17 @@ public class GameEvents : MonoBehaviour {
 
   static public bool Push(Event evt, params string[] evtParams)
   {
-    return Process(evt, false);
+    return Process(evt, false, evtParams);
   }
 
   static public void Push(Event evt, List<Tuple<string, string>> evtParams, bool forceCheckUnique = false)
   {
-    Process(evt, forceCheckUnique);
+    Process(evt, forceCheckUnique, evtParams.SelectMany(p => new[] { p._1, p._2 }).ToArray());
   }
   
   static public void Push(Event evt, bool forceCheckUnique, params string[] evtParams)
   {
-    Process(evt, forceCheckUnique);
+    Process(evt, forceCheckUnique, evtParams);
   }
   
   /// <summary>
@@ -384,7 +386,7 @@ public class GameEvents : MonoBehaviour {
   /// </summary>
   public static void PushSequence(Event start, Event end, Event required, params string[] evtParams) {
     if (EventState(required))
-      Process(CanPushUniq(start, end), true);
+      Process(CanPushUniq(start, end), true, evtParams);
   }
   /// <summary>
   /// Returns the first event in the inclusive range [start, end] with a zero count, or Last if all

@@ -376,6 +376,10 @@ public class RaceStats : MonoBehaviour
         {
             Tournament.current.SetCurrentResult(true, levelStats.IsWon);
         }
+        else if (seq && seq.mode == LevelsSequence.RaceEventMode.DailyRaces)
+        {
+            Settings.Instance.profile.ProgressEvents.DailyRace.Elements[DailyRaceController.stage].Result = levelStats.IsWon;
+        }
         else if (levelStats.IsWon && level.levelsSequence.mode == LevelsSequence.RaceEventMode.Story)
         {
             int progress = Career.CurrentProgressI(LevelsSequence.RaceEventMode.Story);

@@ -409,12 +409,10 @@ public class Settings : MonoBehaviour
         }
     }
 
-    /// <summary>The profile with both balances, bought and earned, as one save; its premium money is
-    /// in the converted currency, so the profile is marked converted.</summary>
+    /// <summary>The profile with both balances, bought and earned, as one save.</summary>
     public GoogleSave CreateNetworkSave()
     {
         UpdateAndGetFund();
-        profile.Account.CurrencyConversion = 1;
         var save = new GoogleSave();
         save.DeviceId = DeviceId;
         save.Profile = profile;
@@ -649,20 +647,16 @@ public class Settings : MonoBehaviour
     static long NowTicks { get { return UnbiasedTime.Instance.Now().ToUniversalTime().Ticks; } }
 
     /// <summary>
-    /// Daily races are open before they were first shown, and then while one of the day's races is
-    /// unplayed; when the day's timer runs out a new day of races starts.
+    /// Daily races are open before they were first shown, and then, once the timer set with the
+    /// day's races has run out (the notification's "daily race is available"), while one of them is
+    /// unplayed.
     /// </summary>
     public bool IsDailyRaceActive()
     {
         var daily = profile.ProgressEvents.DailyRace;
         if (!daily.Activated)
             return true;
-        if (NowTicks >= daily.LastDailyRaceEnd)
-        {
-            NotificationEventsRunner.ResetDailyRace();
-            return true;
-        }
-        return daily.Elements.Exists(e => !e.Played);
+        return NowTicks >= daily.LastDailyRaceEnd && daily.Elements.Exists(e => !e.Played);
     }
 
     /// <summary>Double drop is on until the end time stored when it was granted (DoubleDropEnd, UTC ticks).</summary>

@@ -123,6 +123,7 @@ public class ShopDescription : MonoBehaviour
         if (!fetched)
         {
             fetched = true;
+            StartDelayedCheck();
         }
     }
 

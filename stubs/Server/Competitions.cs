@@ -255,8 +255,9 @@ public static class Competitions
         return bonuses;
     }
 
-    // What the operator grants a player waits for the player's next check: money (SOFT), gold (HARD) or a car.
-    public static void Grant(string uuid, ResourceType? resource, int count, string car, string comment)
+    // What the operator grants a player waits for the player's next check: money (SOFT), gold (HARD), a car or the
+    // story level the career is set to.
+    public static void Grant(string uuid, ResourceType? resource, int count, string car, string comment, CareerStatus career = CareerStatus.NONE)
     {
         if (!grants.TryGetValue(uuid, out var granted))
             grants[uuid] = granted = new AddResourceToPlayerCheckResponse
@@ -265,6 +266,7 @@ public static class Competitions
             };
         if (resource != null) granted.ResourceList.Add(new AddingResource { ResourceType = resource.Value, Count = count, Comment = comment });
         if (car != null) granted.CarList.Add(car);
+        if (career != CareerStatus.NONE) granted.CareerStatus = career;
     }
 
     static DeviceCodeActivationResult Activate(string code, string user)

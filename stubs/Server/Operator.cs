@@ -6,7 +6,9 @@
 //   gift <login> <id> <item>:<count>[,...] [comment]   a gift for its next login (crates box_iron, box_platinum, cars, parts)
 //   solve <ticket> [forced] [addcar=<car>] [racecar=<car>] [delcar=<car>] [upgrade=<class>/<category>/<grade>]
 //         [premium=<delta>] [common=<delta>] [lock=true|false] [message]      the ticket's solution
-//   grant <login> money|gold <count> [comment], grant <login> car <car>      resources for the player's next check
+//   grant <login> money|gold <count> [comment], grant <login> car <car>, grant <login> career <status>
+//                                              resources, or the story level the career is set to (e.g. Career1_2,
+//                                              forward or back), for the player's next check
 //   endweek                                    the championship and group tournament week ends: it becomes last week
 using System;
 using System.Collections.Generic;
@@ -47,6 +49,7 @@ public static class Operator
                     case "grant":
                         var uuid = Accounts.Uuid(w[1]);
                         if (w[2] == "car") Competitions.Grant(uuid, null, 0, w[3], null);
+                        else if (w[2] == "career") Competitions.Grant(uuid, null, 0, null, null, (CareerStatus)Enum.Parse(typeof(CareerStatus), w[3], true));
                         else Competitions.Grant(uuid, w[2] == "money" ? ResourceType.SOFT : w[2] == "gold" ? ResourceType.HARD : throw new ArgumentException("no resource " + w[2]), int.Parse(w[3]), null, Rest(4));
                         break;
                     case "endweek": Week.Ended++; break;
