@@ -42,7 +42,7 @@ public class LocalModesTests
         Assert.True(TestGame.Wait(() => signedUp == LoginServiceResult.Success));
         settings.AddCar("street_sedan", 0);
         settings.profile.CurrentCar = "compact_coupe";
-        foreach (var won in new[] { "story_1", "story_2" })
+        foreach (var won in new[] { "Career1_1", "Career1_2" })
             settings.profile.Stats[won] = new NetworkModel.LevelStats { LevelName = won, IsWon = true };
         var controller = Controller();
         new GameObject("LeaguesManager").AddComponent<LeaguesManager>();     // the garage's leagues, not started

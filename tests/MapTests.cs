@@ -40,7 +40,7 @@ public class MapTests
     // Job 16 with the campaign's modes (25, 27): on the shipped map the first story pin is selected with its chapter
     // and level count; picking a race pin and pressing race starts that pin's race: its level is set in Settings with
     // its sequence, a unit of gas is spent, the race type kept for stats, and the race scene loads through the
-    // loading screen. Job 25: a new player's stock car wins story_1 against its shipped rival, which opens story_2,
+    // loading screen. Job 25: a new player's stock car wins Career1_1 against its shipped rival, which opens Career1_2,
     // whose rival asks for more; the pro street chapter waits for the story chapter, and once it is won its pin
     // gives the chapter's prize.
     [Fact]
@@ -60,12 +60,13 @@ public class MapTests
         Assert.False(Pin(map, "pin_pro").gameObject.activeSelf);
 
         int races = 0;
-        foreach (var (pin, level, scene, type) in new[] { ("pin_story", "story_1", "drag_city", "Story"), ("pin_story", "story_2", "drag_city", "Story"),
+        foreach (var (pin, level, scene, type) in new[] { ("pin_story", "Career1_1", "drag_city", "Story"), ("pin_story", "Career1_2", "drag_city", "Story"),
             ("pin_street", "street_easy", "slalom_city", "Slalom"), ("pin_daily", "daily_1", "drag_city", "DailyRace"), ("pin_pro", "pro_1", "drag_city", "Ladder") })
         {
             if (races > 0)
                 map = OpenMap().Item2;
             GasData.ResetGasSpendedState();                                      // each race charges its gas
+            Settings.Instance.profile.ProgressEvents.DailyRace.LastDailyRaceEnd = 0;   // the daily races' timer has run out
             Click(Pin(map, pin));
             PlayerLoop.Step();
             Assert.Equal(pin, map.currentPin.name);
@@ -78,19 +79,19 @@ public class MapTests
             Assert.True(PlayerLoop.RunUntil(() => built[0] == races + 1 && !LoadingScreen.loadingInProgress, 300), pin);
             Assert.Equal(scene, SceneManager.GetActiveScene().name);
             Assert.Equal(level, Settings.Instance.levelData.name);                  // the level outlives the garage
-            if (level == "story_1")
+            if (level == "Career1_1")
             {
                 DragRaceTests.Drive(over);                                       // the stock compact_coupe
                 var times = RaceStats.Instance.GetDriversStats();
-                Console.WriteLine("story_1: " + string.Join(", ", times.Select(t => t.driverName + " " + t.raceTime.ToString("0.000") + " s")));
+                Console.WriteLine("Career1_1: " + string.Join(", ", times.Select(t => t.driverName + " " + t.raceTime.ToString("0.000") + " s")));
                 Assert.Equal(new[] { "player", "opponent1" }, times.Select(t => t.driverName));
-                Assert.True(Settings.Instance.profile.Stats["story_1"].IsWon);
+                Assert.True(Settings.Instance.profile.Stats["Career1_1"].IsWon);
             }
-            if (level == "story_2")
+            if (level == "Career1_2")
             {
                 Assert.Equal(1, progress.ModeProgress[(int)LevelsSequence.RaceEventMode.Story]);   // kept for the career's reports
-                Assert.True(Settings.Instance.levelData.opponentData[0].Time < Settings.Instance.profile.Stats["story_1"].Time);
-                Won("story_2", "story_3");                                       // the story chapter done
+                Assert.True(Settings.Instance.levelData.opponentData[0].Time < Settings.Instance.profile.Stats["Career1_1"].Time);
+                Won("Career1_2", "Career1_3");                                       // the story chapter done
             }
             races++;
         }
@@ -149,7 +150,7 @@ public class MapTests
         var settings = Settings.Instance;
         settings.AddCar("ford_mustang_boss_302", 0);                            // a Chapter2 car
         settings.profile.CurrentCar = "ford_mustang_boss_302";
-        settings.profile.Stats["story_1"] = new NetworkModel.LevelStats { LevelName = "story_1", IsWon = false };
+        settings.profile.Stats["Career1_1"] = new NetworkModel.LevelStats { LevelName = "Career1_1", IsWon = false };
         var (controller, map) = OpenMap();
 
         // Wrong car class.
@@ -175,7 +176,7 @@ public class MapTests
         // The lost first level is offered again; no gas: the popup, no race.
         Assert.True(map.carClassCheck && map.raceButton.isEnabled);
         Click(map.raceButton);
-        Assert.Equal("story_1", settings.levelData.name);
+        Assert.Equal("Career1_1", settings.levelData.name);
         Assert.True(controller.IsTop<GasPopup>());
         PlayerLoop.Run(3);
         Assert.Equal(0, built[0]);
