@@ -490,7 +490,7 @@ public class OnlineTests
     {
         var settings = SignedIn();
         var gate = new object();
-        CareerStatus? next = CareerStatus.CAREER1_2;
+        CareerStatus? next = CareerStatus.CAREER1_3;
         using (var gt = TournamentServer())
         using (var server = ChampionshipServer())
         {
@@ -515,12 +515,12 @@ public class OnlineTests
 
             Assert.True(Wait(() => controller.IsTop<MapScreen>()));
             var stats = settings.profile.Stats;
-            Assert.True(stats["Career1_1"].IsWon && stats["Career1_2"].IsWon);
+            Assert.True(stats["Career1_1"].IsWon && stats["Career1_2"].IsWon && stats["Career1_3"].IsWon);
             Assert.Null(story.LastAvailableLevel());                                        // the chapter done
-            Assert.Equal(cash + 100 + 200, settings.fund.common, 3);
+            Assert.Equal(cash + 100 + 200 + 300, settings.fund.common, 3);
 
             lock (gate) next = CareerStatus.CAREER1_1;
-            Assert.True(Wait(() => !stats.ContainsKey("Career1_2")));
+            Assert.True(Wait(() => !stats.ContainsKey("Career1_2") && !stats.ContainsKey("Career1_3")));
             Assert.True(stats["Career1_1"].IsWon);
             Assert.Same(story.levelsSequence[1], story.LastAvailableLevel());
             Assert.Equal(1, settings.profile.CareerData.CurrentChapter.Chapter);
