@@ -44,7 +44,8 @@ public class UiTests
     }
 
     // Each screen of the garage's screen table opens by its type from the prefab the game ships: pushed on the UI
-    // root's controller, it is made from that prefab, named as the table names it, shown and on top. (Over an empty
+    // root's controller, it is made from that prefab, named as the table names it, shown and on top; a popup that ships
+    // a close button closes with it. (Over an empty
     // garage: a screen's own hooks that need the state of the job opening it, a race or a tournament, may throw.)
     [Fact]
     public void EveryScreenOfTheTableOpensFromItsShippedPrefab()
@@ -61,6 +62,13 @@ public class UiTests
             var screen = controller.current;
             Assert.True(entry.Key.IsInstanceOfType(screen) && screen.name == entry.Value && screen.gameObject.activeSelf, entry.Value);
             Assert.NotNull((Resources.Load(entry.Value) as GameObject)?.GetComponent(entry.Key));     // the shipped prefab
+            var close = screen.transform.Find("close");                                              // a popup's own close button
+            if (close)
+            {
+                PlayerLoop.Step();
+                close.SendMessage("OnClick");
+                Assert.NotSame(screen, controller.current);
+            }
         }
     }
 }
