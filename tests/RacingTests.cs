@@ -90,6 +90,20 @@ public class RacingTests : IDisposable
         stats.OnStageComplete(car, true);
     }
 
+    /// <summary>A race scene's stats and two cars: the player finishes in 10 s, the rival in 11 s, and the stats are saved.</summary>
+    static (RaceStats stats, CarDragRace player, CarDragRace rival) PlayerWins()
+    {
+        new GameObject("Race").AddComponent<WinConditionalController>();
+        var stats = new GameObject("RaceStats").AddComponent<RaceStats>();
+        var player = Car("player", "compact_coupe", true);
+        var rival = Car("Rival", "street_sedan", false);
+        PlayerLoop.Step();
+        Finish(stats, player, 10f);
+        Finish(stats, rival, 11f);
+        stats.SaveStatsToProfile();
+        return (stats, player, rival);
+    }
+
     // Job 30: a race costs one unit of gas once (until the state is reset), the amount regenerated since the saved
     // timestamp is kept, an empty tank refuses the race, RefillGas fills to the cap and AddTank goes above it;
     // races before the "doNotSpendBefore" level is won are free.
@@ -159,19 +173,11 @@ public class RacingTests : IDisposable
         var level = StoryLevel(Money(500), Premium(5),
             new Reward(Reward.Type.UpgradeCard) { carClass = InfoCarData.CarClass.Unknown, upgradeCategory = UpgradeData2.UpgradeCategory.Engine, upgradeGrade = UpgradeData2.UpgradeGrade.Street });
         new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();
-        new GameObject("Race").AddComponent<WinConditionalController>();
-        var stats = new GameObject("RaceStats").AddComponent<RaceStats>();
         var fame = new GameObject("Fame").AddComponent<Fame>();
         fame.fameData.Add(new Fame.FameData { difficulty = LevelData.RaceDifficulty.Easy, position = 0, fameValue = 20 });
         fame.fameData.Add(new Fame.FameData { difficulty = LevelData.RaceDifficulty.Hard, position = 0, fameValue = 60 });
         fame.defaultLevelReward.Add(Premium(3));
-        var player = Car("player", "compact_coupe", true);
-        var rival = Car("Rival", "street_sedan", false);
-        PlayerLoop.Step();
-
-        Finish(stats, player, 10f);
-        Finish(stats, rival, 11f);
-        stats.SaveStatsToProfile();
+        var (stats, player, rival) = PlayerWins();
         level.ApplyRewards();
         fame.UpdateFame(stats.GetDriversStats(), level);
 
@@ -279,14 +285,7 @@ public class RacingTests : IDisposable
         Assert.Same(seq.levelsSequence[0], settings.levelData);
         Assert.False(settings.levelData.IsRestartable());
         Assert.True(PlayerLoop.RunUntil(() => SceneManager.GetActiveScene().name == "drag_city" && !LoadingScreen.loadingInProgress, 300));
-        new GameObject("Race").AddComponent<WinConditionalController>();
-        var stats = new GameObject("RaceStats").AddComponent<RaceStats>();
-        var player = Car("player", "compact_coupe", true);
-        var rival = Car("Rival", "street_sedan", false);
-        PlayerLoop.Step();
-        Finish(stats, player, 10f);
-        Finish(stats, rival, 11f);
-        stats.SaveStatsToProfile();
+        PlayerWins();
 
         pin = (MapPinDailyRace)Map().GetPinByMode(MapPin.GameMode.DailyRace);     // back in the garage, on the map
         var map = ScreenController.instance.GetScreen<MapScreen>();
