@@ -267,34 +267,46 @@ public class BootTests
         throw new InvalidOperationException("unexpected call " + call);
     }
 
-    // The stand-in's log lines so far.
-    static string[] Logged(StringWriter log)
-    {
-        lock (log) return log.ToString().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-    }
-
     // Job 3: on the first start there is no account: the generated temporary login is refused, so the game registers
-    // it (salted password hash, client version, a nickname), keeps the access token and UUID, pings, gets the jackpot
-    // with the token, pulls the cloud save (empty, so the local profile is pushed) and activates the Career.
+    // it (salted password hash, client version), keeps the access token and UUID, pings, gets the jackpot with the
+    // token, pulls the cloud save (empty, so the local profile is pushed) and activates the Career.
     [Fact]
     public void FirstStartCreatesTemporaryAccountAndConnects()
     {
         NewGame();
-        var log = StartServers();
-        var manager = BuildConnectScene().GetComponent<GSServerConnectionSceneManager>();
-        Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject")?.activeSelf == true));
-        Assert.True(Wait(() => Logged(log).Any(l => l.Contains(" login PingV2 "))), "pinged");
+        LoginService.Registration_args registration = null;
+        string jackpotToken = null;
+        using (var services = new Services((call, prot) =>
+        {
+            switch (call)
+            {
+                case "Login":
+                    Args<LoginService.Login_args>(prot);
+                    return new LoginService.Login_result { Success = new LoginServiceResponse(LoginServiceResult.NotCorrectUserNameOrPassword, true) };
+                case "Registration":
+                    registration = Args<LoginService.Registration_args>(prot);
+                    return new LoginService.Registration_result { Success = new LoginServiceResponse(LoginServiceResult.Success, true) { AccessToken = "t", UUID = "u" } };
+                case "GetJackpotInfo":
+                    jackpotToken = Args<JackpotService.GetJackpotInfo_args>(prot).AccessToken;
+                    return new JackpotService.GetJackpotInfo_result { Success = new JackpotServiceInfoResponse { Result = JackpotServiceResult.Success, JackpotStartValue = 1000, JackpotPerday = 240, JackpotEndValue = 5000 } };
+            }
+            return AnswerJackpotAndSave(call, prot);
+        }))
+        {
+            UseServices(services);
+            var manager = BuildConnectScene().GetComponent<GSServerConnectionSceneManager>();
+            Assert.True(Wait(() => Get<GameObject>(manager, "_careerGameObject")?.activeSelf == true));
+            Assert.True(Wait(() => services.CallsSoFar().Contains("PingV2")), "pinged");
 
-        var calls = Logged(log).Select(l => l.Split(' ')).Where(w => w[1] != "server" && w[1] != "analytics" && w[2] != "PingV2").Select(w => w[1] + " " + w[2]);
-        Assert.Equal(new[] { "login Login", "login Registration", "jackpot GetJackpotInfo", "save PullSaveData", "save PushSaveData" }, calls);
-        var login = JcConnectionHelper.JcLogin;
-        Assert.EndsWith("@fake.nns", login.Login);
-        Assert.Equal(login.Login, KeyValueStorage.GetValue("JcConnectionHelper.Login"));
-        var registration = Logged(log).Single(l => l.Contains(" login Registration "));
-        Assert.Contains("{\"1\":{\"str\":\"" + login.Login + "\"},\"2\":{\"str\":\"" + JcConnectionHelper.ComputeHash(login.Password) + "\"},\"3\":{\"i64\":" + JcLoginServiceSettings.ProductionClientVersion + "}", registration);
-        Assert.Contains(JcLoginServiceWorker.GetAccessToken(), Logged(log).Single(l => l.Contains(" jackpot GetJackpotInfo ")));
-        Assert.Contains(JcConnectionHelper.JcUUID, registration);
-        Assert.True(JcConnectionHelper.IsConnected(), "connected");
+            Assert.Equal(new[] { "Login", "Registration", "GetJackpotInfo", "PullSaveData", "PushSaveData" }, services.CallsSoFar().Where(c => c != "PingV2"));
+            var login = JcConnectionHelper.JcLogin;
+            Assert.EndsWith("@fake.nns", login.Login);
+            Assert.Equal(login.Login, KeyValueStorage.GetValue("JcConnectionHelper.Login"));
+            Assert.Equal((login.Login, JcConnectionHelper.ComputeHash(login.Password), JcLoginServiceSettings.ProductionClientVersion),
+                (registration.UserName, registration.PasswordHash, registration.ClientVersion));
+            Assert.Equal(("t", "u"), (jackpotToken, JcConnectionHelper.JcUUID));
+            Assert.True(JcConnectionHelper.IsConnected(), "connected");
+        }
     }
 
     static Func<string, TProtocol, TBase> LoginAnswers(LoginServiceResponse response)
