@@ -254,7 +254,8 @@ public class MiscTests
     }
 
     // Job 61: a follow-us button opens its page and, a second later, pays its reward once (shown on the bonus
-    // screen); the more-games button and the policy screen open their links.
+    // screen); the more-games button opens its link, and the policy screen the garage shows after a converted save
+    // opens its link and closes.
     [Fact]
     public void FollowUsRewardIsPaidOnceAndLinksOpen()
     {
@@ -280,13 +281,23 @@ public class MiscTests
         Assert.Equal(premium + 10, (double)settings.fund.premium, 3);
 
         new GameObject("more").AddComponent<MoreGamesButton>().SendMessage("OnClick");
-        var policy = new GameObject("policy").AddComponent<PolicyUpdate>();
-        policy.urlButton = new GameObject("url").AddComponent<UIButton>();
+        settings.SetProfile(settings.profile, true);                    // a cloud save restored from the legacy layout
+        var garage = new GameObject("Garage");
+        garage.SetActive(false);
+        var init = garage.AddComponent<GarageInitializer>();
+        init.enabled = false;
+        init.screenController = controller;
+        garage.SetActive(true);
+        Set(init, "inited", true);
+        init.ShowLegacyWarning();                                       // what the garage checks each frame once started
+        var policy = Assert.IsType<PolicyUpdate>(controller.current);
         PlayerLoop.Step();
         Click(policy.urlButton);
         Assert.Equal(4, Application.openedURLs.Count);
         Assert.StartsWith("https://links.example/", Application.openedURLs[2]);
         Assert.Contains("privacy-policy", Application.openedURLs[3]);
+        Click(policy.transform.Find("close"));
+        Assert.False(controller.ScreenInStack<PolicyUpdate>());
     }
 
     // ---------------------------------------------------------------- menus (C)
