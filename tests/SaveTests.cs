@@ -639,7 +639,8 @@ public class SaveTests : IDisposable
     // GameEvents counts what the game pushes in the profile and hands each event it counts, with its parameters, to
     // analytics: a tutorial step (a scene's PushEvent, on Awake and again by hand) once, kept as the last tutorial step;
     // InfoEvents' hardware info once per profile, however many times it starts, which reaches the analytics server
-    // (the stand-in) with the device's values; its level stats (events from 50 up) for every level played.
+    // (the stand-in) with the device's values; its level stats (events from 50 up) for every level played. A spend of
+    // bought gold sends the profile with the bought gold left at once.
     [Fact]
     public void PushedEventsAreCountedInTheProfile()
     {
@@ -679,5 +680,9 @@ public class SaveTests : IDisposable
         Assert.Equal(new[] { "Device", SystemInfo.graphicsDeviceName, "SystemMemorySize", SystemInfo.systemMemorySize.ToString(),
             "GraphicsMemorySize", SystemInfo.graphicsMemorySize.ToString() }, hardware.Params);
         Assert.Equal(settings.profile.Version.StrId, hardware.StrId);
+
+        Money.ResetBalance(8, 0, 0, 0);                                        // gold bought in the store
+        Assert.True(new Money(0, 5).SpendIt(Money.SpendType.Booster));
+        Assert.True(Wait(() => { lock (received) return received.Any(m => m.Profile?.Premium?.Bought == 3); }), "profile after a paid spend");
     }
 }

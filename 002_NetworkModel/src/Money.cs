@@ -330,6 +330,7 @@ public class Money
             // The log records only the part paid from bought currency, not the full price.
             UpdateBalanceLog(spendType, spendRealComm, spendRealPrem, 0, 0);
             UpdateBalanceInfo(-spendRealComm, -spendRealPrem);
+            JAnalytics.OnSpend(spendRealPrem, spendRealComm);
 
             Settings.Instance.SaveProfile();
 
