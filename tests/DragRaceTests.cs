@@ -169,19 +169,31 @@ public class DragRaceTests : IDisposable
     // them on the start line and starts the stages: the countdown warms them up, the race stage launches them, the
     // AI shifts its own gears and the player shifts with the gear button; both cross the finish, their times go to
     // RaceStats by place and the race is over. Job 24: the last stage saves the player's level stats (a lost race)
-    // and adds the fame for second place in a hard race (the car's rated time near the rival's) to the profile.
-    // Job 30: a started race has had its gas, so a restart charges again.
+    // and adds the fame for second place in a hard race (the car's rated time near the rival's) to the profile; the
+    // shipped result screen, shown over the finished race, lists both drivers with their times and goes on to the
+    // garage's map. Job 30: a started race has had its gas, so a restart charges again.
     [Fact]
     public void DragRaceAgainstAiRunsToTheFinish()
     {
         var settings = TestGame.NewPlayer();
         var exceptions = new List<string>();
         ApplicationEventDispatcher.OnLogError += (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+        var worker = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();   // signed in
+        Set(worker, "__userNickName", "Racer");
+        Set(worker, "_isConnected", true);
+        Set(typeof(JcLoginServiceWorker), "_isPing", true);
         int races = settings.profile.Account.TotalRaceCount;
         settings.profile.Inventory.Gas = 3;
         settings.SetTimeStamp();
         Assert.True(GasData.SpendGasForRace());                        // the map charges the race's gas
         var over = Scene(settings, LevelData.StartType.Normal);
+        new GameObject("LeaguesManager").AddComponent<LeaguesManager>();   // what the scene holds for the result screen
+        InfoDesk();
+        new GameObject("ResultLayout").AddComponent<ResultScreenModificator>();
+        var rewards = new GameObject("RaceRewards");
+        rewards.SetActive(false);
+        Set(rewards.AddComponent<RaceRewardsController>(), "_raceRewardsData", ScriptableObject.CreateInstance<RaceRewardsData>());
+        rewards.SetActive(true);
         Assert.Equal(races + 1, settings.profile.Account.TotalRaceCount);
         var gas = InfoCarData.instance.gasData.GetAmountInt();
         Assert.True(GasData.SpendGasForRace());                        // a restart
@@ -208,6 +220,18 @@ public class DragRaceTests : IDisposable
         Assert.Equal(1, levelStats.LoseCount);
         Assert.Equal(times[1].raceTime, levelStats.Time, 3);
         Assert.Equal(30, settings.profile.CareerData.Fame, 3);
+
+        var result = ScreenController.instance.PushScreen<ResultScreen>();
+        Assert.True(PlayerLoop.RunUntil(() => result.activated, 1000));
+        Assert.Equal(new[] { "Rival", "Racer" }, result.playerRecords.Select(r => r.driverName.text));
+        Assert.Equal(times[1].raceTime.ToString("F3"), result.playerRecords[1].raceTime.text);
+        Assert.True(result.playerRecords[0].winMark.activeSelf && result.playerRecords[1].loseMark.activeSelf);
+        int garage = 0;
+        UnityEngine.SceneManagement.SceneManager.sceneBuilders["Garage"] = () => garage++;
+        result.buttonNext.SendMessage("OnClick");
+        Assert.True(PlayerLoop.RunUntil(() => garage == 1 && !LoadingScreen.loadingInProgress, 300));
+        Assert.Equal("MapScreen_3dmap", settings.SharedData.Pop<string>("Screen"));
+        Assert.Empty(exceptions);
         UnityEngine.Object.DestroyImmediate(settings);
         Assert.Equal(races + 1, Settings.Instance.profile.Account.TotalRaceCount);   // saved
         Assert.Equal(1, Settings.Instance.profile.Stats["quarter"].LoseCount);

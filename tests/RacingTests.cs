@@ -357,7 +357,9 @@ public class RacingTests : IDisposable
         Assert.Equal(25f / 100f, pin.progress01, 3);
     }
 
-    // Job 29: the tutorials under Career read the tips shown from the profile. In a launch race the launch tutorial
+    // Job 29: the tutorials under Career read the tips shown from the profile. Once its level is won, the
+    // customization tutorial points at the garage menu's custom button, which opens the customization screen and
+    // the tutorial's next tip. In a launch race the launch tutorial
     // waits for the intro fly-over, then shows its tip (from the shipped MenuTips) once, records it and leaves the
     // player only the gas, which starts the race. Stopping the tutorials switches them off, takes the tip down, marks
     // every tip as shown and saves it, and a new profile restarts the tutorials that are running.
@@ -370,6 +372,24 @@ public class RacingTests : IDisposable
         tutorial.transform.parent = career.transform;
         Assert.False(Career.TipWasShowed(MenuTips.TipType.ResultScreenUpgradeButton));
         Assert.False(Career.upgradeActive);
+
+        settings.profile.Stats["Career1_1"] = new NetworkModel.LevelStats { LevelName = "Career1_1", IsWon = true };
+        settings.profile.CareerData.TipsShowed.Add(MenuTips.TipType.CustomizationMap.ToString());
+        var garage = TestGame.Ui();
+        InfoDesk();
+        garage.SelectScreen(ScreenController.GetName<GarageMenu>());
+        var customization = new GameObject("TutorialCustomization");
+        customization.SetActive(false);
+        customization.transform.parent = career.transform;
+        Set(customization.AddComponent<TutorialCustomization>(), "completedLevel", new GameObject("Career1_1").AddComponent<LevelData>());
+        customization.SetActive(true);
+        Assert.True(PlayerLoop.RunUntil(() => garage.current is MenuTips, 300));
+        garage.GetScreen<GarageMenu>().customButton.SendMessage("OnClick");
+        Assert.True(PlayerLoop.RunUntil(() => Career.TipWasShowed(MenuTips.TipType.CustomizationMainColor), 300));
+        UnityEngine.Object.DestroyImmediate(customization);
+        UnityEngine.Object.DestroyImmediate(garage.gameObject);
+        UnityEngine.Object.DestroyImmediate(CarInfoDesk.Instance.gameObject);
+        settings.profile.CareerData.TipsShowed.Clear();
 
         DragRaceTests.Scene(settings, LevelData.StartType.Launch);
         InfoDesk();
@@ -437,10 +457,11 @@ public class RacingTests : IDisposable
         return built;
     }
 
-    // Job 20: restarting from the pause screen charges the race's gas and loads the race scene again through the
-    // loading screen; during the countdown the restart button is off and a click does nothing. Job 30: with an empty
-    // tank the restart waits at the gas popup, whose refill short of premium brings the bank's popup on top; refilled,
-    // the restart goes on.
+    // Job 20: the HUD's pause button opens the pause screen, whose close button resumes the race; restarting from
+    // the pause screen charges the race's gas and loads the race scene again through the loading screen; during the
+    // countdown the restart button is off and a click does nothing. Job 30: with an empty tank the restart waits at
+    // the gas popup, whose refill short of premium brings the bank's popup on top; refilled, the restart goes on. The
+    // pause screen's exit button leaves the race for the garage.
     [Fact]
     public void PauseRestartSpendsGasAndReloadsTheRace()
     {
@@ -449,12 +470,21 @@ public class RacingTests : IDisposable
         settings.profile.Inventory.Gas = 3;
         settings.SetTimeStamp();
 
+        var controller = TestGame.Ui(null, "HUD");
+        InfoDesk();
+        var pause = TestGame.Get<ActionButton>(controller.PushScreen<HudParts>(), "pauseBtn");
+        PlayerLoop.Step();
+        pause.SendMessage("OnClick");
+        Assert.True(controller.IsTop<PauseScreen>());
+        var go = controller.current.gameObject;
+        PlayerLoop.Step();
+        go.transform.Find("close").SendMessage("OnClick");
+        Assert.True(controller.IsTop<HudParts>());
+
         var countdown = new GameObject("Countdown").AddComponent<Countdown>();
         countdown.gameObject.SetActive(false);
         countdown.activate();
-        var controller = TestGame.Ui(null, "HUD");
-        InfoDesk();
-        var go = controller.PushScreen<PauseScreen>().gameObject;
+        pause.SendMessage("OnClick");
         var restart = TestGame.Get<UIButton>(go.GetComponent<PauseScreen>(), "restartButton");
         Assert.False(restart.isEnabled);
         restart.SendMessage("OnClick");
@@ -478,6 +508,11 @@ public class RacingTests : IDisposable
         refill.SendMessage("OnClick");
         Assert.True(PlayerLoop.RunUntil(() => built[0] == 2 && !LoadingScreen.loadingInProgress, 300));
         Assert.Equal(9, InfoCarData.instance.gasData.GetAmountInt());
+
+        int garage = 0;
+        SceneManager.sceneBuilders["Garage"] = () => garage++;
+        TestGame.Ui(null, "HUD").PushScreen<PauseScreen>().transform.Find("exitButton").SendMessage("OnClick");
+        Assert.True(PlayerLoop.RunUntil(() => garage == 1 && !LoadingScreen.loadingInProgress, 300));
     }
 
     // Job 20: after a false start in a tournament with no free false start left, the popup offers a relaunch at the
