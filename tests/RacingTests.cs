@@ -163,8 +163,8 @@ public class RacingTests : IDisposable
 
     // Job 24: at the finish RaceStats saves the level's stats (won, last time, best time of the car class and
     // distance, the chapter-complete event), the level's rewards go to the player's money and cards, and the
-    // fame for the place and difficulty raises the level, which pays the level-up reward. A lost race counts a loss
-    // and keeps the best time.
+    // shipped fame for the place and difficulty raises the level, which pays the level-up reward (premium and a
+    // full tank, as the level-up screen shows). A lost race counts a loss and keeps the best time.
     [Fact]
     public void FinishSavesStatsFameAndRewards()
     {
@@ -173,10 +173,9 @@ public class RacingTests : IDisposable
         var level = StoryLevel(Money(500), Premium(5),
             new Reward(Reward.Type.UpgradeCard) { carClass = InfoCarData.CarClass.Unknown, upgradeCategory = UpgradeData2.UpgradeCategory.Engine, upgradeGrade = UpgradeData2.UpgradeGrade.Street });
         new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();
-        var fame = new GameObject("Fame").AddComponent<Fame>();
-        fame.fameData.Add(new Fame.FameData { difficulty = LevelData.RaceDifficulty.Easy, position = 0, fameValue = 20 });
-        fame.fameData.Add(new Fame.FameData { difficulty = LevelData.RaceDifficulty.Hard, position = 0, fameValue = 60 });
-        fame.defaultLevelReward.Add(Premium(3));
+        var fame = Fame.instance;
+        settings.profile.Inventory.Gas = 2;
+        settings.SetTimeStamp();
         var (stats, player, rival) = PlayerWins();
         level.ApplyRewards();
         fame.UpdateFame(stats.GetDriversStats(), level);
@@ -190,13 +189,14 @@ public class RacingTests : IDisposable
         Assert.Equal(10.0, best.BestTime, 1);
         Assert.Contains((int)GameEvents.Event.LevelUp, saved.ProgressEvents.DelayedEvents);   // the chapter is complete
         Assert.Equal(500, settings.fund.common);
-        Assert.Equal(5 + 3, settings.fund.premium);                                         // level reward + level-up reward
+        Assert.Equal(5 + 5, settings.fund.premium);                                         // level reward + level-up reward
+        Assert.Equal(InfoCarData.instance.gasData.maxGasAmount, InfoCarData.instance.gasData.GetAmountInt());
         Assert.Equal(1, settings.GetFreeUpgradeCardsByClass("Chapter1")[UpgradeData2.UpgradeCategory.Engine][UpgradeData2.UpgradeGrade.Street]);
         Assert.Equal(LevelData.RaceDifficulty.Hard, level.GetRaceDifficulty());
         Assert.Equal(60, saved.CareerData.Fame, 3);
         Assert.Equal(2, fame.level);
         Assert.True(fame.newLevel);
-        Assert.Equal(3, Reward.GetSumReward(fame.TakeAllRewards()).premium, 3);
+        Assert.Equal(5, Reward.GetSumReward(fame.TakeAllRewards()).premium, 3);
 
         // A false start: lost, no fame, the best time stays.
         stats.Reset();
