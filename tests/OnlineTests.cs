@@ -298,11 +298,15 @@ public class OnlineTests
     // Job 31: an underground tournament needs a server ticket: with none, StartNewTournament starts nothing and
     // asks nothing of the servers; with one, the map's underground pin starts it: it spends the ticket
     // (enterChampionship, the server's count then kept), tells the group tournament a new stage began and opens the
-    // tournament screen.
+    // tournament screen. The shipped tournament then plays through: its opponent is drawn for the starter car, the
+    // versus screen's booster button opens the booster shop, a won round pays the round's money and prize card,
+    // whose boxes open once shuffled, and the prize screen's button closes it.
     [Fact]
     public void UndergroundTournamentSpendsAServerTicketToStart()
     {
-        SignedIn();
+        var settings = SignedIn();
+        settings.UpdateRating(settings.currentCar, Settings.TimeType.Basic, -1f, true, 0.02f);   // as the garage does
+        Until(() => !settings.IsRatingUpdating);
         int tickets = 3;
         using (var gt = TournamentServer())
         using (var server = ChampionshipServer())
@@ -352,6 +356,33 @@ public class OnlineTests
             Assert.Contains(name[1], InfoCarData.instance.driverNames.secondNames);
             Until(() => server.Count("enterChampionship") == 1 && gt.Count("startNewStage") == 1);
             Until(() => champ.TicketsCount == 2);
+
+            var tournament = Tournament.current;
+            var screen = (UndergroundScreen)controller.current;
+            Until(() => tournament.opponentsRedy);
+            Assert.Equal("STAGE 1/1", screen.stageLabel.text);
+            Click(screen.raceButton);
+            var vs = Assert.IsType<UndergroundVsScreen>(controller.current);
+            Money.ResetBalance(0, 10, 0, 0);
+            PlayerLoop.Step();
+            Click(vs.boosterButton);
+            var shop = Assert.IsType<UndergroundBoosterScreen>(controller.current);
+            Click(shop.cells[0].buyButton);
+            Assert.True(tournament.boosters.Contains(BoosterData.Type.Nitromethane));
+            Assert.Equal(0, settings.fund.premium, 3);
+
+            tournament.SetCurrentResult(true, true);                        // the race won, as RaceStats records it
+            controller.PushScreen<UndergroundScreen>(true, true);          // back in the garage
+            PlayerLoop.Run(3);
+            controller.PopScreen();                                         // the win popup
+            controller.PopScreen();                                         // leaving collects the prize
+            var prizes = Assert.IsType<UndergroundPrizeScreen>(controller.current);
+            Assert.True(settings.fund.common > 900);
+            Until(() => !prizes.shuffle);
+            prizes.boxes.First(b => b.reward != null).SendMessage("OnClick");
+            Assert.Equal(0, (int)prizes._prizeCardCount);
+            Click(prizes.getButton);
+            Assert.False(controller.ScreenInStack<UndergroundPrizeScreen>());
         }
     }
 
