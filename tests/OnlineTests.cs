@@ -820,9 +820,9 @@ public class OnlineTests
         }
     }
 
-    // Job 33 (race): a race of the underground tournament is reported with processRaceResult (tournament and
-    // day, the player's car, the opponent's rating, win); the league then keeps the VP and place the server
-    // returns and tells its one-time listener.
+    // Job 33 (race): a race of the underground tournament, once its stats are saved at the race's end, is reported
+    // with processRaceResult (tournament and day, the player's car, the opponent's rating, win); the league then
+    // keeps the VP and place the server returns and tells its one-time listener.
     [Fact]
     public void UndergroundRaceIsReportedToTheGroupTournament()
     {
@@ -843,16 +843,22 @@ public class OnlineTests
             OnlineWorld(gt, server);
             var leagues = LeaguesManager.instance;
             Until(() => leagues.inited);
-            var level = PlayerLoop.CreatePrefab("Underground_level").AddComponent<LevelData>();
-            level.opponentData.Add(new LevelData.OpponentCar("opponent1", "street_sedan", "Rival") { RuntimeRating = 131.7f });
-            var data = PlayerLoop.CreatePrefab("Underground_1").AddComponent<TournamentData>();
-            data.tournamentLevel = level;
-            Assert.NotNull(Tournament.StartNewTournament(data, null, true));
+            settings.UpdateRating(settings.currentCar, Settings.TimeType.Basic, -1f, true, 0.02f);   // as the garage does
+            Until(() => !settings.IsRatingUpdating);
+            var data = ((GameObject)Resources.Load("Levels/map_1")).GetComponentInChildren<TournamentData>(true);   // the shipped one
+            var tournament = Tournament.StartNewTournament(data, null, true);
+            Until(() => tournament.opponentsRedy);
+            var level = PlayerLoop.CreatePrefab("TournamentRound0").AddComponent<LevelData>();                 // the round raced
+            level.opponentData.Add(new LevelData.OpponentCar("Rival", "street_sedan", "Rival") { RuntimeRating = 131.7f });
+            level.winConditionals.Add(new SettingWinConditional());                                              // first place
             settings.levelData = level;
             GT.ProcessRaceResultResponse told = null;
             leagues.onRaceProcessed = r => told = r;
 
-            leagues.ProcessRace(true);
+            foreach (var hidden in UnityEngine.Object.FindObjectsOfType<RaceLite>())
+                UnityEngine.Object.DestroyImmediate(hidden.gameObject);                                       // the garage's rating race, gone with its scene
+            RacingTests.PlayerWins();
+            Assert.Equal(Tournament.RoundState.Won, Tournament.GetRoundState(0));
             Until(() => told != null);
             Assert.Equal("gt-1", reported.GroupTournamentId);
             Assert.Equal(1, reported.GroupTournamentDay);

@@ -91,7 +91,7 @@ public class RacingTests : IDisposable
     }
 
     /// <summary>A race scene's stats and two cars: the player finishes in 10 s, the rival in 11 s, and the stats are saved.</summary>
-    static (RaceStats stats, CarDragRace player, CarDragRace rival) PlayerWins()
+    internal static (RaceStats stats, CarDragRace player, CarDragRace rival) PlayerWins()
     {
         new GameObject("Race").AddComponent<WinConditionalController>();
         var stats = new GameObject("RaceStats").AddComponent<RaceStats>();

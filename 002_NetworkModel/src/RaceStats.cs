@@ -371,10 +371,15 @@ public class RaceStats : MonoBehaviour
         else
             levelStats.LoseCount++;
 
-        // Tournaments take the result instead, and story analytics are skipped.
+        // Tournaments take the result instead, reported to the league or championship server for the result
+        // screen, and story analytics are skipped.
         if (Tournament.current)
         {
             Tournament.current.SetCurrentResult(true, levelStats.IsWon);
+            if (LeaguesManager.featureEnabled)
+                LeaguesManager.instance.ProcessRace(levelStats.IsWon);
+            else
+                Championship.Instance.OnRaceResult(levelStats.IsWon);
         }
         else if (seq && seq.mode == LevelsSequence.RaceEventMode.DailyRaces)
         {
