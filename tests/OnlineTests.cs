@@ -383,6 +383,20 @@ public class OnlineTests
             Assert.Equal(0, (int)prizes._prizeCardCount);
             Click(prizes.getButton);
             Assert.False(controller.ScreenInStack<UndergroundPrizeScreen>());
+
+            // A tournament saved with a lost round (the game closed after the race) is offered back for gold on the
+            // map; paying restores it and opens its screen.
+            settings.profile.CurrentTournament = new NetworkModel.TournamentInfo("Underground_1", new List<NetworkModel.TournamentOpponent>
+            {
+                new NetworkModel.TournamentOpponent("compact_coupe", "Max Stone", true, false, 17.5, 100, new BoosterData.BoostersContainer().AsSimple(), 1, 0.1, 0.2, 11)
+            }, -1);
+            Money.ResetBalance(0, 10, 0, 0);
+            map.RestoreTournment();
+            var restore = Assert.IsType<RestoreFromInterupted>(controller.current);
+            Click(restore.ok);
+            Assert.Equal(0, settings.fund.premium, 3);
+            Assert.True(controller.IsTop<UndergroundScreen>());
+            Assert.Equal(Tournament.RoundState.NotPlayedYet, Tournament.GetRoundState(0));
         }
     }
 

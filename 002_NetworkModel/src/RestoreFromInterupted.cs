@@ -63,10 +63,10 @@ public class RestoreFromInterupted : IScreen
 		if (restartPrice.SpendIt(spendType, itemId))
 		{
 			ScreenController.instance.PopScreen();
-			// The saved data is restored first, then the tournament is resumed. An interrupted
-			// tournament (a lost round past the free restarts) sends the player to the underground screen.
+			// The saved data is restored first (its lost rounds unplayed again), then the tournament is
+			// resumed, and once restored the player is sent to the underground screen.
 			Tournament.RestoreTournamentData();
-			if (Tournament.RestoreTournament(data, tournamentMusic) == Tournament.RestoreResult.Interrupted)
+			if (Tournament.RestoreTournament(data, tournamentMusic) == Tournament.RestoreResult.Restored)
 				ScreenController.instance.PushScreen<UndergroundScreen>(true, true);
 		} else
 		{
