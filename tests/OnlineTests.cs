@@ -298,11 +298,15 @@ public class OnlineTests
     // Job 31: an underground tournament needs a server ticket: with none, StartNewTournament starts nothing and
     // asks nothing of the servers; with one, the map's underground pin starts it: it spends the ticket
     // (enterChampionship, the server's count then kept), tells the group tournament a new stage began and opens the
-    // tournament screen.
+    // tournament screen. The shipped tournament then plays through: its opponent is drawn for the starter car, the
+    // versus screen's booster button opens the booster shop, a won round pays the round's money and prize card,
+    // whose boxes open once shuffled, and the prize screen's button closes it.
     [Fact]
     public void UndergroundTournamentSpendsAServerTicketToStart()
     {
-        SignedIn();
+        var settings = SignedIn();
+        settings.UpdateRating(settings.currentCar, Settings.TimeType.Basic, -1f, true, 0.02f);   // as the garage does
+        Until(() => !settings.IsRatingUpdating);
         int tickets = 3;
         using (var gt = TournamentServer())
         using (var server = ChampionshipServer())
@@ -352,6 +356,47 @@ public class OnlineTests
             Assert.Contains(name[1], InfoCarData.instance.driverNames.secondNames);
             Until(() => server.Count("enterChampionship") == 1 && gt.Count("startNewStage") == 1);
             Until(() => champ.TicketsCount == 2);
+
+            var tournament = Tournament.current;
+            var screen = (UndergroundScreen)controller.current;
+            Until(() => tournament.opponentsRedy);
+            Assert.Equal("STAGE 1/1", screen.stageLabel.text);
+            Click(screen.raceButton);
+            var vs = Assert.IsType<UndergroundVsScreen>(controller.current);
+            Money.ResetBalance(0, 10, 0, 0);
+            PlayerLoop.Step();
+            Click(vs.boosterButton);
+            var shop = Assert.IsType<UndergroundBoosterScreen>(controller.current);
+            Click(shop.cells[0].buyButton);
+            Assert.True(tournament.boosters.Contains(BoosterData.Type.Nitromethane));
+            Assert.Equal(0, settings.fund.premium, 3);
+
+            tournament.SetCurrentResult(true, true);                        // the race won, as RaceStats records it
+            controller.PushScreen<UndergroundScreen>(true, true);          // back in the garage
+            PlayerLoop.Run(3);
+            controller.PopScreen();                                         // the win popup
+            controller.PopScreen();                                         // leaving collects the prize
+            var prizes = Assert.IsType<UndergroundPrizeScreen>(controller.current);
+            Assert.True(settings.fund.common > 900);
+            Until(() => !prizes.shuffle);
+            prizes.boxes.First(b => b.reward != null).SendMessage("OnClick");
+            Assert.Equal(0, (int)prizes._prizeCardCount);
+            Click(prizes.getButton);
+            Assert.False(controller.ScreenInStack<UndergroundPrizeScreen>());
+
+            // A tournament saved with a lost round (the game closed after the race) is offered back for gold on the
+            // map; paying restores it and opens its screen.
+            settings.profile.CurrentTournament = new NetworkModel.TournamentInfo("Underground_1", new List<NetworkModel.TournamentOpponent>
+            {
+                new NetworkModel.TournamentOpponent("compact_coupe", "Max Stone", true, false, 17.5, 100, new BoosterData.BoostersContainer().AsSimple(), 1, 0.1, 0.2, 11)
+            }, -1);
+            Money.ResetBalance(0, 10, 0, 0);
+            map.RestoreTournment();
+            var restore = Assert.IsType<RestoreFromInterupted>(controller.current);
+            Click(restore.ok);
+            Assert.Equal(0, settings.fund.premium, 3);
+            Assert.True(controller.IsTop<UndergroundScreen>());
+            Assert.Equal(Tournament.RoundState.NotPlayedYet, Tournament.GetRoundState(0));
         }
     }
 
@@ -789,9 +834,9 @@ public class OnlineTests
         }
     }
 
-    // Job 33 (race): a race of the underground tournament is reported with processRaceResult (tournament and
-    // day, the player's car, the opponent's rating, win); the league then keeps the VP and place the server
-    // returns and tells its one-time listener.
+    // Job 33 (race): a race of the underground tournament, once its stats are saved at the race's end, is reported
+    // with processRaceResult (tournament and day, the player's car, the opponent's rating, win); the league then
+    // keeps the VP and place the server returns and tells its one-time listener.
     [Fact]
     public void UndergroundRaceIsReportedToTheGroupTournament()
     {
@@ -812,16 +857,22 @@ public class OnlineTests
             OnlineWorld(gt, server);
             var leagues = LeaguesManager.instance;
             Until(() => leagues.inited);
-            var level = PlayerLoop.CreatePrefab("Underground_level").AddComponent<LevelData>();
-            level.opponentData.Add(new LevelData.OpponentCar("opponent1", "street_sedan", "Rival") { RuntimeRating = 131.7f });
-            var data = PlayerLoop.CreatePrefab("Underground_1").AddComponent<TournamentData>();
-            data.tournamentLevel = level;
-            Assert.NotNull(Tournament.StartNewTournament(data, null, true));
+            settings.UpdateRating(settings.currentCar, Settings.TimeType.Basic, -1f, true, 0.02f);   // as the garage does
+            Until(() => !settings.IsRatingUpdating);
+            var data = ((GameObject)Resources.Load("Levels/map_1")).GetComponentInChildren<TournamentData>(true);   // the shipped one
+            var tournament = Tournament.StartNewTournament(data, null, true);
+            Until(() => tournament.opponentsRedy);
+            var level = PlayerLoop.CreatePrefab("TournamentRound0").AddComponent<LevelData>();                 // the round raced
+            level.opponentData.Add(new LevelData.OpponentCar("Rival", "street_sedan", "Rival") { RuntimeRating = 131.7f });
+            level.winConditionals.Add(new SettingWinConditional());                                              // first place
             settings.levelData = level;
             GT.ProcessRaceResultResponse told = null;
             leagues.onRaceProcessed = r => told = r;
 
-            leagues.ProcessRace(true);
+            foreach (var hidden in UnityEngine.Object.FindObjectsOfType<RaceLite>())
+                UnityEngine.Object.DestroyImmediate(hidden.gameObject);                                       // the garage's rating race, gone with its scene
+            RacingTests.PlayerWins();
+            Assert.Equal(Tournament.RoundState.Won, Tournament.GetRoundState(0));
             Until(() => told != null);
             Assert.Equal("gt-1", reported.GroupTournamentId);
             Assert.Equal(1, reported.GroupTournamentDay);
