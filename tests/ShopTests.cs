@@ -629,7 +629,7 @@ public class ShopTests
 
     // Job 43: the Street upgrade pack (30 gold) of the current car's class is bought in the upgrade shop: the gold
     // is spent, the pack's cards (two Engine cards of the Street grade) are the player's, and the pack's reveal
-    // screen shows them.
+    // screen opens them one by one, then offers the way to the upgrade screen.
     [Fact]
     public void UpgradePackIsPaidAndItsCardsAreGranted()
     {
@@ -643,7 +643,13 @@ public class ShopTests
         Assert.Equal(20, settings.fund.premium);
         Assert.Equal(2, settings.GetFreeUpgradeCardsByClass("Chapter1")[UpgradeData2.UpgradeCategory.Engine][UpgradeData2.UpgradeGrade.Street]);
         Assert.True(controller.IsTop<UpgradeShopShow>());
-        Assert.Equal(2, controller.GetScreen<UpgradeShopShow>().rewards.Count);
+        var show = controller.GetScreen<UpgradeShopShow>();
+        Assert.Equal(2, show.rewards.Count);
+        Assert.True(PlayerLoop.RunUntil(() => show.gotoUpgradeButton.gameObject.activeSelf, 300));
+        Assert.All(show.GetComponentsInChildren<UndegroundPrizeBox>(), box => Assert.Equal(UpgradeData2.UpgradeGrade.Street, box.upgradePart.grade));
+
+        show.gotoUpgradeButton.SendMessage("OnClick");
+        Assert.True(controller.IsTop<UpgradeScreen>());
     }
 
     // Job 46: the player paints the current car (the compact coupe) in the custom paint shop: a colour from the
@@ -733,10 +739,10 @@ public class ShopTests
         Assert.Equal(written, System.IO.File.GetLastWriteTimeUtc(png));
     }
 
-    // Job 42: five Engine cards of the Common grade are merged in the workshop. Starting the merge spends the
-    // cards and saves a running upgrade whose end is the global time plus the grade's time (its collect button
-    // hidden meanwhile: a click on it collects nothing); gold bought time (one gold per 300 s left) finishes it at
-    // once; collecting gives one Engine card of the next grade.
+    // Job 42: five Engine cards of the Common grade, dragged from the strip onto the slots, are merged in the
+    // workshop. Starting the merge spends the cards and saves a running upgrade whose end is the global time plus
+    // the grade's time (its collect button hidden meanwhile: a click on it collects nothing); gold bought time (one
+    // gold per 300 s left) finishes it at once; collecting gives one Engine card of the next grade.
     [Fact]
     public void WorkshopMergesCardsIntoTheNextGradeAndGoldFinishesTheTimer()
     {
@@ -748,10 +754,17 @@ public class ShopTests
             settings.AddUpgradeCard(chapter1, engine, UpgradeData2.UpgradeGrade.Common);
         var controller = Ui();
         var workshop = controller.PushScreen<WorkshopScreen>();
-        var slots = workshop.workShopSlots;
-        slots.workShopElement = new NetworkModel.WorkshopInfo { UpgradingElement = new NetworkModel.UpgradeCard((int)engine, (int)UpgradeData2.UpgradeGrade.Common) };
-        for (int i = 0; i < 5; i++)                                   // the cards the player put on the slots
-            slots.stackCards.Push(new NetworkModel.UpgradeCard((int)engine, (int)UpgradeData2.UpgradeGrade.Common));
+        PlayerLoop.Run(2);
+        var selector = Get<WorkShopPartSelector>(workshop.workShopSlots, "partSelector");
+        for (int i = 0; i < 5; i++)                                   // the player drags each card of the strip onto the slots
+        {
+            var card = selector.partList.First(p => p.gameObject.activeSelf);
+            card.SendMessage("OnPress", true, SendMessageOptions.RequireReceiver);
+            card.SendMessage("OnDrag", new Vector2(0f, 50f), SendMessageOptions.RequireReceiver);
+            selector.dragPart.transform.position = Get<Collider>(workshop.workShopSlots, "slotCollider").bounds.center;
+            PlayerLoop.Run(2);                                        // and lets go
+        }
+        Assert.Equal(5, workshop.workShopSlots.stackCards.Count);
         PlayerLoop.RunUntil(() => workshop.menuUpButton.gameObject.activeSelf, 20);
 
         long start = Notifications.GetGlobalTime();

@@ -69,6 +69,7 @@ public class UpgradePart : UIButton
         if (_dragStarted || !isEnabled)
             return;
         _dragStarted = true;
-        EventDelegate.Execute(onDrag);
+        // A copy: a handler may set the card's handlers anew (the workshop's strip repaints), which must not run again.
+        EventDelegate.Execute(new List<EventDelegate>(onDrag));
     }
 }
