@@ -560,8 +560,8 @@ public class ShopTests
         return shower;
     }
 
-    // Job 41: an Engine card of the Common grade is put in the first Engine slot of the current car (the compact
-    // coupe) and installed: the part's price (class base price x category mod x max rating / class rating) is
+    // Job 41: one of two Engine cards of the Common grade is dragged into the first Engine slot of the current car (the
+    // compact coupe) and installed: the part's price (class base price x category mod x max rating / class rating) is
     // spent, the card is used and the part is in the car's saved upgrades. A second card the money can't pay for
     // stays in the inventory, the slot stays empty and the bank is offered.
     [Fact]
@@ -570,6 +570,7 @@ public class ShopTests
         var settings = NewPlayer();
         {
             const UpgradeData2.UpgradeCategory engine = UpgradeData2.UpgradeCategory.Engine;
+            settings.AddUpgradeCard(InfoCarData.CarClass.Chapter1, engine, UpgradeData2.UpgradeGrade.Common);
             settings.AddUpgradeCard(InfoCarData.CarClass.Chapter1, engine, UpgradeData2.UpgradeGrade.Common);
             settings.AddUpgradeCard(InfoCarData.CarClass.Chapter1, engine, UpgradeData2.UpgradeGrade.Uncommon);
             Money.ResetBalance(0, 0, 0, 1000);
@@ -580,15 +581,22 @@ public class ShopTests
             PlayerLoop.Run(2);
             upgrade.upgradeCategorySelector.currentCategory = engine;
 
-            upgrade.carUpgradeSlots.PutPart(0, UpgradeData2.UpgradeGrade.Common);
+            void Drag(UpgradeData2.UpgradeGrade grade, int slot)      // the card of the strip onto the slot, let go
+            {
+                var card = upgrade.upgradePartSelector.toggles.Select(t => t.GetComponent<UpgradePart>()).First(p => p.gameObject.activeSelf && p.grade == grade);
+                card.SendMessage("OnPress", true, SendMessageOptions.RequireReceiver);
+                upgrade.upgradePartSelector.dragPart.transform.position = upgrade.carUpgradeSlots.slots[slot].root.GetComponent<Collider>().bounds.center;
+                PlayerLoop.Run(2);
+            }
+            Drag(UpgradeData2.UpgradeGrade.Common, 0);
             Assert.Equal(600, upgrade.GetCurrentUpgradesCost().common, 3);   // 400 x 1.5 x 180 / 180
             upgrade.installButton.SendMessage("OnClick");
 
             Assert.Equal(400, settings.fund.common);
             Assert.Equal((int)UpgradeData2.UpgradeGrade.Common, settings.currentCar.Upgrades.Engine[0].Grade);
-            Assert.Equal(0, settings.GetFreeUpgradeCardsByClass("Chapter1")[engine][UpgradeData2.UpgradeGrade.Common]);
+            Assert.Equal(1, settings.GetFreeUpgradeCardsByClass("Chapter1")[engine][UpgradeData2.UpgradeGrade.Common]);
 
-            upgrade.carUpgradeSlots.PutPart(1, UpgradeData2.UpgradeGrade.Uncommon);   // 1350: more than the 400 left
+            Drag(UpgradeData2.UpgradeGrade.Uncommon, 1);               // 1350: more than the 400 left
             upgrade.installButton.SendMessage("OnClick");
             Assert.Equal(400, settings.fund.common);
             Assert.Equal((int)UpgradeData2.UpgradeGrade.Nothing, settings.currentCar.Upgrades.Engine[1].Grade);

@@ -57,11 +57,12 @@ public class UpgradePart : UIButton
             premiumMark.SetActive(isPremium);
     }
 
+    // Copies of the lists run: a handler may set the card's handlers anew (the strips repaint), which must not run again.
     private void OnPress(bool pressed)
     {
         _dragStarted = false;
         if (pressed && isEnabled)
-            EventDelegate.Execute(onPress);
+            EventDelegate.Execute(new List<EventDelegate>(onPress));
     }
 
     private void OnDrag(Vector2 delta)
@@ -69,7 +70,6 @@ public class UpgradePart : UIButton
         if (_dragStarted || !isEnabled)
             return;
         _dragStarted = true;
-        // A copy: a handler may set the card's handlers anew (the workshop's strip repaints), which must not run again.
         EventDelegate.Execute(new List<EventDelegate>(onDrag));
     }
 }
