@@ -720,28 +720,29 @@ public class ShopTests
         Assert.False(controller.IsTop<CustomizationWheelsScreen>());
     }
 
-    // Job 49: the shop's icon of a car and paint is rendered once (the car's garage model under the render
-    // camera) and kept as a PNG under the persistent data path; asking again loads that PNG instead of
-    // rendering the car again.
+    // Job 49: the icon of a car and paint, the new player's starter car in its paint, is rendered once (the car's
+    // garage model under the render camera) and kept as a PNG under the persistent data path; asking again loads
+    // that PNG instead of rendering the car again.
     [Fact]
     public void CarThumbnailIsRenderedOnceAndKeptAsPng()
     {
-        NewPlayer();
-        var preset = CarVisualSettings.LoadSettingsByCarName("street_sedan").Presets.Find(p => p.Special).Id;
-        var png = System.IO.Path.Combine(CarThumbnails.APP_THUMBNAILS_PATH, CarThumbnails.ToTexName("street_sedan", preset) + ".png");
+        var car = NewPlayer().currentCar;
+        string model = car.Model;
+        int preset = car.PaintId;
+        var png = System.IO.Path.Combine(CarThumbnails.APP_THUMBNAILS_PATH, CarThumbnails.ToTexName(model, preset) + ".png");
         System.IO.File.Delete(png);
         var thumbnails = ThumbnailRig();
 
         Texture icon = null;
-        thumbnails.GetThumbnailForCar("street_sedan", preset, t => icon = t);
+        thumbnails.GetThumbnailForCar(model, preset, t => icon = t);
         PlayerLoop.RunUntil(() => icon != null, 20000);
         Assert.NotNull(icon);
         Assert.True(System.IO.File.Exists(png));
         var written = System.IO.File.GetLastWriteTimeUtc(png);
-        Assert.Equal(CarThumbnails.ToTexName("street_sedan", preset), icon.name);
+        Assert.Equal(CarThumbnails.ToTexName(model, preset), icon.name);
 
         Texture again = null;
-        thumbnails.GetThumbnailForCar("street_sedan", preset, t => again = t);
+        thumbnails.GetThumbnailForCar(model, preset, t => again = t);
         PlayerLoop.RunUntil(() => again != null, 20000);
         Assert.Equal(icon.width, again.width);
         Assert.Equal(written, System.IO.File.GetLastWriteTimeUtc(png));

@@ -225,7 +225,8 @@ public class Settings : MonoBehaviour
             SaveProfile();
     }
 
-    /// <summary>A new player starts with the cheapest first-chapter car sold in the shop.</summary>
+    /// <summary>A new player starts with the cheapest first-chapter car sold in the shop, in its first paint preset
+    /// that is not race-only, as the shop and the server's grants give a car.</summary>
     void AddStarterCar()
     {
         InfoCarData.CarInfo starter = null;
@@ -234,7 +235,7 @@ public class Settings : MonoBehaviour
                 && (starter == null || info.priceCommon < starter.priceCommon))
                 starter = info;
         if (starter != null)
-            AddCar(starter.id, 0);
+            AddCar(starter.id, ((CarVisualSettings)ResourcesLoader.Load("CarVisualSettings/" + starter.id + "_settings")).Presets.Find(p => !p.RaceOnly).Id);
     }
 
     static Profile CreateProfile()
