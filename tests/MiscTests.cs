@@ -144,7 +144,8 @@ public class MiscTests
     }
 
     // Job 58: each profile save checks the achievements; those done (money held, money spent on parts) are reported
-    // to Google Play Games at 100, the others not at all; spending on something else doesn't count as parts.
+    // to Google Play Games at 100, the others not at all; spending on something else doesn't count as parts. On this
+    // build's own platform the report ends too, so the social helper is free for the cloud saves.
     [Fact]
     public void AchievementsDoneAreReportedToTheGameNetworkOnSave()
     {
@@ -183,6 +184,12 @@ public class MiscTests
         Assert.Equal(100, reported["tmisc_mechanic"]);
         Assert.False(reported.ContainsKey("tmisc_million"));
         Assert.True(settings.profile.Account.FirstTimeGooglePlayLoginTried);   // signed in on the way
+
+        UnityEngine.Object.DestroyImmediate(social);                    // this build's own platform, made when asked for
+        settings.SaveProfile();
+        PlayerLoop.Run(3);
+        Assert.Equal(100, Social.achievementProgress["tmisc_mechanic"]);
+        Assert.False(SocialHelper.instance.busy);                       // the next saves still go to the cloud
     }
 
     // Job 59: fame past a level's mark pays the level's reward once per level-up; the level-up screen then shows the
@@ -464,14 +471,15 @@ public class MiscTests
         void Update() { if (click) Input.SetKey(KeyCode.JoystickButton0, false); click = false; }
     }
 
-    // Job 66: on TV the remote walks the shipped screens: in the options it goes to the account tab and its change
+    // Job 66: on TV the remote walks the shipped screens: it takes the level-up's next, the daily prize's collect,
+    // the gift's button and a car of the car list; in the options it goes to the account tab and its change
     // button, confirms the warning (job 5: its shipped texts) and, on the account change screen, opens the email
     // field's on-screen keyboard, whose keys type (Shift for capitals, the symbols layout for '@' and '.') and whose
     // Enter gives the field an address that the screen's Done takes.
     [Fact]
     public void RemoteTypesIntoTheAccountFieldWithTheOnScreenKeyboard()
     {
-        NewPlayer(Noon);
+        var settings = NewPlayer(Noon);
         var platform = Application.platform;
         try
         {
@@ -481,8 +489,6 @@ public class MiscTests
             Input.SetJoysticks("Remote");
             var controller = Ui();
             controller.SelectScreen(ScreenController.GetName<GarageMenu>());
-            controller.PushScreen<GSOptionsScreen>();                   // the top desk's options button
-            PlayerLoop.RunFor(0.3f);
             void Press(string moves)                                    // ^ v < > move the focus, * clicks
             {
                 foreach (var m in moves)
@@ -495,6 +501,32 @@ public class MiscTests
                     PlayerLoop.RunFor(0.3f);
                 }
             }
+
+            DailyPrizes();                                              // the garage's popups take the remote too
+            settings.profile.DailyPrize.LastPrizeCollectedTime = Noon.AddHours(-30).Ticks;
+            controller.PushScreen<DailyPrizeScreen>(true, true);
+            Fame.instance.AddFame(60);
+            controller.PushScreen<NewFameLevel>(true);
+            PlayerLoop.RunFor(0.3f);
+            Press("**");                                                // the level-up's next, the prize's collect
+            Assert.Equal(2, DailyPrizeManager.instance.CurrentDay);
+            Assert.True(controller.IsTop<GarageMenu>());
+            GiftManager.SetupGifts(new Gift { GiftId = "tv", Items = new List<GiftItem> { new GiftItem { Id = "box_iron", Count = 1 } } });
+            new GameObject("Gifts").AddComponent<GiftManager>();
+            Assert.True(PlayerLoop.RunUntil(() => controller.IsTop<GiftScreen>(), 300));
+            PlayerLoop.RunFor(0.3f);
+            Press("*");
+            Assert.Contains("tv".GetHashCode(), settings.profile.ProgressEvents.AddedGiftsHashList);
+            settings.AddCar("street_sedan", CarVisualSettings.LoadSettingsByCarName("street_sedan").Presets.Find(p => p.UseInRandom && !p.RaceOnly).Id);
+            controller.PushScreen<CarListScreen>(true);
+            PlayerLoop.RunFor(0.3f);
+            Press(">*");                                                // the next car, taken without closing the list
+            PlayerLoop.RunFor(0.6f);
+            Assert.Equal("street_sedan", settings.profile.CurrentCar);
+
+            controller.PopScreen();
+            controller.PushScreen<GSOptionsScreen>();                   // the top desk's options button
+            PlayerLoop.RunFor(0.3f);
 
             Press(">*v*");                                             // account tab, change
             var dialog = controller.GetScreen<DialogBox>();

@@ -244,6 +244,7 @@ public class SocialBase : MonoBehaviour
 
     public virtual void ReportProgress(string id, double progress, System.Action<bool> reportRequest)
     {
+        Social.ReportProgress(id, progress, reportRequest);
     }
 
     public virtual IEnumerator UpdateAchievements(Dictionary<string, float> data)

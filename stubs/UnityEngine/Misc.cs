@@ -30,6 +30,15 @@ namespace UnityEngine
     {
         /// <summary>No platform UI exists here to show achievements in.</summary>
         public static void ShowAchievementsUI() { }
+
+        /// <summary>The engine's own platform on this device: it keeps each achievement's highest progress.</summary>
+        public static readonly Dictionary<string, double> achievementProgress = new Dictionary<string, double>();
+
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            achievementProgress[achievementID] = Math.Max(progress, achievementProgress.TryGetValue(achievementID, out var p) ? p : 0);
+            callback?.Invoke(true);
+        }
     }
 
     /// <summary>JSON of an object's serialized fields (public or [SerializeField], not static/readonly/[NonSerialized]),
