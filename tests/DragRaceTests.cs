@@ -130,8 +130,9 @@ public class DragRaceTests : IDisposable
         Steering(raceStage, "opponent1");
         var over = Stage<RaceOver>("RaceOver");
         welcome.next = countdown; countdown.next = raceStage; raceStage.next = over;
-        foreach (var stage in new StageBase[] { countdown, raceStage, over })
-            stage.gameObject.AddComponent<EnabledControls>();
+        countdown.gameObject.AddComponent<EnabledControls>().controls.Add(Race.Controls.GAS);   // the HUD's buttons by stage
+        raceStage.gameObject.AddComponent<EnabledControls>().controls.AddRange(new[] { Race.Controls.GEAR, Race.Controls.NITRO });
+        over.gameObject.AddComponent<EnabledControls>();
 
         var go = new GameObject("Race");
         go.SetActive(false);
@@ -145,19 +146,27 @@ public class DragRaceTests : IDisposable
         return over;
     }
 
-    /// <summary>Plays the race until it is over, the player pressing the gear button when the tachometer reaches the
-    /// shift point (a perfect shift); gives the number of shifts.</summary>
+    /// <summary>A press and release of the shipped HUD's button (shown only while its control is on).</summary>
+    internal static void Press(string button)
+    {
+        var go = ScreenController.instance.gameObject.GetFirstChildByName(button);
+        Assert.True(go.activeInHierarchy, button);
+        go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+    }
+
+    /// <summary>Plays the race until it is over, the player pressing the HUD's gear button when the tachometer
+    /// reaches the shift point (a perfect shift); gives the number of shifts.</summary>
     internal static int Drive(RaceOver over)
     {
         var player = CarDragRace.holder.Resolve("player");
-        var events = EventsProxy.holder.Resolve("player");
         int shifts = 0;
         for (int i = 0; i < 3000 && !over.stageActive; i++)
         {
             var rpm = player.rpmInterpolator;
             if (!player.onStart && !player.carX.isShifting && rpm.rpm >= rpm.optimal && player.carX.gear < player.carX.numGears - 1)
             {
-                events.OnPress(EventIds.GEAR, true);
+                Press("gear");
                 shifts++;
             }
             PlayerLoop.Step();
@@ -167,7 +176,7 @@ public class DragRaceTests : IDisposable
 
     // Job 19: Race.Awake builds both cars from their prefabs, counts the race and saves the profile; Race.Start puts
     // them on the start line and starts the stages: the countdown warms them up, the race stage launches them, the
-    // AI shifts its own gears and the player shifts with the gear button; both cross the finish, their times go to
+    // AI shifts its own gears and the player shifts with the shipped HUD's gear button; both cross the finish, their times go to
     // RaceStats by place and the race is over. Job 24: the last stage saves the player's level stats (a lost race)
     // and adds the fame for second place in a hard race (the car's rated time near the rival's) to the profile; the
     // shipped result screen, shown over the finished race, lists both drivers with their times and goes on to the
@@ -238,9 +247,9 @@ public class DragRaceTests : IDisposable
         Assert.Equal(30, Settings.Instance.profile.CareerData.Fame, 3);
     }
 
-    // Job 19 (launch start): with the level's start type Launch the countdown puts the launch controller in; launching
-    // before the lights turn green is a false start: red light, the player's stage fails with a false start, the car
-    // rolls out and stops and the race ends with RaceOver.
+    // Job 19 (launch start): with the level's start type Launch the countdown puts the launch controller in; the HUD's
+    // launch button pressed before the lights turn green is a false start: red light, the player's stage fails with a
+    // false start, the car rolls out and stops and the race ends with RaceOver.
     [Fact]
     public void LaunchBeforeTheGreenLightIsAFalseStartThatEndsTheRace()
     {
@@ -253,7 +262,7 @@ public class DragRaceTests : IDisposable
         var lights = UnityEngine.Object.FindObjectOfType<Svetofor>();   // the HUD's
         PlayerLoop.RunFor(0.5f);
 
-        EventsProxy.holder.Resolve("player").OnPress(EventIds.LAUNCH, true);
+        Press("launch");
         Assert.True(lights.red.activeSelf);
         Assert.True(player.isFalseStart);
         Assert.True(PlayerLoop.RunUntil(() => over.stageActive, 500));

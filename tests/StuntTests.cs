@@ -149,7 +149,7 @@ public class StuntTests : IDisposable
         var over = Stage<RaceOver>("RaceOver");
         welcome.next = countdown; countdown.next = raceStage; raceStage.next = over;
         foreach (var stage in new StageBase[] { countdown, raceStage, over })
-            stage.gameObject.AddComponent<EnabledControls>();
+            stage.gameObject.GetOrCreate<EnabledControls>();
 
         var go = new GameObject("Race");
         go.SetActive(false);
@@ -308,7 +308,7 @@ public class StuntTests : IDisposable
         Assert.Equal(Math.Floor(airtime * 100f), settings.fund.common);   // paid in whole money
     }
 
-    // Job 23 (TurboJump): turbo held on the way charges the jump; when the car enters the road's jump trigger with
+    // Job 23 (TurboJump): the HUD's turbo button held on the way charges the jump; when the car enters the road's jump trigger with
     // more charge than the jump asks, the jump's force lifts it off the road while it is in the trigger; it flies and
     // comes down on the road again. A car that enters with too little charge drives through.
     [Fact]
@@ -322,6 +322,7 @@ public class StuntTests : IDisposable
             turbo.jumps.Add(new TurboJump.JumpInfo { accumulatedPower = 2f, force = Flat(0.4f) });
             turbo.balancer = Flat(0f);
             turbo.forwardImpulse = Flat(-0.1f);   // straight up
+            stage.gameObject.AddComponent<EnabledControls>().controls.Add(Race.Controls.TURBO);   // the HUD's turbo button
         });
         Block("JumpTrigger", 40f, new Vector3(2f, 1f, 10f), true);
         Block("JumpTrigger", 120f, new Vector3(2f, 1f, 10f), true);
@@ -331,7 +332,7 @@ public class StuntTests : IDisposable
         float top = 0f;
         Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.transform.position.x > 60f; }, 1000));
         Assert.Equal(0f, top);   // 1.5 s of charge is short of the jump's 2
-        EventsProxy.holder.Resolve("player").OnPress(EventIds.TURBO, true);
+        ScreenController.instance.gameObject.GetFirstChildByName("turbo").SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);   // held
         Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.transform.position.x > 115f; }, 1000));
         Assert.Equal(0f, top);
         Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.wheelsWithCollision == 0; }, 100));
@@ -468,7 +469,7 @@ public class StuntTests : IDisposable
     }
 
     // Job 22 (shooting race, ShootTrafficTarget): the player's input controller aims the HUD sight at the next target
-    // on a traffic car (the count label shows which); a shot uses a patron and turns shooting off for the reload
+    // on a traffic car (the count label shows which); a shot (the HUD's shoot button) uses a patron and turns shooting off for the reload
     // time; it hits only when the target is in the sight's two inner zones. A shot fired before the sight has
     // come onto the next target misses. When every target is hit the player finishes with success.
     [Fact]
@@ -508,7 +509,6 @@ public class StuntTests : IDisposable
             main.transform.rotation = Quaternion.LookRotation(Vector3.right);
         });
         raceStage.GetComponent<EnabledControls>().controls.Add(Race.Controls.SHOOT);
-        var events = EventsProxy.holder.Resolve("player");
         var controls = Race.Instance.enabledControls;
         Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
         var hud = ScreenController.instance.GetScreen<HudParts>();   // the shipped HUD's sight and clip of three
@@ -517,7 +517,7 @@ public class StuntTests : IDisposable
 
         Assert.True(PlayerLoop.RunUntil(() => sight.target == traffic.targets[0] && sight.GetCurrentZoneIdx() == 0, 300));
         Assert.Equal("1/2", sight.countLabel.text);
-        events.OnPress(EventIds.SHOOT, true);
+        DragRaceTests.Press("shoot");
         Assert.Equal(new[] { traffic.targets[0] }, traffic.hitedTargets);
         Assert.False(controls.Contains(Race.Controls.SHOOT));   // reloading
         Assert.Equal(2, ammo.patrons.Count(p => p.activeSelf));
@@ -527,11 +527,11 @@ public class StuntTests : IDisposable
         Assert.Same(traffic.targets[1], sight.target);
         Assert.Equal("2/2", sight.countLabel.text);
         Assert.True(sight.GetCurrentZoneIdx() > 1);
-        events.OnPress(EventIds.SHOOT, true);   // too soon
+        DragRaceTests.Press("shoot");   // too soon
         Assert.Single(traffic.hitedTargets);
         Assert.True(PlayerLoop.RunUntil(() => controls.Contains(Race.Controls.SHOOT) && sight.target != null && sight.GetCurrentZoneIdx() == 0, 300));
         Assert.False(over.stageActive);
-        events.OnPress(EventIds.SHOOT, true);
+        DragRaceTests.Press("shoot");
         Assert.Equal(traffic.targets, traffic.hitedTargets);
         Assert.True(PlayerLoop.RunUntil(() => over.stageActive, 100));
         Assert.True(RaceStats.Instance.GetDriverStats("player").success);
