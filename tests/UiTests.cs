@@ -71,4 +71,33 @@ public class UiTests
             }
         }
     }
+
+    // Job 66: on TV each screen opened from its shipped prefab keeps its remote controller (the prefab holds the focus
+    // targets of the buttons pressed there), and the screen's TV mediator puts the focus on one; on the split-screen car
+    // choice each player's remote has its own.
+    [Fact]
+    public void OnTvTheScreensKeepTheirRemoteAndFocusAButton()
+    {
+        TestGame.NewPlayer();
+        var platform = Application.platform;
+        try
+        {
+            Application.platform = RuntimePlatform.tvOS;
+            new GameObject("TvOSControl").AddComponent<UIWidget>().gameObject.AddComponent<TvOSControl>();
+            var controller = TestGame.Ui();
+            controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+            var lost = new List<string>();
+            foreach (var name in new[] { "MapScreen_3dmap", "GarageScreen", "UpgradeWorkShop", "underground2", "underground_reward2", "Ladder",
+                "black_market", "black_market_reward", "SaveDataConflict", "LocalMultiplayer_main", "LocalMultiplayer_selectCar_split", "Customisation_wheels" })
+            {
+                try { controller.PushScreen(name, false, true); }
+                catch (NullReferenceException) { }                       // a hook that needs its job's state (see above)
+                PlayerLoop.RunFor(0.2f);
+                var remotes = controller.GetScreenByName(name).GetComponents<TvOSInputController>();
+                if (remotes.Length == 0 || remotes.Any(r => r.selected == null)) lost.Add(name);
+            }
+            Assert.Equal("", string.Join(", ", lost));
+        }
+        finally { Application.platform = platform; }
+    }
 }
