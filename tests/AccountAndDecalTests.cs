@@ -283,7 +283,8 @@ public class AccountAndDecalTests
     }
 
     // Job 47, rules: a logo keeps its orientation when mirrored (only x and angle are reflected); a side at its decal
-    // limit takes no duplicate; decals the gold can't pay for open the bank and nothing is saved.
+    // limit takes no duplicate; decals the gold can't pay for open the bank and nothing is saved. Back in the editor,
+    // the back button asks with the exit popup: its ok stays in the editor, its exit leaves it without the decals.
     [Fact]
     public void DecalRulesLimitMirrorAndPayment()
     {
@@ -303,6 +304,20 @@ public class AccountAndDecalTests
         editor.buyButton.SendMessage("OnClick");
         PlayerLoop.Step();
         Assert.IsType<GoToBank>(ui.current);
+        Assert.Equal(3, settings.fund.premium);
+        Assert.Null(settings.currentCar.CustomDecals);
+
+        ui.PopScreenTo<CustomizationDecalsScreen>();
+        CarInfoDesk.Instance.backButton.SendMessage("OnClick");
+        PlayerLoop.Step();
+        Assert.Equal("Customisation_exit_popup", ui.currentScreen);
+        ui.current.transform.Find("ok").SendMessage("OnClick");
+        Assert.Same(editor, ui.current);
+        PlayerLoop.Step();
+        CarInfoDesk.Instance.backButton.SendMessage("OnClick");
+        ui.current.transform.Find("exit").SendMessage("OnClick");
+        Assert.True(ui.IsTop<GarageMenu>());
+        Assert.Empty(layers.GetLayersForView(CarDecalLayers.LEFT));
         Assert.Equal(3, settings.fund.premium);
         Assert.Null(settings.currentCar.CustomDecals);
     }

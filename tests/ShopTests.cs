@@ -497,11 +497,14 @@ public class ShopTests
     }
 
     // Job 44: race blueprints won in multiplayer for a multiplayer-only car first fill its street blueprints;
-    // once full, the garage's start-up gives the player the car.
+    // once full, the garage's start-up gives the player the car. Its upgrade screen shows the race blueprints
+    // collected and their price (the car's gold price); bought there, they are all the car's and the car shop
+    // opens on it, offering its race upgrade.
     [Fact]
     public void MultiplayerBlueprintsGiveTheCarWhenComplete()
     {
         var settings = NewPlayer();
+        Money.ResetBalance(0, 250, 0, 0);
         settings.profile.Blueprints.Add(new NetworkModel.Blueprint("track_proto", 50, 15));
         CarBlueprints.CheckMultiplayerBlueprints();
         var bp = settings.profile.Blueprints.Single(b => b.Car == "track_proto");
@@ -512,6 +515,20 @@ public class ShopTests
         Assert.True(settings.HasCar("track_proto"));
         Assert.False(settings.GetMyCar("track_proto").Upgrades.RaceMod);
         Assert.Empty(CarBlueprints.carsToGive);
+
+        settings.profile.CurrentCar = "track_proto";
+        var controller = Garage();
+        var upgrade = controller.PushScreen<UpgradeScreen>();
+        PlayerLoop.Run(2);
+        Assert.Equal("5/60", upgrade.blueprintCountLabel.text);
+        Assert.Equal(new Money(0, 200).ToStringPremium(true), upgrade.blueprintPrice.text);
+        upgrade.blueprintBuyButton.SendMessage("OnClick");
+        Assert.Equal(50, settings.fund.premium);
+        Assert.Equal(60, CarBlueprints.GetBlueprintPartsCollected("track_proto"));
+        Assert.True(controller.IsTop<ShopMenu>());
+        PlayerLoop.Run(2);
+        Assert.Equal("track_proto", controller.GetScreen<ShopMenu>().currentCar.name);
+        Assert.True(controller.GetScreen<ShopMenu>().blueprintUpgradeRace.activeSelf);
     }
 
     // Job 45: a stock car's rating and drag times come from the opponents table (no simulated race): its

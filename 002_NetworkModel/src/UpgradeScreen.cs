@@ -368,6 +368,7 @@ public class UpgradeScreen : IScreen {
 		
 		pinBlackMarket.gameObject.SetActive(pinBlackMarket.isAvailable && TutorialPresentAfterFirstSlalomWithBlackMarket.isBlackMarketShowed);
 		pinWorkShop.gameObject.SetActive(pinWorkShop.isAvailable);
+		ValidateBlueprintPanel(true);
 	}
 
 	private void EmitFlurryEvents()
