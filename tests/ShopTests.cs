@@ -323,30 +323,64 @@ public class ShopTests
         Assert.Equal(0, StoreInfo.GetItemByItemId("currency_premium_unchecked").GetBalance());
     }
 
-    // Job 54: the poor-man offer (a Street Engine card, a turbo and 5000 for 4.99) started for the current car.
-    // Its purchase unpaid at the billing grants nothing, and the store's cancel ends its purchase window at once; paid
-    // (the test's own call) and checked, the offer's product is consumed and the offer is applied and accepted.
+    // Job 54: the scene's offer manager holds a poor-man offer (a Race Engine card, a turbo and 5000 for 4.99) and a
+    // car lure, both for the won level_1_3. The poor-man offer, started for the current car, is on a day later: the
+    // garage's offer button shows it and opens its popup once by itself (price, saving, cards), whose later button
+    // closes it. From the button again, its purchase unpaid at the billing grants nothing, and the store's cancel ends
+    // its purchase window at once; paid (the test's own call) and checked, the offer's product is consumed and the
+    // offer is applied and accepted. The lure, started next, opens its own popup, whose get button buys it.
     [Fact]
     public void OfferIsGrantedOnlyWhenItsPurchaseIsPaidAndChecked()
     {
         var settings = NewPlayer();
         Store();
-        var offers = new GameObject("offers").AddComponent<PoorManOfferContainer>();
-        var offerGo = new GameObject("poor_man_1");
-        offerGo.SetActive(false);
-        offerGo.transform.parent = offers.transform;
-        var offer = offerGo.AddComponent<PoorManOffer>();
-        offer.product = offerProduct;
-        offer.mission = new GameObject("level_1_3").AddComponent<LevelData>();
-        offer.mission.carClass = InfoCarData.CarClass.Chapter1;
-        offer.modsList.SetUpgrade(UpgradeData2.UpgradeCategory.Engine, UpgradeData2.UpgradeGrade.Street, 0);
-        offer.modsList.turboCharged = true;
-        offer.addMoney = new Money(5000, 0);
-        offerGo.SetActive(true);
+        var managerGo = new GameObject("OfferManager");
+        managerGo.SetActive(false);
+        var manager = managerGo.AddComponent<OfferManager>();
+        manager.poorManOfferContainer = new GameObject("offers").AddComponent<PoorManOfferContainer>();
+        manager.offerUpgradeCarLure = new GameObject("lures").AddComponent<OfferUpgradeCar>();
+        var mission = new GameObject("level_1_3").AddComponent<LevelData>();
+        mission.carClass = InfoCarData.CarClass.Chapter1;
+        mission.transform.parent = new GameObject("chapter_1").transform;
+        settings.profile.Stats[mission.name] = new NetworkModel.LevelStats { LevelName = mission.name, IsWon = true };
+        T Offer<T>(Component container) where T : MonoBehaviour
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.transform.parent = container.transform;
+            var o = go.AddComponent<T>();
+            foreach (var (field, value) in new (string, object)[] { ("mission", mission), ("product", offerProduct), ("addMoney", new Money(5000, 0)),
+                ("commonMoney", UnityEngine.Object.FindObjectOfType<ShopDescription>()), ("premiumMoney", UnityEngine.Object.FindObjectOfType<ShopDescription>()),
+                ("blackMarketPacks", Resources.Load<GameObject>("black_market").GetComponentInChildren<BlackMarketPacks>(true)) })
+                Set(o, field, value);
+            var mods = Get<UpgradeData2.UpgradeList>(o, "modsList");
+            mods.SetUpgrade(UpgradeData2.UpgradeCategory.Engine, UpgradeData2.UpgradeGrade.Race, 0);
+            mods.turboCharged = true;
+            return o;
+        }
+        var offer = Offer<PoorManOffer>(manager.poorManOfferContainer);
+        var lure = Offer<OfferUpgradeCarLure>(manager.offerUpgradeCarLure);
+        lure.timeLimitation = 3600;
+        managerGo.SetActive(true);
+        PlayerLoop.Step();
         offer.StartOffer();
+        UnbiasedTime.Instance.SetServerTime(DateTime.Now.AddDays(1).AddMinutes(1));
 
-        Assert.True(offer.TryBuyOffer());
+        var controller = Garage();
+        var popup = Assert.IsType<PoorManOfferPopup>(controller.current);
+        Assert.Equal("4.99 ", popup.priceRealLbl.text);
+        Assert.Equal("x1", popup.upgradeNum.text);
+        Assert.NotEmpty(popup.savingLbl.text);
+        PlayerLoop.Step();
+        popup.laterButton.SendMessage("OnClick");
+        Assert.True(controller.IsTop<GarageMenu>());
+        var button = controller.current.GetComponentInChildren<OfferButton>().button;
+        Assert.True(button.gameObject.activeSelf);
+
+        button.SendMessage("OnClick");
+        Assert.Same(popup, controller.current);
+        popup.getButton.SendMessage("OnClick");
         Assert.True(offer.WaitPurchase());
+        Assert.True(controller.IsTop<GarageMenu>());
         PlayerLoop.Run(5);
         Assert.False(offer.WaitPurchase());
         Assert.Equal(0, offer.GetOfferData().StartPurchase);
@@ -354,17 +388,27 @@ public class ShopTests
         Assert.Equal(500, settings.fund.common);
 
         SoomlaStore.SetTestPurchase("com.game.offer1", Receipt());
-        Assert.True(offer.TryBuyOffer());
+        button.SendMessage("OnClick");
+        popup.getButton.SendMessage("OnClick");
         var paid = (PurchasableVirtualItem)StoreInfo.GetItemByItemId("com.game.offer1_unchecked");
         RunUntil(() => offer.GetOfferData().Accept && Pending() == "");
 
         Assert.True(offer.GetOfferData().Accept);
         Assert.Equal(5500, settings.fund.common);
-        Assert.Equal(1, settings.GetFreeUpgradeCardsByClass("Chapter1")[UpgradeData2.UpgradeCategory.Engine][UpgradeData2.UpgradeGrade.Street]);
+        Assert.Equal(1, settings.GetFreeUpgradeCardsByClass("Chapter1")[UpgradeData2.UpgradeCategory.Engine][UpgradeData2.UpgradeGrade.Race]);
         Assert.True(settings.GetMyCar("compact_coupe").Upgrades.TurboCharged);
         Assert.Equal(0, offerProduct.GetItem().GetBalance());
         Assert.Equal(0, paid.GetBalance());
         Assert.Contains("", settings.profile.ProgressEvents.VirtualGoods["com.game.offer1"].Payloads);
+
+        RunUntil(() => !settings.IsRatingUpdating && controller.IsTop<GarageMenu>());    // the car's new rating
+        manager.offerUpgradeCarLure.CheckLures();
+        manager.UpdateButton();
+        var lurePopup = Assert.IsType<UpgradeCarLurePopup>(controller.current);
+        PlayerLoop.Step();
+        lurePopup.transform.Find("getButton").SendMessage("OnClick");
+        Assert.True(lure.WaitPurchase());
+        Assert.True(controller.IsTop<GarageMenu>());
     }
 
     /// <summary>The player signed in to the game's services with this UUID.</summary>

@@ -59,7 +59,7 @@ namespace Soomla.Store
         public string MarketPriceAndCurrency;
         public string MarketTitle;
         public string MarketDescription;
-        public string MarketCurrencyCode;
+        public string MarketCurrencyCode = "";          // empty until the market reports one (it never does here)
         public long MarketPriceMicros;
 
         public MarketItem(string productId, double price)
