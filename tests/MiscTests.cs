@@ -89,8 +89,9 @@ public class MiscTests
     }
 
     // Job 57: the daily quests are switched on once the black market and upgrades are open; installed parts (not
-    // grade 0) count towards the install quest, whose reward (money per chapter) is given once; completing every other
-    // quest completes the all-quests one; the next day's check starts all counters over.
+    // grade 0) count towards the install quest, whose reward (money per chapter) is given once from its row of the
+    // quests' screen; completing every other quest completes the all-quests one, taken from the screen's header; the
+    // next day's check starts all counters over.
     [Fact]
     public void DailyQuestsCountEventsPayOnceAndStartOverNextDay()
     {
@@ -129,10 +130,20 @@ public class MiscTests
             Assert.True(all.CanGiveReward());
 
             double common = settings.fund.common;
-            install.GiveReward();
+            var screen = Ui().PushScreen<DailyQuestScreen>();               // the quests' screen: a row a quest, the
+            PlayerLoop.Step();                                               // all-quests one in its header
+            var row = screen.grid.GetComponentsInChildren<DailyQuestRecord>().Single(r => r.gameObject.activeInHierarchy);
+            Assert.Equal("2/2", row.progressLabel.text);
+            Assert.False(screen.prototype.gameObject.activeSelf);
+            Assert.True(screen.getSuperBoxButton.gameObject.activeSelf);
+            Click(row.getRewardButton);
             install.GiveReward();
             Assert.Equal(common + 100, (double)settings.fund.common, 3);
             Assert.True(install.TookReward());
+            Assert.True(row.okSprite.gameObject.activeSelf);
+            Click(screen.getSuperBoxButton);
+            Assert.True(all.TookReward());
+            Assert.True(screen.doneLabel.gameObject.activeSelf);
 
             UnbiasedTime.Instance.SetServerTime(Noon.AddHours(20));        // 8:00 the next day, a day after 4:00
             EventsServer.onInstallParts(new List<NetworkModel.UpgradeCard> { new NetworkModel.UpgradeCard(2, 1) });
