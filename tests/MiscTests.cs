@@ -463,14 +463,6 @@ public class MiscTests
         settings.soundEnabled = true;
     }
 
-    // Releases the remote's button in the frame after it is asked, before the screens' input controllers update (it
-    // is made before them).
-    sealed class Remote : MonoBehaviour
-    {
-        public bool click;
-        void Update() { if (click) Input.SetKey(KeyCode.JoystickButton0, false); click = false; }
-    }
-
     // Job 66: on TV the remote walks the shipped screens: it takes the level-up's next, the daily prize's collect,
     // the gift's button and a car of the car list; in the options it goes to the account tab and its change
     // button, confirms the warning (job 5: its shipped texts) and, on the account change screen, opens the email
@@ -484,23 +476,9 @@ public class MiscTests
         try
         {
             Application.platform = RuntimePlatform.tvOS;
-            new GameObject("TvOSControl").AddComponent<UIWidget>().gameObject.AddComponent<TvOSControl>();  // the scene's focus frame
-            var remote = new GameObject("remote").AddComponent<Remote>();
-            Input.SetJoysticks("Remote");
+            var Press = TvRemote();                                     // ^ v < > move the focus, * clicks
             var controller = Ui();
             controller.SelectScreen(ScreenController.GetName<GarageMenu>());
-            void Press(string moves)                                    // ^ v < > move the focus, * clicks
-            {
-                foreach (var m in moves)
-                {
-                    if (m == '*') remote.click = true;
-                    else Input.SetAxis(m == '<' || m == '>' ? "Horizontal" : "Vertical", m == '>' || m == '^' ? 1f : -1f);
-                    PlayerLoop.Step();
-                    Input.SetAxis("Horizontal", 0f);
-                    Input.SetAxis("Vertical", 0f);
-                    PlayerLoop.RunFor(0.3f);
-                }
-            }
 
             DailyPrizes();                                              // the garage's popups take the remote too
             settings.profile.DailyPrize.LastPrizeCollectedTime = Noon.AddHours(-30).Ticks;

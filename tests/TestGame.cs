@@ -148,6 +148,33 @@ public static class TestGame
         return controller;
     }
 
+    /// <summary>A TV's focus frame and remote (made before the screens, so that its button is released before their
+    /// input controllers update); the remote's presses: ^ v &lt; &gt; move the focus, * clicks, each followed by 0.3 s.</summary>
+    public static Action<string> TvRemote()
+    {
+        new GameObject("TvOSControl").AddComponent<UIWidget>().gameObject.AddComponent<TvOSControl>();
+        var remote = new GameObject("remote").AddComponent<Remote>();
+        Input.SetJoysticks("Remote");
+        return moves =>
+        {
+            foreach (var m in moves)
+            {
+                if (m == '*') remote.click = true;
+                else Input.SetAxis(m == '<' || m == '>' ? "Horizontal" : "Vertical", m == '>' || m == '^' ? 1f : -1f);
+                PlayerLoop.Step();
+                Input.SetAxis("Horizontal", 0f);
+                Input.SetAxis("Vertical", 0f);
+                PlayerLoop.RunFor(0.3f);
+            }
+        };
+    }
+
+    sealed class Remote : MonoBehaviour
+    {
+        public bool click;
+        void Update() { if (click) Input.SetKey(KeyCode.JoystickButton0, false); click = false; }
+    }
+
     /// <summary>Empties the ScreenController's cache of screen prefabs, as at the program's start.</summary>
     public static void ClearScreenCache()
     {

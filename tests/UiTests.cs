@@ -74,16 +74,20 @@ public class UiTests
 
     // Job 66: on TV each screen opened from its shipped prefab keeps its remote controller (the prefab holds the focus
     // targets of the buttons pressed there), and the screen's TV mediator puts the focus on one; on the split-screen car
-    // choice each player's remote has its own.
+    // choice each player's remote has its own. The remote moves by the buttons' places on the screen: on the
+    // split-screen main screen it picks a class and walks to the race button, which opens the car choice; on the map
+    // it walks from the race button to the street pin and back, and the race button starts that pin's race.
     [Fact]
     public void OnTvTheScreensKeepTheirRemoteAndFocusAButton()
     {
-        TestGame.NewPlayer();
+        TestGame.NewPlayer(1);
+        UnityEngine.SceneManagement.SceneManager.sceneBuilders["slalom_city"] = () => { };
+        new GameObject("LeaguesManager").AddComponent<LeaguesManager>();     // the map's championship pin asks it
         var platform = Application.platform;
         try
         {
             Application.platform = RuntimePlatform.tvOS;
-            new GameObject("TvOSControl").AddComponent<UIWidget>().gameObject.AddComponent<TvOSControl>();
+            var press = TestGame.TvRemote();
             var controller = TestGame.Ui();
             controller.SelectScreen(ScreenController.GetName<GarageMenu>());
             var lost = new List<string>();
@@ -97,6 +101,22 @@ public class UiTests
                 if (remotes.Length == 0 || remotes.Any(r => r.selected == null)) lost.Add(name);
             }
             Assert.Equal("", string.Join(", ", lost));
+
+            controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+            controller.PushScreen<LocalMultiplayerMainScreen>(false, true);
+            PlayerLoop.RunFor(0.3f);
+            press(">*<*vv*");                                            // the second class (the shop's cars), the first, race
+            Assert.True(controller.IsTop<LocalMultiplayerSelectCarScreen>());
+            Assert.Equal(InfoCarData.CarClass.Chapter1, SplitCarsTexturesHolder.GetInstance().carClass);
+
+            controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+            var map = controller.PushScreen<MapScreen>();
+            PlayerLoop.RunFor(0.3f);
+            press("^^<<<^*");                                           // the tournament bar, the pins' rows
+            Assert.Equal("pin_street", map.currentPin.name);
+            press("v>>>v*");
+            Assert.Equal("street_easy", Settings.Instance.levelData.name);
+            Assert.Equal(0, InfoCarData.instance.gasData.GetAmountInt());
         }
         finally { Application.platform = platform; }
     }
