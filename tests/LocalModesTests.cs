@@ -28,9 +28,10 @@ public class LocalModesTests
 
     // ---------------------------------------------------------------- relay race (job 26)
 
-    /// <summary>The player owns compact_coupe (current) and street_sedan and has won the story chapter's first two
-    /// levels; the relay screen's prefab holds the loaner (track_proto, a car outside the chapter lists) at 5 gold; the
-    /// shipped map's story pin offers the chapter's relay level (two player cars), whose race button opens the screen.</summary>
+    /// <summary>The player has won the story chapter's first two levels, the second's prize car street_sedan beside
+    /// compact_coupe (current); the relay screen's prefab holds the loaner (track_proto, a car outside the chapter
+    /// lists) at 5 gold; the shipped map's story pin offers the chapter's relay level (two player cars), whose race
+    /// button opens the screen.</summary>
     static (ScreenController, SecondCarSelect, LevelData) OpenRelay()
     {
         var settings = Settings.Instance;
@@ -40,10 +41,13 @@ public class LocalModesTests
         var signedUp = LoginServiceResult.Fail;
         CoroutineStarter.StartCoroutine(JcConnectionHelper.Registration("Racer", r => signedUp = r));
         Assert.True(TestGame.Wait(() => signedUp == LoginServiceResult.Success));
-        settings.AddCar("street_sedan", 0);
-        settings.profile.CurrentCar = "compact_coupe";
         foreach (var won in new[] { "Career1_1", "Career1_2" })
+        {
             settings.profile.Stats[won] = new NetworkModel.LevelStats { LevelName = won, IsWon = true };
+            ((GameObject)Resources.Load("Levels/map_1")).GetFirstChildByName(won).GetComponent<LevelData>().ApplyRewards();   // paid at the finish
+        }
+        Assert.Equal("street_sedan", settings.profile.CurrentCar);            // Career1_2's prize car
+        settings.profile.CurrentCar = "compact_coupe";
         var controller = Controller();
         new GameObject("LeaguesManager").AddComponent<LeaguesManager>();     // the garage's leagues, not started
         var map = controller.PushScreen<MapScreen>();
