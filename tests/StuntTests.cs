@@ -355,12 +355,25 @@ public class StuntTests : IDisposable
     // Job 22 (PoliceGenerator, PoliceAgent): the level's trigger (TriggerInfo) switches the police on when the player
     // passes it. A police car from the preloaded ones starts 20 m behind in the next lane at the speed the agent gives
     // it, overtakes, cuts into the player's lane and brakes; the player runs into it, and the contact with the officer
-    // ahead kept over the bust duration busts the player: the race is over, lost.
+    // ahead kept over the bust duration busts the player: the race is over, lost. The player is after a traffic car far
+    // ahead (PursuitTrafficTarget): the shipped HUD's distance label stands over it, showing how far it is.
     [Fact]
     public void PoliceCarCutsInAndBustsThePlayer()
     {
         var settings = TestGame.NewPlayer();
-        var (raceStage, over) = Scene(settings, new SettingWinConditional());
+        var (raceStage, over) = Scene(settings, new SettingWinConditional(), stage =>
+        {
+            var input = stage.controllers.Find(c => c.GetType() == typeof(CarInputController));
+            stage.controllers.Remove(input);
+            UnityEngine.Object.DestroyImmediate(input.gameObject);
+            Controller<PursuitTrafficTarget>(stage, "player", true).targetName = "van";
+            var van = new GameObject("van");
+            van.SetActive(false);
+            van.transform.position = new Vector3(600f, 0f, -2f);
+            van.AddComponent<TrafficTarget>().targetName = "van";
+            van.SetActive(true);
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        });
         var preloaded = new GameObject("PreloaderPoliceCars").AddComponent<PreloaderPoliceCars>();
         preloaded.carsToLoad = new List<string> { RivalModel };
 
@@ -398,6 +411,10 @@ public class StuntTests : IDisposable
         var icons = ScreenController.instance.GetScreen<HudParts>().GetComponentsInChildren<SnappedIcon>(true);
         Assert.Equal(2, icons.Length);   // the HUD's police icon and the officer's own copy of it
         Assert.InRange(officer.carX.speedKMH, 120f, 135f);   // 80 mph
+        var distance = ScreenController.instance.GetScreen<HudParts>().bossDistance;
+        Assert.True(distance.gameObject.activeInHierarchy);
+        Assert.Equal(Mathf.FloorToInt(distance.Distance) + "m", distance.text.text);
+        Assert.Equal(Vector3.one, distance.transform.localScale);
         Assert.True(officer.transform.position.x < player.transform.position.x);
         Assert.True(PlayerLoop.RunUntil(() => busted, 1000));
         Assert.True(officer.transform.position.x > player.transform.position.x);
