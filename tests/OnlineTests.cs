@@ -189,12 +189,13 @@ public class OnlineTests
     // Jobs 32, 33: with leagues on (the build's setting) the leagues manager loads the group tournament state
     // for the signed-in player (league, VP, day timers from the server's dates) and the championship asks
     // for the status, loads the prize-info XML it names, saves the season's rank thresholds to the profile and
-    // asks for the player's tickets.
+    // asks for the player's tickets. The shipped rules screen then shows the days to come with their bonus cars;
+    // a bonus car the player lacks is offered in the shop.
     [Fact]
     public void LeaguesAndChampionshipLoadTheirStateFromTheServers()
     {
         var settings = SignedIn();
-        using (var gt = TournamentServer())
+        using (var gt = TournamentServer(final: t => t.Days.Add(new GT.GroupTournamentDay { BonusCars = new List<string> { "street_sedan" }, BonusCarClass = "Chapter1" })))
         using (var server = ChampionshipServer())
         {
             server.Files["/prizes.xml"] = "<Workbook xmlns=\"urn:schemas-microsoft-com:office:spreadsheet\"><Worksheet><Table>" +
@@ -224,6 +225,13 @@ public class OnlineTests
             Assert.Equal(12, champ.Status.Rank);
             Assert.Equal("http://127.0.0.1/p2.png", champ.Info.prizeUrl2);
             Assert.Equal(new[] { 1, 10 }, settings.profile.ProgressEvents.ChampResult.RankInPercentList);
+
+            var controller = Controller();
+            var rules = controller.PushScreen<ChampionshipRulesScreen>();
+            var rule = TestGame.Get<List<ChampionshipRuleDay>>(rules, "ruleDaysList")[1].ruleList[1];          // the last day
+            Assert.Equal("Street Sedan", TestGame.Get<List<UILabel>>(rule, "rowList")[0].text);
+            Click(TestGame.Get<UIButton>(rule, "buyBtn"));
+            Assert.True(controller.IsTop<ShopMenu>());
             Assert.Null(server.Error);
             Assert.Null(gt.Error);
         }
@@ -683,10 +691,10 @@ public class OnlineTests
     };
 
     // Job 39: the ladder screen asks racePrepare for the player's day (rank, attempts, the opponents' recorded
-    // runs) and shows it, paying the collected daily reward once (rewards are given x5); buying a pack of
-    // attempts spends its premium price and purchaseAttempts returns the new attempt count; new opponents cost
-    // cash; a finished race is reported with raceEnd (time, defeated opponent, the player's car) and pays
-    // 4 - place premium.
+    // runs) and shows it with a row per opponent, paying the collected daily reward once (rewards are given x5);
+    // buying a pack of attempts spends its premium price and purchaseAttempts returns the new attempt count; new
+    // opponents cost cash; a finished race is reported with raceEnd (time, defeated opponent, the player's car) and
+    // pays 4 - place premium.
     [Fact]
     public void LadderDayIsPreparedAttemptsBoughtAndRaceResultReported()
     {
@@ -746,6 +754,9 @@ public class OnlineTests
                 Assert.Equal("20", ((LadderDailyRewardScreen)controller.current).reward.text);
                 Assert.Equal(70, settings.fund.premium, 3);                           // the day's reward paid
                 Assert.Equal("17", screen.place.text);
+                Assert.Equal("Rival", screen.opponents[0].driverName.text);             // the rivals' rows
+                Assert.Equal("16", screen.opponents[0].rank.text);
+                Assert.False(screen.opponents[1].gameObject.activeSelf);
                 Assert.False(screen.raceButton.gameObject.activeSelf);               // no attempts left
                 Assert.Equal("45", screen.buyPackLabel.text);
                 PlayerLoop.Step();
