@@ -162,7 +162,8 @@ public class LibraryTests
 
     // Job 69: UpdateAtlas places each new glyph of a string (its font box plus the filter radius on each side) in the
     // filter's atlas; the glyphs of a second string that no longer fit grow the atlas, and every glyph keeps its own
-    // place inside it, its rect giving that place as fractions of the atlas.
+    // place inside it, its rect giving that place as fractions of the atlas. When other labels fill the font's texture
+    // it is rebuilt without these glyphs, and a filter of other settings asking for them has them drawn again.
     [Fact]
     public void FontFilterAtlasPlacesEveryGlyphAndGrowsWhenFull()
     {
@@ -192,6 +193,12 @@ public class LibraryTests
             Assert.DoesNotContain(placed, p => p.xMin < node.xMax && node.xMin < p.xMax && p.yMin < node.yMax && node.yMin < p.yMax);
             placed.Add(node);
         }
+
+        font.RequestCharactersInTexture(new string(Enumerable.Range(0x400, 200).Select(i => (char)i).ToArray()), 24, FontStyle.Normal);
+        var blur = FontFilterManager.Manager.GetFontFilter(new GameObject("b").AddComponent<UILabel>(), font,
+            FontStyle.Normal, 24, 4, 0, false, 1f, false, Vector2.zero);
+        blur.UpdateAtlas("Race");
+        Assert.Equal(12 + 2 * blur.FilterParams.FilterRadius, blur.FontFilterAtlas.GetGlyphData('R').FilteredWidth);
     }
 
     // Job 70: GenerateTextureAtlas sorts the textures largest first, grows a power-of-two atlas until their pixels

@@ -13,6 +13,7 @@ public class FontTextureCache
         public Entry(Font font)
         {
             _font = font;
+            Font.textureRebuilt += OnTextureRebuild;
         }
 
         public void RequestCharactersInTexture(string glyphs, int size, FontStyle fontStyle)

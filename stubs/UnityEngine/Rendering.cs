@@ -605,13 +605,23 @@ namespace UnityEngine
     }
 
     /// <summary>A font asset. No glyph rasteriser is here: a requested character gets a plain box in the font texture,
-    /// half the size wide and the size tall, placed left to right in rows; its texels are not drawn.</summary>
+    /// half the size wide and the size tall, placed left to right in rows; its texels are not drawn. When the texture is
+    /// full it is rebuilt with the characters of that request alone, the others dropped, and textureRebuilt is raised.</summary>
     public class Font : Object
     {
         readonly Dictionary<(char, int, FontStyle), CharacterInfo> m_Chars = new Dictionary<(char, int, FontStyle), CharacterInfo>();
         int m_X, m_Y, m_RowHeight;
         public Material material { get; set; }
+        public static event Action<Font> textureRebuilt;
         public void RequestCharactersInTexture(string characters, int size, FontStyle style)
+        {
+            if (Place(characters, size, style)) return;
+            m_Chars.Clear();
+            m_X = m_Y = m_RowHeight = 0;
+            Place(characters, size, style);
+            textureRebuilt?.Invoke(this);
+        }
+        bool Place(string characters, int size, FontStyle style)
         {
             var texture = material.mainTexture;
             foreach (var ch in characters)
@@ -619,10 +629,12 @@ namespace UnityEngine
                 if (m_Chars.ContainsKey((ch, size, style))) continue;
                 int w = size / 2, h = size;
                 if (m_X + w > texture.width) { m_X = 0; m_Y += m_RowHeight; m_RowHeight = 0; }
+                if (m_Y + h > texture.height) return false;
                 m_Chars[(ch, size, style)] = new CharacterInfo { uv = new Rect((float)m_X / texture.width, (float)m_Y / texture.height, (float)w / texture.width, (float)h / texture.height) };
                 m_X += w;
                 m_RowHeight = Math.Max(m_RowHeight, h);
             }
+            return true;
         }
         public bool GetCharacterInfo(char ch, out CharacterInfo info, int size, FontStyle style) => m_Chars.TryGetValue((ch, size, style), out info);
     }
