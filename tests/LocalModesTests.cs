@@ -170,6 +170,9 @@ public class LocalModesTests
         Assert.True(controller.IsTop<LocalMultiplayerMainScreen>());
         PlayerLoop.Run(2);
         Assert.True(TestGame.Get<UIButton>(main, "raceBtn").gameObject.activeSelf);
+        // An owned class hides the shop and its car cards.
+        Assert.False(TestGame.Get<GameObject>(main, "shopGO").activeSelf);
+        Assert.All(new[] { "car1", "car2", "car3" }, car => Assert.False(TestGame.Get<CarListElement>(main, car).gameObject.activeInHierarchy));
         TestGame.Get<ToggleSelector>(main, "opponentSelector").selected = 1;
         Click(TestGame.Get<UIButton>(main, "raceBtn"));
         Assert.Equal(1, SplitCarsTexturesHolder.Instance.wins);

@@ -386,11 +386,16 @@ public class SaveTests : IDisposable
         social.AddComponent<SocialHelper>().AssociateWithGameNetwork();
         Assert.True(Wait(() => screens.current is SaveDataConflictScreen));
         var shown = (SaveDataConflictScreen)screens.current;
+        // Only the shown dialog's yes and no buttons are on screen.
+        void OnlyShownButtons() => Assert.All(new[] { shown.saveConflictQuestion, shown.saveFromCloud, shown.saveFromDevice }, g =>
+            Assert.Equal(new[] { g.state == shown.state, g.state == shown.state }, new[] { g.yes.gameObject.activeInHierarchy, g.no.gameObject.activeInHierarchy }));
         Assert.True(shown.saveConflictQuestion.group.activeSelf);
+        OnlyShownButtons();
         Click(shown.saveConflictQuestion.no);
         Assert.Equal(SaveDataConflictScreen.State.ConfirmationOverwrite, shown.state);
         Assert.True(shown.saveFromDevice.group.activeSelf);
         Assert.False(shown.saveConflictQuestion.group.activeSelf);
+        OnlyShownButtons();
         Click(shown.saveFromDevice.no);
         Assert.Equal(SaveDataConflictScreen.State.Question, shown.state);
         Click(shown.saveConflictQuestion.no);
