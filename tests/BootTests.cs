@@ -542,7 +542,8 @@ public class BootTests
 
     // Job 6: the player creates an email account: the email is reserved, a new account is registered under a fresh
     // temporary login, the championship server is asked to mail the confirmation, the reservation is released and the
-    // game reconnects showing the confirm-mail screen; when a ping reports the email confirmed, the game switches to
+    // game reconnects showing the confirm-mail screen (the email, and a button that opens its mail site); when a ping
+    // reports the email confirmed, the game switches to
     // the email login and shows that registration is complete.
     [Fact]
     public void NewEmailAccountIsConfirmedThroughPing()
@@ -591,6 +592,10 @@ public class BootTests
             Click(screen, "ButtonDone");
 
             Assert.True(Wait(() => ScreenController.instance?.current is GSConfirmMailScreen));
+            var mailScreen = ScreenController.instance.current;
+            Assert.Equal("racer@example.com", mailScreen.transform.Find("email").GetComponent<UILabel>().text);
+            mailScreen.transform.Find("openMail").SendMessage("OnClick");
+            Assert.Equal("http://www.example.com", Application.openedURLs.Last());
             var hash = JcConnectionHelper.ComputeHash("secret12");
             TBase[] sent;
             lock (calls) sent = calls.ToArray();
