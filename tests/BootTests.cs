@@ -543,8 +543,7 @@ public class BootTests
     // Job 6: the player creates an email account: the email is reserved, a new account is registered under a fresh
     // temporary login, the championship server is asked to mail the confirmation, the reservation is released and the
     // game reconnects showing the confirm-mail screen (the email, and a button that opens its mail site); when a ping
-    // reports the email confirmed, the game switches to
-    // the email login and shows that registration is complete.
+    // reports the email confirmed, the game switches to the email login and shows that registration is complete.
     [Fact]
     public void NewEmailAccountIsConfirmedThroughPing()
     {
