@@ -292,7 +292,9 @@ public class MiscTests
         Assert.Equal(premium, (double)settings.fund.premium, 3);
         PlayerLoop.RunFor(1.2f);
         Assert.Equal(premium + 10, (double)settings.fund.premium, 3);
-        Assert.True(controller.IsTop<GetBonusScreen>());
+        var shown = ((GetBonusScreen)controller.current).slots[0].slots[0].premiumLabel;   // the reward it shows
+        Assert.True(shown.gameObject.activeInHierarchy);
+        Assert.Equal(Money.ToStringPremium(10), shown.text);
         follow.OpenUrl();                                               // the page opens again, the reward doesn't
         PlayerLoop.RunFor(1.2f);
         Assert.Equal(2, Application.openedURLs.Count);
