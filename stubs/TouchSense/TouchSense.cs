@@ -1,5 +1,5 @@
-// Stand-in for the Immersion TouchSense haptics SDK (global TouchSense): there is no haptic device here,
-// so effects do nothing.
+// Stand-in for the Immersion TouchSense haptics SDK (global TouchSense): a built-in effect plays on the device's
+// vibrator (the engine stand-in's Handheld), as the SDK's effects play on the phone's motor.
 using UnityEngine;
 
 public class TouchSense : MonoBehaviour
@@ -13,7 +13,7 @@ public class TouchSense : MonoBehaviour
     /// <summary>Wakes the haptics engine so the first effect starts without delay.</summary>
     public void Void() { }
 
-    public void playBuiltinEffect(int effectId) { }
+    public void playBuiltinEffect(int effectId) => Handheld.Vibrate();
 
     public void stopPlayingBuiltinEffect() { }
 }
