@@ -161,7 +161,11 @@ public static class Competitions
     static byte[] Id(int week) => BitConverter.GetBytes(week);
     static int WeekOf(byte[] id) => BitConverter.ToInt32(id, 0);
     static int WeekOf(string tournamentId) => int.Parse(tournamentId.Substring("gt-".Length));
-    static CarClass DayClass(int day) => (CarClass)(day % 6 + 1);
+    // Each day's class and bonus car (the game's rules screen shows and offers the first): the shipped catalogue's
+    // classes (InfoCarData.xml), a car of each.
+    static readonly string[] DayCars = { "street_sedan", "muscle_gt", "track_proto" };
+    static CarClass DayClass(int day) => (CarClass)(day % DayCars.Length + 1);
+    static List<string> BonusCars(int day) => new List<string> { DayCars[day % DayCars.Length] };
     static int SecondsTo(DateTime utc) => (int)(utc - DateTime.UtcNow).TotalSeconds;
 
     // A win earns the opponent car's rating, raised by the bonuses (in percent) that apply.
@@ -188,7 +192,7 @@ public static class Competitions
             Status = new ChampionshipStatus
             {
                 Id = Id(week), LastChampionshipId = Id(week - 1), Day = day,
-                Days = Enumerable.Range(0, 7).Select(d => new ChampionshipDay { BonusCars = new List<string>(), BonusCarClass = DayClass(d) }).ToList(),
+                Days = Enumerable.Range(0, 7).Select(d => new ChampionshipDay { BonusCars = BonusCars(d), BonusCarClass = DayClass(d) }).ToList(),
                 Prizes = Prizes, Rank = rank, Score = entry?.Points ?? 0, Participants = Participants(stage),
                 DayEndsInSeconds = SecondsTo(Week.Start(week).AddDays(day + 1)), ChampionshipEndsInSeconds = SecondsTo(Week.Start(week + 1)), StartsInSeconds = 0,
                 VpToNextPosition = rank > 1 ? Ranked(stage)[rank - 2].Points - entry.Points : 0,
@@ -321,7 +325,7 @@ public static class Competitions
         return new GT.GroupTournamentCurrent
         {
             Id = "gt-" + week, CurrentDay = Week.Day + 1, StartDate = Server.JavaTime(Week.Start(week)), EndDate = Server.JavaTime(Week.Start(week + 1)),
-            Days = Enumerable.Range(0, 8).Select(d => new GT.GroupTournamentDay { BonusCars = new List<string>(), BonusCarClass = DayClass(d).ToString() }).ToList(),
+            Days = Enumerable.Range(0, 8).Select(d => new GT.GroupTournamentDay { BonusCars = BonusCars(d), BonusCarClass = DayClass(d).ToString() }).ToList(),
             SettingsList = Enumerable.Range(1, Groups).Select(g => new GT.GroupTournamentGroupsSettings
             {
                 GroupNumber = g, BottomBoundary = GroupBoundaries[g - 1], EnterPrize = new GT.GroupTournamentPrize { PremiumMoney = 25 * (Groups - g) }
