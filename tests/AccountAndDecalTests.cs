@@ -17,8 +17,6 @@ using static TestGame;
 // push notifications (job 62), through the game's own code.
 public class AccountAndDecalTests
 {
-    static void Click(Component screen, string button) => Get<UIButton>(screen, button).SendMessage("OnClick");
-
     // The championship service on 127.0.0.1: compact Thrift calls posted over HTTP; passwordRestore answered with the
     // next queued result, any other call with an unknown-method exception.
     sealed class ChampionshipDouble : IDisposable
@@ -30,10 +28,7 @@ public class AccountAndDecalTests
 
         public ChampionshipDouble()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
+            Url = LoopbackUrl("/");
             http.Prefixes.Add(Url);
             http.Start();
             new Thread(() =>

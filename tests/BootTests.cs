@@ -461,8 +461,6 @@ public class BootTests
         PlayerLoop.Step();
     }
 
-    static void Click(Component screen, string button) => Get<UIButton>(screen, button).SendMessage("OnClick");
-
     // Job 5: from the options, the player confirms the warning and signs in with an email account; the game logs in
     // with it, keeps it as the stored login and reloads ConnectToServer, which connects with that account.
     [Fact]
@@ -508,10 +506,7 @@ public class BootTests
 
         public ChampionshipServer(Func<string, TProtocol, TBase> answer)
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/championship/";
-            probe.Stop();
+            Url = LoopbackUrl("/championship/");
             http.Prefixes.Add(Url);
             http.Start();
             new Thread(() =>

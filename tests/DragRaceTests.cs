@@ -15,7 +15,6 @@ public class DragRaceTests : IDisposable
     public void Dispose()
     {
         PlayerLoop.Reset();
-        Set(typeof(Fame), "enable", true);
     }
 
     internal static AnimationCurve Flat(float v) => new AnimationCurve(new Keyframe { time = 0f, value = v }, new Keyframe { time = 1000f, value = v });
@@ -107,7 +106,6 @@ public class DragRaceTests : IDisposable
     internal static RaceOver Scene()
     {
         new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the difficulty ranges
-        Set(typeof(Fame), "enable", true);                                     // gone with the last world, as at quit
 
         Track();
         var proxy = new GameObject("EventsProxy");   // the player's input events
@@ -184,13 +182,9 @@ public class DragRaceTests : IDisposable
     [Fact]
     public void DragRaceAgainstAiRunsToTheFinish()
     {
-        var settings = TestGame.NewPlayer();
+        var settings = SignedIn();
         var exceptions = new List<string>();
         ApplicationEventDispatcher.OnLogError += (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
-        var worker = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();   // signed in
-        Set(worker, "__userNickName", "Racer");
-        Set(worker, "_isConnected", true);
-        Set(typeof(JcLoginServiceWorker), "_isPing", true);
         int races = settings.profile.Account.TotalRaceCount;
         settings.profile.Inventory.Gas = 3;
         settings.SetTimeStamp();

@@ -6,6 +6,7 @@ using com.selsario.services;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestGame;
 
 // Local modes (jobs.md D, jobs 26 and 28): the relay (two-car team) race's car picker, and split-screen play from the
 // map's pin to the race scene. The screens are built as their prefabs hold them, with the precached ratings as the
@@ -13,8 +14,6 @@ using Xunit;
 public class LocalModesTests
 {
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-    static void Click(Component c) => c.SendMessage("OnClick");
 
     /// <summary>The UI root's ScreenController (screens made from their prefabs when asked for) on the garage, with
     /// the garage's info desk.</summary>
@@ -57,7 +56,6 @@ public class LocalModesTests
         Assert.True(controller.IsTop<SecondCarSelect>());
         var level = SecondCarSelect.currentLevel;
         Assert.Same(level, Settings.Instance.levelData);
-        Console.WriteLine("{0} (requirePlayerCars {1}) opened SecondCarSelect", level.name, level.requirePlayerCars);
         PlayerLoop.Run(5);
         return (controller, controller.GetScreen<SecondCarSelect>(), level);
     }
@@ -196,7 +194,6 @@ public class LocalModesTests
         Assert.True(PlayerLoop.RunUntil(() => built[0] == 1 && !LoadingScreen.loadingInProgress, 1200));
 
         var raced = Settings.Instance.levelData;
-        Console.WriteLine("split race loaded: {0} from {1} ({2})", SceneManager.GetActiveScene().name, level.name, raced.levelsSequence.chapterName);
         Assert.NotSame(level, raced);
         Assert.Equal(LevelsSequence.RaceEventMode.SplitScreen, raced.levelsSequence.mode);
         Assert.True(raced.SplitScreen && Settings.SplitScreen);

@@ -5,13 +5,12 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestGame;
 
 // World map (jobs.md C, job 16): the map screen as it ships (a page with a pin of each kind, the campaign pins on the
 // chapters of the shipped levels asset), opened through the game's ScreenController; picking a pin and pressing race.
 public class MapTests
 {
-    static void Click(Component c) => c.SendMessage("OnClick");
-
     static int[] NewPlayer(float gas)
     {
         var built = TestGame.NewPlayer(gas);
@@ -83,7 +82,6 @@ public class MapTests
             {
                 DragRaceTests.Drive(over);                                       // the stock compact_coupe
                 var times = RaceStats.Instance.GetDriversStats();
-                Console.WriteLine("Career1_1: " + string.Join(", ", times.Select(t => t.driverName + " " + t.raceTime.ToString("0.000") + " s")));
                 Assert.Equal(new[] { "player", "opponent1" }, times.Select(t => t.driverName));
                 Assert.True(Settings.Instance.profile.Stats["Career1_1"].IsWon);
             }

@@ -23,8 +23,6 @@ public class MiscTests
 
     static readonly DateTime Noon = new DateTime(2026, 3, 2, 12, 0, 0);
 
-    static void Click(Component button) => button.SendMessage("OnClick");
-
     /// <summary>The garage's daily prize manager with three days of prizes (100 money, 5 gold, 500 money) and its
     /// screen's prefab.</summary>
     static DailyPrizeManager DailyPrizes()
@@ -302,13 +300,7 @@ public class MiscTests
 
         new GameObject("more").AddComponent<MoreGamesButton>().SendMessage("OnClick");
         settings.SetProfile(settings.profile, true);                    // a cloud save restored from the legacy layout
-        var garage = new GameObject("Garage");
-        garage.SetActive(false);
-        var init = garage.AddComponent<GarageInitializer>();
-        init.enabled = false;
-        init.screenController = controller;
-        garage.SetActive(true);
-        Set(init, "inited", true);
+        var init = StartedGarage(controller);
         init.ShowLegacyWarning();                                       // what the garage checks each frame once started
         var policy = Assert.IsType<PolicyUpdate>(controller.current);
         PlayerLoop.Step();
@@ -620,13 +612,7 @@ public class MiscTests
             DailyPrizes();
             var controller = Ui();
             InfoDesk();                                                 // the garage's info desk, whose back button the restored screen takes
-            var garage = new GameObject("Garage");
-            garage.SetActive(false);
-            var init = garage.AddComponent<GarageInitializer>();
-            init.screenController = controller;
-            init.startScreen = new GameObject(ScreenController.GetName<GarageMenu>());
-            init.carViewScreen = new GameObject("CarView");
-            garage.SetActive(true);
+            var init = GarageScene(controller);
             double common = settings.fund.common;
 
             Assert.True(PlayerLoop.RunUntil(() => controller.IsTop<DailyPrizeScreen>(), 600));

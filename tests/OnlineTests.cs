@@ -37,11 +37,7 @@ public class OnlineTests
 
         public HttpDouble()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            Url = "http://127.0.0.1:" + port + "/";
+            Url = LoopbackUrl("/");
             listener.Prefixes.Add(Url);
             listener.Start();
             thread = new Thread(Serve) { IsBackground = true };
@@ -104,22 +100,6 @@ public class OnlineTests
         }
 
         public void Dispose() { listener.Stop(); thread.Join(2000); }
-    }
-
-    // A new player who has signed in to the login service (its worker holds the session's UUID and is
-    // connected), as LoadingScreen leaves it before any online screen opens.
-    static Settings SignedIn()
-    {
-        var settings = TestGame.NewPlayer();
-        var worker = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();
-        Set(worker, "_userUUID", "uuid-7");
-        Set(worker, "_accessToken", "token-7");
-        Set(worker, "__userNickName", "Racer");
-        Set(worker, "_isConnected", true);
-        Set(typeof(JcLoginServiceWorker), "_isPing", true);
-        Set(typeof(OnlineLadder), "_exit", false);      // a fresh run: the ladder of the last test is gone, not shutting down
-        Tournament.ResetData();                         // and no tournament running
-        return settings;
     }
 
     static T Create<T>(Action<T> inspector) where T : MonoBehaviour
@@ -247,8 +227,6 @@ public class OnlineTests
         controller.PushScreen("Garage");
         return controller;
     }
-
-    static void Click(UIButton button) => button.SendMessage("OnClick");
 
     // ---------------------------------------------------------------- tickets, lottery (31, 35)
 

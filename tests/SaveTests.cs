@@ -137,11 +137,10 @@ public class SaveTests : IDisposable
     // ---------- set-up ----------
 
     /// <summary>Leaves an empty world for the next test: no cached service address, and the Championship that
-    /// spending and earning created gone (its OnDestroy marks the game as exiting, which is undone).</summary>
+    /// spending and earning created gone (its OnDestroy marks the game as exiting, which NewPlayer undoes).</summary>
     public void Dispose()
     {
         PlayerLoop.Reset();
-        Set(typeof(Championship), "_exit", false);
         Set(typeof(JcSaveServiceManagerAbstract), "serverAddress", null);
         Set(typeof(SupportRequest), "tcpRequest", null);
     }
@@ -345,8 +344,6 @@ public class SaveTests : IDisposable
         return controller;
     }
 
-    static void Click(Component button) => button.SendMessage("OnClick");
-
     static GoogleSave PlayGamesSave(byte[] write = null)
     {
         var client = GooglePlayGames.PlayGamesPlatform.Instance.SavedGame;
@@ -374,12 +371,7 @@ public class SaveTests : IDisposable
         PlayGamesSave(TMemoryBuffer.Serialize(new GoogleSave { DeviceId = "other-device", Profile = other, PremiumMoney = 99 }));
 
         var screens = Screens();
-        // The garage scene has finished starting (GarageInitializer.Init, job 15, is not run here).
-        var garage = new GameObject("Garage");
-        garage.SetActive(false);
-        garage.AddComponent<GarageInitializer>().enabled = false;
-        garage.SetActive(true);
-        Set(GarageInitializer.Instance, "inited", true);
+        StartedGarage();
 
         var social = new GameObject("Social");
         social.AddComponent<GooglePlay>();

@@ -198,10 +198,7 @@ public class ShopTests
 
         public StoreServer(Func<string, object> answer)
         {
-            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);    // a free loopback port
-            probe.Start();
-            Address = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/store/";
-            probe.Stop();
+            Address = LoopbackUrl("/store/");
             listener.Prefixes.Add(Address);
             listener.Start();
             new Thread(() =>
@@ -309,13 +306,7 @@ public class ShopTests
         Assert.Equal(2, Pending().Split(';').Length);
         PlayerLoop.Reset();                                         // the app stops before the check ends
 
-        var garage = new GameObject("Garage");
-        garage.SetActive(false);
-        var init = garage.AddComponent<GarageInitializer>();
-        init.screenController = Ui();
-        init.startScreen = new GameObject(ScreenController.GetName<GarageMenu>());
-        init.carViewScreen = new GameObject("CarView");
-        garage.SetActive(true);
+        GarageScene(Ui());
         RunUntil(() => Pending() == "");
 
         Assert.Empty(Pending());

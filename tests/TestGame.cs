@@ -79,6 +79,16 @@ public static class TestGame
         return log;
     }
 
+    /// <summary>An HTTP address on 127.0.0.1 at a free port, with the path given.</summary>
+    public static string LoopbackUrl(string path)
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + path;
+        probe.Stop();
+        return url;
+    }
+
     /// <summary>The ports of the stand-in that StartServers started: login, jackpot, save, support, analytics, HTTP.</summary>
     public static int[] ServerPorts;
 
@@ -190,6 +200,55 @@ public static class TestGame
         Fill(desk.AddComponent<CarInfoDesk>());
         desk.SetActive(true);
     }
+
+    /// <summary>A new player who has signed in to the login service (its worker holds the session's UUID and is
+    /// connected), as LoadingScreen leaves it before any online screen opens.</summary>
+    public static Settings SignedIn()
+    {
+        var settings = NewPlayer();
+        var worker = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();
+        Set(worker, "_userUUID", "uuid-7");
+        Set(worker, "_accessToken", "token-7");
+        Set(worker, "__userNickName", "Racer");
+        Set(worker, "_isConnected", true);
+        Set(typeof(JcLoginServiceWorker), "_isPing", true);
+        Set(typeof(OnlineLadder), "_exit", false);      // a fresh run: the ladder of the last test is gone, not shutting down
+        Tournament.ResetData();                         // and no tournament running
+        return settings;
+    }
+
+    /// <summary>The Garage scene's GarageInitializer on the given UI root, with a plain start screen and car view; it
+    /// starts the garage (job 15) as the scene starts.</summary>
+    public static GarageInitializer GarageScene(ScreenController controller)
+    {
+        var garage = new GameObject("Garage");
+        garage.SetActive(false);
+        var init = garage.AddComponent<GarageInitializer>();
+        init.screenController = controller;
+        init.startScreen = new GameObject(ScreenController.GetName<GarageMenu>());
+        init.carViewScreen = new GameObject("CarView");
+        garage.SetActive(true);
+        return init;
+    }
+
+    /// <summary>The Garage scene as it is once started (GarageInitializer.Init, job 15, is not run).</summary>
+    public static GarageInitializer StartedGarage(ScreenController controller = null)
+    {
+        var garage = new GameObject("Garage");
+        garage.SetActive(false);
+        var init = garage.AddComponent<GarageInitializer>();
+        init.enabled = false;
+        init.screenController = controller;
+        garage.SetActive(true);
+        Set(init, "inited", true);
+        return init;
+    }
+
+    /// <summary>The button's click, as NGUI sends it.</summary>
+    public static void Click(Component button) => button.SendMessage("OnClick");
+
+    /// <summary>The click on the screen's button of that field.</summary>
+    public static void Click(Component screen, string button) => Click(Get<UIButton>(screen, button));
 
     /// <summary>The ConnectToServer scene as the inspector sets it up: its UI (a lazy ScreenController) and the
     /// connection manager with the Career prefab; it connects as it starts.</summary>
