@@ -44,21 +44,50 @@ public class UiTests
     }
 
     // Each screen of the garage's screen table opens by its type from the prefab the game ships: pushed on the UI
-    // root's controller, it is made from that prefab, named as the table names it, shown and on top; a popup that ships
-    // a close button closes with it. (Over an empty
-    // garage: a screen's own hooks that need the state of the job opening it, a race or a tournament, may throw.)
+    // root's controller over the garage (its info desk and its leagues, not started), it is made from that prefab,
+    // named as the table names it, shown and on top; a popup that ships a close button closes with it. The new car's
+    // upgrade offer is given the car and upgrades its opener gives it; the screens that need more of their job's state
+    // (a race, a tournament, an offer, the split screen's choices) are left to the tests that open them on their job.
     [Fact]
     public void EveryScreenOfTheTableOpensFromItsShippedPrefab()
     {
-        TestGame.NewPlayer();
+        var settings = TestGame.NewPlayer();
+        TestGame.InfoDesk();
+        new GameObject("LeaguesManager").AddComponent<LeaguesManager>();
         var controller = TestGame.Ui();
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+        var upgradeOffer = controller.GetScreen<NewCarUpgradePopup>();           // as OfferUpgradeLikeBestCar opens it
+        upgradeOffer.carName = settings.profile.CurrentCar;
+        upgradeOffer.upgradeData = new CarRating.UpgradesLikeBestCarAnswer { list = new UpgradeData2.UpgradeList() };
+        var openedByTheirJobs = new Dictionary<string, string>                  // the screen, the test that opens it
+        {
+            ["Customisation_custom"] = nameof(ShopTests.CustomPaintIsPaidSavedAndItsThumbnailRendered),
+            ["Customisation_decals"] = nameof(AccountAndDecalTests.DecalsArePlacedOnTheCarAndSaved),
+            ["ActiveSalesStartPack"] = nameof(ShopTests.OfferIsGrantedOnlyWhenItsPurchaseIsPaidAndChecked),
+            ["PoorManOfferPopup"] = nameof(ShopTests.OfferIsGrantedOnlyWhenItsPurchaseIsPaidAndChecked),
+            ["relay_choose_car"] = nameof(LocalModesTests.RelayBuysTheSecondCarAndRacesBothCars),
+            ["LocalMultiplayer_selectCar_split"] = nameof(LocalModesTests.SplitScreenPlayersPickCarsAndTheRaceLoads),
+            ["LocalMultiplayer_result_split"] = nameof(LocalModesTests.SplitScreenWinsAreCountedAndTheMatchEndsOnTheFinalResult),
+            ["LocalMultiplayer_final_result"] = nameof(LocalModesTests.SplitScreenWinsAreCountedAndTheMatchEndsOnTheFinalResult),
+            ["DailyQuestScreen"] = nameof(MiscTests.DailyQuestsCountEventsPayOnceAndStartOverNextDay),
+            ["TRICOLOR_dailyreward"] = nameof(MiscTests.DailyPrizeIsCollectedOncePerDayAndRestartsAfterAMissedDay),
+            ["SolutionFromSupport"] = nameof(SaveTests.SupportSolutionIsDecryptedAndApplied),
+            ["Ladder"] = nameof(OnlineTests.LadderDayIsPreparedAttemptsBoughtAndRaceResultReported),
+            ["championship_rules"] = nameof(OnlineTests.LeaguesAndChampionshipLoadTheirStateFromTheServers),
+            ["TRICOLOR_lottery"] = nameof(OnlineTests.LotteryPackSpendsPremiumAndAddsTicketsOnTheServer),
+            ["TRICOLOR_results_table"] = nameof(OnlineTests.LeaderboardShowsThePlayersPlaceAndTheLeaders),
+            ["TRICOLOR_winChampionship"] = nameof(OnlineTests.TournamentPrizeIsPaidOnceAndStartBonusesAreCredited),
+            ["LeagueCongrat"] = nameof(OnlineTests.PlayerWithEnoughVpMovesToTheNextLeagueAndGetsItsEntryReward),
+            ["TRICOLOR_GoldenLeagueChange"] = nameof(OnlineTests.PlayerWithEnoughVpMovesToTheNextLeagueAndGetsItsEntryReward),
+            // none: ChampionshipAnnounceManager shows it only with the leagues off (LeaguesManager.featureEnabled is
+            // always on), after the championship server's status
+            ["championship_announcement"] = null,
+        };
         var table = (Dictionary<Type, string>)typeof(ScreenController).GetField("GarageUI_types", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
         var push = typeof(ScreenController).GetMethods().Single(m => m.Name == "PushScreen" && m.IsGenericMethod);
-        foreach (var entry in table)
+        foreach (var entry in table.Where(e => !openedByTheirJobs.ContainsKey(e.Value)))
         {
-            try { push.MakeGenericMethod(entry.Key).Invoke(controller, new object[] { false, true }); }
-            catch (TargetInvocationException) { }
+            push.MakeGenericMethod(entry.Key).Invoke(controller, new object[] { false, true });
             var screen = controller.current;
             Assert.True(entry.Key.IsInstanceOfType(screen) && screen.name == entry.Value && screen.gameObject.activeSelf, entry.Value);
             Assert.NotNull((Resources.Load(entry.Value) as GameObject)?.GetComponent(entry.Key));     // the shipped prefab
