@@ -20,7 +20,8 @@ public class DragRaceTests : IDisposable
 
     internal static AnimationCurve Flat(float v) => new AnimationCurve(new Keyframe { time = 0f, value = v }, new Keyframe { time = 1000f, value = v });
 
-    /// <summary>Two straight lanes along +x from the start line (x = 0), the markers, the flat road and the progress.</summary>
+    /// <summary>Two straight lanes along +x from the start line (x = 0), past the half mile, the markers, the flat road
+    /// and the progress.</summary>
     internal static TrackControl Track()
     {
         var root = new GameObject("Track");
@@ -31,7 +32,7 @@ public class DragRaceTests : IDisposable
             var lane = new GameObject("lane" + i);
             lane.transform.parent = root.transform;
             var spline = lane.AddComponent<Spline>();
-            foreach (var x in new[] { -30f, 200f, 450f, 700f })
+            foreach (var x in new[] { -30f, 200f, 450f, 700f, 950f })
             {
                 var node = new GameObject("node").AddComponent<SplineNode>();
                 node.transform.parent = lane.transform;
@@ -102,8 +103,8 @@ public class DragRaceTests : IDisposable
     }
 
     /// <summary>The drag race scene for the level in Settings: the track, the player's input events, the stats, the
-    /// screens and the stage chain Welcome -> Countdown (warm-up controllers) -> RaceStage (player input, AI "opponent1",
-    /// steering) -> RaceOver.</summary>
+    /// screens, the stage chain Welcome -> Countdown (warm-up controllers) -> RaceStage (player input, AI "opponent1",
+    /// steering) -> RaceOver, and the race's rewards (the level's paid for a win at RaceOver).</summary>
     internal static RaceOver Scene()
     {
         new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the difficulty ranges
@@ -142,7 +143,10 @@ public class DragRaceTests : IDisposable
         race.startTracks = new[] { 0, 1 };
         race.raceMaterials = new PhysicMaterial[0];
         go.SetActive(true);
-        Assert.Equal(2, race.cars.Count);
+        var rewards = new GameObject("RaceRewards");
+        rewards.SetActive(false);
+        Set(rewards.AddComponent<RaceRewardsController>(), "_raceRewardsData", ScriptableObject.CreateInstance<RaceRewardsData>());
+        rewards.SetActive(true);
         return over;
     }
 
@@ -196,13 +200,10 @@ public class DragRaceTests : IDisposable
         settings.SetTimeStamp();
         Assert.True(GasData.SpendGasForRace());                        // the map charges the race's gas
         var over = Scene(settings, LevelData.StartType.Normal);
+        Assert.Equal(2, Race.Instance.cars.Count);
         new GameObject("LeaguesManager").AddComponent<LeaguesManager>();   // what the scene holds for the result screen
         InfoDesk();
         new GameObject("ResultLayout").AddComponent<ResultScreenModificator>();
-        var rewards = new GameObject("RaceRewards");
-        rewards.SetActive(false);
-        Set(rewards.AddComponent<RaceRewardsController>(), "_raceRewardsData", ScriptableObject.CreateInstance<RaceRewardsData>());
-        rewards.SetActive(true);
         Assert.Equal(races + 1, settings.profile.Account.TotalRaceCount);
         var gas = InfoCarData.instance.gasData.GetAmountInt();
         Assert.True(GasData.SpendGasForRace());                        // a restart

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using com.selsario.services;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -35,12 +34,7 @@ public class LocalModesTests
     static (ScreenController, SecondCarSelect, LevelData) OpenRelay()
     {
         var settings = Settings.Instance;
-        // Signed up on the login server as "Racer", as the first start registers its account (the relay names the
-        // player's car by the nickname).
-        TestGame.StartServers();
-        var signedUp = LoginServiceResult.Fail;
-        CoroutineStarter.StartCoroutine(JcConnectionHelper.Registration("Racer", r => signedUp = r));
-        Assert.True(TestGame.Wait(() => signedUp == LoginServiceResult.Success));
+        TestGame.SignUp("Racer");                                          // the relay names the player's car by the nickname
         foreach (var won in new[] { "Career1_1", "Career1_2" })
         {
             settings.profile.Stats[won] = new NetworkModel.LevelStats { LevelName = won, IsWon = true };

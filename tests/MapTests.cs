@@ -37,19 +37,22 @@ public class MapTests
             Settings.Instance.profile.Stats[l] = new NetworkModel.LevelStats { LevelName = l, IsWon = true };
     }
 
-    // Job 16 with the campaign's modes (25, 27): on the shipped map the first story pin is selected with its chapter
+    // Job 16 with the campaign's modes (25 to 27): on the shipped map the first story pin is selected with its chapter
     // and level count; picking a race pin and pressing race starts that pin's race: its level is set in Settings with
     // its sequence, a unit of gas is spent, the race type kept for stats, and the race scene loads through the
-    // loading screen. Job 25: a new player's stock car wins Career1_1 against its shipped rival, which opens Career1_2,
-    // whose rival asks for more; the pro street chapter waits for the story chapter, and once it is won its pin
-    // gives the chapter's prize.
+    // loading screen. Job 25: a new player who shifts well plays the story chapter from its pin with the stock car and
+    // what the races pay, nothing marked won: he wins Career1_1 against the rival's stock street_sedan, then its
+    // rematch Career1_2, whose prize (that car, now current) lets him race the relay Career1_3 (job 26: the car picker
+    // pairs it with the stock car), which he wins too; each win offers the next level. The pro street chapter waits
+    // for the story chapter, and once it is won its pin gives the chapter's prize.
     [Fact]
     public void EachShippedRacePinLoadsItsRace()
     {
-        var built = NewPlayer(5);
+        var built = NewPlayer(6);
+        TestGame.SignUp("Racer");                                        // at the first start
         SceneManager.sceneBuilders["slalom_city"] = () => built[0]++;
         RaceOver over = null;
-        SceneManager.sceneBuilders["drag_city"] = () => { built[0]++; over = built[0] == 1 ? DragRaceTests.Scene() : null; };
+        SceneManager.sceneBuilders["drag_city"] = () => { built[0]++; over = built[0] <= 3 ? DragRaceTests.Scene() : null; };   // the story's races
         var progress = Settings.Instance.profile.CareerData.CurrentChapter;
         var (controller, map) = OpenMap();
 
@@ -61,20 +64,24 @@ public class MapTests
 
         int races = 0;
         foreach (var (pin, level, scene, type) in new[] { ("pin_story", "Career1_1", "drag_city", "Story"), ("pin_story", "Career1_2", "drag_city", "Story"),
-            ("pin_street", "street_easy", "slalom_city", "Slalom"), ("pin_daily", "daily_1", "drag_city", "DailyRace"), ("pin_pro", "pro_1", "drag_city", "Ladder") })
+            ("pin_story", "Career1_3", "drag_city", "Story"), ("pin_street", "street_easy", "slalom_city", "Slalom"),
+            ("pin_daily", "daily_1", "drag_city", "DailyRace"), ("pin_pro", "pro_1", "drag_city", "Ladder") })
         {
             if (races > 0)
-                map = OpenMap().Item2;
+                (controller, map) = OpenMap();
             GasData.ResetGasSpendedState();                                      // each race charges its gas
             Settings.Instance.profile.ProgressEvents.DailyRace.LastDailyRaceEnd = 0;   // the daily races' timer has run out
             Click(Pin(map, pin));
             PlayerLoop.Step();
             Assert.Equal(pin, map.currentPin.name);
             Assert.True(map.raceButton.gameObject.activeSelf && map.raceButton.isEnabled, pin);
+            var gas = InfoCarData.instance.gasData.GetAmountInt();
             Click(map.raceButton);
+            if (controller.IsTop<SecondCarSelect>())                             // the relay's car picker: Career1_2's prize car
+                Click(controller.GetScreen<SecondCarSelect>().raceButton);       // (current) and the stock car
             Assert.Equal(level, Settings.Instance.levelData.name);
             Assert.Same(map.currentPin.levels, Settings.Instance.levelData.levelsSequence);
-            Assert.Equal(4 - races, InfoCarData.instance.gasData.GetAmountInt());
+            Assert.Equal(gas - 1, InfoCarData.instance.gasData.GetAmountInt());
             Assert.Equal(type, Settings.Instance.profile.GetInfo("LastRaceType"));
             Assert.True(PlayerLoop.RunUntil(() => built[0] == races + 1 && !LoadingScreen.loadingInProgress, 300), pin);
             Assert.Equal(scene, SceneManager.GetActiveScene().name);
@@ -88,10 +95,11 @@ public class MapTests
                 Assert.True(Settings.Instance.profile.Stats["Career1_1"].IsWon);
             }
             if (level == "Career1_2")
-            {
                 Assert.Equal(1, progress.ModeProgress[(int)LevelsSequence.RaceEventMode.Story]);   // kept for the career's reports
-                Assert.True(Settings.Instance.levelData.opponentData[0].Time < Settings.Instance.profile.Stats["Career1_1"].Time);
-                Won("Career1_2", "Career1_3");                                       // the story chapter done
+            if (level == "Career1_2" || level == "Career1_3")
+            {
+                DragRaceTests.Drive(over);
+                Assert.True(Settings.Instance.profile.Stats[level].IsWon);
             }
             races++;
         }
@@ -102,9 +110,10 @@ public class MapTests
         PlayerLoop.Step();
         Assert.True(map.getPrizeButton.gameObject.activeSelf);
         Assert.False(map.raceButton.gameObject.activeSelf);
+        var premium = (double)Settings.Instance.fund.premium;                   // the story's wins have raised a level
         Click(map.getPrizeButton);
         Assert.True(controller.IsTop<UpgradeShopShow>());
-        Assert.Equal(5, (double)Settings.Instance.fund.premium, 3);
+        Assert.Equal(premium + 5, (double)Settings.Instance.fund.premium, 3);
         Assert.True(Pin(map, "pin_pro").isCompleted);
     }
 

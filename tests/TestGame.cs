@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using com.selsario.services;
 using Soomla.Store;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -81,6 +82,16 @@ public static class TestGame
 
     /// <summary>The ports of the stand-in that StartServers started: login, jackpot, save, support, analytics, HTTP.</summary>
     public static int[] ServerPorts;
+
+    /// <summary>The stand-in started and the player signed up on it under the nickname, as the first start registers
+    /// its account.</summary>
+    public static void SignUp(string nick)
+    {
+        StartServers();
+        var signedUp = LoginServiceResult.Fail;
+        CoroutineStarter.StartCoroutine(JcConnectionHelper.Registration(nick, r => signedUp = r));
+        Assert.True(Wait(() => signedUp == LoginServiceResult.Success));
+    }
 
     /// <summary>Plays frames until the condition holds, giving the service threads real time (at most 10 s).</summary>
     public static bool Wait(Func<bool> condition, double seconds = 10)
