@@ -476,15 +476,14 @@ public class MiscTests
         settings.soundEnabled = true;
     }
 
-    // Job 66: on TV the remote walks the shipped screens: it takes the level-up's next, the daily prize's collect,
-    // the gift's button and a car of the car list; in the options it goes to the account tab and its change
+    // Job 66: on TV the remote walks the shipped screens: in the options it goes to the account tab and its change
     // button, confirms the warning (job 5: its shipped texts) and, on the account change screen, opens the email
     // field's on-screen keyboard, whose keys type (Shift for capitals, the symbols layout for '@' and '.') and whose
     // Enter gives the field an address that the screen's Done takes.
     [Fact]
     public void RemoteTypesIntoTheAccountFieldWithTheOnScreenKeyboard()
     {
-        var settings = NewPlayer(Noon);
+        NewPlayer(Noon);
         var platform = Application.platform;
         try
         {
@@ -492,30 +491,6 @@ public class MiscTests
             var Press = TvRemote();                                     // ^ v < > move the focus, * clicks
             var controller = Ui();
             controller.SelectScreen(ScreenController.GetName<GarageMenu>());
-
-            DailyPrizes();                                              // the garage's popups take the remote too
-            settings.profile.DailyPrize.LastPrizeCollectedTime = Noon.AddHours(-30).Ticks;
-            controller.PushScreen<DailyPrizeScreen>(true, true);
-            Fame.instance.AddFame(60);
-            controller.PushScreen<NewFameLevel>(true);
-            PlayerLoop.RunFor(0.3f);
-            Press("**");                                                // the level-up's next, the prize's collect
-            Assert.Equal(2, DailyPrizeManager.instance.CurrentDay);
-            Assert.True(controller.IsTop<GarageMenu>());
-            GiftManager.SetupGifts(new Gift { GiftId = "tv", Items = new List<GiftItem> { new GiftItem { Id = "box_iron", Count = 1 } } });
-            new GameObject("Gifts").AddComponent<GiftManager>();
-            Assert.True(PlayerLoop.RunUntil(() => controller.IsTop<GiftScreen>(), 300));
-            PlayerLoop.RunFor(0.3f);
-            Press("*");
-            Assert.Contains("tv".GetHashCode(), settings.profile.ProgressEvents.AddedGiftsHashList);
-            settings.AddCar("street_sedan", CarVisualSettings.LoadSettingsByCarName("street_sedan").Presets.Find(p => p.UseInRandom && !p.RaceOnly).Id);
-            controller.PushScreen<CarListScreen>(true);
-            PlayerLoop.RunFor(0.3f);
-            Press(">*");                                                // the next car, taken without closing the list
-            PlayerLoop.RunFor(0.6f);
-            Assert.Equal("street_sedan", settings.profile.CurrentCar);
-
-            controller.PopScreen();
             controller.PushScreen<GSOptionsScreen>();                   // the top desk's options button
             PlayerLoop.RunFor(0.3f);
 

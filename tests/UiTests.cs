@@ -74,9 +74,10 @@ public class UiTests
 
     // Job 66: on TV each screen opened from its shipped prefab keeps its remote controller (the prefab holds the focus
     // targets of the buttons pressed there), and the screen's TV mediator puts the focus on one; on the split-screen car
-    // choice each player's remote has its own. The remote moves by the buttons' places on the screen: on the
-    // split-screen main screen it picks a class and walks to the race button, which opens the car choice; on the map
-    // it walks from the race button to the street pin and back, and the race button starts that pin's race.
+    // choice each player's remote has its own. From there the remote reaches each shown button (the popups' close too):
+    // it moves by the buttons' places on the screen. On the split-screen main screen it picks a class and walks to the
+    // race button, which opens the car choice; on the map it walks from the race button to the street pin and back, and
+    // the race button starts that pin's race.
     [Fact]
     public void OnTvTheScreensKeepTheirRemoteAndFocusAButton()
     {
@@ -91,14 +92,37 @@ public class UiTests
             var controller = TestGame.Ui();
             controller.SelectScreen(ScreenController.GetName<GarageMenu>());
             var lost = new List<string>();
+            var get = typeof(TvOSInputController).GetMethod("Get", BindingFlags.Instance | BindingFlags.NonPublic);
             foreach (var name in new[] { "MapScreen_3dmap", "GarageScreen", "UpgradeWorkShop", "underground2", "underground_reward2", "Ladder",
-                "black_market", "black_market_reward", "SaveDataConflict", "LocalMultiplayer_main", "LocalMultiplayer_selectCar_split", "Customisation_wheels" })
+                "black_market", "black_market_reward", "SaveDataConflict", "LocalMultiplayer_main", "LocalMultiplayer_selectCar_split", "Customisation_wheels",
+                "NewFameLevel", "TRICOLOR_dailyreward", "TRICOLOR_gift_popup", "CarList",
+                "UpgradeScreen4", "ResultScreen3", "Bank", "DailyQuestScreen", "Customisation_decals", "upgrade_shop", "street_race_reward",
+                "LocalMultiplayer_result_split" })
             {
                 try { controller.PushScreen(name, false, true); }
                 catch (NullReferenceException) { }                       // a hook that needs its job's state (see above)
                 PlayerLoop.RunFor(0.2f);
-                var remotes = controller.GetScreenByName(name).GetComponents<TvOSInputController>();
-                if (remotes.Length == 0 || remotes.Any(r => r.selected == null)) lost.Add(name);
+                var screen = controller.GetScreenByName(name);
+                var remotes = screen.GetComponents<TvOSInputController>();
+                if (remotes.Length == 0 || remotes.Any(r => r.selected == null)) { lost.Add(name); continue; }
+                var reached = new HashSet<TvOSNavigation>(remotes.Select(r => r.selected));     // and where it moves from there
+                foreach (var r in remotes)
+                {
+                    var todo = new Stack<TvOSNavigation>(new[] { r.selected });
+                    while (todo.Count > 0)
+                    {
+                        var at = todo.Pop();
+                        foreach (var d in new[] { Vector3.up, Vector3.down, Vector3.left, Vector3.right })
+                            if (get.Invoke(r, new object[] { at, d }) is TvOSNavigation to && reached.Add(to)) todo.Push(to);
+                    }
+                }
+                foreach (var button in screen.GetComponentsInChildren<UIButton>())              // each shown button a click does something on
+                {
+                    var b = button.gameObject;
+                    if (NGUITools.IsVisibleWidget(b) && ScreenController.ScreenInput.GetInput(b) && (button.onClick.Count > 0 || b.GetComponents<MonoBehaviour>()
+                        .Any(c => c != button && !(c is UIToggle) && c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) != null))
+                        && !reached.Any(n => n.transform.parent == button.transform)) lost.Add(name + "/" + b.name);
+                }
             }
             Assert.Equal("", string.Join(", ", lost));
 
