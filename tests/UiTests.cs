@@ -97,7 +97,11 @@ public class UiTests
                 "black_market", "black_market_reward", "SaveDataConflict", "LocalMultiplayer_main", "LocalMultiplayer_selectCar_split", "Customisation_wheels",
                 "NewFameLevel", "TRICOLOR_dailyreward", "TRICOLOR_gift_popup", "CarList",
                 "UpgradeScreen4", "ResultScreen3", "Bank", "DailyQuestScreen", "Customisation_decals", "upgrade_shop", "street_race_reward",
-                "LocalMultiplayer_result_split" })
+                "LocalMultiplayer_result_split", "ShopListScreen2", "PauseInGame", "MenuTips", "CarViewScreen",
+                "TRICOLOR_changeAccount_passwordrecovery", "TRICOLOR_message_on_login", "championship_rules",
+                "Ladder_reward_Popup", "championship_announcement", "LocalMultiplayer_final_result", "TRICOLOR_Underground_win",
+                "TRICOLOR_winChampionship", "TRICOLOR_registration_complete", "TRICOLOR_resources_getting", "TRICOLOR_GoldenLeagueChange",
+                "championship_rules_buy", "AdditionalCarClass_PopUp", "options_popup", "TRICOLOR_options_popup", "TRICOLOR_email_confirm", "Policy_Updated" })
             {
                 try { controller.PushScreen(name, false, true); }
                 catch (NullReferenceException) { }                       // a hook that needs its job's state (see above)
