@@ -310,14 +310,17 @@ public class StuntTests : IDisposable
 
     // Job 23 (TurboJump): the HUD's turbo button held on the way charges the jump; when the car enters the road's jump trigger with
     // more charge than the jump asks, the jump's force lifts it off the road while it is in the trigger; it flies and
-    // comes down on the road again. A car that enters with too little charge drives through.
+    // comes down on the road again. A car that enters with too little charge drives through. Further on, a kicker under
+    // the right wheels leans the car; one side lifts, it rolls on and the barrel roll (BarrelRoll) starts.
     [Fact]
     public void TurboChargedCarJumpsOffTheJumpTrigger()
     {
         var settings = TestGame.NewPlayer();
         TurboJump turbo = null;
+        BarrelRoll barrel = null;
         var (raceStage, _) = Scene(settings, new SettingWinConditional(), stage =>
         {
+            barrel = Controller<BarrelRoll>(stage, "player", false);
             turbo = Controller<TurboJump>(stage, "player", false);
             turbo.jumps.Add(new TurboJump.JumpInfo { accumulatedPower = 2f, force = Flat(0.4f) });
             turbo.balancer = Flat(0f);
@@ -326,6 +329,11 @@ public class StuntTests : IDisposable
         });
         Block("JumpTrigger", 40f, new Vector3(2f, 1f, 10f), true);
         Block("JumpTrigger", 120f, new Vector3(2f, 1f, 10f), true);
+        var kicker = Block("RoadCollision", 245f, new Vector3(8f, 1f, 1f), false);   // under the right wheels (the lane at z -2)
+        kicker.transform.position = new Vector3(245f, 0.16f, -2.8f);
+        kicker.transform.rotation = Quaternion.AngleAxis(9.35f, Vector3.forward);   // its top from the road up to 1.3 m
+        UnityEngine.Object.FindObjectOfType<RoadCollision>().flat = false;   // the wheels find the road's colliders
+        Ground();
         var player = CarDragRace.holder.Resolve("player");
         Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
 
@@ -339,6 +347,10 @@ public class StuntTests : IDisposable
         Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.wheelsWithCollision == 4; }, 300));
         Assert.InRange(top, 1f, 3.5f);
         Assert.InRange(player.transform.position.y, 0f, 0.5f);
+
+        Assert.True(PlayerLoop.RunUntil(() => player.wheelsWithCollision == 2, 500));   // up the kicker, the left side lifts
+        Assert.True(PlayerLoop.RunUntil(() => barrel.inBarrel, 100));
+        Assert.InRange(player.transform.eulerAngles.z, 5f, 90f);   // rolling right side up
     }
 
     /// <summary>A controller kept in the scene as the level's generators copy it (inactive, so the copies wake only

@@ -1,8 +1,9 @@
 // Stand-in for the CarX vehicle physics SDK (namespace CarX; global CARXCar, CARXWheelAccessor). No physics engine is
 // rebuilt: a Car holds the state the game sets and reads (description, pedals, gear, rpm, speed,
 // wheels), and the Simulator's fixed tick moves that state along with a plain model: engine torque curve through the
-// gear to the wheels, minus brakes and drag, added to the car body's speed along its heading; on the road the tyres
-// hold the body up and against sliding sideways and the front wheels turn its heading, a locked or spinning rear
+// gear to the wheels, minus brakes and drag, added to the car body's speed along its heading; each side's wheels find
+// the road for themselves; on the road the tyres hold the body up, rolled as the road slopes across (with one side
+// down it rolls on), and against sliding sideways, and the front wheels turn its heading, a locked or spinning rear
 // letting go (a drift).
 using System;
 using System.Collections.Generic;
@@ -211,8 +212,8 @@ namespace CarX
         [SerializeField] CarDesc desc = new CarDesc();
         readonly Wheel[] wheels = new Wheel[4];
         IRayTracer rayTracer;
-        float steer, shiftTimer, speed, roadHeight;
-        const float MaxSteerAngle = 30f * Mathf.Deg2Rad, WheelBase = 2.6f;
+        float steer, shiftTimer, speed, roadHeight, roadRoll;
+        const float MaxSteerAngle = 30f * Mathf.Deg2Rad, WheelBase = 2.6f, HalfTrack = 0.8f;
         int _gear;
         CarDesc.TorqueCurveSample[] torqueCurve = new CarDesc.TorqueCurveSample[0];
 
@@ -332,16 +333,20 @@ namespace CarX
 
         internal void UpdateWheels()
         {
-            bool grounded = true;
+            bool left = true, right = true;
             roadHeight = transform.position.y;
             if (rayTracer != null)
             {
-                var up = transform.up;
+                // Each side's wheels find the road under them; the body rests on the sides that reach it.
+                Vector3 up = transform.up, side = transform.right * HalfTrack;
                 float r = wheels[2].radius;
-                grounded = rayTracer.Trace(transform.position + up * r, -up, r * 2f + 0.1f, out var hit);
-                if (grounded) roadHeight = hit.y;
+                left = rayTracer.Trace(transform.position - side + up * r, -up, r * 2f + 0.1f, out var l);
+                right = rayTracer.Trace(transform.position + side + up * r, -up, r * 2f + 0.1f, out var rt);
+                if (left && right) roadRoll = Mathf.Asin(Mathf.Clamp((rt.y - l.y) / (rt - l).magnitude, -1f, 1f));
+                if (left || right) roadHeight = left && right ? (l.y + rt.y) * 0.5f : left ? l.y + side.y : rt.y - side.y;
             }
-            foreach (var w in wheels) w.onRoad = grounded;
+            wheels[0].onRoad = wheels[2].onRoad = left;
+            wheels[1].onRoad = wheels[3].onRoad = right;
         }
 
         /// <summary>The car's own non-kinematic body, which the engine stand-in moves; null without one.</summary>
@@ -402,13 +407,18 @@ namespace CarX
         }
 
         /// <summary>What the tyres do to the body on the road: add the drive's change of speed along the heading, hold the
-        /// body up and level (it rests on the road and lands on it), take away its sideways speed as far as their grip
-        /// goes and turn its heading after the front wheels as far as the grip holds. A rear locked by the handbrake, or
+        /// body up and level along its heading, rolled as the road slopes across (it rests on the road and lands on it),
+        /// take away its sideways speed as far as their grip goes and turn its heading after the front wheels as far as
+        /// the grip holds. A rear locked by the handbrake, or
         /// spinning, lets go: less grip sideways and the heading turns further, so the car slides at an angle to where
         /// it goes.</summary>
         void Grip(Rigidbody body, float change, bool rearSpinning, float dt)
         {
-            transform.rotation = Quaternion.FromToRotation(transform.up, Vector3.up) * transform.rotation;   // the wheels hold it level
+            // The wheels hold it level along its heading; it keeps its roll, which follows the road's sideways slope with
+            // both sides down and goes on with one.
+            float roll = Mathf.Asin(Mathf.Clamp(transform.right.y, -1f, 1f));
+            transform.rotation = Quaternion.FromToRotation(transform.up, Vector3.up) * transform.rotation;
+            transform.rotation = Quaternion.AngleAxis(roll * Mathf.Rad2Deg, transform.forward) * transform.rotation;
             Vector3 forward = transform.forward, right = transform.right, up = transform.up, at = transform.position;
             float g = 9.81f * (desc.frontTyre.frictionMultiplier + desc.rearTyre.frictionMultiplier) * 0.5f;
             float rearSlide = Mathf.Max(Mathf.Clamp01(handbrake), rearSpinning ? 0.5f : 0f);
@@ -422,7 +432,8 @@ namespace CarX
             // A positive steer turns left (the game's controls: right arrow -1, left arrow +1).
             float turn = -speed * Mathf.Tan(steer * MaxSteerAngle) / WheelBase, most = g * (1f + 4f * rearSlide) / Mathf.Max(Mathf.Abs(speed), 1f);
             float yaw = Vector3.Dot(body.angularVelocity, up);
-            body.angularVelocity = up * Mathf.MoveTowards(yaw, Mathf.Clamp(turn, -most, most), 2f * g / WheelBase * dt);
+            float rolling = WheelsOnRoad() == 4 ? (roadRoll - roll) / dt : Vector3.Dot(body.angularVelocity, forward);
+            body.angularVelocity = forward * rolling + up * Mathf.MoveTowards(yaw, Mathf.Clamp(turn, -most, most), 2f * g / WheelBase * dt);
         }
 
         internal void PostFixedTick(float dt)
