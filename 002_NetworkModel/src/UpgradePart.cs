@@ -57,12 +57,11 @@ public class UpgradePart : UIButton
             premiumMark.SetActive(isPremium);
     }
 
-    // Copies of the lists run: a handler may set the card's handlers anew (the strips repaint), which must not run again.
     private void OnPress(bool pressed)
     {
         _dragStarted = false;
         if (pressed && isEnabled)
-            EventDelegate.Execute(new List<EventDelegate>(onPress));
+            EventDelegate.Execute(onPress);
     }
 
     private void OnDrag(Vector2 delta)
@@ -70,6 +69,6 @@ public class UpgradePart : UIButton
         if (_dragStarted || !isEnabled)
             return;
         _dragStarted = true;
-        EventDelegate.Execute(new List<EventDelegate>(onDrag));
+        EventDelegate.Execute(onDrag);
     }
 }

@@ -64,17 +64,13 @@ public class EventDelegate
 
 	public override int GetHashCode() { return mMethodName != null ? mMethodName.GetHashCode() : 0; }
 
-	/// <summary>Runs every delegate of the list in order; callbacks may change the list while it runs.</summary>
+	/// <summary>Runs the delegates the list holds as the event fires, in order; callbacks may change the list while it
+	/// runs: a delegate they remove no longer runs, one they add waits for the next event.</summary>
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
-		for (int i = 0; i < list.Count; )
-		{
-			EventDelegate del = list[i];
-			if (del == null) { list.RemoveAt(i); continue; }
-			del.Execute();
-			if (i < list.Count && list[i] == del) ++i; // otherwise the callback removed itself
-		}
+		foreach (EventDelegate del in list.ToArray())
+			if (del != null && list.Exists(d => (object)d == del)) del.Execute();
 	}
 
 	/// <summary>Adds the callback unless an equal one is in the list.</summary>
