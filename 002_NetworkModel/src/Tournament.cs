@@ -275,6 +275,7 @@ public class Tournament : MonoBehaviour
             current.opponentSelected = profile.InVersus;
         }
         current.opponentsRedy = true;
+        RestoreBoosters();
         return RestoreResult.Restored;
     }
 
