@@ -306,9 +306,9 @@ public class OnlineTests
     // Job 31: an underground tournament needs a server ticket: with none, StartNewTournament starts nothing and
     // asks nothing of the servers; with one, the map's underground pin starts it: it spends the ticket
     // (enterChampionship, the server's count then kept), tells the group tournament a new stage began and opens the
-    // tournament screen. The shipped tournament then plays through: its opponent is drawn for the starter car, the
-    // versus screen's booster button opens the booster shop, a won round pays the round's money and prize card,
-    // whose boxes open once shuffled, and the prize screen's button closes it.
+    // tournament screen. The shipped tournament then plays through: its opponent is drawn for the starter car, its
+    // race button opens the versus screen, a won round pays the round's money and prize card, whose boxes open once
+    // shuffled, and the prize screen's button closes it.
     [Fact]
     public void UndergroundTournamentSpendsAServerTicketToStart()
     {
@@ -370,14 +370,7 @@ public class OnlineTests
             Until(() => tournament.opponentsRedy);
             Assert.Equal("STAGE 1/1", screen.stageLabel.text);
             Click(screen.raceButton);
-            var vs = Assert.IsType<UndergroundVsScreen>(controller.current);
-            Money.ResetBalance(0, 10, 0, 0);
-            PlayerLoop.Step();
-            Click(vs.boosterButton);
-            var shop = Assert.IsType<UndergroundBoosterScreen>(controller.current);
-            Click(shop.cells[0].buyButton);
-            Assert.True(tournament.boosters.Contains(BoosterData.Type.Nitromethane));
-            Assert.Equal(0, settings.fund.premium, 3);
+            Assert.IsType<UndergroundVsScreen>(controller.current);
 
             tournament.SetCurrentResult(true, true);                        // the race won, as RaceStats records it
             controller.PushScreen<UndergroundScreen>(true, true);          // back in the garage
@@ -391,20 +384,82 @@ public class OnlineTests
             Assert.Equal(0, (int)prizes._prizeCardCount);
             Click(prizes.getButton);
             Assert.False(controller.ScreenInStack<UndergroundPrizeScreen>());
+        }
+    }
 
-            // A tournament saved with a lost round (the game closed after the race) is offered back for gold on the
-            // map; paying restores it and opens its screen.
-            settings.profile.CurrentTournament = new NetworkModel.TournamentInfo("Underground_1", new List<NetworkModel.TournamentOpponent>
-            {
-                new NetworkModel.TournamentOpponent("compact_coupe", "Max Stone", true, false, 17.5, 100, new BoosterData.BoostersContainer().AsSimple(), 1, 0.1, 0.2, 11)
-            }, -1);
+    // The game started again with the underground tournament the profile saved against one opponent (its round not
+    // played yet, or lost: the game closed after the race): once the online world has loaded its state, the map
+    // restores it, as at the garage's start.
+    static ScreenController RestartedInTournament(Settings settings, HttpDouble gt, HttpDouble server, bool lost)
+    {
+        settings.profile.CurrentTournament = new NetworkModel.TournamentInfo("Underground_1", new List<NetworkModel.TournamentOpponent>
+        {
+            new NetworkModel.TournamentOpponent("compact_coupe", "Max Stone", lost, false, 17.5, 100, new BoosterData.BoostersContainer().AsSimple(), 1, 0.1, 0.2, 11)
+        }, -1);
+        var champ = OnlineWorld(gt, server);
+        Until(() => LeaguesManager.instance.inited);
+        new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the garage's level difficulty ranges
+        var controller = Controller();
+        var map = controller.GetScreen<MapScreen>();
+        champ.tournamentLevel = map.mapSelector.currentMap.GetPinByMode(MapPin.GameMode.Tournament).levels;   // its tutorial passed
+        InfoDesk();                                                     // the garage's info desk
+        controller.PushScreen<MapScreen>().RestoreTournment();
+        return controller;
+    }
+
+    // Job 31: the versus screen's booster button opens the booster shop, which sells a booster for gold: the
+    // tournament holds it and the profile keeps it. With too little gold for the next, the bank opens at its price,
+    // nothing is charged and the click returns.
+    [Fact]
+    public void UndergroundBoosterIsBoughtWithGoldOrTheBankOpens()
+    {
+        var settings = SignedIn();
+        using (var gt = TournamentServer())
+        using (var server = ChampionshipServer())
+        {
+            var controller = RestartedInTournament(settings, gt, server, lost: false);
+            Click(Assert.IsType<UndergroundScreen>(controller.current).raceButton);
+            var vs = Assert.IsType<UndergroundVsScreen>(controller.current);
             Money.ResetBalance(0, 10, 0, 0);
-            map.RestoreTournment();
-            var restore = Assert.IsType<RestoreFromInterupted>(controller.current);
-            Click(restore.ok);
+            PlayerLoop.Step();
+            Click(vs.boosterButton);
+            var shop = Assert.IsType<UndergroundBoosterScreen>(controller.current);
+            Click(shop.cells[0].buyButton);
+            Assert.True(Tournament.current.boosters.Contains(BoosterData.Type.Nitromethane));
+            Assert.Equal((int)BoosterData.Type.Nitromethane, settings.profile.Boosters.Single().Id);
+            Assert.Equal(0, settings.fund.premium, 3);
+
+            Click(shop.cells.Single(c => c.boosterType == BoosterData.Type.StartInsurance).buyButton);
+            Assert.True(controller.IsTop<GoToBank>());
+            Assert.Equal("Booster_StartInsurance", BankScreen.Transition);
+            Assert.False(Tournament.current.boosters.Contains(BoosterData.Type.StartInsurance));
+            Assert.Single(settings.profile.Boosters);
+            Assert.Equal(0, settings.fund.premium, 3);
+        }
+    }
+
+    // Job 31: a tournament saved with a lost round is offered back for gold on the map as the game starts again;
+    // paying restores it with the boosters bought before (the profile's), opens its screen and the round is to play
+    // again. A booster that starts later than now was saved under a clock turned back and is dropped.
+    [Fact]
+    public void UndergroundTournamentIsRestoredWithItsBoostersAfterARestart()
+    {
+        var settings = SignedIn();
+        var bought = new BoosterData.BoostersContainer();
+        bought.Add(BoosterData.Type.Nitromethane, 600, 0, DateTime.UtcNow.AddMinutes(-1).Ticks);
+        bought.Add(BoosterData.Type.StartInsurance, 600, 0, DateTime.UtcNow.AddMinutes(1).Ticks);
+        settings.profile.Boosters = bought.AsNetwork();
+        Money.ResetBalance(0, 10, 0, 0);
+        using (var gt = TournamentServer())
+        using (var server = ChampionshipServer())
+        {
+            var controller = RestartedInTournament(settings, gt, server, lost: true);
+            Click(Assert.IsType<RestoreFromInterupted>(controller.current).ok);
             Assert.Equal(0, settings.fund.premium, 3);
             Assert.True(controller.IsTop<UndergroundScreen>());
             Assert.Equal(Tournament.RoundState.NotPlayedYet, Tournament.GetRoundState(0));
+            Assert.True(Tournament.current.boosters.Contains(BoosterData.Type.Nitromethane));
+            Assert.False(Tournament.current.boosters.Contains(BoosterData.Type.StartInsurance));
         }
     }
 
