@@ -203,8 +203,6 @@ public class AccountAndDecalTests
         var plane = new CarPaint.PlaneDesc { origin = new Vector3(-2, -2, 10), axisX = new Vector3(4, 0, 0), axisY = new Vector3(0, 4, 0) };
         Set(shower.carVisual.carPaint, "_planes", new[] { plane, plane, plane });
         var ui = ShopTests.Garage();
-        if (!CarInfoDesk.Instance.backButton.GetComponent<ActionButton>())
-            CarInfoDesk.Instance.backButton.gameObject.AddComponent<ActionButton>();
         var editor = ui.GetScreen<CustomizationDecalsScreen>();
         editor.LIMIT_DECALS_PER_SIDE = limit;                              // the decals a side takes in this test
         ui.PushScreen(editor);

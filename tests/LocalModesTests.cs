@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -12,8 +11,6 @@ using static TestGame;
 // inspector gives them; each car's paint set and the opponents tables are the game's shipped data.
 public class LocalModesTests
 {
-    const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
     /// <summary>The UI root's ScreenController (screens made from their prefabs when asked for) on the garage, with
     /// the garage's info desk.</summary>
     static ScreenController Controller()
@@ -201,25 +198,6 @@ public class LocalModesTests
         Assert.Equal("drag_city", SceneManager.GetActiveScene().name);
     }
 
-    /// <summary>The race's stats as the race scene leaves them: the left player ("player") and the right ("player1"),
-    /// each finished in the given time or crashed (null).</summary>
-    static void RaceResult(float? left, float? right)
-    {
-        UnityEngine.Object.Destroy(RaceStats.Instance?.gameObject);
-        var stats = new GameObject("RaceStats").AddComponent<RaceStats>();
-        foreach (var (driver, time) in new[] { (Race.SplitPlayerNames[0], left), (Race.SplitPlayerNames[1], right) })
-        {
-            var go = new GameObject("compact_coupe");
-            go.SetActive(false);
-            var car = go.AddComponent<CarDragRace>();
-            go.AddComponent<CarUpgradeData>();
-            car.driverName = driver;
-            var carStats = new RaceStats.CarStats(car) { crashed = time == null };
-            typeof(RaceStats.CarStats).GetField("_raceTime", Fields).SetValue(carStats, time ?? 0f);
-            stats.stats[car] = carStats;
-        }
-    }
-
     // Job 28 (checks): after each race the faster finisher scores a win and a crashed car none; the next button
     // waits for the countdown; once a player reaches the wins set, the garage opens on the final result screen,
     // which names the winner with the score and ends the match; its close button closes it.
@@ -242,14 +220,14 @@ public class LocalModesTests
         Settings.Instance.SharedData.Push("Screen", ScreenController.GetName<LocalMultiplayerSelectCarScreen>());
         var controller = Controller();
 
-        RaceResult(11.5f, 12f);
+        SplitRaceResult(11.5f, 12f);
         var result = controller.PushScreen<LocalMultiplayerResultScreen>();
         Assert.Equal((1, 0), (holder.winsLeft, holder.winsRight));
         Assert.False(result.nextBtn.gameObject.activeSelf);
         Assert.True(PlayerLoop.RunUntil(() => result.nextBtn.gameObject.activeSelf, 600));   // after the countdown
         controller.PopScreen();
 
-        RaceResult(11.5f, null);                                          // the right car crashed
+        SplitRaceResult(11.5f, null);                                          // the right car crashed
         controller.PushScreen<LocalMultiplayerResultScreen>();
         Assert.Equal((2, 0), (holder.winsLeft, holder.winsRight));
         Assert.True(holder.isCompleted && holder.isLeftWinner);

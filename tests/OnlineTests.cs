@@ -207,7 +207,7 @@ public class OnlineTests
             Assert.Equal(new[] { 1, 10 }, settings.profile.ProgressEvents.ChampResult.RankInPercentList);
 
             var controller = Controller();
-            var rules = controller.PushScreen<ChampionshipRulesScreen>();
+            var rules = OnTv(() => controller.PushScreen<ChampionshipRulesScreen>());     // and on TV (job 66)
             var rule = TestGame.Get<List<ChampionshipRuleDay>>(rules, "ruleDaysList")[1].ruleList[1];          // the last day
             Assert.Equal("Street Sedan", TestGame.Get<List<UILabel>>(rule, "rowList")[0].text);
             Click(TestGame.Get<UIButton>(rule, "buyBtn"));
@@ -804,12 +804,15 @@ public class OnlineTests
 
             leagues.CheckAndAskUserAboutNextLeague(() => done++);
             Until(() => controller.current is ConfirmMoveToNextLeagueScreen);
-            Click(TestGame.Get<UIButton>(confirm, "confirmButton"));
-            Until(() => controller.current is LeagueEntryRewardScreen);
+            var reward = OnTv(() =>                                                     // on TV (job 66)
+            {
+                Click(TestGame.Get<UIButton>(confirm, "confirmButton"));
+                Until(() => controller.current is LeagueEntryRewardScreen);
+                return (LeagueEntryRewardScreen)controller.current;
+            });
             Assert.Equal("Silver", leagues.current.name);
             Assert.Equal(gold + 25, settings.fund.premium, 3);
             Assert.Equal(1, settings.profile.ProgressEvents.ChampResult.IronCrates);
-            var reward = (LeagueEntryRewardScreen)controller.current;
             Assert.True(reward.gold.activeSelf);
             Assert.False(reward.money.activeSelf);
             PlayerLoop.Step();
@@ -985,9 +988,12 @@ public class OnlineTests
             Assert.False(Championship.IsCollectedPrize);
             double gold = settings.fund.premium, cash = settings.fund.common;
 
-            CoroutineStarter.StartCoroutine(ChampionshipPrizeManager.ShowChampPrizeScreenEnumerator());
-            Until(() => controller.current is GSChampionshipEndScreen);
-            var screen = (GSChampionshipEndScreen)controller.current;
+            var screen = OnTv(() =>                                                     // on TV (job 66)
+            {
+                CoroutineStarter.StartCoroutine(ChampionshipPrizeManager.ShowChampPrizeScreenEnumerator());
+                Until(() => controller.current is GSChampionshipEndScreen);
+                return (GSChampionshipEndScreen)controller.current;
+            });
             Assert.Equal(Money.ToStringPremium(100), TestGame.Get<UILabel>(screen, "champWinnerGoldLabel").text);
             PlayerLoop.Step();
             screen.transform.Find("close").SendMessage("OnClick");

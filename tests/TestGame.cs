@@ -190,6 +190,53 @@ public static class TestGame
         };
     }
 
+    /// <summary>What a TV player's remote misses on the screen opened on TV: the screen's name when it has no remote
+    /// controller or one has no focus; else each shown button a click does something on that no remote reaches from
+    /// its focus (moving by the buttons' places on the screen).</summary>
+    public static List<string> TvMissed(IScreen screen)
+    {
+        var remotes = screen.GetComponents<TvOSInputController>();
+        if (remotes.Length == 0 || remotes.Any(r => r.selected == null)) return new List<string> { screen.name };
+        var get = typeof(TvOSInputController).GetMethod("Get", BindingFlags.Instance | BindingFlags.NonPublic);
+        var reached = new HashSet<TvOSNavigation>(remotes.Select(r => r.selected));
+        foreach (var r in remotes)
+        {
+            var todo = new Stack<TvOSNavigation>(new[] { r.selected });
+            while (todo.Count > 0)
+            {
+                var at = todo.Pop();
+                foreach (var d in new[] { Vector3.up, Vector3.down, Vector3.left, Vector3.right })
+                    if (get.Invoke(r, new object[] { at, d }) is TvOSNavigation to && reached.Add(to)) todo.Push(to);
+            }
+        }
+        var missed = new List<string>();
+        foreach (var button in screen.GetComponentsInChildren<UIButton>())
+        {
+            var b = button.gameObject;
+            if (NGUITools.IsVisibleWidget(b) && ScreenController.ScreenInput.GetInput(b) && (button.onClick.Count > 0 || b.GetComponents<MonoBehaviour>()
+                .Any(c => c != button && !(c is UIToggle) && c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) != null))
+                && !reached.Any(n => n.transform.parent == button.transform)) missed.Add(screen.name + "/" + b.name);
+        }
+        return missed;
+    }
+
+    /// <summary>The screen that `open` shows, opened on TV (the platform tvOS while it opens and takes its focus, a TV's
+    /// focus frame made); its remote misses nothing there (TvMissed).</summary>
+    public static T OnTv<T>(Func<T> open) where T : IScreen
+    {
+        var platform = Application.platform;
+        Application.platform = RuntimePlatform.tvOS;
+        new GameObject("TvOSControl").AddComponent<UIWidget>().gameObject.AddComponent<TvOSControl>();
+        try
+        {
+            var screen = open();
+            PlayerLoop.RunFor(0.2f);
+            Assert.Empty(TvMissed(screen));
+            return screen;
+        }
+        finally { Application.platform = platform; }
+    }
+
     sealed class Remote : MonoBehaviour
     {
         public bool click;
@@ -202,14 +249,34 @@ public static class TestGame
         ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
     }
 
-    /// <summary>The scene's info desk (money, back and bank buttons) as the inspector fills it; the bank's and the
-    /// garage's screens lean on it.</summary>
+    /// <summary>The scene's info desk (money, back and bank buttons) as the inspector fills it, its back button's
+    /// action popping the screen (which the upgrade and decal screens turn off); the bank's and the garage's screens
+    /// lean on it.</summary>
     public static void InfoDesk()
     {
         var desk = new GameObject("CarInfoDesk");
         desk.SetActive(false);
-        Fill(desk.AddComponent<CarInfoDesk>());
+        Fill(desk.AddComponent<CarInfoDesk>()).backButton.gameObject.AddComponent<ActionButton>().action = ActionButton.Action.PopScreen;
         desk.SetActive(true);
+    }
+
+    /// <summary>The split-screen race's stats as the race scene leaves them: the left player ("player") and the right
+    /// ("player1"), each finished in the given time or crashed (null).</summary>
+    public static void SplitRaceResult(float? left, float? right)
+    {
+        UnityEngine.Object.Destroy(RaceStats.Instance?.gameObject);
+        var stats = new GameObject("RaceStats").AddComponent<RaceStats>();
+        foreach (var (driver, time) in new[] { (Race.SplitPlayerNames[0], left), (Race.SplitPlayerNames[1], right) })
+        {
+            var go = new GameObject("compact_coupe");
+            go.SetActive(false);
+            var car = go.AddComponent<CarDragRace>();
+            go.AddComponent<CarUpgradeData>();
+            car.driverName = driver;
+            var carStats = new RaceStats.CarStats(car) { crashed = time == null };
+            Set(carStats, "_raceTime", time ?? 0f);
+            stats.stats[car] = carStats;
+        }
     }
 
     /// <summary>A new player who has signed in to the login service (its worker holds the session's UUID and is

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Thrift.Transport;
 using UnityEngine;
+using Ladder = com.cyrevex.dragracing.protocol.ladder;
 using Xunit;
 
 // A purchase made through the game's own UI code: the stock paint shop (CustomizationStockScreen) on a
@@ -43,22 +45,29 @@ public class UiTests
         Assert.Equal(presetB.Id, settings.GetMyCar("street_sedan").PaintId);
     }
 
-    // Each screen of the garage's screen table opens by its type from the prefab the game ships: pushed on the UI
-    // root's controller over the garage (its info desk and its leagues, not started), it is made from that prefab,
-    // named as the table names it, shown and on top; a popup that ships a close button closes with it. The new car's
-    // upgrade offer is given the car and upgrades its opener gives it; the screens that need more of their job's state
-    // (a race, a tournament, an offer, the split screen's choices) are left to the tests that open them on their job.
-    [Fact]
-    public void EveryScreenOfTheTableOpensFromItsShippedPrefab()
+    // The UI root's controller over the garage (its info desk and its leagues, not started); the new car's upgrade
+    // offer is given the car and upgrades its opener (OfferUpgradeLikeBestCar) gives it.
+    static ScreenController Garage()
     {
-        var settings = TestGame.NewPlayer();
         TestGame.InfoDesk();
         new GameObject("LeaguesManager").AddComponent<LeaguesManager>();
         var controller = TestGame.Ui();
         controller.SelectScreen(ScreenController.GetName<GarageMenu>());
-        var upgradeOffer = controller.GetScreen<NewCarUpgradePopup>();           // as OfferUpgradeLikeBestCar opens it
-        upgradeOffer.carName = settings.profile.CurrentCar;
+        var upgradeOffer = controller.GetScreen<NewCarUpgradePopup>();
+        upgradeOffer.carName = Settings.Instance.profile.CurrentCar;
         upgradeOffer.upgradeData = new CarRating.UpgradesLikeBestCarAnswer { list = new UpgradeData2.UpgradeList() };
+        return controller;
+    }
+
+    // Each screen of the garage's screen table opens by its type from the prefab the game ships: pushed on the UI
+    // root's controller over the garage, it is made from that prefab, named as the table names it, shown and on top;
+    // a popup that ships a close button closes with it. The screens that need more of their job's state (a race, a
+    // tournament, an offer, the split screen's choices) are left to the tests that open them on their job.
+    [Fact]
+    public void EveryScreenOfTheTableOpensFromItsShippedPrefab()
+    {
+        TestGame.NewPlayer();
+        var controller = Garage();
         var openedByTheirJobs = new Dictionary<string, string>                  // the screen, the test that opens it
         {
             ["Customisation_custom"] = nameof(ShopTests.CustomPaintIsPaidSavedAndItsThumbnailRendered),
@@ -101,61 +110,54 @@ public class UiTests
         }
     }
 
-    // Job 66: on TV each screen opened from its shipped prefab keeps its remote controller (the prefab holds the focus
-    // targets of the buttons pressed there), and the screen's TV mediator puts the focus on one; on the split-screen car
-    // choice each player's remote has its own. From there the remote reaches each shown button (the popups' close too):
-    // it moves by the buttons' places on the screen. On the split-screen main screen it picks a class and walks to the
-    // race button, which opens the car choice; on the map it walks from the race button to the street pin and back, and
-    // the race button starts that pin's race.
+    // Job 66: on TV each screen opened from its shipped prefab, with the state its opener gives it, keeps its remote
+    // controller (the prefab holds the focus targets of the buttons pressed there), and the screen's TV mediator puts
+    // the focus on one; on the split-screen car choice each player's remote has its own. From there the remote reaches
+    // each shown button (the popups' close too): it moves by the buttons' places on the screen. The league screens
+    // are checked so by the tests that open them with the servers' state (the championship announcement is not shown
+    // while leagues are on). On the split-screen main screen it picks a class and walks to the race button, which
+    // opens the car choice; on the map it walks from the race button to the street pin and back, and the race button
+    // starts that pin's race.
     [Fact]
     public void OnTvTheScreensKeepTheirRemoteAndFocusAButton()
     {
         TestGame.NewPlayer(1);
         UnityEngine.SceneManagement.SceneManager.sceneBuilders["slalom_city"] = () => { };
-        new GameObject("LeaguesManager").AddComponent<LeaguesManager>();     // the map's championship pin asks it
+        OnlineLadder.SetupCurrent(new Ladder.RaceContextSigned { RaceContext = TMemoryBuffer.SerializeCompact(new Ladder.RaceContext { Opponents = new List<Ladder.Opponent>() }) },
+            new Ladder.Player());                                                // the ladder's day as racePrepare gives it
+        new GameObject("DailyPrize").AddComponent<DailyPrizeManager>();          // the garage's daily prize and quests
+        new GameObject("DailyQuests").AddComponent<DailyQuestManager>();
+        var openers = new Dictionary<string, Action>                             // a split-screen match, as its screens open
+        {
+            ["LocalMultiplayer_selectCar_split"] = () =>                         // the main screen's race: a class, one win
+            {
+                var holder = SplitCarsTexturesHolder.GetInstance();
+                holder.carClass = InfoCarData.CarClass.Chapter1;
+                holder.wins = 1;
+            },
+            ["LocalMultiplayer_result_split"] = () => TestGame.SplitRaceResult(11.5f, 12f),     // the left wins the match
+        };
         var platform = Application.platform;
         try
         {
             Application.platform = RuntimePlatform.tvOS;
             var press = TestGame.TvRemote();
-            var controller = TestGame.Ui();
-            controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+            var controller = Garage();
             var lost = new List<string>();
-            var get = typeof(TvOSInputController).GetMethod("Get", BindingFlags.Instance | BindingFlags.NonPublic);
             foreach (var name in new[] { "MapScreen_3dmap", "GarageScreen", "UpgradeWorkShop", "underground2", "underground_reward2", "Ladder",
                 "black_market", "black_market_reward", "SaveDataConflict", "LocalMultiplayer_main", "LocalMultiplayer_selectCar_split", "Customisation_wheels",
                 "NewFameLevel", "TRICOLOR_dailyreward", "TRICOLOR_gift_popup", "CarList",
                 "UpgradeScreen4", "ResultScreen3", "Bank", "DailyQuestScreen", "Customisation_decals", "upgrade_shop", "street_race_reward",
                 "LocalMultiplayer_result_split", "ShopListScreen2", "PauseInGame", "MenuTips", "CarViewScreen",
-                "TRICOLOR_changeAccount_passwordrecovery", "TRICOLOR_message_on_login", "championship_rules",
-                "Ladder_reward_Popup", "championship_announcement", "LocalMultiplayer_final_result", "TRICOLOR_Underground_win",
-                "TRICOLOR_winChampionship", "TRICOLOR_registration_complete", "TRICOLOR_resources_getting", "TRICOLOR_GoldenLeagueChange",
+                "TRICOLOR_changeAccount_passwordrecovery", "TRICOLOR_message_on_login",
+                "Ladder_reward_Popup", "LocalMultiplayer_final_result", "TRICOLOR_Underground_win",
+                "TRICOLOR_registration_complete", "TRICOLOR_resources_getting",
                 "championship_rules_buy", "AdditionalCarClass_PopUp", "options_popup", "TRICOLOR_options_popup", "TRICOLOR_email_confirm", "Policy_Updated" })
             {
-                try { controller.PushScreen(name, false, true); }
-                catch (NullReferenceException) { }                       // a hook that needs its job's state (see above)
+                if (openers.TryGetValue(name, out var open)) open();
+                controller.PushScreen(name, false, true);
                 PlayerLoop.RunFor(0.2f);
-                var screen = controller.GetScreenByName(name);
-                var remotes = screen.GetComponents<TvOSInputController>();
-                if (remotes.Length == 0 || remotes.Any(r => r.selected == null)) { lost.Add(name); continue; }
-                var reached = new HashSet<TvOSNavigation>(remotes.Select(r => r.selected));     // and where it moves from there
-                foreach (var r in remotes)
-                {
-                    var todo = new Stack<TvOSNavigation>(new[] { r.selected });
-                    while (todo.Count > 0)
-                    {
-                        var at = todo.Pop();
-                        foreach (var d in new[] { Vector3.up, Vector3.down, Vector3.left, Vector3.right })
-                            if (get.Invoke(r, new object[] { at, d }) is TvOSNavigation to && reached.Add(to)) todo.Push(to);
-                    }
-                }
-                foreach (var button in screen.GetComponentsInChildren<UIButton>())              // each shown button a click does something on
-                {
-                    var b = button.gameObject;
-                    if (NGUITools.IsVisibleWidget(b) && ScreenController.ScreenInput.GetInput(b) && (button.onClick.Count > 0 || b.GetComponents<MonoBehaviour>()
-                        .Any(c => c != button && !(c is UIToggle) && c.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) != null))
-                        && !reached.Any(n => n.transform.parent == button.transform)) lost.Add(name + "/" + b.name);
-                }
+                lost.AddRange(TestGame.TvMissed(controller.GetScreenByName(name)));
             }
             Assert.Equal("", string.Join(", ", lost));
 
