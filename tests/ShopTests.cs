@@ -29,16 +29,7 @@ public class ShopTests
     /// shower, the info desk, and the garage screen on top.</summary>
     internal static ScreenController Garage()
     {
-        var camera = new GameObject("Main Camera");
-        camera.tag = "MainCamera";
-        camera.SetActive(false);
-        camera.AddComponent<Camera>();
-        Fill(camera.AddComponent<ScreenFade>());
-        camera.SetActive(true);
-        var shower = new GameObject("CarShower");
-        shower.SetActive(false);
-        Fill(shower.AddComponent<CarShowerTwoCars>());
-        shower.SetActive(true);
+        Showroom();
         InfoDesk();
         var controller = Ui();
         controller.PushScreen<GarageMenu>();

@@ -249,6 +249,21 @@ public static class TestGame
         ((Dictionary<string, GameObject>)typeof(ScreenController).GetField("loaded", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
     }
 
+    /// <summary>The garage scene's main camera with its fader and the car shower, which the car shop leans on.</summary>
+    public static void Showroom()
+    {
+        var camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.SetActive(false);
+        camera.AddComponent<Camera>();
+        Fill(camera.AddComponent<ScreenFade>());
+        camera.SetActive(true);
+        var shower = new GameObject("CarShower");
+        shower.SetActive(false);
+        Fill(shower.AddComponent<CarShowerTwoCars>());
+        shower.SetActive(true);
+    }
+
     /// <summary>The scene's info desk (money, back and bank buttons) as the inspector fills it, its back button's
     /// action popping the screen (which the upgrade and decal screens turn off); the bank's and the garage's screens
     /// lean on it.</summary>

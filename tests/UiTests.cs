@@ -116,8 +116,9 @@ public class UiTests
     // each shown button (the popups' close too): it moves by the buttons' places on the screen. The league screens
     // are checked so by the tests that open them with the servers' state (the championship announcement is not shown
     // while leagues are on). On the split-screen main screen it picks a class and walks to the race button, which
-    // opens the car choice; on the map it walks from the race button to the street pin and back, and the race button
-    // starts that pin's race.
+    // opens the car choice; in the car shop it walks from the car list down to the car's colours and picks the second,
+    // which the shop's car then wears; on the map it walks from the race button to the street pin and back, and the
+    // race button starts that pin's race.
     [Fact]
     public void OnTvTheScreensKeepTheirRemoteAndFocusAButton()
     {
@@ -142,6 +143,7 @@ public class UiTests
         {
             Application.platform = RuntimePlatform.tvOS;
             var press = TestGame.TvRemote();
+            TestGame.Showroom();                                         // the car shop's camera and car shower
             var controller = Garage();
             var lost = new List<string>();
             foreach (var name in new[] { "MapScreen_3dmap", "GarageScreen", "UpgradeWorkShop", "underground2", "underground_reward2", "Ladder",
@@ -167,6 +169,13 @@ public class UiTests
             press(">*<*vv*");                                            // the second class (the shop's cars), the first, race
             Assert.True(controller.IsTop<LocalMultiplayerSelectCarScreen>());
             Assert.Equal(InfoCarData.CarClass.Chapter1, SplitCarsTexturesHolder.GetInstance().carClass);
+
+            controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+            var shop = controller.PushScreen<ShopMenu>();
+            PlayerLoop.RunUntil(() => { shop.carList.SelectCar("street_sedan"); return shop.currentCar?.name == "street_sedan"; }, 30);
+            PlayerLoop.RunFor(0.3f);
+            press("v<*");                                                // down to the car's colours (three), the second
+            Assert.Equal(2, shop.carList.currentCar.presetId);
 
             controller.SelectScreen(ScreenController.GetName<GarageMenu>());
             var map = controller.PushScreen<MapScreen>();
