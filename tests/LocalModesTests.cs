@@ -227,7 +227,7 @@ public class LocalModesTests
         Assert.True(PlayerLoop.RunUntil(() => result.nextBtn.gameObject.activeSelf, 600));   // after the countdown
         controller.PopScreen();
 
-        SplitRaceResult(11.5f, null);                                          // the right car crashed
+        SplitRaceResult(11.5f, null);                                     // the right car crashed
         controller.PushScreen<LocalMultiplayerResultScreen>();
         Assert.Equal((2, 0), (holder.winsLeft, holder.winsRight));
         Assert.True(holder.isCompleted && holder.isLeftWinner);
