@@ -147,8 +147,8 @@ public class AccountAndDecalTests
     }
 
     // Job 62: once the start event is reached, the events processed at start schedule the daily-race notification
-    // from the day's timer (ResetDailyRace: three new races, ends in a day); a gas refill 5 min away is scheduled an
-    // hour away, and a refill under a minute away cancels it.
+    // on the device from the day's timer (ResetDailyRace: three new races, ends in a day); a gas refill 5 min away is
+    // scheduled an hour away, and a refill under a minute away cancels it.
     [Fact]
     public void NotificationsScheduleDailyRaceAndGasRefill()
     {
@@ -171,16 +171,23 @@ public class AccountAndDecalTests
         int gasSlot = slots.Cast<object>().ToList().FindIndex(s => Get<string>(s, "name") == "gas");
         Assert.NotNull(Scheduled(dailySlot));
         Assert.Null(Scheduled(gasSlot));
+        var device = AlarmService.Scheduled;
+        Assert.Equal((notifications.notificationTitle, notifications.dailyRaceText, notifications.dailyRaceIcon),
+            (device["DailyRace"].title, device["DailyRace"].text, device["DailyRace"].icon));
+        Assert.InRange(device["DailyRace"].delay, 86000, 86400);
+        Assert.False(device.ContainsKey("gas"));
 
         Notifications.RefillIn(300);
         Assert.Equal(3600f, Get<float>(slots.GetValue(gasSlot), "timeLeft"));
         PlayerLoop.RunFor(10.5f);
         Assert.NotNull(Scheduled(gasSlot));
+        Assert.InRange(device["gas"].delay, 3580, 3600);
 
         Notifications.RefillIn(30);
         PlayerLoop.RunFor(10.5f);
         Assert.Null(Scheduled(gasSlot));
         Assert.NotNull(Scheduled(dailySlot));
+        Assert.Equal(new[] { "DailyRace" }, device.Keys);
     }
 
     // ---------- job 47: decals ----------

@@ -168,6 +168,7 @@ public class Notifications : MonoBehaviour
         _instance = this;
         DontDestroyOnLoad(_instance);
 
+        static_init ();
         TrySetupNotifications_impl ();
 
         gameObject.AddComponent<TimerEventsContainer>();

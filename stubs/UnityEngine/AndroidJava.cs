@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine): the Java bridge (AndroidJavaClass/Object, AndroidJNI, jvalue).
 // There is no Java VM here. The bridge answers as a plain device does to the calls the game makes: the running
-// activity gives its package name (Application.identifier), and the vibra proxy reports a vibrator (state 1: driven
-// through JNI) whose vibrate/vibratePattern/stopVibrate are kept in Vibrator. Any other call does nothing and answers
-// the type's default (null pointers).
+// activity gives its package name (Application.identifier), the vibra proxy reports a vibrator (state 1: driven
+// through JNI) whose vibrate/vibratePattern/stopVibrate are kept in Vibrator, and the game's alarm service keeps the
+// notifications it schedules in AlarmService. Any other call does nothing and answers the type's default (null
+// pointers).
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -24,7 +25,10 @@ namespace UnityEngine
 
         public ReturnType Call<ReturnType>(string methodName, params object[] args) =>
             className == "android.app.Activity" && methodName == "getPackageName" ? (ReturnType)(object)Application.identifier : default;
-        public void CallStatic(string methodName, params object[] args) { }
+        public void CallStatic(string methodName, params object[] args)
+        {
+            if (className == AlarmService.Class) AlarmService.Call(methodName, args);
+        }
         public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) =>
             className == AndroidJNI.VibraProxy && methodName == "getVibraState" ? (ReturnType)(object)1 : default;
         public FieldType GetStatic<FieldType>(string fieldName) =>
@@ -46,40 +50,76 @@ namespace UnityEngine
         internal static int Millis;
     }
 
+    /// <summary>The notifications the game's alarm service has scheduled on the device, by name: title, text, icon and
+    /// delay in seconds. One scheduled again under its name replaces it.</summary>
+    internal static class AlarmService
+    {
+        internal const string Class = "com.selsario.notifications.AlarmService";
+        internal static readonly Dictionary<string, (string title, string text, string icon, long delay)> Scheduled =
+            new Dictionary<string, (string, string, string, long)>();
+
+        internal static void Call(string method, object[] args)
+        {
+            lock (Scheduled)
+                if (method == "AddTimeoutNotification")
+                    Scheduled[(string)args[0]] = ((string)args[1], (string)args[2], (string)args[3], (long)args[4]);
+                else if (method == "RemoveNotification") Scheduled.Remove((string)args[0]);
+                else if (method == "ClearAllTimeoutNotification") Scheduled.Clear();
+        }
+    }
+
     public static class AndroidJNI
     {
         internal const string VibraProxy = "com.selsario.vibra.Proxy";
-        // Handles: 1 is the vibra proxy class, a method id is 1 + the index of the proxy's static method, and int[]
-        // copies live until the call they are handed to returns.
-        static readonly string[] proxyMethods = { "vibrate", "vibratePattern", "stopVibrate" };
-        static readonly Dictionary<IntPtr, int[]> arrays = new Dictionary<IntPtr, int[]>();
-        static int lastArray = 1;
+        // Handles: a class is 1 + its index in classes, a method id is 1 + the index of the class's static method,
+        // and the Java copies of strings and int[] arrays live until the call they are handed to returns.
+        static readonly string[] classes = { VibraProxy, AlarmService.Class };
+        static readonly string[][] methods =
+            { new[] { "vibrate", "vibratePattern", "stopVibrate" }, new[] { "AddTimeoutNotification", "RemoveNotification" } };
+        static readonly Dictionary<IntPtr, object> objects = new Dictionary<IntPtr, object>();
+        static int lastObject = 0;
 
         public static int AttachCurrentThread() => 0;
-        public static IntPtr FindClass(string name) => name.Replace('/', '.') == VibraProxy ? (IntPtr)1 : IntPtr.Zero;
+        public static IntPtr FindClass(string name) => (IntPtr)(Array.IndexOf(classes, name.Replace('/', '.')) + 1);
         public static IntPtr NewGlobalRef(IntPtr obj) => obj;
         public static IntPtr GetStaticMethodID(IntPtr clazz, string name, string sig) =>
-            clazz == (IntPtr)1 ? (IntPtr)(Array.IndexOf(proxyMethods, name) + 1) : IntPtr.Zero;
+            clazz == IntPtr.Zero ? IntPtr.Zero : (IntPtr)(Array.IndexOf(methods[(int)clazz - 1], name) + 1);
         public static void CallStaticVoidMethod(IntPtr clazz, IntPtr methodID, jvalue[] args)
         {
-            if (clazz != (IntPtr)1 || methodID == IntPtr.Zero) return;
-            var method = proxyMethods[(int)methodID - 1];
-            int[] pattern = null;
-            if (method == "vibratePattern")
-                lock (arrays) if (arrays.TryGetValue(args[1].l, out pattern)) arrays.Remove(args[1].l);
-            Vibrator.Pattern = pattern;
+            if (clazz == IntPtr.Zero || methodID == IntPtr.Zero) return;
+            var method = methods[(int)clazz - 1][(int)methodID - 1];
+            if (classes[(int)clazz - 1] == AlarmService.Class)
+            {
+                AlarmService.Call(method, method == "RemoveNotification" ? new[] { Take(args[0].l) }
+                    : new[] { Take(args[0].l), Take(args[1].l), Take(args[2].l), Take(args[3].l), args[4].j });
+                return;
+            }
+            Vibrator.Pattern = method == "vibratePattern" ? (int[])Take(args[1].l) : null;
             Vibrator.RepeatFrom = method == "vibratePattern" ? args[0].i : -1;
             Vibrator.Millis = method == "vibrate" ? args[0].i : 0;
         }
-        public static IntPtr NewStringUTF(string bytes) => IntPtr.Zero;
+        /// <summary>A Java copy of the string.</summary>
+        public static IntPtr NewStringUTF(string bytes) => Keep(bytes);
         /// <summary>A Java copy of the array.</summary>
-        public static IntPtr ToIntArray(int[] array)
+        public static IntPtr ToIntArray(int[] array) => Keep(array.Clone());
+
+        static IntPtr Keep(object copy)
         {
-            lock (arrays)
+            lock (objects)
             {
-                var handle = (IntPtr)(++lastArray);
-                arrays[handle] = (int[])array.Clone();
+                var handle = (IntPtr)(++lastObject);
+                objects[handle] = copy;
                 return handle;
+            }
+        }
+
+        static object Take(IntPtr handle)
+        {
+            lock (objects)
+            {
+                objects.TryGetValue(handle, out var copy);
+                objects.Remove(handle);
+                return copy;
             }
         }
     }
