@@ -193,6 +193,7 @@ public class DragRaceTests : IDisposable
         settings.profile.Inventory.Gas = 3;
         settings.SetTimeStamp();
         Assert.True(GasData.SpendGasForRace());                        // the map charges the race's gas
+        settings.currentCar.PaintId = 3;                               // the colour (preset) bought for the player's car
         var over = Scene(settings, LevelData.StartType.Normal);
         Assert.Equal(2, Race.Instance.cars.Count);
         new GameObject("LeaguesManager").AddComponent<LeaguesManager>();   // what the scene holds for the result screen
@@ -213,6 +214,7 @@ public class DragRaceTests : IDisposable
         var times = RaceStats.Instance.GetDriversStats();   // by place
         Assert.Equal(new[] { "opponent1", "player" }, times.Select(t => t.driverName));
         Assert.All(times, t => Assert.True(t.success));
+        Assert.Equal(3, RaceStats.Instance.GetCarStats(player).carPresetId);   // the player's race car raced in it
         Assert.InRange(times[0].raceTime, 8f, times[1].raceTime - 0.1f);
         Assert.InRange(times[1].raceTime, 8f, 20f);
         Assert.InRange(player.transform.position.x + player.frontPointOffset, 402f, 406f);   // the finish line crossed

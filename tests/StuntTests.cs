@@ -75,18 +75,30 @@ public class StuntTests : IDisposable
 
     // Job 21 (CollisionAvoid, TrafficAgent) and job 23 (CrashController): the player's car runs at a truck standing in
     // its lane. The hit takes the car's speed away; past the collision threshold the car crashes: the truck is knocked
-    // off its way (a free body on the crashed-traffic layer), the crash view slows time, and the race is over, lost.
+    // off its way (a free body on the crashed-traffic layer), the crash view slows time and takes the race camera over,
+    // and the race is over, lost; nothing throws.
     [Fact]
     public void CrashIntoTrafficEndsTheRace()
     {
         var settings = TestGame.NewPlayer();
+        var exceptions = new List<string>();
+        ApplicationEventDispatcher.OnLogError += (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+        new GameObject("LeaguesManager").AddComponent<LeaguesManager>();   // the championship asks it whether it is connected
         var (raceStage, over) = Scene(settings, new SettingWinConditional(), stage =>
         {
             var avoid = Controller<CollisionAvoid>(stage, "player", false);
             avoid.mode = CollisionAvoid.Mode.CONTROLED_BY_PLAYER;
             avoid.triggerActivationDistance = Flat(6f);
+            avoid.angleOffsetOnCollision = avoid.heightOffsetOnCollision = avoid.distanceOffsetOnCollision = Flat(0f);
         });
         Ground();
+        var main = PlayerLoop.CreatePrefab("Main Camera");   // the race camera with its post processing, loaded as the
+        main.tag = "MainCamera";                             // scene's, and the player's follower driving it
+        main.AddComponent<Camera>();
+        main.AddComponent<PostProcessor>();
+        var camera = UnityEngine.Object.Instantiate(main).GetComponent<Camera>();
+        var follower = new GameObject("FixedCamera").AddComponent<FixedCamera>();
+        var fov = camera.fieldOfView;
         Traffic(150f, -2f, 0f);
         var player = CarDragRace.holder.Resolve("player");
         bool crashed = false;
@@ -99,13 +111,17 @@ public class StuntTests : IDisposable
         Assert.InRange(player.transform.position.x, 140f, 147f);   // at the truck's tail
         Assert.False(truck.GetComponent<Rigidbody>().isKinematic);
         Assert.Equal(LayerMask.NameToLayer("TrafficAfterCollision"), truck.gameObject.layer);
-        Assert.NotNull(UnityEngine.Object.FindObjectOfType<CrashController>());
+        var crash = UnityEngine.Object.FindObjectOfType<CrashController>();
+        Assert.NotNull(crash);
         PlayerLoop.Step();
         Assert.True(Time.timeScale < 1f);
+        Assert.Same(crash.transform, follower.controlled);   // the race camera now drives the crash view's own camera
+        Assert.True(camera.fieldOfView < fov);                // the crash view zooms the main camera in on the car
         Assert.True(PlayerLoop.RunUntil(() => over.stageActive, 1000));
         Assert.False(RaceStats.Instance.GetDriverStats("player").success);
         Assert.True(truck.transform.position.x > 150f);   // pushed on
         Assert.InRange(truck.transform.position.y, -0.05f, 0.05f);   // resting on the ground
+        Assert.Empty(exceptions);
     }
 
     /// <summary>The race scene with the level's win conditions; <paramref name="raceControllers"/> adds the level's
