@@ -41,9 +41,10 @@ public class MapTests
     // its sequence, a unit of gas is spent, the race type kept for stats, and the race scene loads through the
     // loading screen. Job 25: a new player who shifts well plays the story chapter from its pin with the stock car and
     // what the races pay, nothing marked won: he wins Career1_1 against the rival's stock street_sedan, then its
-    // rematch Career1_2, whose prize (that car, now current) lets him race the relay Career1_3 (job 26: the car picker
-    // pairs it with the stock car), which he wins too; each win offers the next level. The pro street chapter waits
-    // for the story chapter, and once it is won its pin gives the chapter's prize.
+    // rematch Career1_2, whose prize (that car, now current) lets him race the relay Career1_3 (job 26: the car picker,
+    // whose cards show each car, the rivals' too, pairs it with the stock car), which he wins too; each win offers the
+    // next level. The pro street chapter waits for the story chapter, and once it is won its pin gives the chapter's
+    // prize.
     [Fact]
     public void EachShippedRacePinLoadsItsRace()
     {
@@ -53,6 +54,8 @@ public class MapTests
         RaceOver over = null;
         SceneManager.sceneBuilders["drag_city"] = () => { built[0]++; over = built[0] <= 3 ? DragRaceTests.Scene() : null; };   // the story's races
         var progress = Settings.Instance.profile.CareerData.CurrentChapter;
+        var thumbnailExceptions = new List<string>();
+        ApplicationEventDispatcher.OnLogError += (text, stack, type) => { if (type == LogType.Exception && stack.Contains("CarThumbnails")) thumbnailExceptions.Add(text); };
         var (controller, map) = OpenMap();
 
         Assert.True(controller.IsTop<MapScreen>());
@@ -75,9 +78,18 @@ public class MapTests
             Assert.Equal(pin, map.currentPin.name);
             Assert.True(map.raceButton.gameObject.activeSelf && map.raceButton.isEnabled, pin);
             var gas = InfoCarData.instance.gasData.GetAmountInt();
+            if (level == "Career1_3")
+                ShopTests.ThumbnailRig();                                        // the garage's, for the picker's car cards
             Click(map.raceButton);
-            if (controller.IsTop<SecondCarSelect>())                             // the relay's car picker: Career1_2's prize car
-                Click(controller.GetScreen<SecondCarSelect>().raceButton);       // (current) and the stock car
+            Assert.Equal(level == "Career1_3", controller.IsTop<SecondCarSelect>());   // the relay's car picker: Career1_2's prize car
+            if (level == "Career1_3")                                            // (current) and the stock car against the rivals
+            {
+                var picker = controller.GetScreen<SecondCarSelect>();
+                Assert.True(PlayerLoop.RunUntil(() => new[] { picker.playerCar1Icon, picker.playerCar2Icon, picker.opponentCar1Icon, picker.opponentCar2Icon }
+                    .All(card => card.icon.mainTexture), 600));                  // each card shows its car
+                Assert.Empty(thumbnailExceptions);
+                Click(picker.raceButton);
+            }
             Assert.Equal(level, Settings.Instance.levelData.name);
             Assert.Same(map.currentPin.levels, Settings.Instance.levelData.levelsSequence);
             Assert.Equal(gas - 1, InfoCarData.instance.gasData.GetAmountInt());

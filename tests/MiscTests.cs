@@ -316,7 +316,8 @@ public class MiscTests
 
     // Job 18: the options screen opened over the garage shows the saved settings; its toggles switch the sound (and
     // the listener's volume), the music, the vibration and the units, each kept for the next start; the language
-    // toggles can't leave the locale this build pins (TRICOLOR), so choosing another reloads nothing.
+    // toggles sit on the languages tab, hidden with the settings shown, and the locale stays the one this build pins
+    // (TRICOLOR), nothing reloaded.
     [Fact]
     public void OptionsSwitchSoundMusicVibrationUnitsAndKeepTheLocale()
     {
@@ -356,11 +357,10 @@ public class MiscTests
         Assert.False(settings.metric);
         Assert.False(Field(options, "metric").value);
 
-        Click(options.langTouggles[0].button);                          // another language...
-        PlayerLoop.RunFor(1.2f);
+        Assert.False(options.langTouggles[0].button.gameObject.activeInHierarchy);   // another language: on the languages tab, not over the settings
         Assert.Equal(LocaleContainer.Lang.TRICOLOR, LocaleContainer.Instance.Current);
         Assert.Equal("Звук", LocaleContainer.Process("Sound"));
-        Assert.Equal(0, settings.profile.LangSelected);                  // ...isn't taken: nothing saved or reloaded
+        Assert.Equal(0, settings.profile.LangSelected);                  // nothing saved or reloaded
 
         controller.PopScreen();
         var again = controller.PushScreen<OptionsScreen>(false);
@@ -483,8 +483,9 @@ public class MiscTests
             var Press = TvRemote();                                     // ^ v < > move the focus, * clicks
             var controller = Ui();
             controller.SelectScreen(ScreenController.GetName<GarageMenu>());
-            controller.PushScreen<GSOptionsScreen>();                   // the top desk's options button
+            var options = controller.PushScreen<GSOptionsScreen>();     // the top desk's options button
             PlayerLoop.RunFor(0.3f);
+            Assert.False(options.langTouggles[0].button.gameObject.activeInHierarchy);  // the languages tab's, no focus target: not shown
 
             Press(">*v*");                                             // account tab, change
             var dialog = controller.GetScreen<DialogBox>();

@@ -473,6 +473,7 @@ public class ShopTests
         var controller = Garage();
         var shop = Shop(controller, "street_sedan");
         Assert.Equal("street_sedan", shop.currentCar.name);
+        Assert.False(shop.carRacePresetMobile.toggles[5].gameObject.activeInHierarchy);   // no custom livery for a car not owned
 
         shop.buyButtonCommon.SendMessage("OnClick");
         Assert.Equal(8000, settings.fund.common);

@@ -172,7 +172,8 @@ public class UiTests
 
             controller.SelectScreen(ScreenController.GetName<GarageMenu>());
             var shop = controller.PushScreen<ShopMenu>();
-            PlayerLoop.RunUntil(() => { shop.carList.SelectCar("street_sedan"); return shop.currentCar?.name == "street_sedan"; }, 30);
+            Assert.True(PlayerLoop.RunUntil(() => { shop.carList.SelectCar("street_sedan"); return shop.currentCar?.name == "street_sedan"; }, 30));
+            Assert.False(shop.carRacePresetTvOS.toggles[5].gameObject.activeInHierarchy);     // no custom livery for a car not owned
             PlayerLoop.RunFor(0.3f);
             press("v<*");                                                // down to the car's colours (three), the second
             Assert.Equal(2, shop.carList.currentCar.presetId);

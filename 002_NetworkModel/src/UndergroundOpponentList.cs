@@ -56,7 +56,7 @@ public class UndergroundOpponentList : ToggleSelector
 			
 			if (paint != null)
 			{
-				InfoCarData.instance.carThumbnails.GetThumbnailForCar(_carName, opData.PaintId, (res) => 
+				InfoCarData.instance.carThumbnails.GetThumbnailForCar(_carName, preset.Id, (res) => 
 				{
 					icon.mainTexture = res;
 				});
