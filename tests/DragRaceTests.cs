@@ -187,8 +187,7 @@ public class DragRaceTests : IDisposable
     public void DragRaceAgainstAiRunsToTheFinish()
     {
         var settings = SignedIn();
-        var exceptions = new List<string>();
-        ApplicationEventDispatcher.OnLogError += (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+        var exceptions = TestGame.LoggedExceptions();
         int races = settings.profile.Account.TotalRaceCount;
         settings.profile.Inventory.Gas = 3;
         settings.SetTimeStamp();

@@ -54,8 +54,7 @@ public class MapTests
         RaceOver over = null;
         SceneManager.sceneBuilders["drag_city"] = () => { built[0]++; over = built[0] <= 3 ? DragRaceTests.Scene() : null; };   // the story's races
         var progress = Settings.Instance.profile.CareerData.CurrentChapter;
-        var thumbnailExceptions = new List<string>();
-        ApplicationEventDispatcher.OnLogError += (text, stack, type) => { if (type == LogType.Exception && stack.Contains("CarThumbnails")) thumbnailExceptions.Add(text); };
+        var thumbnailExceptions = TestGame.LoggedExceptions("CarThumbnails");
         var (controller, map) = OpenMap();
 
         Assert.True(controller.IsTop<MapScreen>());

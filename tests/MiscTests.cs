@@ -577,8 +577,7 @@ public class MiscTests
     public void GarageStartRestoresTheScreenAndShowsTheDueDailyPrize()
     {
         var settings = NewPlayer(Noon);
-        var pinExceptions = new List<string>();
-        ApplicationEventDispatcher.OnLogError += (text, stack, type) => { if (type == LogType.Exception && stack.Contains("MapPin")) pinExceptions.Add(text); };
+        var pinExceptions = TestGame.LoggedExceptions("MapPin");
         try
         {
             settings.profile.DailyPrize.LastPrizeCollectedTime = Noon.AddHours(-30).Ticks;

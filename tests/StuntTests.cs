@@ -81,8 +81,7 @@ public class StuntTests : IDisposable
     public void CrashIntoTrafficEndsTheRace()
     {
         var settings = TestGame.NewPlayer();
-        var exceptions = new List<string>();
-        ApplicationEventDispatcher.OnLogError += (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+        var exceptions = TestGame.LoggedExceptions();
         new GameObject("LeaguesManager").AddComponent<LeaguesManager>();   // the championship asks it whether it is connected
         var (raceStage, over) = Scene(settings, new SettingWinConditional(), stage =>
         {

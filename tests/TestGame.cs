@@ -337,6 +337,15 @@ public static class TestGame
         return init;
     }
 
+    /// <summary>The exceptions the game logs from now on; with <paramref name="thrownIn"/>, those thrown in it (the
+    /// stack names it).</summary>
+    public static List<string> LoggedExceptions(string thrownIn = "")
+    {
+        var exceptions = new List<string>();
+        ApplicationEventDispatcher.OnLogError += (text, stack, type) => { if (type == LogType.Exception && stack.Contains(thrownIn)) exceptions.Add(text); };
+        return exceptions;
+    }
+
     /// <summary>The button's click, as NGUI sends it.</summary>
     public static void Click(Component button) => button.SendMessage("OnClick");
 
