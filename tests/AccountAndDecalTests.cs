@@ -157,14 +157,14 @@ public class AccountAndDecalTests
         settings.profile.ProgressEvents.Tutorial[(int)GameEvents.Event.TutorialRace7Win] = 1;
         var notifications = new GameObject("Notifications").AddComponent<Notifications>();
 
+        NotificationEventsRunner.Process();
+        PlayerLoop.Step();
         var before = DateTime.UtcNow.Ticks;
-        NotificationEventsRunner.ResetDailyRace();
+        NotificationEventsRunner.ResetDailyRace();                    // in play, as the map's daily pin does
         var daily = settings.profile.ProgressEvents.DailyRace;
         Assert.Equal(3, daily.Elements.Count(e => !e.Played));
         Assert.InRange(daily.LastDailyRaceEnd - before, TimeSpan.FromHours(24).Ticks, TimeSpan.FromHours(24.1).Ticks);
-
-        NotificationEventsRunner.Process();
-        PlayerLoop.Step();
+        PlayerLoop.RunFor(10.5f);
         var slots = Get<Array>(notifications, "iosNotifications");
         object Scheduled(int slot) => Get<object>(slots.GetValue(slot), "notification");
         int dailySlot = slots.Cast<object>().ToList().FindIndex(s => Get<string>(s, "name") == "DailyRace");

@@ -87,7 +87,7 @@ public class DragRaceTests : IDisposable
     }
 
     /// <summary>The race scene with its level (the rival drives as "opponent1", the name the launch looks for).</summary>
-    internal static RaceOver Scene(Settings settings, LevelData.StartType start)
+    internal static RaceOver Scene(Settings settings, LevelData.StartType start, string rivalModel = RivalModel, int rivalPreset = 0)
     {
         settings.profile.CurrentCar = PlayerModel;
 
@@ -95,7 +95,7 @@ public class DragRaceTests : IDisposable
         level.raceType = LevelData.RaceType.Drag;
         level.dragDistance = LevelData.DragDistance.mile_1_4;
         level.startType = start;
-        level.opponentData.Add(new LevelData.OpponentCar("opponent1", RivalModel, "Rival") { Time = 13f });
+        level.opponentData.Add(new LevelData.OpponentCar("opponent1", rivalModel, "Rival") { Time = 13f, DefinePaint = rivalPreset > 0, PresetId = rivalPreset });
         level.winConditionals.Add(new SettingWinConditional());   // beat the opponent
         settings.levelData = level;
         return Scene();
@@ -193,7 +193,7 @@ public class DragRaceTests : IDisposable
         settings.SetTimeStamp();
         Assert.True(GasData.SpendGasForRace());                        // the map charges the race's gas
         settings.currentCar.PaintId = 3;                               // the colour (preset) bought for the player's car
-        var over = Scene(settings, LevelData.StartType.Normal);
+        var over = Scene(settings, LevelData.StartType.Normal, PlayerModel, 2);   // a rival in the player's model, in preset 2
         Assert.Equal(2, Race.Instance.cars.Count);
         new GameObject("LeaguesManager").AddComponent<LeaguesManager>();   // what the scene holds for the result screen
         InfoDesk();
@@ -213,7 +213,7 @@ public class DragRaceTests : IDisposable
         var times = RaceStats.Instance.GetDriversStats();   // by place
         Assert.Equal(new[] { "opponent1", "player" }, times.Select(t => t.driverName));
         Assert.All(times, t => Assert.True(t.success));
-        Assert.Equal(3, RaceStats.Instance.GetCarStats(player).carPresetId);   // the player's race car raced in it
+        Assert.Equal((3, 2), (RaceStats.Instance.GetCarStats(player).carPresetId, RaceStats.Instance.GetCarStats(rival).carPresetId));   // each raced in its own
         Assert.InRange(times[0].raceTime, 8f, times[1].raceTime - 0.1f);
         Assert.InRange(times[1].raceTime, 8f, 20f);
         Assert.InRange(player.transform.position.x + player.frontPointOffset, 402f, 406f);   // the finish line crossed

@@ -40,6 +40,13 @@ public class CarPaint : MonoBehaviour
     private int _editLayer = -1;
     private int _editIndex = -1;
 
+    private void Awake()
+    {
+        // Each car paints from its own copy: the prefab's settings are the one asset every car of the model shares.
+        if (_settings != null && Application.isPlaying)
+            _settings = Instantiate(_settings);
+    }
+
     public CarVisualSettings Settings
     {
         get { return _settings; }

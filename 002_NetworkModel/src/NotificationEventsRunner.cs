@@ -116,6 +116,7 @@ public class NotificationEventsRunner
         {
             var now = UnbiasedTime.Instance.Now().ToUniversalTime();
             Settings.Instance.profile.ProgressEvents.DailyRace.LastDailyRaceEnd = now.Ticks + NotificationEventsRunner.DailyRaceInterval.Ticks;
+            TimerEventsContainer.Get(TimerEvents.DailyRace).Init();
         }
 
         Settings.Instance.SaveProfile();
