@@ -462,14 +462,14 @@ public class ShopTests
     }
 
     // Job 40: the player buys the street sedan (22 000) in the car shop: the price is spent, the car joins the
-    // profile in the shop's street paint and becomes the current car, and the shop goes back to the garage.
-    // Its race version (90 gold) is then more than the player's gold: nothing is bought and the bank is offered
-    // (the lack-of-money popup, on the gold tab) for the race-mod purchase.
+    // profile in the shop's street paint and becomes the current car, and the shop goes back to the garage; its
+    // race upgrade is then paid in gold (30). The Mustang (45 000) is more than the player's money: nothing is
+    // bought and the bank is offered (the lack-of-money popup, on the money tab) for the car's purchase.
     [Fact]
     public void CarBoughtInTheShopJoinsTheProfileAndTheBankOpensWhenGoldIsShort()
     {
         var settings = NewPlayer();
-        Money.ResetBalance(0, 10, 0, 30000);
+        Money.ResetBalance(0, 40, 0, 30000);
         var controller = Garage();
         var shop = Shop(controller, "street_sedan");
         Assert.Equal("street_sedan", shop.currentCar.name);
@@ -484,13 +484,18 @@ public class ShopTests
         Assert.Equal("street_sedan", settings.profile.CurrentCar);
         Assert.True(controller.IsTop<GarageMenu>());
 
-        shop = Shop(controller, "ford_mustang_boss_302");
-        shop.buyButtonPremium.SendMessage("OnClick");
-        Assert.False(settings.HasCar("ford_mustang_boss_302"));
+        shop = Shop(controller, "street_sedan");
+        shop.blueprintUpgradeRace.SendMessage("OnClick");
+        Assert.True(car.Upgrades.RaceMod);
         Assert.Equal(10, settings.fund.premium);
+
+        shop = Shop(controller, "ford_mustang_boss_302");
+        shop.buyButtonCommon.SendMessage("OnClick");
+        Assert.False(settings.HasCar("ford_mustang_boss_302"));
+        Assert.Equal(8000, settings.fund.common);
         Assert.True(controller.IsTop<GoToBank>());
-        Assert.Equal("ShopRaceMod", BankScreen.Transition);
-        Assert.Equal(Money.Type.Premium, controller.GetScreen<BankScreen>().moneyType);
+        Assert.Equal("ShopCommon", BankScreen.Transition);
+        Assert.Equal(Money.Type.Common, controller.GetScreen<BankScreen>().moneyType);
     }
 
     // Jobs 40 and 44: the blueprint-only muscle car can't be bought; once its 40 street blueprints are collected

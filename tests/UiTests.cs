@@ -112,7 +112,7 @@ public class UiTests
 
     // Job 66: on TV each screen opened from its shipped prefab, with the state its opener gives it, keeps its remote
     // controller (the prefab holds the focus targets of the buttons pressed there), and the screen's TV mediator puts
-    // the focus on one; on the split-screen car choice each player's remote has its own. From there the remote reaches
+    // the focus on a shown one; on the split-screen car choice each player's remote has its own. From there the remote reaches
     // each shown button (the popups' close too): it moves by the buttons' places on the screen. The league screens
     // are checked so by the tests that open them with the servers' state (the championship announcement is not shown
     // while leagues are on). On the split-screen main screen it picks a class and walks to the race button, which
@@ -159,6 +159,8 @@ public class UiTests
                 if (openers.TryGetValue(name, out var open)) open();
                 controller.PushScreen(name, false, true);
                 PlayerLoop.RunFor(0.2f);
+                if (name == "UpgradeWorkShop" || name == "Ladder")                // their first buttons hidden: no job done, no attempts left
+                    Assert.True(controller.GetScreenByName(name).GetComponent<TvOSInputController>().selected.isActiveNavigation, name);
                 lost.AddRange(TestGame.TvMissed(controller.GetScreenByName(name)));
             }
             Assert.Equal("", string.Join(", ", lost));

@@ -23,7 +23,7 @@ public class TvOSScreenMediator : MonoBehaviour
         Focus();
     }
 
-    /// <summary>The control to focus first; null lets the controller pick its first active target.</summary>
+    /// <summary>The control to focus first; null, or a control not shown, lets the controller pick its first active target.</summary>
     protected virtual GameObject FirstControl()
     {
         return null;
@@ -51,7 +51,7 @@ public class TvOSScreenMediator : MonoBehaviour
             TvOSControl.Instance.SetActive(true);
         var first = FirstControl();
         var target = first != null ? first.GetComponentInChildren<TvOSNavigation>(true) : null;
-        if (target != null)
+        if (target != null && target.isActiveNavigation)
             inputController.Select(target, false);
         else
             inputController.SetFirstActiveControl();
