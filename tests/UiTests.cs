@@ -112,10 +112,10 @@ public class UiTests
 
     // Job 66: on TV each screen opened from its shipped prefab, with the state its opener gives it, keeps its remote
     // controller (the prefab holds the focus targets of the buttons pressed there), and the screen's TV mediator puts
-    // the focus on a shown one; on the split-screen car choice each player's remote has its own. From there the remote reaches
-    // each shown button (the popups' close too): it moves by the buttons' places on the screen. The league screens
-    // are checked so by the tests that open them with the servers' state (the championship announcement is not shown
-    // while leagues are on). On the split-screen main screen it picks a class and walks to the race button, which
+    // the focus on a shown one; on the split-screen car choice each player's remote has its own. From there the remote
+    // reaches each shown button (the popups' close too): it moves by the buttons' places on the screen. The league
+    // screens are checked so by the tests that open them with the servers' state (the championship announcement is not
+    // shown while leagues are on). On the split-screen main screen it picks a class and walks to the race button, which
     // opens the car choice; in the car shop it walks from the car list down to the car's colours and picks the second,
     // which the shop's car then wears; on the map it walks from the race button to the street pin and back, and the
     // race button starts that pin's race.
