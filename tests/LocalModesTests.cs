@@ -142,7 +142,9 @@ public class LocalModesTests
 
     // Job 28: the map's split-screen pin opens the two-player setup (class, wins, AI opponents); race leads to the car
     // picker, where each player confirms a car; after the countdown the chapter's level is copied with both players'
-    // cars (paints, upgrades, ratings) and the chosen number of AI opponents, and the race scene loads.
+    // cars (paints, upgrades, ratings) and the chosen number of AI opponents, and the race scene loads behind the split
+    // loading screen, which shows both cars' names; the race starts both players' cars (each heard through its own
+    // camera) and counts down.
     [Fact]
     public void SplitScreenPlayersPickCarsAndTheRaceLoads()
     {
@@ -179,9 +181,28 @@ public class LocalModesTests
         Click(TestGame.Get<CarListElement>(pick.playerRight, "opponent3"));
         Assert.Equal("ford_mustang_boss_302", pick.playerRight.selected.name);
 
+        var exceptions = TestGame.LoggedExceptions();
+        SceneManager.sceneBuilders["drag_city"] = () =>
+        {
+            built[0]++;
+            var camera = PlayerLoop.CreatePrefab("Main Camera");   // the race camera, loaded as the scene holds it
+            camera.tag = "MainCamera";
+            camera.AddComponent<Camera>();
+            camera.AddComponent<SphereCollider>().isTrigger = true;
+            camera.AddComponent<Rigidbody>().isKinematic = true;
+            var common = ScriptableObject.CreateInstance<PostProcessorCommonData>();   // its post processing settings
+            common.blurBeginRadiusCurve = common.blurExpandRadiusCurve = common.blurDistanceCurve = common.motionBlurAlphaCurve = DragRaceTests.Flat(1f);
+            Set(camera.AddComponent<PostProcessor>(), "commonData", common);
+            camera.AddComponent<PostProcessorAttacher>();
+            UnityEngine.Object.Instantiate(camera);
+            DragRaceTests.Scene();
+        };
         Click(TestGame.Get<UIButton>(pick.playerLeft, "selectBtn"));
         Click(TestGame.Get<UIButton>(pick.playerRight, "selectBtn"));
         Assert.True(pick.playerLeft.isCarSelected && pick.playerRight.isCarSelected);
+        Assert.True(PlayerLoop.RunUntil(() => LoadingScreen.loadingInProgress, 600));
+        var loading = UnityEngine.Object.FindObjectOfType<LoadingScreen>();
+        Assert.Equal(new[] { "Compact Coupe", "Mustang Boss 302" }, new[] { "textLabel", "chapterLabel" }.Select(l => TestGame.Get<UILabel>(loading, l).text));
         Assert.True(PlayerLoop.RunUntil(() => built[0] == 1 && !LoadingScreen.loadingInProgress, 1200));
 
         var raced = Settings.Instance.levelData;
@@ -196,6 +217,10 @@ public class LocalModesTests
         Assert.Equal(2, level.opponentData.Count);
         Assert.Equal("Mustang Boss 302", SplitCarsTexturesHolder.Instance.carNameRight);
         Assert.Equal("drag_city", SceneManager.GetActiveScene().name);
+        Assert.True(PlayerLoop.RunUntil(() => Race.Instance.stage.next.stageActive, 300));   // the countdown
+        Assert.Equal(2, Race.Instance.MainCameras.Length);
+        Assert.Equal(3, Race.Instance.cars.Count);
+        Assert.Empty(exceptions);
     }
 
     // Job 28 (checks): after each race the faster finisher scores a win and a crashed car none; the next button

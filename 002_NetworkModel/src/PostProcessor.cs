@@ -524,7 +524,7 @@ public class PostProcessor : MonoBehaviour, ISerializationCallbackReceiver
             SelectActiveContext(i);
             // Visibility meshes must be drawn with the same camera settings before the scene is
             // rendered into that texture.
-            _context.gpuVisibilityChecker.RenderVisibilityMeshes(_context.sceneTexture, SceneCamera);
+            gpuVisibilityChecker.RenderVisibilityMeshes(_context.sceneTexture, SceneCamera);
             if (GpuInfo.instance.tiled)
             {
                 _context.sceneTexture.DiscardContents(true, true);

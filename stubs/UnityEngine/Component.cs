@@ -87,7 +87,7 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
 
         internal override void OnAwakeInternal() { PlayerLoop.Register(this); Messages.Invoke(this, "Awake"); }
-        internal override void OnEnableInternal() { Messages.Invoke(this, "OnEnable"); }
+        internal override void OnEnableInternal() { Messages.Invoke(this, "OnEnable"); if (!m_Started) PlayerLoop.QueueStart(this); }
         internal override void OnDisableInternal() { Messages.Invoke(this, "OnDisable"); }
         internal override void OnDestroyInternal() { StopAllCoroutines(); Messages.Invoke(this, "OnDestroy"); }
 

@@ -25,6 +25,8 @@ namespace UnityEngine
         public static bool quitRequested { get; internal set; }
 
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
+        /// <summary>Behaviours that wait for their Start, in the order they were awoken and enabled.</summary>
+        static readonly List<MonoBehaviour> s_StartQueue = new List<MonoBehaviour>();
         static readonly List<(Object obj, float at)> s_PendingDestroy = new List<(Object, float)>();
         static readonly List<Object> s_Assets = new List<Object>();
         static readonly List<AsyncOperation> s_Operations = new List<AsyncOperation>();
@@ -83,7 +85,7 @@ namespace UnityEngine
         {
             foreach (var go in GameObject.AllSceneObjects().Where(g => g.transform.parent == null).ToList()) if (go) go.DestroyNow();
             foreach (var a in s_Assets.ToArray()) if (!Resources.IsRegistered(a)) a.DestroyNow();
-            s_Behaviours.Clear(); s_PendingDestroy.Clear(); s_Operations.Clear(); Coroutines.All.Clear(); Physics.Forget();
+            s_Behaviours.Clear(); s_StartQueue.Clear(); s_PendingDestroy.Clear(); s_Operations.Clear(); Coroutines.All.Clear(); Physics.Forget();
             quitRequested = false;
             Time.ResetClock();
             SceneManager.ResetScenes();
@@ -96,6 +98,7 @@ namespace UnityEngine
         // ---------- internals used by the engine types ----------
         internal static void AddPendingOperation(AsyncOperation op) => s_Operations.Add(op);
         internal static void Register(MonoBehaviour b) { if (!s_Behaviours.Contains(b)) s_Behaviours.Add(b); }
+        internal static void QueueStart(MonoBehaviour b) => s_StartQueue.Add(b);
         internal static void Forget(Component c) { if (c is MonoBehaviour b) s_Behaviours.Remove(b); }
         internal static void RegisterAsset(Object o) { if (!s_Assets.Contains(o)) s_Assets.Add(o); }
         internal static void ForgetAsset(Object o) => s_Assets.Remove(o);
@@ -104,7 +107,9 @@ namespace UnityEngine
 
         static void RunStarts()
         {
-            foreach (var b in Live())
+            var due = s_StartQueue.ToList();
+            s_StartQueue.Clear();
+            foreach (var b in due)
             {
                 if (b.m_Started || !b.m_EnabledState || b.m_Destroyed) continue;
                 b.m_Started = true;
