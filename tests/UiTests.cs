@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Thrift.Transport;
 using UnityEngine;
+using GT = com.cyrevex.dragracing.protocol.grouptournament;
 using Ladder = com.cyrevex.dragracing.protocol.ladder;
 using Xunit;
 
@@ -113,12 +114,13 @@ public class UiTests
     // Job 66: on TV each screen opened from its shipped prefab, with the state its opener gives it, keeps its remote
     // controller (the prefab holds the focus targets of the buttons pressed there), and the screen's TV mediator puts
     // the focus on a shown one; on the split-screen car choice each player's remote has its own. From there the remote
-    // reaches each shown button (the popups' close too): it moves by the buttons' places on the screen. The league
-    // screens are checked so by the tests that open them with the servers' state (the championship announcement is not
-    // shown while leagues are on). On the split-screen main screen it picks a class and walks to the race button, which
-    // opens the car choice; in the car shop it walks from the car list down to the car's colours and picks the second,
-    // which the shop's car then wears; on the map it walks from the race button to the street pin and back, and the
-    // race button starts that pin's race.
+    // reaches each shown button (the popups' close too): it moves by the buttons' places on the screen. The other
+    // league screens are checked so by the tests that open them with the servers' state (the championship announcement
+    // is not shown while leagues are on). In the workshop a job whose time is up takes the first focus on its complete
+    // button once shown, a click collects it and the focus goes to a shown control. On the split-screen main screen it
+    // picks a class and walks to the race button, which opens the car choice; in the car shop it walks from the car
+    // list down to the car's colours and picks the second, which the shop's car then wears; on the map it walks from
+    // the race button to the street pin and back, and the race button starts that pin's race.
     [Fact]
     public void OnTvTheScreensKeepTheirRemoteAndFocusAButton()
     {
@@ -137,6 +139,38 @@ public class UiTests
                 holder.wins = 1;
             },
             ["LocalMultiplayer_result_split"] = () => TestGame.SplitRaceResult(11.5f, 12f),     // the left wins the match
+            ["Customisation_custom"] = () => ShopTests.ShowCurrentCar(Settings.Instance),          // the garage's car on show
+            ["LeagueCongrat"] = () =>                                            // the player's league and the next
+            {
+                var prizes = new List<GT.GroupTournamentPrize>();
+                LeaguesManager.instance.leagues = new List<League> { new League { winnerPrizes = prizes }, new League { winnerPrizes = prizes } };
+                TestGame.Set(LeaguesManager.instance, "currentLeagueIndex", 1);
+            },
+            ["relay_choose_car"] = () =>                                         // the story's relay: a second car, signed in (its name)
+            {
+                Settings.Instance.AddCar("ford_mustang_boss_302", 1);
+                var login = JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>();
+                TestGame.Set(login, "__userNickName", "Racer");
+                TestGame.Set(login, "_isConnected", true);
+                TestGame.Set(typeof(JcLoginServiceWorker), "_isPing", true);
+                SecondCarSelect.currentLevel = ((GameObject)Resources.Load("Levels/map_1")).GetFirstChildByName("Career1_3").GetComponent<LevelData>();
+            },
+            ["TRICOLOR_results_table"] = () => new GameObject("GroupTournament").AddComponent<GroupTournament>(),   // its leaderboard not loaded
+            ["SolutionFromSupport"] = () => ConfirmSolutionScreen.solution = new NetworkModel.Support.Solution(),     // the support's answer
+            ["ActiveSalesStartPack"] = Offer<OfferUpgradeCarLure>(),
+            ["PoorManOfferPopup"] = Offer<PoorManOffer>(),
+        };
+        Action Offer<T>() where T : MonoBehaviour, IOffer => () =>             // the only offer, on sale till tomorrow, its mission won
+        {
+            var offer = TestGame.Fill(new GameObject(typeof(T).Name).AddComponent<T>());
+            if (offer is PoorManOffer poor) poor.prevOffer = null;
+            TestGame.Get<LevelData>(offer, "mission").carClass = InfoCarData.CurrentCarClass();
+            TestGame.Set(TestGame.Get<ShopProduct>(offer, "product"), "productMarketId_gamekit", "offer");
+            Settings.Instance.profile.Stats["mission"] = new NetworkModel.LevelStats();
+            Settings.Instance.profile.OfferData[offer.id] =
+                new NetworkModel.OfferData(offer.id, Settings.Instance.profile.CurrentCar, 0, 0, DateTime.UtcNow.AddDays(1).Ticks, false, false, 0);
+            var manager = OfferManager.instance ?? TestGame.Fill(new GameObject("OfferManager").AddComponent<OfferManager>());
+            manager.offers = new Dictionary<string, IOffer> { [offer.id] = offer };
         };
         var platform = Application.platform;
         try
@@ -154,7 +188,12 @@ public class UiTests
                 "TRICOLOR_changeAccount_passwordrecovery", "TRICOLOR_message_on_login",
                 "Ladder_reward_Popup", "LocalMultiplayer_final_result", "TRICOLOR_Underground_win",
                 "TRICOLOR_registration_complete", "TRICOLOR_resources_getting",
-                "championship_rules_buy", "AdditionalCarClass_PopUp", "options_popup", "TRICOLOR_options_popup", "TRICOLOR_email_confirm", "Policy_Updated" })
+                "championship_rules_buy", "AdditionalCarClass_PopUp", "options_popup", "TRICOLOR_options_popup", "TRICOLOR_email_confirm", "Policy_Updated",
+                "ActiveSalesStartPack", "PoorManOfferPopup", "Customisation_main", "Customisation_stock", "Customisation_custom", "Customisation_decals_select",
+                "Customisation_exit_popup", "LackOfMoneyPopup", "NotEnoughGasPopUp", "FalseStartPopup", "LeagueCongrat", "Underground_exit_Popup",
+                "Underground_interupted", "underground_VS", "underground_booster", "relay_choose_car", "WarningPopup", "Warning_another_class",
+                "black_market_reward_win_popup", "x2rate_Popup", "TRICOLOR_NoConnect_popup", "TRICOLOR_disconect_popup", "TRICOLOR_banned_popup",
+                "TRICOLOR_results_table", "SolutionFromSupport", "GetBonus" })
             {
                 if (openers.TryGetValue(name, out var open)) open();
                 controller.PushScreen(name, false, true);
@@ -164,6 +203,18 @@ public class UiTests
                 lost.AddRange(TestGame.TvMissed(controller.GetScreenByName(name)));
             }
             Assert.Equal("", string.Join(", ", lost));
+
+            Settings.Instance.profile.ProgressEvents.Workshop = new NetworkModel.WorkshopInfo { CarClass = (int)InfoCarData.CarClass.Chapter1,
+                UpgradingElement = new NetworkModel.UpgradeCard { Category = (int)UpgradeData2.UpgradeCategory.Engine, Grade = (int)UpgradeData2.UpgradeGrade.Common } };
+            controller.SelectScreen(ScreenController.GetName<GarageMenu>());
+            var workshop = controller.PushScreen<WorkshopScreen>();            // a job whose time is up: its button first, a click collects it
+            PlayerLoop.RunFor(0.3f);
+            var remote = workshop.GetComponent<TvOSInputController>();
+            Assert.Equal(workshop.completeBtn.name, remote.selected.transform.parent.name);
+            press("*");
+            Assert.Null(Settings.Instance.profile.ProgressEvents.Workshop);
+            Assert.Equal(1, Settings.Instance.GetFreeUpgradeCardsByClass("Chapter1")[UpgradeData2.UpgradeCategory.Engine][UpgradeData2.UpgradeGrade.Uncommon]);
+            Assert.True(remote.selected.isActiveNavigation, remote.selected.transform.parent.name);  // then a shown control of the empty workshop
 
             controller.SelectScreen(ScreenController.GetName<GarageMenu>());
             controller.PushScreen<LocalMultiplayerMainScreen>(false, true);

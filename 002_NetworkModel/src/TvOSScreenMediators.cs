@@ -27,9 +27,19 @@ public class TvOSCarListScreenMediator : TvOSScreenMediator
     protected override GameObject FirstControl() { return ((CarListScreen)screen).carList.gameObject; }
 }
 
-/// <summary>Workshop: the button that completes the job.</summary>
+/// <summary>Workshop: the button that completes the job, again once a done job shows it (or its slots empty).</summary>
 public class TvOSWorkshopMediator : TvOSScreenMediator
 {
+    public override void Init(IScreen screen, TvOSInputController controller)
+    {
+        base.Init(screen, controller);
+        ((WorkshopScreen)screen).onStateChanged += state =>
+        {
+            if (state == WorkshopScreen.State.CompleteTimer || state == WorkshopScreen.State.EmptySlots)
+                Focus();
+        };
+    }
+
     protected override GameObject FirstControl() { return ((WorkshopScreen)screen).completeBtn.gameObject; }
 }
 
