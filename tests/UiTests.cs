@@ -117,14 +117,15 @@ public class UiTests
     // reaches each shown button (the popups' close too): it moves by the buttons' places on the screen. The other
     // league screens are checked so by the tests that open them with the servers' state (the championship announcement
     // is not shown while leagues are on). In the workshop a job whose time is up takes the first focus on its complete
-    // button once shown, a click collects it and the focus goes to a shown control. On the split-screen main screen it
-    // picks a class and walks to the race button, which opens the car choice; in the car shop it walks from the car
-    // list down to the car's colours and picks the second, which the shop's car then wears; on the map it walks from
-    // the race button to the street pin and back, and the race button starts that pin's race.
+    // button once shown, a click collects it (its card shows) and the focus goes to a shown control. On the
+    // split-screen main screen it picks a class and walks to the race button, which opens the car choice; in the car
+    // shop it walks from the car list down to the car's colours and picks the second, which the shop's car then wears;
+    // on the map it walks from the race button to the street pin and back, and the race button starts that pin's race.
     [Fact]
     public void OnTvTheScreensKeepTheirRemoteAndFocusAButton()
     {
         TestGame.NewPlayer(1);
+        var pickerExceptions = TestGame.LoggedExceptions("ColorPickerNgui");
         UnityEngine.SceneManagement.SceneManager.sceneBuilders["slalom_city"] = () => { };
         OnlineLadder.SetupCurrent(new Ladder.RaceContextSigned { RaceContext = TMemoryBuffer.SerializeCompact(new Ladder.RaceContext { Opponents = new List<Ladder.Opponent>() }) },
             new Ladder.Player());                                                // the ladder's day as racePrepare gives it
@@ -203,6 +204,7 @@ public class UiTests
                 lost.AddRange(TestGame.TvMissed(controller.GetScreenByName(name)));
             }
             Assert.Equal("", string.Join(", ", lost));
+            Assert.Empty(pickerExceptions);                                          // the colour picker's sliders as shipped
 
             Settings.Instance.profile.ProgressEvents.Workshop = new NetworkModel.WorkshopInfo { CarClass = (int)InfoCarData.CarClass.Chapter1,
                 UpgradingElement = new NetworkModel.UpgradeCard { Category = (int)UpgradeData2.UpgradeCategory.Engine, Grade = (int)UpgradeData2.UpgradeGrade.Common } };
@@ -214,6 +216,7 @@ public class UiTests
             press("*");
             Assert.Null(Settings.Instance.profile.ProgressEvents.Workshop);
             Assert.Equal(1, Settings.Instance.GetFreeUpgradeCardsByClass("Chapter1")[UpgradeData2.UpgradeCategory.Engine][UpgradeData2.UpgradeGrade.Uncommon]);
+            Assert.True(workshop.partSelector.partList[0].gameObject.activeSelf);       // the card it gave, in the cards' strip
             Assert.True(remote.selected.isActiveNavigation, remote.selected.transform.parent.name);  // then a shown control of the empty workshop
 
             controller.SelectScreen(ScreenController.GetName<GarageMenu>());
