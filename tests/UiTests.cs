@@ -202,6 +202,11 @@ public class UiTests
                 if (name == "UpgradeWorkShop" || name == "Ladder")                // their first buttons hidden: no job done, no attempts left
                     Assert.True(controller.GetScreenByName(name).GetComponent<TvOSInputController>().selected.isActiveNavigation, name);
                 lost.AddRange(TestGame.TvMissed(controller.GetScreenByName(name)));
+                if (name == "Warning_another_class")                                 // its first button closes it, marked as seen
+                {
+                    press("*");
+                    Assert.True(WarningAnotherCarClass.isPopUpShowed);
+                }
             }
             Assert.Equal("", string.Join(", ", lost));
             Assert.Empty(pickerExceptions);                                          // the colour picker's sliders as shipped
