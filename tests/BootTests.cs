@@ -359,6 +359,23 @@ public class BootTests
         }
     }
 
+    // Jobs 3 and 30: with the login server not listening, the start's login fails and shows the connection error;
+    // the clock stays on the device's time (the failed answer carries no server time), so the stored gas keeps its amount.
+    [Fact]
+    public void FailedLoginKeepsTheClockAndTheStoredGas()
+    {
+        var settings = NewGame();
+        settings.profile.Inventory.Gas = 5;
+        settings.SetTimeStamp();
+        var gas = InfoCarData.instance.gasData.GetAmountInt();
+        using (var services = new Services(null))
+            UseServices(services);                                   // the port it listened on is closed again
+        BuildConnectScene();
+        Assert.True(Wait(() => ScreenController.instance.current is GSConnectionErrorScreen));
+        Assert.InRange(UnbiasedTime.Instance.Now(), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+        Assert.Equal(gas, InfoCarData.instance.gasData.GetAmountInt());
+    }
+
     // Presses a key in the frame after it is asked, before the screens' scripts update (it is made before them).
     sealed class Keyboard : MonoBehaviour
     {

@@ -4,7 +4,8 @@ using System.Diagnostics;
 /// <summary>
 /// Time that changing the device clock does not move: once the server's time is known, Now is that
 /// time plus the time elapsed since, measured by a monotonic timer; before that it is the device
-/// time. Now is local time, like DateTime.Now.
+/// time. An answer that carries no server time (the epoch, as a failed login's) leaves it as it was.
+/// Now is local time, like DateTime.Now.
 /// </summary>
 public class UnbiasedTime
 {
@@ -21,6 +22,8 @@ public class UnbiasedTime
 
     public void SetServerTime(DateTime serverTime)
     {
+        if (serverTime.ToUniversalTime() == DateTimeExtensions.FromUnixTimeStampMilliseconds(0))
+            return;
         serverTimeUtc = serverTime.ToUniversalTime();
         hasServerTime = true;
         sinceServerTime.Reset();
