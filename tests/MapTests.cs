@@ -7,8 +7,9 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static TestGame;
 
-// World map (jobs.md C, job 16): the map screen as it ships (a page with a pin of each kind, the campaign pins on the
-// chapters of the shipped levels asset), opened through the game's ScreenController; picking a pin and pressing race.
+// World map (jobs.md C, job 16): the map screen as it ships (a page with a pin of each kind and the second chapter's
+// page, the campaign pins on the chapters of the shipped levels assets), opened through the game's ScreenController;
+// picking a pin and pressing race.
 public class MapTests
 {
     static int[] NewPlayer(float gas)
@@ -124,6 +125,43 @@ public class MapTests
         Assert.True(controller.IsTop<UpgradeShopShow>());
         Assert.Equal(premium + 5, (double)Settings.Instance.fund.premium, 3);
         Assert.True(Pin(map, "pin_pro").isCompleted);
+    }
+
+    // Job 25, the second chapter: once the story chapter is won the map's second page opens, and the map starts on
+    // it, its story pin asking for a Chapter2 car. While no Chapter2 car is owned, buying a car of another class first
+    // shows the another-class warning, whose confirm buys it. With the Mustang current, the second page's story pin
+    // offers its first level, which loads its race.
+    [Fact]
+    public void WinningTheStoryChapterOpensTheSecondMap()
+    {
+        var built = NewPlayer(3);
+        Won("Career1_1", "Career1_2", "Career1_3");
+        Money.ResetBalance(0, 0, 0, 30000);
+        var controller = ShopTests.Garage();
+        var map = controller.PushScreen<MapScreen>();
+        PlayerLoop.Run(3);
+        Assert.Equal(1, map.mapSelector.maxAvailableMap);
+        Assert.Equal((1, "CHAPTER 2"), (map.mapSelector.currentIdx, map.title.text));
+        Assert.False(map.carClassCheck);                                       // the stock car is of Chapter1
+        controller.PopScreen();
+
+        var shop = ShopTests.Shop(controller, "street_sedan");
+        Click(shop.buyButtonCommon);
+        Assert.True(controller.IsTop<WarningAnotherCarClass>());
+        Assert.False(Settings.Instance.HasCar("street_sedan"));
+        Click(controller.current, "_confirmButton");
+        Assert.True(Settings.Instance.HasCar("street_sedan"));
+
+        Settings.Instance.AddCar("ford_mustang_boss_302", 0);
+        Settings.Instance.profile.CurrentCar = "ford_mustang_boss_302";
+        map = controller.PushScreen<MapScreen>();
+        PlayerLoop.Run(3);
+        Assert.Equal((1, "pin_story"), (map.mapSelector.currentIdx, map.currentPin.name));
+        Assert.True(map.carClassCheck && map.raceButton.gameObject.activeSelf);
+        Click(map.raceButton);
+        Assert.Equal("Career2_1", Settings.Instance.levelData.name);
+        Assert.True(PlayerLoop.RunUntil(() => built[0] == 1 && !LoadingScreen.loadingInProgress, 300));
+        Assert.Equal("drag_city", SceneManager.GetActiveScene().name);
     }
 
     // Jobs 16, 42, 43, 50: the pins that open a screen (the split-screen pin's is in LocalModesTests): the workshop

@@ -570,7 +570,7 @@ public class OnlineTests
 
     // Job 37, career sync: a check whose answer names a story level (CareerStatus) moves the story progress there on
     // the shipped map: ahead of the player, the levels up to it are won, with their rewards, and the map is shown;
-    // behind the player, the levels past it are taken back.
+    // behind the player, the levels past it are taken back and the map goes back to its chapter's page.
     [Fact]
     public void CareerStatusFromTheServerMovesTheStoryProgress()
     {

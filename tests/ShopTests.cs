@@ -450,7 +450,7 @@ public class ShopTests
 
     /// <summary>The car shop (ShopListScreen2) over the garage, its list showing every car on sale, with
     /// `select` picked.</summary>
-    static ShopMenu Shop(ScreenController controller, string select)
+    internal static ShopMenu Shop(ScreenController controller, string select)
     {
         var screen = controller.PushScreen<ShopMenu>();
         PlayerLoop.RunUntil(() =>

@@ -993,7 +993,7 @@ public class Championship : MonoBehaviour
                         else
                         {
                             // The player is ahead of the server: career stats past the target are
-                            // removed and the chapter is moved back.
+                            // removed and the chapter, with the map's page, is moved back.
                             var removeList = new List<string>();
                             foreach (var statsItem in stats)
                             {
@@ -1016,6 +1016,7 @@ public class Championship : MonoBehaviour
                             }
 
                             Settings.Instance.profile.CareerData.CurrentChapter.Chapter = mapNumber;
+                            mapscreen.mapSelector.currentIdx = mapNumber - 1;
                         }
 
                         Settings.Instance.SaveProfile();

@@ -98,10 +98,14 @@ public class ToggleSelector : UIInputEnable
             Select(idx);
     }
 
-    /// <summary>Back to the first usable toggle, e.g. when the list behind the toggles changed.</summary>
+    /// <summary>Back to the first usable toggle, e.g. when the list behind the toggles changed; the listeners run
+    /// even when the index stays, as what it points at may have changed.</summary>
     public void ResetSelector()
     {
+        int prev = _selected;
         SelectFirstActive();
+        if (prev == _selected)
+            Notify();
     }
 
     /// <summary>

@@ -8,5 +8,7 @@ namespace com.cyrevex.dragracing.protocol.championship
     CAREER1_1 = 1,
     CAREER1_2 = 2,
     CAREER1_3 = 3,
+    CAREER2_1 = 4,
+    CAREER2_2 = 5,
   }
 }
