@@ -360,7 +360,8 @@ public class BootTests
     }
 
     // Jobs 3 and 30: with the login server not listening, the start's login fails and shows the connection error;
-    // the clock stays on the device's time (the failed answer carries no server time), so the stored gas keeps its amount.
+    // the clock stays on the device's time (the failed answer carries no server time), so the stored gas keeps its
+    // amount.
     [Fact]
     public void FailedLoginKeepsTheClockAndTheStoredGas()
     {

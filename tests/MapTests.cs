@@ -135,6 +135,7 @@ public class MapTests
     public void WinningTheStoryChapterOpensTheSecondMap()
     {
         var built = NewPlayer(3);
+        var settings = Settings.Instance;
         Won("Career1_1", "Career1_2", "Career1_3");
         Money.ResetBalance(0, 0, 0, 30000);
         var controller = ShopTests.Garage();
@@ -148,18 +149,18 @@ public class MapTests
         var shop = ShopTests.Shop(controller, "street_sedan");
         Click(shop.buyButtonCommon);
         Assert.True(controller.IsTop<WarningAnotherCarClass>());
-        Assert.False(Settings.Instance.HasCar("street_sedan"));
+        Assert.False(settings.HasCar("street_sedan"));
         Click(controller.current, "_confirmButton");
-        Assert.True(Settings.Instance.HasCar("street_sedan"));
+        Assert.True(settings.HasCar("street_sedan"));
 
-        Settings.Instance.AddCar("ford_mustang_boss_302", 0);
-        Settings.Instance.profile.CurrentCar = "ford_mustang_boss_302";
+        settings.AddCar("ford_mustang_boss_302", 0);
+        settings.profile.CurrentCar = "ford_mustang_boss_302";
         map = controller.PushScreen<MapScreen>();
         PlayerLoop.Run(3);
         Assert.Equal((1, "pin_story"), (map.mapSelector.currentIdx, map.currentPin.name));
         Assert.True(map.carClassCheck && map.raceButton.gameObject.activeSelf);
         Click(map.raceButton);
-        Assert.Equal("Career2_1", Settings.Instance.levelData.name);
+        Assert.Equal("Career2_1", settings.levelData.name);
         Assert.True(PlayerLoop.RunUntil(() => built[0] == 1 && !LoadingScreen.loadingInProgress, 300));
         Assert.Equal("drag_city", SceneManager.GetActiveScene().name);
     }
