@@ -322,17 +322,7 @@ public class OnlineTests
             Assert.Equal(0, gt.Count("startNewStage"));
 
             Until(() => champ.TicketsCount == 3 && LeaguesManager.instance.inited);
-            new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the garage's level difficulty ranges
-            Money.ResetBalance(0, 0, 0, 10000);                             // the entry fee, by the car's rating
-            var controller = Controller();
-            var map = controller.PushScreen<MapScreen>();                   // the race button of the map's underground pin
-            PlayerLoop.Run(3);
-            var pin = map.mapSelector.currentMap.GetPinByMode(MapPin.GameMode.Tournament);
-            champ.tournamentLevel = pin.levels;                             // the championship's tutorial passed
-            InfoDesk();                                                     // the garage's info desk
-            pin.SendMessage("OnClick");
-            PlayerLoop.Step();
-            Click(map.raceButton);
+            var controller = RaceTheUndergroundPin(champ);
             Assert.True(controller.IsTop<UndergroundScreen>());
             Assert.NotNull(Tournament.current);
             Assert.Equal(2, champ.TicketsCount);
@@ -362,6 +352,44 @@ public class OnlineTests
             Assert.Equal(0, (int)prizes._prizeCardCount);
             Click(prizes.getButton);
             Assert.False(controller.ScreenInStack<UndergroundPrizeScreen>());
+        }
+    }
+
+    // The first map page's underground pin pressed, past the championship's tutorial, and the map's race button
+    // clicked, with the garage's level difficulty ranges, its info desk and the entry fee at hand.
+    static ScreenController RaceTheUndergroundPin(Championship champ)
+    {
+        new GameObject("LevelDataCommon").AddComponent<LevelDataCommon>();   // the garage's level difficulty ranges
+        Money.ResetBalance(0, 0, 0, 10000);                             // the entry fee, by the car's rating
+        var controller = Controller();
+        var map = controller.PushScreen<MapScreen>();
+        PlayerLoop.Run(3);
+        var pin = map.mapSelector.currentMap.GetPinByMode(MapPin.GameMode.Tournament);
+        champ.tournamentLevel = pin.levels;                             // the championship's tutorial passed
+        InfoDesk();                                                     // the garage's info desk
+        pin.SendMessage("OnClick");
+        PlayerLoop.Step();
+        Click(map.raceButton);
+        return controller;
+    }
+
+    // Job 31: the map's pages follow the car classes from Youth, so past the tutorial the underground pin raced with
+    // a Chapter2 car (the Mustang) starts the second page's tournament, whose round is of that class.
+    [Fact]
+    public void UndergroundTournamentOfAChapter2CarIsTheSecondMapPages()
+    {
+        var settings = SignedIn();
+        settings.AddCar("ford_mustang_boss_302", 0);
+        settings.profile.CurrentCar = "ford_mustang_boss_302";
+        using (var gt = TournamentServer())
+        using (var server = ChampionshipServer())
+        {
+            var champ = OnlineWorld(gt, server);
+            Until(() => champ.TicketsCount == 4 && LeaguesManager.instance.inited);
+            var controller = RaceTheUndergroundPin(champ);
+            Assert.True(controller.IsTop<UndergroundScreen>());
+            Assert.Equal("Underground_2", Tournament.current.tournamentData.name);
+            Assert.Equal(InfoCarData.CarClass.Chapter2, Tournament.current.tournamentData.tournamentLevel.carClass);
         }
     }
 
