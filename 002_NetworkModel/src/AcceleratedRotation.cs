@@ -113,7 +113,7 @@ public class AcceleratedRotation
 		}
 		float num8 = currentSpeed + num3 * timeDelta;
 		// Average of old and new speed gives the exact travel under constant acceleration.
-		speed = (currentSpeed + num8) * 0.5f;
+		speed = (currentSpeed + num8) * 0.5f * (returnAsAngle ? timeDelta : 1f);
 		currentSpeed = num8;
 		return true;
 	}
