@@ -37,7 +37,7 @@ public class AchievInstallUpgrades : Achiev
             count += Count(car.Upgrades.Nitro);
             MaxCount = Mathf.Max(MaxCount, count);
         }
-        // Integer arithmetic. MaxCount / 7 truncates first, so counts below 7 give 0.
-        return MaxCount / 7 * UpgradeData2.UpgradeList.maxRaceUpgrades;
+        // Float arithmetic over seven categories times the race upgrade limit.
+        return (float) MaxCount / (7f * UpgradeData2.UpgradeList.maxRaceUpgrades);
     }
 }
