@@ -40,6 +40,10 @@ public class AspectAligner : MonoBehaviour {
     this.UpdateAspect();
   }
 
+  private void Update() {
+    this.UpdateAspect();
+  }
+
   private float GetAspect() {
     // A zero height gives an infinite or NaN aspect and hence a broken scale.
     if (customAspect) return (float)this.width / this.height;
