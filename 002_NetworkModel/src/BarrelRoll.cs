@@ -139,7 +139,7 @@ public class BarrelRoll : CarController
 		{
 			enabled = true;
 			started = true;
-			isFirstBarrel = false;
+			isFirstBarrel = true;
 
 			// Roll below 180 degrees counts as leaning one way, above it the other.
 			rotationDir = rotation.z < 180f ? 1f : -1f;
