@@ -160,7 +160,7 @@ public class BlackMarketRewardScreen : IScreen {
     /// up to (4,9).
     /// </summary>
     private IEnumerator showManyCards() {
-        var delimeter = rewards.Count / 2;
+        var delimeter = (rewards.Count + 1) / 2;
 
         for (int i = 0; i < delimeter; i++) {
             boxList[i].reward = rewards[i];
@@ -176,7 +176,9 @@ public class BlackMarketRewardScreen : IScreen {
             }
 
             yield return new WaitForSeconds(animTime);
-            yield return StartCoroutine(ShowBlueprintPopUp(boxList[nextRowIndex].reward, false));
+            if (nextRowIndex < rewards.Count) {
+                yield return StartCoroutine(ShowBlueprintPopUp(boxList[nextRowIndex].reward, false));
+            }
         }
     }
 
