@@ -119,7 +119,7 @@ public class BulletBar : CarController {
             currentDist = 1f;
             Keyframe[] kf = distance.keys;
             if (kf.Length > 0) {
-                startOffset = kf[0].time;
+                startOffset = kf[0].time * baseDuration;
                 duration = kf[kf.Length - 1].time * baseDuration;
 
                 var angle = Random.value * 2f * Mathf.PI;
