@@ -106,6 +106,10 @@ public class CameraPlacer : MonoBehaviour
     void PlaceCameraBySettings(CameraPlacerSettings settings, GarageCameraMover.OnMoverFinished onFinishedCallback)
     {
         this.cameraController.FixOnPosition(settings.Position, settings.Distance, settings.Polar, settings.Azimuth);
+        if (onFinishedCallback != null)
+        {
+            onFinishedCallback();
+        }
     }
 }
 
