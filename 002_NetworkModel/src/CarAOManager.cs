@@ -88,7 +88,7 @@ public class CarAOManager : MonoBehaviour
 
 	/// <summary>
 	/// Builds the atlas only from cars added before Start, plus two fixed textures; a car added
-	/// later with a new texture has no rect, and the lookup in UpdateMesh fails.
+	/// later with a new texture has no rect, and UpdateMesh leaves it out of the shared mesh.
 	/// </summary>
 	private void Start()
 	{
@@ -163,6 +163,10 @@ public class CarAOManager : MonoBehaviour
             // recorded; later frames only rewrite its vertices and uvs.
             if (!_offsets.TryGetValue(ao, out offset))
 			{
+                Rect rect;
+                if (!_textures.TryGetValue(ao.GetComponent<Renderer>().sharedMaterial.mainTexture as Texture2D, out rect))
+                    continue;
+
                 Vector3[] vertices = ao.Mesh.vertices;
                 Vector2[] uv = ao.Mesh.uv;
 
@@ -172,7 +176,6 @@ public class CarAOManager : MonoBehaviour
 				_initVertexBuffer.AddRange(vertices);
                 _vertexBuffer.AddRange(vertices);
 
-                var rect = _textures[ao.GetComponent<Renderer>().sharedMaterial.mainTexture as Texture2D];
 
                 for (int i = 0; i < uv.Length; i++)
                 {
