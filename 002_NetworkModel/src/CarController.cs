@@ -81,6 +81,10 @@ public class CarController : PhysicsHandler {
   public virtual void Reset() {
     gameObject.SetActive(false);
     OnDisable();
+    if (controllerAdded) {
+      controllerAdded = false;
+      car.Remove(this);
+    }
     car = null;
   }
 
