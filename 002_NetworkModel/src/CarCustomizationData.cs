@@ -298,7 +298,10 @@ public class CarCustomizationData
             stockPaintId = null;
         }
         var info = paint[(int)detail];
-        info.FinishType = materialType;
+        if (materialType.HasValue)
+        {
+            info.FinishType = materialType;
+        }
         info.Color = color;
         return info;
     }
