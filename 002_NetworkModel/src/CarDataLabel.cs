@@ -36,8 +36,8 @@ public class CarDataLabel : MonoBehaviour {
                     SetText(Mathf.FloorToInt(playerCar.carX.speedMPH).ToString(format));
                 }
                 if (comment) {
-                    // Unlike the check above, this reads Settings.Instance without a null check.
-                    comment.text = Settings.Instance.metric ? "KMH" : "MPH";
+                    // Like the check above, this falls back to MPH when Settings.Instance is absent.
+                    comment.text = (Settings.Instance != null && Settings.Instance.metric) ? "KMH" : "MPH";
                 }
                 break;
             case CarDataType.RPM:
