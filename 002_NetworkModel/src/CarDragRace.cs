@@ -436,7 +436,8 @@ public class CarDragRace : MonoBehaviour {
                 PostProcessor.instance.PlayDistortionWaveEffect(wpos);
             }
         }
-        nitroUsed++;
+        if (start)
+            nitroUsed++;
     }
 
     public void ApplyCrashEffect() {
