@@ -417,6 +417,7 @@ public class AiDrag: CarController
 			}
 			else
 			{
+				result = true;
 				distF = track.DistanceToFinish(car.obstacle);
 			}
 
@@ -424,7 +425,7 @@ public class AiDrag: CarController
 			if (playerCrashed && data != null)
 				Finished(true, (data.Time - stats.GetRaceTime(car)));
 			else
-				Finished(true, distF/ car.carX.speedMPS);
+				Finished(result, distF/ car.carX.speedMPS);
 		}
 	}
 

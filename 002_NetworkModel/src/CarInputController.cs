@@ -105,11 +105,12 @@ public class CarInputController : CarController {
         // The alternative finish gives a fraction of lane length, converted here to meters.
         distance *= track.Track(car.obstacle.TrackId()).Length;
       } else {
+        success = true;
         distance = track.DistanceToFinish(car.obstacle);
       }
       // Remaining distance over current speed gives the predicted time; zero speed makes the
       // result infinite.
-      Finished(true, distance/car.carX.speedMPS);
+      Finished(success, distance/car.carX.speedMPS);
     }
   }
 
