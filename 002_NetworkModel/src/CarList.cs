@@ -450,7 +450,7 @@ public class CarList : MonoBehaviour
 				// A thumbnail is requested only when the texture is missing, the name or paint
 				// differs, or the preset is the custom one, which is always requested again.
 				bool needUpdate = carIcon.icon.mainTexture == null || carIcon.icon.mainTexture.name != textureName 
-					|| car.paintDescr.Id == Settings.customPresetId
+					|| (car.presetIdx >= 0 && car.paintDescr.Id == Settings.customPresetId)
 					|| carIcon.carNameLabel.text != car.name;
 
 				if (needUpdate){
