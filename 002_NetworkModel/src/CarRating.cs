@@ -187,8 +187,10 @@ public class CarRating : MonoBehaviour
                 simulator.SetGearSwitchParam(0);
                 var best_result_half = new Result();
                 yield return StartCoroutine(ProcessSwitches(carModel, halfSwitches, 1, best_result_half, boosters, currRequest));
-                carModel.DragTimes[1].TypeTime[(int)ttype] = best_result_half.minTime;
-                carModel.DragTimes[2].TypeTime[(int)ttype] = best_result_half.minTimeQ;
+                if (currRequest == requestId) {
+                    carModel.DragTimes[1].TypeTime[(int)ttype] = best_result_half.minTime;
+                    carModel.DragTimes[2].TypeTime[(int)ttype] = best_result_half.minTimeQ;
+                }
 
                 simulator.SetNitroGear(0);
 
