@@ -61,7 +61,6 @@ public class CarShadowTriangleMap
 		_subdivision.y = Mathf.CeilToInt((_rightTop.y - _leftBottom.y) / _cell.y);
 
 		_triangles = new Dictionary<int, Triangles>();
-		_uniqueTrianglesMap = new Dictionary<int, UniqueTriangle>();
 	}
     private void GetCell(ref Vector3 position, out int cellX, out int cellY)
 	{
@@ -136,6 +135,7 @@ public class CarShadowTriangleMap
 			int cellLbX, cellLbY;
 			int cellRtX, cellRtY;
 			GetCellBounds (ref Qlb, ref Qrt, out cellLbX, out cellLbY, out cellRtX, out cellRtY);
+			UniqueTriangle uniqueTriangle = null;
 
 			for (int k = cellLbX; k <= cellRtX; ++k)
 			{
@@ -153,15 +153,11 @@ public class CarShadowTriangleMap
 							t = new Triangles();
 							_triangles.Add(cellHash, t);
 						}
-						// Triangles are keyed by their vertex indices so one shared instance is
-						// kept per triangle; distinct index triples that hash equal would share an
-						// instance.
-						int triangleHash = ((i0 * 31 + i1) * 31 + i2);
-						UniqueTriangle uniqueTriangle = null;
-						if (!_uniqueTrianglesMap.TryGetValue(triangleHash, out uniqueTriangle))
+						// One shared instance is created per triangle and reused by every cell it
+						// overlaps.
+						if (uniqueTriangle == null)
 						{
 							uniqueTriangle = new UniqueTriangle(vertices.Data[i0], vertices.Data[i1], vertices.Data[i2]);
-							_uniqueTrianglesMap.Add(triangleHash, uniqueTriangle);
 						}
 						t.UniqueTriangles.Add(uniqueTriangle);
 					}
@@ -179,7 +175,6 @@ public class CarShadowTriangleMap
 	private Vector2 							    _subdivision;
 	private Vector2 							    _cell;
 	private Dictionary<int, Triangles>              _triangles;
-	private Dictionary<int, UniqueTriangle>         _uniqueTrianglesMap; 
 
 	#endregion // Private Fields
 }
