@@ -124,9 +124,9 @@ public class CarShower : CarShowerBase
 
     public void SetCarName(string newCarName, int newPaintId)
     {
-        // A prefix match on the instance name counts as the same model, so only the paint is
+        // The same model name as the shown car counts as the same model, so only the paint is
         // updated and no reload or fade happens.
-        if (car && car.name.StartsWith(newCarName))
+        if (car && carName == newCarName)
         {
             if (presetId == newPaintId)
             {
