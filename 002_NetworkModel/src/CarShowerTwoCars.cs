@@ -141,6 +141,7 @@ public class CarShowerTwoCars:CarShowerBase
             if (carLeft && presetIdLeftDesired != presetIdLeft)
             {
                 presetIdLeft = presetIdLeftDesired;
+                carLeft.GetComponent<CarVisual>().settings.isPlayerCar = (presetIdLeftDesired == Settings.customPresetId) ? true : false;
                 carLeft.GetComponent<CarVisual>().ApplyPreset(presetIdLeft);
             }
             else if (carRight && presetIdRightDesired != presetIdRight)
