@@ -36,6 +36,9 @@ public class CarThumbnails : MonoBehaviour {
 	/// progress.
 	/// </summary>
 	private static bool inRendering = false;
+	private bool renderingHere = false;
+	private GameObject renderCar;
+	private bool renderFlaresEnabled = false;
 	
 	
 	public static string APP_THUMBNAILS_PATH {
@@ -92,6 +95,18 @@ public class CarThumbnails : MonoBehaviour {
 	public void OnLevelUnload() {
 	    iconRequests.Clear();
 	    StopAllCoroutines();
+	    if(renderingHere) {
+	        if(renderCar) {
+	            Destroy(renderCar);
+	        }
+	        if(renderFlaresEnabled && ProFlareBatch.Instance) {
+	            ProFlareBatch.Instance.enabled = true;
+	        }
+	        renderCar = null;
+	        renderFlaresEnabled = false;
+	        renderingHere = false;
+	        inRendering = false;
+	    }
 	    Resources.UnloadUnusedAssets();
 	}
 
@@ -172,9 +187,12 @@ public class CarThumbnails : MonoBehaviour {
 	/// </summary>
 	public IEnumerator RenderCar(string carName, CarPaintDesc paintDesc, WheelPaintDesc wheelPaintDesc, CarDecalLayers carDecalLayers, Texture2D shot) {
 	    inRendering = true;
+	    renderingHere = true;
+	    renderFlaresEnabled = false;
 	    ResourcesLoaderRequest request = ResourcesLoader.LoadAsync("CarGarage/" + carName);
 	    yield return request.request;
 	    GameObject car = Instantiate(request.asset, rendPosition.position, Quaternion.identity) as GameObject;
+	    renderCar = car;
         wheelRotation.car = car;
 	    CarVisual carVisual = car.GetComponent<CarVisual>();
 	    carVisual.settings.Paints = new List<CarPaintDesc>() { paintDesc };
@@ -189,6 +207,7 @@ public class CarThumbnails : MonoBehaviour {
 	    bool flaresEnabled = false;
 	    if(ProFlareBatch.Instance) {
 	        flaresEnabled = ProFlareBatch.Instance.enabled;
+	        renderFlaresEnabled = flaresEnabled;
 	        ProFlareBatch.Instance.enabled = false;
 	    }
 	    // Waiting one frame lets the instantiated car and its applied settings settle before the
@@ -234,6 +253,9 @@ public class CarThumbnails : MonoBehaviour {
 	    }
         wheelRotation.car = null;
 	    Destroy(car);
+	    renderCar = null;
+	    renderFlaresEnabled = false;
+	    renderingHere = false;
 	    inRendering = false;
 	}
 	
@@ -260,9 +282,10 @@ public class CarThumbnails : MonoBehaviour {
 				// nothing is found.
 				Texture tex = null;
 				
-				GetThumbnailForCar(carName, preset.Id, delegate(Texture res) {
-				    tex = res;
-				});
+				tex = ResourcesLoader.Load<Texture>(string.Format("{0}/{1}", RESOURCE_THUMBNAILS_PATH, ToTexName(carName, preset.Id)));
+				if(tex == null) {
+				    tex = LoadTexByPath(PathToImage(ToTexName(carName, preset.Id), APP_THUMBNAILS_PATH));
+				}
 				// Waits on a flag this class never sets, so the loop does not block; tex is
 				// checked straight away.
 				while(loadCoroutineRunning) {
