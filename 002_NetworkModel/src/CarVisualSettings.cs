@@ -643,7 +643,7 @@ public class CarVisualSettings : ScriptableObject
         }
         else
         {
-            curPreset = Presets.Find(preset => preset.PaintId == car.PaintId);
+            curPreset = Presets.Find(preset => preset.Id == car.PaintId);
         }
         if (curPreset == null)
         {
