@@ -362,7 +362,7 @@ public class CarWheels : MonoBehaviour, ICopyConstructible<CarWheels>
 		wheelSpinAnisoQueue = spinAnisoMaterials.ToArray();
 		wheelGarageSkipRotation = garageMaterialsSkipRotation.ToArray();
 
-		if (wheelSpinQueue.Length > 0 && _batchTransforms != null)
+		if ((wheelSpinQueue.Length > 0 || wheelSpinAnisoQueue.Length > 0) && _batchTransforms != null)
 		{
 			wheels = new IWheel[4];
 			// Expects every batch transform to carry a CARXWheelAccessor and at most four
