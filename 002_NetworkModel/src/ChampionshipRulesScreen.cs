@@ -78,8 +78,8 @@ public class ChampionshipRulesScreen : IScreen
 
 		for (int i = 0; i <= balanceIndexRule; i++)
 		{
-			// Entry 0 is marked Passed and every later entry is marked Today.
-			var dayType = i == 0 ? ChampionshipRule.DayType.Passed : ChampionshipRule.DayType.Today;
+			// Entry 0 is the current day and is marked Today; every later entry is marked WillBe.
+			var dayType = GetDayType(status.Day, i + status.Day);
 			curRuleList[i].ShowRule(status.Days[i + status.Day], settings, dayType);
 		}
 	}
@@ -98,7 +98,7 @@ public class ChampionshipRulesScreen : IScreen
 		}
 		for ( int i = 0; i <= balanceIndexRule; i++ )
 		{
-			var dayType = ( i == 0 ? ChampionshipRule.DayType.Passed : ChampionshipRule.DayType.Today );
+			var dayType = GetDayType( day, i + day );
 			curRuleList[ i ].ShowRule( days[ i + day ], settings, dayType );
 		}
 	}
