@@ -22,7 +22,7 @@ public class CollisionAvoid : CarController {
 
 	public Mode mode;
 
-	private int asObstacleTrack;
+	private int asObstacleTrack = -1;
 	private int trafficLayer;
 	private int collidedTrafficLayer;
 	private int roadLayer;
