@@ -14,7 +14,7 @@ public class ColorPass
   {
     get
     {
-      return _mesh.current != null;
+      return _mesh != null && _mesh.current != null;
     }
   }
 
