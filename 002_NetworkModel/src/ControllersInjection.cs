@@ -50,13 +50,13 @@ public class ControllersInjection : MonoBehaviour
 
     //##################################################################################################################
 
-    private void Process(List<CarController> ctrls, StageBase stage)
+    private void Process(List<Controller> from, List<CarController> ctrls, StageBase stage)
     {
         var type = stage.GetType();
 
         // Only stages whose runtime type matches the mapper entry are considered; a Stage value
         // missing from mapper throws KeyNotFoundException.
-        foreach (var ctrl in controllers)
+        foreach (var ctrl in from)
             if (!ctrl.settuped && mapper[ctrl.stage].Equals(type))
             {
                 ctrl.settuped = true;
@@ -124,12 +124,12 @@ public class ControllersInjection : MonoBehaviour
 
         for (var stage = race.stage; stage != null; stage = stage.next)
         {
-            Process(stage.controllers, stage);
+            Process(controllers, stage.controllers, stage);
 
             List<CarController> additionalCtrls = new List<CarController>();
-            // This second call always finds nothing, because the first call already marked every
-            // matching controller settuped, so no generator is created from it.
-            Process(additionalCtrls, stage);
+            // Generator entries for this stage are collected separately and handed to a
+            // ControllerGenerator below.
+            Process(generator, additionalCtrls, stage);
 
             if (additionalCtrls.Count > 0)
             {
