@@ -450,9 +450,9 @@ public class CrashController : MonoBehaviour
         var power = Mathf.Log10(_collision.relativeVelocity.magnitude);
         power = Mathf.Max(1f, power) - 1f;
 
-        // Above 1000 units/s power reaches 2 and the count can exceed the pooled list, which
-        // throws when indexed.
-        var count = (int)(power * Random.Range(_crashFragmentsParams.FragMinCount, _crashFragmentsParams.FragMaxCount));
+        // Above 100 units/s power exceeds 1, so each count is capped at the size of its pooled
+        // list.
+        var count = Mathf.Min(cached.fragments.Count, (int)(power * Random.Range(_crashFragmentsParams.FragMinCount, _crashFragmentsParams.FragMaxCount)));
         for (var i = 0; i < count; i++)
         {
             var fragment = cached.fragments[i];
@@ -475,7 +475,7 @@ public class CrashController : MonoBehaviour
             cached.paintsMaterials[i].color = doorColor;
         }
 
-        count = (int)(power * Random.Range(_crashFragmentsParams.PaintsMinCount, _crashFragmentsParams.PaintsMaxCount));
+        count = Mathf.Min(cached.paints.Count, (int)(power * Random.Range(_crashFragmentsParams.PaintsMinCount, _crashFragmentsParams.PaintsMaxCount)));
         for (var i = 0; i < count; i++)
         {
             var paint = cached.paints[i];
@@ -490,7 +490,7 @@ public class CrashController : MonoBehaviour
             paint.SetActive(true);
         }
 
-        count = (int)(power * Random.Range(_crashFragmentsParams.SparklesMinCount, _crashFragmentsParams.SparklesMaxCount));
+        count = Mathf.Min(cached.sparkles.Count, (int)(power * Random.Range(_crashFragmentsParams.SparklesMinCount, _crashFragmentsParams.SparklesMaxCount)));
         for (var i = 0; i < count; i++)
         {
             var sparkle = cached.sparkles[i];
