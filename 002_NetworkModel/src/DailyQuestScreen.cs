@@ -37,8 +37,8 @@ public class DailyQuestScreen : IScreen
         var allQuest = quests.Find(a => a is DailyQuestCompletedAll);
         if (allQuest != null)
         {
-            // This removes it from the manager's own quest list, not a copy, so later lookups in
-            // GiveAllQuestReward will not find it.
+            // The manager hands out a new list on each read, so this removes it from this copy only
+            // and GiveAllQuestReward still finds it.
             quests.Remove(allQuest);
             RepaintAllQuest(allQuest);
         }
