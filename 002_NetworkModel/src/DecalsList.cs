@@ -425,10 +425,10 @@ public class DecalsList: MonoBehaviour
         DecalsListElement deleteDecal = decalsList.Find(p => p == selectedDecal);
         DecalsListElement tempDecal = selectedDecal;
         int index = decalsList.FindIndex(p => p == selectedDecal);
-        index += index == decalsList.Count - 2 ? -1 : 1;
+        index += index == decalsList.Count - 2 ? -1 : 0;
         index = index < 0 ? 0 : index;
-        selectedDecal = decalsList[index];
         decalsList.Remove(deleteDecal);
+        selectedDecal = decalsList[index];
         tempDecal.DeepDestroy(true);
         UpdatePrice();
     }
