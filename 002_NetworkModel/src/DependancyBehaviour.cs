@@ -10,10 +10,15 @@ public class DependancyBehaviour : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Named Destroy, not OnDestroy, so Unity never calls it automatically.
+	/// Called from OnDestroy; unregisters under the runtime type the constructor registered.
 	/// </summary>
 	private void Destroy()
 	{
-		dependency.DependencyInjectionExt.UnregisterDependency<DependancyBehaviour>(this, string.Empty);
+		dependency.DependencyInjectionExt.Injector.Unregister(GetType(), string.Empty);
+	}
+
+	private void OnDestroy()
+	{
+		Destroy();
 	}
 }
