@@ -14,7 +14,7 @@ public sealed class ElementHider : MonoBehaviour {
     if (hideOntvOS) {
     }
 
-    if (hideOnAndroid) {
+    if (hideOnAndroid && Application.platform == RuntimePlatform.Android) {
       gameObject.SetActive (false);
     }
   }
