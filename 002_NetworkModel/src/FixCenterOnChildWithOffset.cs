@@ -64,9 +64,9 @@ public class FixCenterOnChildWithOffset : MonoBehaviour
             int centerIdx = children.FindIndex(a => a == centerObj.transform);
 
             int leftBorderIdx = (int)offsetNumChild;
-            // With 10 children and offset 2, allowed indexes are 2..8; the right border never
+            // With 10 children and offset 2, allowed indexes are 2..7; the right border never
             // falls below the left.
-            int rightBorderIdx = Mathf.Max(leftBorderIdx, (int)(children.Count - Mathf.Max(1, offsetNumChild)));
+            int rightBorderIdx = Mathf.Max(leftBorderIdx, (int)(children.Count - 1 - offsetNumChild));
 
             if (centerIdx < leftBorderIdx)
             {
@@ -81,7 +81,7 @@ public class FixCenterOnChildWithOffset : MonoBehaviour
 
     private void CenterOn(int idx, Transform child)
     {
-        if (_idx != idx)
+        if (_idx != idx || centerOnChild.centeredObject != child.gameObject)
         {
             _idx = idx;
             centerOnChild.CenterOn(child);
