@@ -51,7 +51,7 @@ public class FixedCamera : FollowerBase
         public override float Get(float deltaTime)
         {
             animTimer += deltaTime;
-            return value.Evaluate(animTimer);
+            return value != null ? value.Evaluate(animTimer) : 0;
         }
         public void Reset() { animTimer = 0; }
         public override bool IsActive() { return animTimer < duration; }
