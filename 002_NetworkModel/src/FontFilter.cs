@@ -148,7 +148,7 @@ public class FontFilter
             var uvsBuffer = uvs.buffer;
             var colsBuffer = cols.buffer;
 
-            var origDepth = glyph.Flipped ? 4f : vertsBuffer[filterVertIndex].z;
+            var origDepth = vertsBuffer[filterVertIndex].z;
             var dOrig1 = origDepth + depthOffset1;
             var dOrig2 = origDepth + depthOffset2;
 
