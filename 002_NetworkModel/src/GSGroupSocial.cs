@@ -233,12 +233,12 @@ public class GSGroupSocial : SocialBase
         while (!requestDone)
             yield return null;
 
-        // Both answers end with a forced save, so the kept profile becomes the cloud copy.
+        // Restoring leaves the cloud copy untouched; keeping the local profile ends with a forced
+        // save, so it becomes the cloud copy.
         if (needRestore)
             yield return StartCoroutine(LoadFromCloud(force: true));
-
-        // After restoring, the same profile is pushed back so the cloud holds the chosen state.
-        yield return StartCoroutine(SaveToCloud(force: true));
+        else
+            yield return StartCoroutine(SaveToCloud(force: true));
     }
 
     public override void ReportProgress(string id, double progress, System.Action<bool> reportRequest)
