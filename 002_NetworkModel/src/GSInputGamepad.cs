@@ -24,6 +24,8 @@ public class GSInputGamepad : MonoBehaviour {
 
         Action<string> callback = (value) =>
         {
+            if (value == null)
+                return;
             _uiInput.value = value;
             // onChange is fired by hand because setting value from code does not notify listeners.
             EventDelegate.Execute(_uiInput.onChange);
