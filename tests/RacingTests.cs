@@ -121,7 +121,8 @@ public class RacingTests : IDisposable
         Assert.Equal(5.25, settings.profile.Inventory.Gas, 2);
 
         GasData.ResetGasSpendedState();
-        gas.EmptyGas();
+        settings.profile.TimeStamp = UnbiasedTime.Instance.Now().ToUniversalTime().AddMinutes(-30).ToString("o");
+        gas.EmptyGas();                                         // emptied half an hour after the last change
         Assert.True(gas.isEmpty);
         Assert.False(GasData.SpendGasForRace());
 

@@ -102,6 +102,7 @@ public class GasData : MonoBehaviour {
 
     public void AddOne() {
         Settings.Instance.profile.Inventory.Gas = GetAmount() + (int)needGasForOneRace;
+        Settings.Instance.SetTimeStamp();
         OnChange();
     }
     public void RefillGas() {
@@ -118,6 +119,7 @@ public class GasData : MonoBehaviour {
 
 	public void EmptyGas() {
 		Settings.Instance.profile.Inventory.Gas = 0;
+		Settings.Instance.SetTimeStamp();
 		OnChange();
 	}
 
