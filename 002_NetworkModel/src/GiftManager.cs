@@ -15,6 +15,8 @@ public class GiftManager : SingletonMonoBehaviour<GiftManager>
 
     private static Gift gift;
 
+    private int? pendingGiftHash;
+
     /// <summary>
     /// Always reports Android, so platform filtering matches Android on every build.
     /// </summary>
@@ -59,12 +61,13 @@ public class GiftManager : SingletonMonoBehaviour<GiftManager>
 			// Gifts are identified only by the hash of GiftId, so two ids with equal hashes count
 			// as the same gift.
 			var hash = gift.GiftId.GetHashCode();
-            if (hashList.Contains(hash))
+            if (hashList.Contains(hash) || pendingGiftHash == hash)
             {
                 //Значит подарок уже был отоббражен и применен.
                 return;
             }
             //Значит подарка нет в списке примененных подарков
+            pendingGiftHash = hash;
             StartCoroutine(ApplyAndWaitAppropriateTimeToShowScreen(gift));
         }
         else
