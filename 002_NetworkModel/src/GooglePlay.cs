@@ -92,10 +92,10 @@ public class GooglePlay : SocialBase
 
     public override IEnumerator SignIn()
     {
-        // The flag is set on the first attempt and never cleared here, so after one try this
-        // coroutine returns at once, including when LoadFromCloud or UpdateAchievements call it to
-        // retry.
-        if (Settings.Instance.profile.Account.FirstTimeGooglePlayLoginTried)
+        // After the first attempt only the silent sign-in of an associated account gets through
+        // (ConnectToSocial clears the flag for an asked-for one), so retries from LoadFromCloud or
+        // UpdateAchievements do not ask the player again.
+        if (Settings.Instance.profile.Account.FirstTimeGooglePlayLoginTried && !_silentAuthenticate)
             yield break;
 
         Log("Try to sign into Google");
