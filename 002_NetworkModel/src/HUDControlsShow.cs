@@ -107,7 +107,7 @@ public class HUDControlsShow : MonoBehaviour
 
   void Check()
   {
-    var currentMask = ControlInfo.MakeMask(race.enabledControls.GetList());
+    var currentMask = race == null ? 0 : ControlInfo.MakeMask(race.enabledControls.GetList());
     foreach (var control in controls)
     {
       if (control.target == null || control.target.gameObject == null ||
