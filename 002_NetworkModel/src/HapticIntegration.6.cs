@@ -34,6 +34,7 @@ public partial class HapticIntegration : MonoBehaviour
 	}
 
     public static void UpdateVehicleSpining(bool state) {
+        if (!_instance) return;
         if(null != _instance.vehicle)
             _instance.vehicle.UpdateSpining(state);
     }
