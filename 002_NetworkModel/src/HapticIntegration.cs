@@ -306,7 +306,7 @@ public partial class HapticIntegration : MonoBehaviour
             }
 
             vibraProxy = AndroidJNI.FindClass("com/selsario/vibra/Proxy");
-            AndroidJNI.NewGlobalRef(vibraProxy);
+            vibraProxy = AndroidJNI.NewGlobalRef(vibraProxy);
             j_vibrate = AndroidJNI.GetStaticMethodID(vibraProxy, "vibrate", "(I)V");
             j_stopVibrate = AndroidJNI.GetStaticMethodID(vibraProxy, "stopVibrate", "()V");
             j_vibratePattern = AndroidJNI.GetStaticMethodID(vibraProxy, "vibratePattern", "(I[I)V");
@@ -434,6 +434,7 @@ public partial class HapticIntegration : MonoBehaviour
                 // Converts the managed array into a Java int[] to match the "(I[I)V" signature.
                 j_args2[1].l = AndroidJNI.ToIntArray(pattern);
                 AndroidJNI.CallStaticVoidMethod(vibraProxy, j_vibratePattern, j_args2);
+                AndroidJNI.DeleteLocalRef(j_args2[1].l);
             }
         }
 

@@ -102,6 +102,7 @@ namespace UnityEngine
         public static IntPtr NewStringUTF(string bytes) => Keep(bytes);
         /// <summary>A Java copy of the array.</summary>
         public static IntPtr ToIntArray(int[] array) => Keep(array.Clone());
+        public static void DeleteLocalRef(IntPtr obj) => Take(obj);
 
         static IntPtr Keep(object copy)
         {
