@@ -259,11 +259,13 @@ public class ImpostorManager : MonoBehaviour {
             }
             if(!hasVisibleContexts0 && !hasVisibleContexts1)
             {
-                _sceneGameObjects[gameObjectId].renderer.enabled = false;
+                if(_sceneGameObjects[gameObjectId].renderer != null)
+                    _sceneGameObjects[gameObjectId].renderer.enabled = false;
             }
             else
             {
-                _sceneGameObjects[gameObjectId].renderer.enabled = true;
+                if(_sceneGameObjects[gameObjectId].renderer != null)
+                    _sceneGameObjects[gameObjectId].renderer.enabled = true;
             }
         }
     }
@@ -356,7 +358,7 @@ public class ImpostorManager : MonoBehaviour {
                         {
                             id = _sceneGameObjects.Count;
                             // GetComponent can return null here for renderers that are not
-                            // MeshRenderers. Later code dereferences this field.
+                            // MeshRenderers. Later code skips this field when it is null.
                             _sceneGameObjects.Add(new SceneObject() {gameObject = obj, renderer = obj.GetComponent<MeshRenderer>()});
                             scene2DATA.Add(obj, id);
                         }
@@ -532,7 +534,8 @@ public class ImpostorManager : MonoBehaviour {
         for(int i = 0; i < _sceneGameObjects.Count; i++)
         {
             _sceneGameObjects[i].gameObject.layer = layerId;
-            _sceneGameObjects[i].renderer.enabled = true;
+            if(_sceneGameObjects[i].renderer != null)
+                _sceneGameObjects[i].renderer.enabled = true;
         }
 
         for(int i = 0; i < _impostorGroups.Count; i++)
