@@ -414,11 +414,14 @@ public class JAnalytics : MonoBehaviour
         {
             var storage = Settings.Instance.profile.Analytics;
             // Outside Online the event is stored at once without the coalescing delay.
-            storage.LastAction = wrap(evt, parms);
+            UserAction action = wrap(evt, parms);
             if (isMoneyEvt(evt))
             {
-                storage.MonetizationAction.Add(storage.LastAction);
-                storage.LastAction = null;
+                storage.MonetizationAction.Add(action);
+            }
+            else
+            {
+                storage.LastAction = action;
             }
             return;
         }
