@@ -562,7 +562,7 @@ public class BootTests
     {
         NewGame();
         var calls = new List<TBase>();
-        bool confirmed = false;
+        bool confirmed = false, rejected = true;
         using (var champ = new ChampionshipServer((call, prot) =>
         {
             if (call != "sendLoginToConfirm") throw new NotSupportedException(call);
@@ -585,7 +585,7 @@ public class BootTests
                 default: return AnswerJackpotAndSave(call, prot);
             }
             lock (calls) calls.Add(args);
-            var response = new LoginServiceResponse(LoginServiceResult.Success, false) { AccessToken = "t", UUID = "u" };
+            var response = new LoginServiceResponse(call == "Registration" && rejected ? LoginServiceResult.Fail : LoginServiceResult.Success, false) { AccessToken = "t", UUID = "u" };
             var result = (TBase)Activator.CreateInstance(typeof(LoginService).GetNestedType(call + "_result"));
             result.GetType().GetProperty("Success").SetValue(result, response);
             return result;
@@ -600,6 +600,10 @@ public class BootTests
             Get<UIInput>(screen, "NickNameInputField").value = "Racer";
             Get<UIInput>(screen, "PasswordInputField").value = "secret12";
             Get<UIInput>(screen, "PasswordConfirmInputField").value = "secret12";
+            Click(screen, "ButtonDone");                                 // the server refuses the registration
+            Assert.True(Wait(() => calls.Count(c => c is LoginService.Registration_args) == 1));
+            Assert.True(Wait(() => JcConnectionHelper.JcLogin.Login == firstLogin));   // the account in use is kept
+            rejected = false;
             lock (calls) calls.Clear();
             Click(screen, "ButtonDone");
 

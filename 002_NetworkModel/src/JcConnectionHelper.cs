@@ -189,6 +189,8 @@ public class JcConnectionHelper : MonoBehaviour
     {
         bool loading = true;
 
+        var previousLogin = JcLogin.Login;
+        var previousPassword = JcLogin.Password;
         JcLogin.Login = userName;
         JcLogin.Password = password;
 
@@ -205,6 +207,11 @@ public class JcConnectionHelper : MonoBehaviour
         if (loginResult == LoginServiceResult.Success)
         {
             JcLogin.Save();
+        }
+        else
+        {
+            JcLogin.Login = previousLogin;
+            JcLogin.Password = previousPassword;
         }
         onLoginResult.SafetyInvoke(loginResult);
     }
