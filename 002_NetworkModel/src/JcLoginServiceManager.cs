@@ -72,7 +72,10 @@ public class JcLoginServiceManager : JcLoginServiceManagerAbstract
         LoginServiceResponse response = FailResponse;
         try
         {
-            response = _client.ChangeUserNameOrPassword(newLogin, newPasswordHash, lastPasswodHash, nickName, accessToken);
+            var sock = InitSocket();
+            var protocol = InitProtocol(sock);
+            var client = InitClient(protocol);
+            response = client.ChangeUserNameOrPassword(newLogin, newPasswordHash, lastPasswodHash, nickName, accessToken);
         }
         catch (SocketException socketException)
         {
