@@ -41,6 +41,6 @@ public abstract class JcJackpotServiceManagerAbstract
         }
 
         X509Certificate2 serverCertivicate = new X509Certificate2(Convert.FromBase64String(JcJackpotServiceSettings.GetRSAB64PublicKey()));
-		return serverCertivicate.Equals(certificate);
+		return certificate != null && serverCertivicate.GetRawCertDataString() == certificate.GetRawCertDataString();
     }
 }

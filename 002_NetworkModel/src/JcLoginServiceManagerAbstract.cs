@@ -48,7 +48,7 @@ public class JcLoginServiceManagerAbstract
             return true;
         }
         var cert = new X509Certificate2(Convert.FromBase64String(JcSaveServiceSettings.GetRSAB64PublicKey()));
-        var result = cert.Equals(certificate);
+        var result = certificate != null && Convert.ToBase64String(cert.GetRawCertData()) == Convert.ToBase64String(certificate.GetRawCertData());
         return result;
     }
     #endregion

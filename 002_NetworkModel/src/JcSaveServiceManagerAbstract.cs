@@ -25,7 +25,7 @@ public abstract class JcSaveServiceManagerAbstract
 		}
 
 		X509Certificate2 pem = new X509Certificate2(System.Convert.FromBase64String(JcSaveServiceSettings.GetRSAB64PublicKey()));
-		return pem.Equals(certificate);
+		return certificate != null && pem.GetRawCertDataString() == certificate.GetRawCertDataString();
 	}
 
 	protected static string serverAddress;
