@@ -41,7 +41,7 @@ public class JcLoginServiceManagerHTTP : JcLoginServiceManagerAbstract
             LoginService.Client client = InitClient(protocol);
             client.send_Login(username, ComputeHash(password), clientVersion);
             yield return transport.SendData();
-            JcTWebGLHTTPUtil.ProcessSocketResponseData(_socket, () => { response = client.recv_Login(); }, Disconnect);
+            JcTWebGLHTTPUtil.ProcessSocketResponseData(transport, () => { response = client.recv_Login(); }, Disconnect);
             transport.Close();
         }
 
@@ -59,7 +59,7 @@ public class JcLoginServiceManagerHTTP : JcLoginServiceManagerAbstract
             LoginService.Client client = InitClient(protocol);
             client.send_ChangeUserNameOrPassword(newLogin, md5PasswordNew, md5PasswordLast, nickName, accessToken);
             yield return transport.SendData();
-            JcTWebGLHTTPUtil.ProcessSocketResponseData(_socket, () => { response = client.recv_ChangeUserNameOrPassword(); }, Disconnect);
+            JcTWebGLHTTPUtil.ProcessSocketResponseData(transport, () => { response = client.recv_ChangeUserNameOrPassword(); }, Disconnect);
             transport.Close();
         }
 
@@ -76,7 +76,7 @@ public class JcLoginServiceManagerHTTP : JcLoginServiceManagerAbstract
             LoginService.Client client = InitClient(protocol);
             client.send_Registration(userName, md5Password, clientVersion, nickName);
             yield return transport.SendData();
-            JcTWebGLHTTPUtil.ProcessSocketResponseData(_socket, () => { response = client.recv_Registration(); }, Disconnect);
+            JcTWebGLHTTPUtil.ProcessSocketResponseData(transport, () => { response = client.recv_Registration(); }, Disconnect);
             transport.Close();
         }
 
@@ -93,7 +93,7 @@ public class JcLoginServiceManagerHTTP : JcLoginServiceManagerAbstract
             LoginService.Client client = InitClient(protocol);
             client.send_ReserveUserName(userName, md5Password);
             yield return transport.SendData();
-            JcTWebGLHTTPUtil.ProcessSocketResponseData(_socket, () => { response = client.recv_ReserveUserName(); }, Disconnect);
+            JcTWebGLHTTPUtil.ProcessSocketResponseData(transport, () => { response = client.recv_ReserveUserName(); }, Disconnect);
             transport.Close();
         }
 
@@ -110,7 +110,7 @@ public class JcLoginServiceManagerHTTP : JcLoginServiceManagerAbstract
             LoginService.Client client = InitClient(protocol);
             client.send_ReleaseUserName(userName, md5Password);
             yield return transport.SendData();
-            JcTWebGLHTTPUtil.ProcessSocketResponseData(_socket, () => { response = client.recv_ReleaseUserName(); }, Disconnect);
+            JcTWebGLHTTPUtil.ProcessSocketResponseData(transport, () => { response = client.recv_ReleaseUserName(); }, Disconnect);
             transport.Close();
         }
 
@@ -126,7 +126,7 @@ public class JcLoginServiceManagerHTTP : JcLoginServiceManagerAbstract
             LoginService.Client client = InitClient(protocol);
             client.send_PingHTTP(accessToken);
             yield return transport.SendData();
-            JcTWebGLHTTPUtil.ProcessSocketResponseData(_socket, () => { response = client.recv_PingHTTP(); }, Disconnect);
+            JcTWebGLHTTPUtil.ProcessSocketResponseData(transport, () => { response = client.recv_PingHTTP(); }, Disconnect);
             transport.Close();
         }
         onResult.SafetyInvoke(response);
@@ -141,7 +141,7 @@ public class JcLoginServiceManagerHTTP : JcLoginServiceManagerAbstract
             LoginService.Client client = InitClient(protocol);
             client.send_PingHTTPV2(accessToken);
             yield return transport.SendData();
-            JcTWebGLHTTPUtil.ProcessSocketResponseData(_socket, () => { response = client.recv_PingHTTPV2(); }, Disconnect);
+            JcTWebGLHTTPUtil.ProcessSocketResponseData(transport, () => { response = client.recv_PingHTTPV2(); }, Disconnect);
             transport.Close();
         }
         onResult.SafetyInvoke(response);
