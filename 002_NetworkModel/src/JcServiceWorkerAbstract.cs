@@ -13,9 +13,18 @@ public abstract class JcServiceWorkerAbstract
 		TResponse result = default(TResponse);
 		ThreadPool.QueueUserWorkItem(threadContext =>
 		{
-			result = sendFunction();
-            if (onComplete != null) onComplete(result);
-            loading = false;
+			try
+			{
+				result = sendFunction();
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
+			finally
+			{
+				loading = false;
+			}
 		});
 
 		while (loading)
