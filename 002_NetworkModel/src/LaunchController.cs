@@ -200,7 +200,7 @@ public class LaunchController : CarController
             }
         }
 
-        if (oppDelayTime > UnityEngine.Mathf.Epsilon)
+        if (oppDelayTime > UnityEngine.Mathf.Epsilon && opponent)
         {
             opponent.StartCoroutine(StartOpp(oppDelayTime));
         }
@@ -330,7 +330,8 @@ public class LaunchController : CarController
         SetupControlsToStages(false, true, Race.Controls.LAUNCH);
         stats.OnStageComplete(car, false, 0f);
         car.StartCoroutine(BadStartProcessing());
-        opponent.StartCoroutine(BadStartProcessingByOpponent());
+        if (opponent)
+            opponent.StartCoroutine(BadStartProcessingByOpponent());
     }
 
     private IEnumerator BadStartProcessingByOpponent()
