@@ -858,15 +858,18 @@ public class OnlineTests
     public void PlayerWithEnoughVpMovesToTheNextLeagueAndGetsItsEntryReward()
     {
         var settings = SignedIn();
-        using (var gt = TournamentServer(vp: 650))
+        using (var gt = TournamentServer(vp: 650, final: t => t.SettingsList[0].EnterPrize = new GT.GroupTournamentPrize
+        {
+            PremiumMoney = 5, CommonMoney = 100, IronCrates = 1, PlatinumCrates = 2   // Gold's entry reward: all four
+        }))
         using (var server = ChampionshipServer())
         {
             gt.On<GT.GroupTournamentService.moveToNextGroup_args>("moveToNextGroup", a => new GT.GroupTournamentService.moveToNextGroup_result
             {
                 Success = new GT.MoveToNextGroupResponse
                 {
-                    MoveResult = a.Request.PlayerId.Uuid == "uuid-7",
-                    User = new GT.GroupTournamentUser { GroupNumber = 2, VictoryPoints = 650, CurrentPlace = 40 }, UserList = new GT.GroupTournamentUserList()
+                    MoveResult = a.Request.PlayerId.Uuid == "uuid-7",                 // to Silver, then to Gold
+                    User = new GT.GroupTournamentUser { GroupNumber = 3 - gt.Count("moveToNextGroup"), VictoryPoints = 650, CurrentPlace = 40 }, UserList = new GT.GroupTournamentUserList()
                 }
             });
             OnlineWorld(gt, server);
@@ -906,6 +909,20 @@ public class OnlineTests
             Assert.Equal(3, done);
             Assert.False(controller.current is ConfirmMoveToNextLeagueScreen);
             Assert.Equal(1, gt.Count("moveToNextGroup"));
+
+            Set(leagues, "user", new GT.GroupTournamentUser { GroupNumber = 2, VictoryPoints = 1000 });   // 1000 VP now
+            double cash = settings.fund.common;
+            leagues.CheckAndAskUserAboutNextLeague(() => done++);
+            Until(() => controller.current is ConfirmMoveToNextLeagueScreen);
+            Click(controller.current, "confirmButton");
+            Until(() => controller.current is LeagueEntryRewardScreen);          // four prizes on three places
+            Assert.Equal("Gold", leagues.current.name);
+            Assert.Equal(gold + 30, settings.fund.premium, 3);
+            Assert.Equal(cash + 100, settings.fund.common, 3);
+            Assert.Equal(2, settings.profile.ProgressEvents.ChampResult.PlatinumCrates);
+            PlayerLoop.Step();
+            controller.current.transform.Find("close").SendMessage("OnClick");
+            Until(() => done == 4);
         }
     }
 

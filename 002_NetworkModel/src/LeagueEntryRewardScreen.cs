@@ -46,18 +46,19 @@ public class LeagueEntryRewardScreen : IScreen
         foreach (var type in prizes)
         {
             if (type.Value <= 0) continue;
+            if (i >= pos.Count) break;
             DrawIcon(pos[i], type.Key, type.Value);
             i++;
         }
     }
 
     /// <summary>
-    /// One icon goes to the middle position and two go to the outer positions. With zero or four
-    /// positive prizes this returns null.
+    /// One icon goes to the middle position and two go to the outer positions. More than three
+    /// positive prizes use the three positions. With zero positive prizes this returns null.
     /// </summary>
     List<Transform> GetPositions(Dictionary<string, int> prizes)
     {
-        switch(prizes.Count(x => x.Value > 0))
+        switch(Mathf.Min(prizes.Count(x => x.Value > 0), 3))
         {
             case 1: //OneIcon
                 return new List<Transform>{ positions[1] };
