@@ -117,7 +117,7 @@ public class OnlineTests
     static GT.GroupTournamentCurrent RunningTournament() => new GT.GroupTournamentCurrent
     {
         Id = "gt-1", CurrentDay = 1, Avaliable = true,
-        StartDate = JavaTime(DateTime.UtcNow.AddHours(-20)), EndDate = JavaTime(DateTime.UtcNow.AddDays(5)),   // day 2 ends in 4 h
+        StartDate = JavaTime(DateTime.UtcNow.AddHours(-20)), EndDate = JavaTime(DateTime.UtcNow.AddDays(5)),   // day 2 ends in 28 h
         Days = new List<GT.GroupTournamentDay>
         {
             new GT.GroupTournamentDay { BonusCars = new List<string>(), BonusCarClass = "Chapter1" },
@@ -200,7 +200,7 @@ public class OnlineTests
             Assert.Equal(250, leagues.VpToNextLeague());
             Assert.True(champ.Connected);
             Assert.True(champ.Started);
-            Assert.InRange(champ.DayEndsInSeconds, 4 * 3600 - 60, 4 * 3600);
+            Assert.InRange(champ.DayEndsInSeconds, 28 * 3600 - 60, 28 * 3600);
             Assert.True(Championship.IsBonusCarToday("street_sedan"));
             Assert.Equal(12, champ.Status.Rank);
             Assert.Equal("http://127.0.0.1/p2.png", champ.Info.prizeUrl2);

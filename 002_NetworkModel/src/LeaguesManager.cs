@@ -187,7 +187,7 @@ public class LeaguesManager : SingletonMonoBehaviour<LeaguesManager>
                     var prize = tournament.WinnersPrizes.Find(x => x.GroupNumber == i + 1);
                     // Prizes are looked up by position i + 1, but leagues are filled by
                     // conf.GroupNumber. A group without a prize entry gets an empty prize list.
-                    var prizeByPlace = prize.PrizeByPlace ?? new List<GroupTournamentPrize>();
+                    var prizeByPlace = (prize == null ? null : prize.PrizeByPlace) ?? new List<GroupTournamentPrize>();
                     leagues[conf.GroupNumber - 1].Init(conf, prizeByPlace);
                 }
                 leagues[currentLeagueIndex].users = response.UserList;
@@ -325,7 +325,7 @@ public class LeaguesManager : SingletonMonoBehaviour<LeaguesManager>
         var end = DateTimeExtensions.FromUnixTimeStampMilliseconds(tournament.EndDate);
         // Seconds until the end of the current day, counted from the start date. A start in the
         // future gives a positive nextChamp countdown, while a past start gives a negative one.
-        int day = (int) start.AddDays(tournament.CurrentDay).Subtract(now).TotalSeconds;
+        int day = (int) start.AddDays(tournament.CurrentDay + 1).Subtract(now).TotalSeconds;
         int champ = (int)end.Subtract(now).TotalSeconds;
         int nextChamp = (int)start.Subtract(now).TotalSeconds;
         dayTimer.Init(day);

@@ -318,14 +318,14 @@ public static class Competitions
     };
 
     // The group tournament: the week's stage, where each player races in a league (group) and has a place in it
-    // counted from 0. Its days count from 1 (the game ends day n at StartDate + n days) and index Days.
+    // counted from 0.
     static GT.GroupTournamentCurrent Tournament()
     {
         int week = Week.Now;
         return new GT.GroupTournamentCurrent
         {
-            Id = "gt-" + week, CurrentDay = Week.Day + 1, StartDate = Server.JavaTime(Week.Start(week)), EndDate = Server.JavaTime(Week.Start(week + 1)),
-            Days = Enumerable.Range(0, 8).Select(d => new GT.GroupTournamentDay { BonusCars = BonusCars(d), BonusCarClass = DayClass(d).ToString() }).ToList(),
+            Id = "gt-" + week, CurrentDay = Week.Day, StartDate = Server.JavaTime(Week.Start(week)), EndDate = Server.JavaTime(Week.Start(week + 1)),
+            Days = Enumerable.Range(0, 7).Select(d => new GT.GroupTournamentDay { BonusCars = BonusCars(d), BonusCarClass = DayClass(d).ToString() }).ToList(),
             SettingsList = Enumerable.Range(1, Groups).Select(g => new GT.GroupTournamentGroupsSettings
             {
                 GroupNumber = g, BottomBoundary = GroupBoundaries[g - 1], EnterPrize = new GT.GroupTournamentPrize { PremiumMoney = 25 * (Groups - g) }
