@@ -898,8 +898,8 @@ public class LoadingScreen : MonoBehaviour
         if (framesBeforeDestroy == 0 ||
             (GSServerConnectionSceneManager.ShowErrorDisconnectBeforeLoading && (SceneManager.GetActiveScene().name == "ConnectToServer")))
             _DestroyImpl();
-
-        _framesBeforeDestroy = framesBeforeDestroy;
+        else
+            _framesBeforeDestroy = framesBeforeDestroy;
     }
 
     /// <summary>
