@@ -129,7 +129,7 @@ public class MapPinTournament : MapPin
 		for (int i = 0; i < tickets.Count; i++)
 		{
 			bool on = i < Championship.Instance.TicketsCount;
-			tickets[i].on.gameObject.SetActive(true);
+			tickets[i].on.gameObject.SetActive(on);
 		}
 		
 		ticketCountLabel.cachedGameObject.SetActive(true);
