@@ -351,6 +351,7 @@ public class MapScreen : IScreen
 			difficultySelector.gameObject.SetActive(true);
 			for (int i = 0; i < difficultySelector.toggles.Count; ++i)
 			{
+				difficultySelector.toggles[i].gameObject.SetActive(i < pin.levels.levelsSequence.Count);
 				if (i < pin.levels.levelsSequence.Count)
 				{
 					var level = pin.levels.levelsSequence[i];
