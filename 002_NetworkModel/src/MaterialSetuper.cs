@@ -272,11 +272,11 @@ public class MaterialSetuper : MonoBehaviour, ICopyConstructible<MaterialSetuper
 		setupTexture = source.setupTexture;
 		_showInspector = source._showInspector;
 
-		if (reflectionSettings == null)
+		if (asset != null && reflectionSettings == null)
 		{
 			reflectionSettings = source.reflectionSettings;
 		}
-		if (specularSettings == null)
+		if (asset != null && specularSettings == null)
 		{
 			specularSettings = source.specularSettings;
 		}
