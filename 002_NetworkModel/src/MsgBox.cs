@@ -59,6 +59,7 @@ public class MsgBox : IScreen
 		MsgBox msgbx = ScreenController.instance.GetScreen<MsgBox>(true);
 		msgbx.title.text = title;
 		msgbx.label.text = text;
+		msgbx.eventDelegate = null;
 		ScreenController.instance.PushScreen(msgbx.name, false, true);
 	}
 }
