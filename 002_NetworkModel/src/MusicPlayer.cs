@@ -129,7 +129,7 @@ public class MusicPlayer : MonoBehaviour
         else if (!currentTrackFading.IsActive)
         {
             // start last; if a controller was stopped without fading
-            _Pop(stack[stack.Count - 1]);
+            DoStart(stack[stack.Count - 1]);
         }
     }
 
