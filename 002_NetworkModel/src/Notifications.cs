@@ -96,7 +96,7 @@ public class Notifications : MonoBehaviour
             javaClass = new AndroidJavaClass("com.selsario.notifications.AlarmService");
             
             j_AlarmService = AndroidJNI.FindClass("com/selsario/notifications/AlarmService");
-            AndroidJNI.NewGlobalRef(j_AlarmService);
+            j_AlarmService = AndroidJNI.NewGlobalRef(j_AlarmService);
 
             j_AddTimeoutNotification = AndroidJNI.GetStaticMethodID(j_AlarmService, "AddTimeoutNotification", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;JZZ)V");
             j_RemoveNotification = AndroidJNI.GetStaticMethodID(j_AlarmService, "RemoveNotification", "(Ljava/lang/String;)V");
