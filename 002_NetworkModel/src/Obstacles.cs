@@ -184,9 +184,9 @@ public class Obstacles : MonoBehaviour
                     }
                 }
             }
-            // timeShift is added back so the result counts from now. The fourth value is always
-            // false here.
-            return Tuple.Create(minTime + timeShift, minDir, minObs, false);
+            // timeShift is added back so the result counts from now. The fourth value tells
+            // whether an obstacle sits just behind within the margin.
+            return Tuple.Create(minTime + timeShift, minDir, minObs, overtaken);
         }
         #endregion
 
