@@ -9,6 +9,7 @@ using System.Text;
 using System.Threading;
 using com.cyrevex.dragracing.protocol.championship;
 using com.cyrevex.dragracing.protocol.common;
+using dependency;
 using GT = com.cyrevex.dragracing.protocol.grouptournament;
 using Jc = com.selsario.services;
 using Ladder = com.cyrevex.dragracing.protocol.ladder;
@@ -728,8 +729,9 @@ public class OnlineTests
 
     static byte[] Compact(TBase s) => TMemoryBuffer.SerializeCompact(s);
 
-    // A recorded run (gear changes) as OnlineLadderController keeps it; empty here.
-    static NetworkModel.RaceInfo Run() => new NetworkModel.RaceInfo { Gears = new List<NetworkModel.RaceOpperation>() };
+    // A recorded run (gear changes) as OnlineLadderController keeps it: the start in 1st, then shifts up to 5th.
+    static NetworkModel.RaceInfo Run() => new NetworkModel.RaceInfo(Enumerable.Range(1, 5)
+        .Select(gear => new NetworkModel.RaceOpperation(gear, 0, 6000, 2)).ToList());
 
     static Ladder.RaceContextSigned LadderContext(long time, NetworkModel.Car car) => new Ladder.RaceContextSigned
     {
@@ -755,7 +757,7 @@ public class OnlineTests
     // runs) and shows it with a row per opponent, paying the collected daily reward once (rewards are given x5);
     // buying a pack of attempts spends its premium price and purchaseAttempts returns the new attempt count; new
     // opponents cost cash; a finished race is reported with raceEnd (time, defeated opponent, the player's car) and
-    // pays 4 - place premium.
+    // pays 4 - place premium. In the race, OnlineLadderAI replays the rival's recorded run (four shifts).
     [Fact]
     public void LadderDayIsPreparedAttemptsBoughtAndRaceResultReported()
     {
@@ -845,6 +847,16 @@ public class OnlineTests
                 Assert.Equal(28, settings.fund.premium, 3);                           // 4 - place 1
                 Assert.Equal(12, info.Selected.Player.Rank);
                 Assert.Null(ladderServer.Error);
+
+                var exceptions = LoggedExceptions();                                 // the race, the rival replayed
+                var over = DragRaceTests.Scene(settings, LevelData.StartType.Normal);
+                DragRaceTests.Controller<OnlineLadderAI>(Race.Instance.stage.next.next, "opponent1", false);
+                var rival = info.Selected.Context.Opponents[0].RaceDetails.Payload;
+                var run = TMemoryBuffer.DeSerializeCompact<NetworkModel.OnlineOpponentInfo>(rival).RaceInfo;
+                run.RegisterDependency("opponent1");                               // its record, for its driver
+                DragRaceTests.Drive(over);
+                Assert.True(over.stageActive);
+                Assert.Empty(exceptions);
             }
         }
     }

@@ -52,8 +52,8 @@ public class OnlineLadderAI : CarController
         inOverRev = false;
         state = State.Race;
         int rpmIndex = 1;
-        // raceInfo must be set by now. If the lookup in SetActive found nothing, this loop fails.
-        for (int i = 1; i < raceInfo.Gears.Count; i++)
+        // raceInfo is set by now when a record exists. If the lookup in SetActive found nothing, this loop is skipped.
+        for (int i = 1; raceInfo != null && i < raceInfo.Gears.Count; i++)
         {
             if (optimalSwitches[rpmIndex] == null)
             {
@@ -63,7 +63,7 @@ public class OnlineLadderAI : CarController
             {
                 optimalSwitches[rpmIndex] = optimalSwitches[rpmIndex];
             }
-            rpmIndex += raceInfo.Gears[i].Gear;
+            rpmIndex = raceInfo.Gears[i].Gear;
         }
     }
 
