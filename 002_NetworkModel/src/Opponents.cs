@@ -104,7 +104,9 @@ public class Opponents : ScriptableObject
 		{
 			return new StatsPair
 			{
-				info = info.Copy()
+				info = info.Copy(),
+				nitroGear = nitroGear,
+				switchState = switchState
 			};
 		}
 	}
@@ -593,6 +595,7 @@ public class Opponents : ScriptableObject
 	public float GetRating( string name, int distance, float time)
 	{
 		Quota quota = GetQuota(name, distance, time);
+		if( quota == null ) return 0;
 		return GetRatingByQuota(name, quota.overallValue);
 	}
 	
