@@ -315,8 +315,8 @@ public partial class ParametersDrivenCameraController : DragRaceCameraController
 
 	public override void SetTrackPoints(CarDragRace car1, CarDragRace car2)
 	{
-		// Disables the controller when either car is missing; the camera position is still
-		// computed afterwards from _nearPoint.
+		// Disables the controller when either car is missing; the camera position is computed
+		// afterwards from _nearPoint only when it is set.
 		base.enabled = car1 != null && car2 != null;
 		_nearPoint = ((car1 != null) ? car1.frontPoint : null);
 		_farPoint = ((car2 != null) ? car2.frontPoint : null);
@@ -324,8 +324,11 @@ public partial class ParametersDrivenCameraController : DragRaceCameraController
 		float poiDeltaX = 0f;
 		// Places the camera immediately with no nitro offset, so the first race frame does not
 		// start from the origin.
-		computeCameraPositionPoiDeltaX(ref _cameraPosition, ref poiDeltaX, 0f);
-		_cameraRotation = computeCameraRotation(_cameraPosition, poiDeltaX);
+		if (_nearPoint != null)
+		{
+			computeCameraPositionPoiDeltaX(ref _cameraPosition, ref poiDeltaX, 0f);
+			_cameraRotation = computeCameraRotation(_cameraPosition, poiDeltaX);
+		}
 		_state = State.Race;
 	}
 }
