@@ -22,7 +22,9 @@ public class PartList : MonoBehaviour
     {
         firstPart.gameObject.SetActive(true);
         // firstPart is always slot 0 and the template for the clones.
-        partList = new List<UpgradePart>() { firstPart };
+        if (partList == null || partList.Count == 0) {
+            partList = new List<UpgradePart>() { firstPart };
+        }
         var curClass = InfoCarData.CurrentCarClass();
         var freeCards = Settings.Instance.GetFreeUpgradeCardsByClass(curClass.ToString());
         var itemIdx = 0;
@@ -54,10 +56,10 @@ public class PartList : MonoBehaviour
             }
         }
 
-        for (var i = itemIdx; i < partList.Count; ++i) {
+        while (itemIdx < partList.Count) {
             // Slot 0 is hidden rather than destroyed because it is the template. This happens when
             // there are no free cards at all.
-            if (i == 0) {
+            if (partList[itemIdx] == firstPart) {
                 partList[itemIdx].gameObject.SetActive(false);
             } else {
                 Destroy(partList[itemIdx].gameObject);
