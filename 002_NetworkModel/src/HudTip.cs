@@ -134,8 +134,7 @@ public class HudTip : MonoBehaviour {
   }
 
   void OnDestroy() {
-    // Unregisters the bare type name, without the player id used when registering.
-    this.UnregisterDependency(tipType.ToString());
+    this.UnregisterDependency(playerId == 0 ? tipType.ToString() : tipType.ToString() + playerId.ToString());
   }
 
   public static HudTip GetTip(TipType type, int playerId) {

@@ -88,7 +88,7 @@ public class PlayerAdviserHud : MonoBehaviour {
   }
 
   void OnDestroy() {
-    dependency.DependencyInjectionExt.UnregisterDependency(this, string.Empty);
+    dependency.DependencyInjectionExt.UnregisterDependency(this, playerId.ToString());
   }
 
   //stage script hash
