@@ -189,7 +189,7 @@ public class PoliceAgent : CarController
             var ourIdx = Find(car.desiredTrack.trackId);
             var outlowIdx = Find(outlow.desiredTrack.trackId);
 
-            if (Mathf.Abs(ourIdx - outlowIdx) == 1)
+            if (ourIdx > -1 && outlowIdx > -1 && Mathf.Abs(ourIdx - outlowIdx) == 1)
             {
                 collideInfo.fromTrack = ourIdx;
                 collideInfo.outlowTrack = outlowIdx;
@@ -199,7 +199,7 @@ public class PoliceAgent : CarController
                 if (collideInfo.outlowNextTrack >= neigbours.Count) collideInfo.outlowNextTrack = -1;
                 collideInfo.collideAction = CollideAction.MoveToTarget;
                 collideInfo.timer = 1;
-                car.SetTrackId(outlowIdx);
+                car.SetTrackId(neigbours[outlowIdx]);
             }
             else
                 yield return new WaitForSeconds(0.2f);
@@ -210,7 +210,7 @@ public class PoliceAgent : CarController
     void OnCollision(Collision c)
     {
         // Only hits against the chased car count; other collisions are ignored.
-        if (c.contacts[0].otherCollider != outlow)
+        if (c.contacts[0].otherCollider.attachedRigidbody != outlow.rigidbody)
             return;
 
         if(collideInfo.collideAction == CollideAction.MoveToTarget)
@@ -219,13 +219,13 @@ public class PoliceAgent : CarController
             {
                 // The outlow is pushed on only if it is still in its lane or has moved toward
                 // ours, so a car that already left is not moved again.
-                if (outlow.desiredTrack.trackId == collideInfo.outlowTrack || outlow.desiredTrack.trackId == collideInfo.fromTrack)
+                if (outlow.desiredTrack.trackId == neigbours[collideInfo.outlowTrack] || outlow.desiredTrack.trackId == neigbours[collideInfo.fromTrack])
                 {
-                    outlow.SetTrackId(collideInfo.outlowNextTrack);
+                    outlow.SetTrackId(neigbours[collideInfo.outlowNextTrack]);
                 }
             }
             
-            car.SetTrackId(collideInfo.fromTrack);
+            car.SetTrackId(neigbours[collideInfo.fromTrack]);
 
             collideInfo.collideAction = CollideAction.Collided;
             collideInfo.timer = 1;
@@ -252,6 +252,9 @@ public class PoliceAgent : CarController
     {
         car.SetTrackId(track);
         RemoveObstacle();
+        if (!initVisibility)
+            for (int i = 0; i < stuffing.Count; i++)
+                stuffing[i].enabled = true;
         Obstacles.OnEnter(car.obstacle, track);
         prevTrack = track;
     }
