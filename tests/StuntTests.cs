@@ -400,6 +400,16 @@ public class StuntTests : IDisposable
             van.AddComponent<TrafficTarget>().targetName = "van";
             van.SetActive(true);
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            var lane = new GameObject("lane2").AddComponent<Spline>();   // a third lane: two free beside the player
+            foreach (var x in new[] { -30f, 200f, 450f, 700f, 950f })
+            {
+                var node = new GameObject("node").AddComponent<SplineNode>();
+                node.transform.position = new Vector3(x, 0f, -6f);
+                lane.splineNodesArray.Add(node);
+            }
+            var track = TrackControl.Instance;
+            track.tracks = track.tracks.Append(lane.gameObject.AddComponent<CachedSpline>()).ToArray();
+            track.tracks[2].spline = lane;
         });
         var preloaded = new GameObject("PreloaderPoliceCars").AddComponent<PreloaderPoliceCars>();
         preloaded.carsToLoad = new List<string> { RivalModel };
@@ -414,7 +424,10 @@ public class StuntTests : IDisposable
         var police = go.AddComponent<PoliceGenerator>();
         police.carName = "player";
         police.behaviours = new PoliceGenerator.Behaviours { behaviours = new List<PoliceGenerator.Behaviour> { new PoliceGenerator.Behaviour() } };
-        police.behaviours.behaviours[0].patterns.Add(new PoliceGenerator.Pattern { patterns = { PoliceAgent.Pattern.ShutForward } });
+        police.behaviours.behaviours[0].patterns.Add(new PoliceGenerator.Pattern
+        {   // a wave of two, two lanes free, one police car: it starts alone
+            patterns = { PoliceAgent.Pattern.ShutForward, PoliceAgent.Pattern.ShutForward }
+        });
         police.controls = go.AddComponent<ControllerGenerator>();
         police.controls.toGenerate = new List<CarController> { agent, steering };
         police.preloaded = preloaded;

@@ -437,8 +437,8 @@ public class PoliceGenerator : CarController
 
         int i = 0;
         main = null;
-        // Wave size is the smaller of the pattern count and the free track count.
-        for(i = 0; i < Mathf.Min(patternsCount, freeTracks.Count); i++)
+        // Wave size is the smallest of the pattern count, the free track count and the officer count.
+        for(i = 0; i < Mathf.Min(patternsCount, freeTracks.Count, pursuits.Count); i++)
         {
             int j = Random.Range(0, pursuits.Count);
             // Probes from a random start to the next unused officer. This needs at least as many
