@@ -101,14 +101,15 @@ public class PoorManOffer : MonoBehaviour, IOffer
 			d.Add(this.id, newOffer);
 		}
 
-		// Each item's wasShowed setter reads its record after it was removed here, so it gets
-		// null.
+		// Each item's shown flag is cleared while its record still exists, then the record is
+		// removed.
 		if (this.offersToRestartOnStart != null)
 		{
 			for (var i = 0; i < this.offersToRestartOnStart.Count; i++)
 			{
+				if (this.offersToRestartOnStart[i].GetOfferData() != null)
+					this.offersToRestartOnStart[i].wasShowed = false;
 				Settings.Instance.profile.OfferData.Remove(this.offersToRestartOnStart[i].id);
-				this.offersToRestartOnStart[i].wasShowed = false;
 			}
 		}
 
