@@ -913,8 +913,8 @@ public class PostProcessor : MonoBehaviour, ISerializationCallbackReceiver
             _contextArray[i].sceneCamera = cameraGameObject.GetComponent<Camera>();
             _contextArray[i].sceneCameraInstanceId = _contextArray[i].sceneCamera.GetInstanceID();
             _contextArray[i].sceneCamera.enabled = false;
-            // This requires Camera.main to exist whenever resources are created.
-            if (Camera.main.GetComponent<StaticSceneHelper>() != null)
+            // The helper is added only when Camera.main exists and carries one.
+            if (Camera.main != null && Camera.main.GetComponent<StaticSceneHelper>() != null)
             {
                 StaticSceneHelper ssHelper = cameraGameObject.AddComponent<StaticSceneHelper>();
                 ssHelper.ManualRendarable = true;
