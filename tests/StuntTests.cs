@@ -412,7 +412,7 @@ public class StuntTests : IDisposable
             track.tracks[2].spline = lane;
         });
         var preloaded = new GameObject("PreloaderPoliceCars").AddComponent<PreloaderPoliceCars>();
-        preloaded.carsToLoad = new List<string> { RivalModel };
+        preloaded.carsToLoad = new List<string> { "no_such_car", RivalModel };   // the first (the bust car) won't load
 
         var agent = Template<PoliceAgent>();
         agent.initialSpeedMPH = Flat(80f);
@@ -444,8 +444,8 @@ public class StuntTests : IDisposable
 
         Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
         var officer = CarDragRace.holder.Resolve("officer_0");
-        foreach (var car in new[] { officer, preloaded.bust_officier })   // a police car has no upgrades
-            UnityEngine.Object.DestroyImmediate(car.GetComponent<CarUpgradeData>());
+        Assert.NotNull(officer);   // the pool loads past the car that failed
+        UnityEngine.Object.DestroyImmediate(officer.GetComponent<CarUpgradeData>());   // a police car has no upgrades
         Assert.True(PlayerLoop.RunUntil(() => officer.gameObject.activeSelf, 1000));
         PlayerLoop.Step();
         var icons = ScreenController.instance.GetScreen<HudParts>().GetComponentsInChildren<SnappedIcon>(true);

@@ -533,7 +533,7 @@ public class PoliceGenerator : CarController
                 break;
             }
         }
-        if (runCutscene)
+        if (runCutscene && bust_officier)
         {
             CarDragRace.holder.Register(bust_officier, bust_officier.driverName);
             var police = trackControl.tracks[track];

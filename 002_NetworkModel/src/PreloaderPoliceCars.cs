@@ -66,9 +66,12 @@ public class PreloaderPoliceCars : MonoBehaviour
         if (carsToLoad.Count > 0)
         {
             _bust_officier = Race.LoadCar(carsToLoad[0], true);
-            _bust_officier.SleepCar(true);
-            _bust_officier.driverName = "bust_officier";
-            DisableUseless(_bust_officier);
+            if (_bust_officier)
+            {
+                _bust_officier.SleepCar(true);
+                _bust_officier.driverName = "bust_officier";
+                DisableUseless(_bust_officier);
+            }
         }
         int idx = 0;
         foreach(string carToLoad in carsToLoad)
