@@ -418,6 +418,11 @@ public class LibraryTests
         Assert.False(animator.GetBool("deep"));
         programator.Play("none", 0, "", () => done++);
         Assert.Equal(2, done);                                          // nothing to play: called back at once
+        var flash = new Programator.Animation { name = "flash" };
+        flash.timeLines.Add(new Programator.TimeLine { timeline = { Elem(Programator.AnimType.SetBool, "lit") } });
+        programator.animations.Add(flash);
+        programator.Play("flash", (int)Programator.Layer.Layer2, "", () => done++);
+        Assert.Equal(3, done);                                          // a timeline done at once calls back too
     }
 
     // Job 72, the dependency injector: game objects register themselves under a type and name (SliderProxy in Awake)

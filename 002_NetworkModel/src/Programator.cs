@@ -131,27 +131,33 @@ public class Programator : MonoBehaviour
 
     public void Play(string animation, int mask = (int)Layer.Last, string marker = "", System.Action onComplete = null)
     {
+        var uid = animUid++;
         var count = 0;
+        foreach (var a in animations)
+        {
+            if (a.name == animation)
+            {
+                count += a.timeLines.Count;
+            }
+        }
+        // With no matching timelines the callback runs immediately rather than never.
+        if (onComplete != null && count > 0)
+        {
+            onCompleteDict[uid] = Tuple.Create(count, onComplete);
+        } else if (onComplete != null)
+        {
+            onComplete();
+        }
         foreach (var a in animations)
         {
             if (a.name == animation)
             {
                 foreach (var tl in a.timeLines)
                 {
-                    StartCoroutine(ProgramatorAction(tl, mask, marker, animUid));
-                    ++count;
+                    StartCoroutine(ProgramatorAction(tl, mask, marker, uid));
                 }
             }
         }
-        // With no matching timelines the callback runs immediately rather than never.
-        if (onComplete != null && count > 0)
-        {
-            onCompleteDict[animUid] = Tuple.Create(count, onComplete);
-        } else if (onComplete != null)
-        {
-            onComplete();
-        }
-        ++animUid;
     }
 
     IEnumerator ProgramatorAction(TimeLine anim, int mask, string marker, int uid)
