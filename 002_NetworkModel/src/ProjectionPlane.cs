@@ -25,9 +25,15 @@ public class ProjectionPlane {
 		Vector3 intersection = ray.origin + t*ray.direction;
 		Vector3 intersectionInPlane = intersection - _origin;
 		// we have to come up with the coordinates of this position in our 2D coordinate system:
-		// origin, axisX, axisY; to do so, we just project this point to axisX and axisY
-		float xInPlane = Vector3.Dot(intersectionInPlane, _axisX) / Vector3.Dot(_axisX, _axisX);
-		float yInPlane = Vector3.Dot(intersectionInPlane, _axisY) / Vector3.Dot(_axisY, _axisY);
+		// origin, axisX, axisY; to do so, we solve the 2x2 system given by the dot products with axisX and axisY
+		float xx = Vector3.Dot(_axisX, _axisX);
+		float xy = Vector3.Dot(_axisX, _axisY);
+		float yy = Vector3.Dot(_axisY, _axisY);
+		float px = Vector3.Dot(intersectionInPlane, _axisX);
+		float py = Vector3.Dot(intersectionInPlane, _axisY);
+		float det = xx * yy - xy * xy;
+		float xInPlane = (px * yy - py * xy) / det;
+		float yInPlane = (py * xx - px * xy) / det;
 
 		return new Vector2(xInPlane, yInPlane);
 	}
