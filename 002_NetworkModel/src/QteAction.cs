@@ -86,6 +86,8 @@ public class QteAction : TableItem {
 		callback = src.callback;
 		repeatInfo = (src.repeatInfo != null) ? new List<RepeatInfo>(src.repeatInfo) : new List<RepeatInfo>();
 		finishVolume = src.finishVolume;
+		longPressureTime = src.longPressureTime;
+		onFail = src.onFail;
 	}
 	
 	public Collider			Actor {
@@ -125,6 +127,8 @@ public class QteAction : TableItem {
 		this.actor = actor;
 		this.next = next;
 		startedAt = Time.time;
+		timer = 0;
+		pressTimer = 0;
 		if(forced != null)
 			callback = forced;
 		if(callback != null)
