@@ -208,7 +208,8 @@ public class QteManager : CarController {
 	public void ResetAction(QteAction action = null) {
 		action = (action == null) ? current : action;
 		if((action == current) && (action != null)) {
-			Race.Instance.ControlsActivate(action.controls, true);
+			Race.Instance.ControlsActivate(action.controls, false);
+			SloMoManager.Reset(this);
 			current = null;
 		}
 	}
