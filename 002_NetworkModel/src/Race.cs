@@ -1041,7 +1041,7 @@ public class Race:MonoBehaviour
                     var cs = car.csound;
                     if (cs)
                     {
-                        cs.masterPitch = 0.0f;
+                        cs.masterPitch = Time.timeScale;
                     }
             }
         }
