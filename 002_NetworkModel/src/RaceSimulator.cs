@@ -45,7 +45,7 @@ public class RaceSimulator : IOpponentsView {
 		}
 		// The loop always runs at least once when the distance is above zero, so d2 - d1 is the
 		// last step's distance.
-		var factor = (d2 - distance) / (d2 - d1);
+		var factor = (distance - d1) / (d2 - d1);
 		return time + Mathf.Lerp((float)t1, (float)t2, (float)factor);
 	}
 
@@ -84,6 +84,7 @@ public class RaceSimulator : IOpponentsView {
 				});
 			}
 		} else {
+			_race.performaceCalculate = performanceCalc;
 			_race.Reset();
 			_race.StartRace();
 		}
