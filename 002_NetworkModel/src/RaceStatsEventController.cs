@@ -32,6 +32,7 @@ public class RaceStatsEventController : CarController
 
     bool finishPushed;
     bool loosePushed;
+    bool winPushed;
 
     public bool EmitOnActivate
     {
@@ -89,7 +90,13 @@ public class RaceStatsEventController : CarController
                 var win = resolver.CheckWinConditionals();
                 PushFinish(win ? "win" : "lose");
                 if (win)
-                    PushWin();
+                {
+                    if (!winPushed)
+                    {
+                        winPushed = true;
+                        PushWin();
+                    }
+                }
                 else
                 {
                     if (!loosePushed)
