@@ -30,7 +30,7 @@ public class RanksTable
         // Prizes.Count means no prize group; an empty Prizes list throws below.
         currentGroupIndex = status.Prizes.Count;
 
-        rankInPercents = RankInPercents(playerRank, participants);
+        rankInPercents = playerRank > 0 ? RankInPercents(playerRank, participants) : 100;
 
         ChampionshipPrize prize = status.Prizes[status.Prizes.Count - 1];
         if (prize.RankInPercent > rankInPercents)
