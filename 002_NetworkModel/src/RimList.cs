@@ -184,6 +184,8 @@ public class RimList : MonoBehaviour
                     if (name == rimId)
                     {
                         rimIcons[i].rimId = name;
+                        if (_currentIcon == rimIcons[i])
+                            _currentIcon = null;
                         centerOnChild.CenterOn(rimIcons[i].gameObject.transform);
                         UpdateSelection(rimIcons[i]);
                         return;
@@ -279,7 +281,7 @@ public class RimList : MonoBehaviour
             if (rim.isSelectable)
                 rimListElement.AddVariation(rim.rimId);
             else
-                rimListElement.rimId = rimId;
+                rimListElement.rimId = rim.rimId;
 
             icon.name = "rimIcon_" + rimId;
             toggle = icon.GetComponent<UIToggle>();
