@@ -228,8 +228,8 @@ public class ScreenController : MonoBehaviour
     }
 
     /// <summary>
-    /// A loaded screen is reused only when the name has an alternative. Otherwise a new instance is
-    /// always created from the prefab.
+    /// A loaded screen with the resolved name is reused. Otherwise a new instance is created from
+    /// the prefab.
     /// </summary>
     private IScreen FindOrCreateScreen(string protoName)
     {
@@ -237,12 +237,12 @@ public class ScreenController : MonoBehaviour
         if (alters_dict.TryGetValue(protoName, out alternative))
         {
             protoName = alternative;
+        }
 
-            IScreen scr = null;
-            if (loadedScreensByName.TryGetValue(alternative, out scr))
-            {
-                return scr;
-            }
+        IScreen scr = null;
+        if (loadedScreensByName.TryGetValue(protoName, out scr))
+        {
+            return scr;
         }
 
         return this.CreateScreen(ScreenController.Resources_Load(protoName));
