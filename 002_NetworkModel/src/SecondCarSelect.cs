@@ -39,6 +39,7 @@ public class SecondCarSelect : IScreen
 	Dictionary<string, string> saveOnUpgrades = new Dictionary<string, string>();
 
 	string playerName1, playerName2;
+	string playerCarsFormat, opponentCarsFormat;
 
 	public CarInfoPrecache precache, kristiPrecache;
 	UpgradeData2.UpgradeGrade installUpgrades;
@@ -372,10 +373,14 @@ public class SecondCarSelect : IScreen
 		oppCar1 = Create(currentLevel.opponentData[0], currentLevel.opponentData[0].storyName);
 		oppCar2 = Create(currentLevel.opponentData[1], currentLevel.opponentData[1].storyName);
 
-		// These labels keep their format placeholders only for the first format; later enables
-		// reformat text that has already been filled in.
-		playerCars.text = string.Format(playerCars.text, LocaleContainer.Process(playerName1), LocaleContainer.Process(playerName2));
-		opponentCars.text = string.Format(opponentCars.text, LocaleContainer.Process(currentLevel.opponentData[0].storyName), LocaleContainer.Process(currentLevel.opponentData[1].storyName));
+		// The labels' original format strings are kept, so every enable formats from the
+		// placeholders.
+		if (playerCarsFormat == null)
+			playerCarsFormat = playerCars.text;
+		if (opponentCarsFormat == null)
+			opponentCarsFormat = opponentCars.text;
+		playerCars.text = string.Format(playerCarsFormat, LocaleContainer.Process(playerName1), LocaleContainer.Process(playerName2));
+		opponentCars.text = string.Format(opponentCarsFormat, LocaleContainer.Process(currentLevel.opponentData[0].storyName), LocaleContainer.Process(currentLevel.opponentData[1].storyName));
 		Repaint(true);
 		StartCoroutine(BuildCarList());
 	}
