@@ -258,18 +258,17 @@ public class ShopMenu : IScreen
             car.CustomPresetInfo = new NetworkModel.CustomPaintInfo(preset.PaintId, preset.WheelPaintId, preset.DecalSetId, preset.Id);
 
             // Any preset other than the custom one replaces the player's own decals and rims. Note
-            // this clears them on Settings.Instance.currentCar, which is the car the profile
-            // points at, not necessarily carData.
+            // this clears them on the upgraded car, the owned entry for carData.
             if (presetId != Settings.customPresetId)
             {
-                if (Settings.Instance.currentCar.CustomDecals != null)
+                if (car.CustomDecals != null)
                 {
-                    Settings.Instance.currentCar.CustomDecals.LeftLayer.Clear();
-                    Settings.Instance.currentCar.CustomDecals.RightLayer.Clear();
-                    Settings.Instance.currentCar.CustomDecals.TopLayer.Clear();
+                    car.CustomDecals.LeftLayer.Clear();
+                    car.CustomDecals.RightLayer.Clear();
+                    car.CustomDecals.TopLayer.Clear();
                 }
-                if (Settings.Instance.currentCar.CustomWheelPaint != null)
-                    Settings.Instance.currentCar.CustomWheelPaint.RimId = CarWheels.StockRimId;
+                if (car.CustomWheelPaint != null)
+                    car.CustomWheelPaint.RimId = CarWheels.StockRimId;
             }
 
             // The paint info is written before the race upgrade is applied, and the profile is
