@@ -63,6 +63,7 @@ public class SloMoManager : MonoBehaviour
         
         Time.fixedDeltaTime = instance.defaultFixed * ts;
         Time.timeScale = ts;
+        instance.current = ts;
             Race.UpdatePitch();
     }
 
@@ -130,6 +131,7 @@ public class SloMoManager : MonoBehaviour
         
         Time.fixedDeltaTime = defaultFixed * mTS;
         Time.timeScale = mTS;
+        current = mTS;
 
         Race.UpdatePitch();
     }
