@@ -7,6 +7,7 @@ using UnityEngine;
 public class SoundSettingChecker: MonoBehaviour {
   private AudioSource[] sources;
   private float[] volumes;
+  private bool muted;
   private static List<SoundSettingChecker> activeObjects = new List<SoundSettingChecker>();
 
   /// <summary>
@@ -48,12 +49,16 @@ public class SoundSettingChecker: MonoBehaviour {
   /// Включает или выключает звуки
   /// </summary>
   private void UpdateState(bool state) {
+    if(!state && muted) {
+      return;
+    }
+    muted = !state;
     for(int a = sources.Length - 1; a >= 0; a--) {
       if(state) {
         sources[a].volume = volumes[a];
       } else {
-        // Muting saves the current volume first; muting twice in a row would save 0 and lose the
-        // level.
+        // Muting saves the current volume first; a repeated mute is skipped so the saved level is
+        // kept.
         volumes[a] = sources[a].volume;
         sources[a].volume = 0;
       }
