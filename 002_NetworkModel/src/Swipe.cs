@@ -25,7 +25,7 @@ public struct SwipeInfo
 public class Swipe : MonoBehaviour
 {
     /// <summary>
-    /// Tracks up to 16 touches, with one touch slot per index.
+    /// Tracks up to 16 touches, with one touch slot per finger id.
     /// </summary>
     private const int MAX_TOUCHES = 16;
 
@@ -106,38 +106,43 @@ public class Swipe : MonoBehaviour
 
 	public void ProcessInput()
     {
+        bool[] seen = new bool[MAX_TOUCHES + 1];
         int i = 0;
         for (; i < Mathf.Min(touchCount, MAX_TOUCHES); i++)
         {
-            if (swipes[i].active)
+            int s = Input.GetTouch(i).fingerId;
+            if (s < 0 || s > MAX_TOUCHES)
+                continue;
+            seen[s] = true;
+            if (swipes[s].active)
 			{
-				swipes[i].end = TouchPosition(i);
-				swipes[i].duration += Time.deltaTime;
+				swipes[s].end = TouchPosition(i);
+				swipes[s].duration += Time.deltaTime;
 			}
 
 			switch (GetTouchPhase(i))
 			{
 				case TouchPhase.Began:
 					// A new touch beginning on an active slot ends the old swipe first.
-					if (swipes[i].active)
-						ResetSwipe(i);
-					swipes[i].Start(TouchPosition(i));
+					if (swipes[s].active)
+						ResetSwipe(s);
+					swipes[s].Start(TouchPosition(i));
 					break;
 				case TouchPhase.Moved:
-					ProcessSwipe(i);
+					ProcessSwipe(s);
 					break;
 				case TouchPhase.Ended:
-					if (swipes[i].active)
-						ResetSwipe(i);
+					if (swipes[s].active)
+						ResetSwipe(s);
 					break;
 			}           
         }
 
-        // Slots beyond the current touch count have lost their touch, so any active swipe there is
-        // ended.
-        for (; i < MAX_TOUCHES; i++)
+        // Slots whose finger is not touching this frame have lost their touch, so any active swipe
+        // there is ended.
+        for (i = 0; i <= MAX_TOUCHES; i++)
         {
-            if (swipes[i].active)
+            if (swipes[i].active && !seen[i])
                 ResetSwipe(i);
         }
     }

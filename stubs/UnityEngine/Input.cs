@@ -64,6 +64,7 @@ namespace UnityEngine
 
         public static Touch[] touches => (Touch[])s_Touches.Clone();
         public static int touchCount => s_Touches.Length;
+        public static Touch GetTouch(int index) => s_Touches[index];
         public static string[] GetJoystickNames() => (string[])s_Joysticks.Clone();
     }
 
