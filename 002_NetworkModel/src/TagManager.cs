@@ -20,6 +20,7 @@ public class TagManager : SingletonMonoBehaviour<TagManager>
 		}
 		if (dict == null)
 		{
+			dictEmpty.Clear();
 			dict = dictEmpty;
 		}
 		// Overwrites any "userid" entry the caller passed.
