@@ -32,6 +32,7 @@ public class TcpRequest
     
     private TcpClient mClient;
     private NetworkStream mStream;
+    private readonly object mConnLock = new object();
     #endregion
     
     #region CONSTRUCTORS
@@ -58,7 +59,7 @@ public class TcpRequest
     }
 
     /// <summary>
-    /// Polls every 10 ms and returns only once exactly len bytes have been read.
+    /// Returns only once exactly len bytes have been read; throws if the connection closes first.
     /// </summary>
     private byte[] ReadBuff(NetworkStream stream, int len)
     {
@@ -66,10 +67,10 @@ public class TcpRequest
         int readed = 0;
         while (readed < len)
         {
-            if (stream.DataAvailable)
-            {
-                readed += stream.Read(rArr, readed, len - readed);
-            }
+            int n = stream.Read(rArr, readed, len - readed);
+            if (n == 0)
+                throw new Exception("Connection closed");
+            readed += n;
             if (readed < len)
                 Thread.Sleep(10);
         }
@@ -100,6 +101,7 @@ public class TcpRequest
         
         if (leaveConnection)
         {
+            Monitor.Enter(mConnLock);
             client = mClient;
             stream = mStream;
         }
@@ -145,6 +147,10 @@ public class TcpRequest
         {
             if (client != null) client.Close();
             if (stream != null) stream.Close();
+        }
+        else
+        {
+            Monitor.Exit(mConnLock);
         }
        
         return result;
