@@ -44,7 +44,7 @@ public class TimeLimit : MonoBehaviour
         {
             // A new main limit adds its timeout to the shared data unless resetMainTimeLimit is
             // set. For example, 10 left of 60 plus 30 gives timeout 90, elapsed 50, and 40 left.
-            if (mainTimeLimit != null && !resetMainTimeLimit)
+            if (mainTimeLimit != null && mainTimeLimit != data && !resetMainTimeLimit)
             {
                 mainTimeLimit.timeout += data.timeout;
                 data = mainTimeLimit;
