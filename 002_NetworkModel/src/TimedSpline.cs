@@ -19,7 +19,7 @@ public class TimedSpline
     int current;
 
     public int pointsNum { get { return current; } }
-    public Vector3 lastPoint { get { return current > 0 ? keys[current - 1] : Vector3.zero; } }
+    public Vector3 lastPoint { get { return keys[current]; } }
 
     public TimedSpline(float period, float delta = 0.002f)
     {
