@@ -254,7 +254,7 @@ public class Tournament : MonoBehaviour
             }
         }
         BaseSetup(data, tournamentMusic);
-        var levelData = data.tournamentLevel;
+        var levelData = current.tournamentData.tournamentLevel;
         current.driverNames = new List<string>();
         current.fakeInfo = new List<OpponentFakeInfo>();
         for (int i = 0; i < profile.Opponents.Count; i++) {
