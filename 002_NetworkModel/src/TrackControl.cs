@@ -125,7 +125,7 @@ public class TrackControl : MonoBehaviour {
           from_ok = to_ok = true;
         }
         
-        if (!from_ok && !to_ok) {
+        if (!from_ok || !to_ok) {
           Debug.Log ("Unable setup rearrange from " + rr.gameObject.name);
           continue;
         }
