@@ -367,11 +367,11 @@ public class TrackSteering : CarController, IObstacle {
                     float moveSteer = car.carX.GetSteer();
                     car.carX.SetSteer(moveSteer + Time.deltaTime * steerSpeedFactor * (drifting - moveSteer));
 
-                    // A legit result is an angle to apply as is; otherwise ro is a rate and is
-                    // multiplied by dt.
+                    // ro is a rate and is multiplied by dt; a legit result turns the car onto the
+                    // target within this step.
                     if(legit) {
-                        if(ro > Mathf.Epsilon)
-                            car.rigidbody.rotation = Quaternion.AngleAxis(ro, Vector3.up) * car.rigidbody.rotation;
+                        if(Mathf.Abs(ro) > Mathf.Epsilon)
+                            car.rigidbody.rotation = Quaternion.AngleAxis(ro * dt, Vector3.up) * car.rigidbody.rotation;
                     }
                     else
                         car.rigidbody.rotation = Quaternion.AngleAxis(ro * dt, Vector3.up) * car.rigidbody.rotation;
