@@ -71,8 +71,8 @@ public class TrafficAgent : MonoBehaviour, IObstacle
         dump.rotateAfterRearrange = source.rotateAfterRearrange;
         dump.splineChanged = source.splineChanged;
         dump.positionBefore = source.positionBefore;
-        // positionAfter is set from the saved positionBefore, not from the saved positionAfter.
-        dump.positionAfter = source.positionBefore;
+        // positionAfter is set from the saved positionAfter.
+        dump.positionAfter = source.positionAfter;
 
         // Activating last lets OnEnable see the restored state; deactivating runs OnDisable, which
         // removes the agent from its obstacle track.
