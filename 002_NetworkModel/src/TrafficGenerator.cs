@@ -281,7 +281,7 @@ public class TrafficGenerator : MonoBehaviour
                 if(ti.trackId == -1)
                 {
                     invalid = true;
-                    ti.trackId = generatorTracks.IndexOf(ti.track);
+                    ti.trackId = (ti.track != null) ? TrackId(ti.track) : -1;
                 }
                 else
                 {
@@ -521,6 +521,8 @@ public class TrafficGenerator : MonoBehaviour
             // Reuses the agent created for this record earlier if the weak reference still holds
             // it; otherwise a new copy of the prefab is made.
             TrafficAgent agent = (item._2.createdAgent != null && item._2.createdAgent.IsAlive && (TrafficAgent)item._2.createdAgent.Target != null) ? (TrafficAgent)item._2.createdAgent.Target : Instantiate(item._2.agent.gameObject).GetComponent<TrafficAgent>();
+            if (item._2.createdAgent != null && ReferenceEquals(item._2.createdAgent.Target, agent) && agent.theWay != null)
+                OnDelete(agent);
             item._2.createdAgent = new WeakReference(agent);
 
             agent.gameObject.transform.parent = trafficOnRoad;
