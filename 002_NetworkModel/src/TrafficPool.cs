@@ -58,8 +58,8 @@ public class TrafficPool : MonoBehaviour
         }
 
         /// <summary>
-        /// Puts a newly queued instance into the place of an already loaded free one, taking over
-        /// its visual, so no new copy is made. The moved last entry gets its Item updated so
+        /// Gives a newly queued instance the visual of an already loaded free one, which is then
+        /// dropped from the pool, so no new copy is made. The moved last entry gets its Item updated so
         /// indices stay consistent.
         /// </summary>
         internal bool ReplaceAsFree(Instance inst)
@@ -68,20 +68,15 @@ public class TrafficPool : MonoBehaviour
             if (used == instancies.Count)
                 return false;
 
-            if (inst.Item != instancies.Count - 1)
-            {
-                instancies[inst.Item] = instancies[instancies.Count - 1];
-                instancies[inst.Item].Item = inst.Item;
-            }
-            instancies.RemoveAt(instancies.Count - 1);
-
             Instance tmpInst = instancies[used];
             inst.Data = tmpInst.Data;
-            inst.Item = used;
 
-            instancies[used] = inst;
-
-            used++;
+            if (used != instancies.Count - 1)
+            {
+                instancies[used] = instancies[instancies.Count - 1];
+                instancies[used].Item = used;
+            }
+            instancies.RemoveAt(instancies.Count - 1);
 
             return true;
         }
@@ -198,6 +193,7 @@ public class TrafficPool : MonoBehaviour
                 internal set 
                 {
                     _sub = value;
+                    _loaded = true;
                     UpdateSub(); 
                 }
             }
