@@ -488,7 +488,7 @@ public class TriggerInfo : MonoBehaviour {
 				SloMoManager.Set(this, timeSc > 0 ? timeSc : 1f, false);
 				Vector3 pos, tan;
 				PositionTangent(out pos, out tan, t, t0.position, t1.position, t2.position, t3.position);
-				var stan = tan;
+				var stan = tan.normalized;
 				if (jumpWay) {
 					Vector3 newPos;
 					float splinePos;
