@@ -161,8 +161,8 @@ public class TurboJump : CarController
                 previousInJump = false;
                 accumulated = 0;
             }
-            // With turbo released the charge falls and is not clamped, so it can go negative.
-            accumulated += (isTurboPressed ? chargeSpeed : -dischargeInIdleSpeed) * dt;
+            // With turbo released the charge falls, but not below zero.
+            accumulated = Mathf.Max(0, accumulated + (isTurboPressed ? chargeSpeed : -dischargeInIdleSpeed) * dt);
         }
         else
         {
