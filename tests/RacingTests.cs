@@ -412,7 +412,9 @@ public class RacingTests : IDisposable
         var launch = new GameObject("TutorialLaunch");
         launch.SetActive(false);
         launch.transform.parent = career.transform;
-        launch.AddComponent<TutorialLaunch>().blackWhitePostProcess = launch.AddComponent<PostProcessorParams>();
+        var launchTutorial = launch.AddComponent<TutorialLaunch>();
+        launchTutorial.blackWhitePostProcess = launch.AddComponent<PostProcessorParams>();
+        launchTutorial.launchArrowColors.AddRange(new[] { Color.red, Color.green });   // the arrow's, as the scene sets them
         launch.SetActive(true);
 
         Assert.True(PlayerLoop.RunUntil(() => ScreenController.instance.current is MenuTips, 300));
@@ -427,6 +429,12 @@ public class RacingTests : IDisposable
         PlayerLoop.Step();
         Assert.Same(tips, ScreenController.instance.current);                                      // the countdown's tip
         Assert.Equal(MenuTips.TipType.LaunchButtonCountDown, tips.currentTipType);
+        var arrow = tips.GetComponentInChildren<AnimatedColor>(true);
+        Assert.Equal(Color.green, arrow.color);                                                    // the last colour at the start...
+        var countdown = (Countdown)StagesManager.CurrentStages().Find(s => s is Countdown);
+        Assert.True(PlayerLoop.RunUntil(() => countdown.Counter < countdown.counerInitialValue / 2, 300));
+        PlayerLoop.Step();
+        Assert.Equal(Color.red, arrow.color);                                                      // ...the first past half
 
         MenuTips.MarkAsShown(MenuTips.TipType.Bank);
         Assert.True(MenuTips.TipIsShowed(MenuTips.TipType.Bank));

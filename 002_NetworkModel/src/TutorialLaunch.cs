@@ -93,10 +93,10 @@ public class TutorialLaunch : TutorialBase
                     if (tipArrow && launchArrowColors.Count > 0)
                     {
                         // t falls from 1 to 0 as the countdown runs; with 4 colors, t of 0.5 gives
-                        // Lerp 2.5, index 2. At t of 1 the index equals Count, one past the last
+                        // Lerp 2, index 2. At t of 1 the index is held at the last
                         // color.
                         float t = countdown.Counter / countdown.counerInitialValue;
-                        int idx = Mathf.FloorToInt(Mathf.Lerp(1, launchArrowColors.Count, t));
+                        int idx = Mathf.Min(Mathf.FloorToInt(Mathf.Lerp(0, launchArrowColors.Count, t)), launchArrowColors.Count - 1);
                         var color = launchArrowColors[idx];
                         tipArrow.GetComponent<AnimatedColor>().color = color;                       
                     }
