@@ -16,7 +16,7 @@ public class TvOsMenuButtonAsHomeButton : MonoBehaviour {
     static void UpdState () {
         #if UNITY_TVOS
             Activation act = Activation.DISABLE_EXIT;
-            if (force || allowExitToHomeCounter <= 0) act = Activation.ENABLE_EXIT;
+            if (force || allowExitToHomeCounter > 0) act = Activation.ENABLE_EXIT;
 
             Debug.Log("Activation :" + act.ToString() + " (" + force.ToString() + "|" + allowExitToHomeCounter.ToString() + ")");
             TVRemote.SetActivation (act);
