@@ -52,7 +52,7 @@ public class UndergroundOpponentList : ToggleSelector
 			CarVisualSettings settings = CarVisualSettings.LoadSettingsByCarName(_carName, true);
 
 			CarVisualPreset preset = CarPaintDescHelper.Get(settings.Presets, opData.PaintId);
-			CarPaintDesc    paint  = CarPaintDescHelper.Get(settings.Paints, preset.PaintId);
+			CarPaintDesc    paint  = preset != null ? CarPaintDescHelper.Get(settings.Paints, preset.PaintId) : null;
 			
 			if (paint != null)
 			{
