@@ -229,8 +229,9 @@ public class UndergroundPrizeScreen : IScreen
     {
         // Emptying the list makes the next SetupRewards rebuild the grid, since it only builds
         // when the list is empty.
-        foreach (var box in boxes) DestroyImmediate(box);
+        foreach (var box in boxes) DestroyImmediate(box.gameObject);
         boxes.Clear();
+        shuffleAnimInfo = new ShuffleAnimInfo[0];
     }
 
     private Vector3 GetBoxPosition(int x, int y)
@@ -265,9 +266,9 @@ public class UndergroundPrizeScreen : IScreen
 
         boxProto.gameObject.SetActive(false);
 
-        buyAdditional.onClick.Add(new EventDelegate(BuyOne));
-        if (buyAdditional_x5) buyAdditional_x5.onClick.Add(new EventDelegate(BuyMultipy));
-        getButton.onClick.Add(new EventDelegate(ClearFakeDelta));
+        EventDelegate.Add(buyAdditional.onClick, BuyOne);
+        if (buyAdditional_x5) EventDelegate.Add(buyAdditional_x5.onClick, BuyMultipy);
+        EventDelegate.Add(getButton.onClick, ClearFakeDelta);
         
         foreach (var box in boxes)
         {
