@@ -95,7 +95,7 @@ public class UndergroundVsScreen : IScreen {
 		opponentCarIcon.Setup(oppData);
 		playerCarIcon.Setup(playerData);
 
-		if (raceTypeLabel) {
+		if (raceTypeLabel && levelData != null) {
 			raceTypeLabel.text = string.Format(
 						LocaleContainer.Process(raceTypeFormat),
 						distanceStr[(int)levelData.dragDistance]
