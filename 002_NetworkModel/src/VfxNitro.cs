@@ -40,7 +40,7 @@ public class VfxNitro : MonoBehaviour
 
         if(levelData != null && levelData.raceType == LevelData.RaceType.Custom)
         {
-            _skipRaceType = _effectType == NitroEffectType.Drag ? LevelData.RaceType.Drag : LevelData.RaceType.Slalom;
+            _skipRaceType = _effectType == NitroEffectType.Drag ? LevelData.RaceType.Slalom : LevelData.RaceType.Drag;
         }
         else
         {
