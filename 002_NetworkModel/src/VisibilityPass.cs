@@ -142,8 +142,8 @@ public class VisibilityPass
     float marker_begin_threshold = PostProcessor.instance.CommonData.visibilityMarkerBeginThreshold;
     float marker_end_threshold = PostProcessor.instance.CommonData.visibilityMarkerEndThreshold;
     // Fraction of filterTime elapsed this frame, for blending with the previous visibility. It is
-    // 1 in the editor, so there is no smoothing there. Zero timeScale divides by zero.
-    float filterTime = Application.isPlaying ? Time.deltaTime / (PostProcessor.instance.CommonData.visibilityCheckerFilterTime * Time.timeScale) : 1;
+    // 1 in the editor, so there is no smoothing there. Real time is used, so it works when paused.
+    float filterTime = Application.isPlaying ? Time.unscaledDeltaTime / PostProcessor.instance.CommonData.visibilityCheckerFilterTime : 1;
     // Maps marker response linearly so end threshold gives 0 and begin threshold gives 1 over the
     // marker sum. begin and end thresholds must differ.
     _material.SetVector(Snid.inst.VisibilityPassConst, new Vector4(1.0f / (4.0f * marker_amp * (marker_begin_threshold - marker_end_threshold)),
