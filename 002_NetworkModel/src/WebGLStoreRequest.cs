@@ -49,8 +49,15 @@ public class WebGLStoreRequest
         if (string.IsNullOrEmpty(transport.Error))
         {
             // The cast assumes the recv delegate returns exactly T; a mismatched send/recv pair in
-            // a worker throws here.
-            result.data = (T) recvFunc();
+            // a worker is reported as an error message here.
+            try
+            {
+                result.data = (T) recvFunc();
+            }
+            catch (Exception e)
+            {
+                result.message = string.Format("ChampionshipService: {0}", e.Message);
+            }
         }
         else
         {
