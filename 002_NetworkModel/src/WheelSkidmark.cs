@@ -173,9 +173,8 @@ public class WheelSkidmark : MonoBehaviour
     {
         int previousInsertIndex = _insertIndexForVertex == 0 ? VertexCount - 1 : _insertIndexForVertex - 1;
 
-        // Only the x distance from the previous right vertex is compared, so movement along z
-        // alone adds no patch.
-        if (Mathf.Abs(_positions[previousInsertIndex].x - r.x) < DistanceThreshold)
+        // The horizontal (x and z) distance from the previous right vertex is compared.
+        if (new Vector2(_positions[previousInsertIndex].x - r.x, _positions[previousInsertIndex].z - r.z).magnitude < DistanceThreshold)
         {
             // Avoid too many insertions because of the small car moving
             return;
