@@ -29,7 +29,7 @@ public class WheelSpin : MonoBehaviour
         if(wheel != null)
         {
             // Angle turned in one 33 ms frame, in degrees; this chooses the shader blur stage.
-            float wheelDegreeSpeed = wheel.w * DesiredFrameTime * Mathf.Rad2Deg;
+            float wheelDegreeSpeed = Mathf.Abs(wheel.w) * DesiredFrameTime * Mathf.Rad2Deg;
 
             float unsplittedFactor = 1.0f;
 
