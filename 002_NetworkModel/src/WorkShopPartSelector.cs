@@ -349,7 +349,9 @@ public class WorkShopPartSelector : MonoBehaviour
 	{
 		if (dragPart)
 		{
+			EnableScroll(true);
 			Destroy(dragPart.gameObject);
+			dragPart = null;
 			Repaint();
 		}
 	}
