@@ -47,7 +47,7 @@ public class ApplicationEventDispatcher
                 if(pause && dispatcher.OnSuspend != null){
 					dispatcher.OnSuspend();
 				}
-				else if(dispatcher.OnResume != null){
+				else if(!pause && dispatcher.OnResume != null){
 					dispatcher.OnResume();
 				}
             }
