@@ -27,44 +27,43 @@ public class AcceleratedValue
 	/// </summary>
 	public float Update(float desired)
 	{
-		float num = desired - value;
-		float num2 = ((num < 0f) ? (0f - acceleration) : acceleration);
-		if (Mathf.Abs(num) < threshold)
+		float distance = desired - value;
+		float accel = ((distance < 0f) ? -acceleration : acceleration);
+		if (Mathf.Abs(distance) < threshold)
 		{
 			// Close enough and nearly stopped: hold the value without touching speed.
 			if (Mathf.Abs(currentSpeed) < acceleration * thresholdSpeedComptensationTime)
 			{
 				return value;
 			}
-			num2 = ((currentSpeed < 0f) ? acceleration : (0f - acceleration));
+			accel = ((currentSpeed < 0f) ? acceleration : -acceleration);
 		}
 		else
 		{
-			float num3 = currentSpeed;
-			float num4 = Mathf.Sqrt(num3 * num3 * 0.5f + num * num2);
-			float num5 = (0f - num3 + num4) / num2;
-			float num6 = (0f - num3 - num4) / num2;
-			if (num6 >= 0f && num5 >= 0f)
+			float speed = currentSpeed;
+			float root = Mathf.Sqrt(speed * speed * 0.5f + distance * accel);
+			float time = (-speed + root) / accel;
+			float otherTime = (-speed - root) / accel;
+			if (otherTime >= 0f && time >= 0f)
 			{
-				num5 = Mathf.Min(num6, num5);
+				time = Mathf.Min(otherTime, time);
 			}
 			else
 			{
-				num5 = Mathf.Max(num6, num5);
+				time = Mathf.Max(otherTime, time);
 			}
-			if (num5 < 0f - Mathf.Epsilon)
+			if (time < -Mathf.Epsilon)
 			{
-				// Overshoot case: deceleration chosen to stop within the remaining distance num.
-				num2 = 0f - num3 * num3 / (2f * num);
+				// Overshoot case: deceleration chosen to stop within the remaining distance.
+				accel = -speed * speed / (2f * distance);
 			}
-			else if (num5 < Mathf.Epsilon)
+			else if (time < Mathf.Epsilon)
 			{
-				num2 = 0f - num2;
+				accel = -accel;
 			}
 		}
 		value += currentSpeed * Time.deltaTime;
-		float num7 = currentSpeed + num2 * Time.deltaTime;
-		currentSpeed = num7;
+		currentSpeed += accel * Time.deltaTime;
 		return value;
 	}
 }
