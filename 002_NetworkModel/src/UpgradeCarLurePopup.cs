@@ -31,10 +31,9 @@ public class UpgradeCarLurePopup : IScreen
 
 	private void Awake()
 	{
-		UIButton[] array = getButtons;
-		foreach (UIButton uIButton in array)
+		foreach (UIButton button in getButtons)
 		{
-			uIButton.onClick.Add(new EventDelegate(ByuOffer));
+			button.onClick.Add(new EventDelegate(ByuOffer));
 		}
 		laterButton.onClick.Add(new EventDelegate(onLaterClick));
 	}
@@ -51,15 +50,15 @@ public class UpgradeCarLurePopup : IScreen
 		Car car = Settings.Instance.profile.Cars.Find((Car a) => a.Model == data.GetOfferData().CarName);
 		dollar.text = data.addMoney.ToStringCommon(false);
 		gold.text = data.addMoney.ToStringPremium(true);
-		int num = 0;
+		int racePartCount = 0;
 		// Sums race-grade parts across categories Engine up to but not including NonAssemble.
 		for (UpgradeData2.UpgradeCategory upgradeCategory = UpgradeData2.UpgradeCategory.Engine; upgradeCategory < UpgradeData2.UpgradeCategory.NonAssemble; upgradeCategory++)
 		{
-			num += data.modsList.Count(upgradeCategory, UpgradeData2.UpgradeGrade.Race);
+			racePartCount += data.modsList.Count(upgradeCategory, UpgradeData2.UpgradeGrade.Race);
 		}
-		upgradeNum.text = "x" + num;
+		upgradeNum.text = "x" + racePartCount;
 		// Chapter 3 means no parts and 4 means at least one; more parts still give 4.
-		rewardAnimator.SetInteger("Chapter", 3 + Mathf.Clamp(num, 0, 1));
+		rewardAnimator.SetInteger("Chapter", 3 + Mathf.Clamp(racePartCount, 0, 1));
 		int presetId = data.GetOfferData().PresetId;
 		CarVisualSettings carVisualSettings = CarVisualSettings.LoadSettingsByCarName(car.Model, true);
 		// Uses the car's own paint when the visual settings or the offer preset cannot be found.
@@ -76,30 +75,28 @@ public class UpgradeCarLurePopup : IScreen
 		});
 		// EndDate holds ticks; every timer counts down to it with unbiased UTC time.
 		DateTime endDate = new DateTime(data.GetOfferData().EndDate);
-		TimerContainer[] array2 = timers;
-		foreach (TimerContainer timerContainer in array2)
+		foreach (TimerContainer timerContainer in timers)
 		{
 			timerContainer.StartTimer(delegate
 			{
-				DateTime dateTime = UnbiasedTime.Instance.Now().ToUniversalTime();
-				return (int)endDate.Subtract(dateTime).TotalSeconds;
+				DateTime now = UnbiasedTime.Instance.Now().ToUniversalTime();
+				return (int)endDate.Subtract(now).TotalSeconds;
 			});
 		}
-		float num2 = 0f;
 		string currencySymbol;
-		num2 = ShopDescription.GetPriceByItemFloat(data.product.GetItem(), out currencySymbol);
+		float price = ShopDescription.GetPriceByItemFloat(data.product.GetItem(), out currencySymbol);
 		// Falls back to defaultPrice when the store price is zero or missing.
-		if (num2 < float.Epsilon)
+		if (price < float.Epsilon)
 		{
-			num2 = data.product.defaultPrice;
+			price = data.product.defaultPrice;
 		}
-		priceRealLbl.text = $"{num2.ToString("F2")} {currencySymbol}";
-		string text = data.GetSavingPrice();
-		if (string.IsNullOrEmpty(text))
+		priceRealLbl.text = $"{price.ToString("F2")} {currencySymbol}";
+		string savingPrice = data.GetSavingPrice();
+		if (string.IsNullOrEmpty(savingPrice))
 		{
-			text = "1.00$";
+			savingPrice = "1.00$";
 		}
-		savingLbl.text = text;
+		savingLbl.text = savingPrice;
 		// Marks the offer as shown so it does not open by itself again.
 		data.wasShowed = true;
 		GSGroupGameEvents.LogEvent("OfferShow", true);
