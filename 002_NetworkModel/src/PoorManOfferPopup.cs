@@ -51,45 +51,44 @@ public class PoorManOfferPopup : IScreen
 		Car car = Settings.Instance.profile.Cars.Find((Car a) => a.Model == offer.GetOfferData().CarName);
 		dollar.text = offer.addMoney.ToStringCommon(false);
 		gold.text = offer.addMoney.ToStringPremium(true);
-		int num = 0;
+		int racePartCount = 0;
 		// Counts race-grade parts over every category from Engine up to but not including
 		// NonAssemble.
 		for (UpgradeData2.UpgradeCategory upgradeCategory = UpgradeData2.UpgradeCategory.Engine; upgradeCategory < UpgradeData2.UpgradeCategory.NonAssemble; upgradeCategory++)
 		{
-			num += offer.modsList.Count(upgradeCategory, UpgradeData2.UpgradeGrade.Race);
+			racePartCount += offer.modsList.Count(upgradeCategory, UpgradeData2.UpgradeGrade.Race);
 		}
-		upgradeNum.text = "x" + num;
+		upgradeNum.text = "x" + racePartCount;
 		// Chapter is 3 with no parts and 4 with one or more; the animator picks the reward view
 		// from it.
-		rewardAnimator.SetInteger("Chapter", 3 + Mathf.Clamp(num, 0, 1));
+		rewardAnimator.SetInteger("Chapter", 3 + Mathf.Clamp(racePartCount, 0, 1));
 		DateTime endDate = new DateTime(offer.GetOfferData().EndDate);
 		// Both timers count down to the same end date; one belongs to the WebGL layout.
 		timer.StartTimer(delegate
 		{
-			DateTime dateTime = UnbiasedTime.Instance.Now().ToUniversalTime();
-			return (int)endDate.Subtract(dateTime).TotalSeconds;
+			DateTime now = UnbiasedTime.Instance.Now().ToUniversalTime();
+			return (int)endDate.Subtract(now).TotalSeconds;
 		});
 		timer_webGL.StartTimer(delegate
 		{
-			DateTime dateTime = UnbiasedTime.Instance.Now().ToUniversalTime();
-			return (int)endDate.Subtract(dateTime).TotalSeconds;
+			DateTime now = UnbiasedTime.Instance.Now().ToUniversalTime();
+			return (int)endDate.Subtract(now).TotalSeconds;
 		});
-		float num2 = 0f;
 		string currencySymbol;
-		num2 = ShopDescription.GetPriceByItemFloat(offer.product.GetItem(), out currencySymbol);
+		float price = ShopDescription.GetPriceByItemFloat(offer.product.GetItem(), out currencySymbol);
 		// A zero or missing store price falls back to the product's default price.
-		if (num2 < float.Epsilon)
+		if (price < float.Epsilon)
 		{
-			num2 = offer.product.defaultPrice;
+			price = offer.product.defaultPrice;
 		}
-		priceRealLbl.text = $"{num2.ToString("F2")} {currencySymbol}";
-		string text = offer.GetSavingPrice();
-		if (string.IsNullOrEmpty(text))
+		priceRealLbl.text = $"{price.ToString("F2")} {currencySymbol}";
+		string savingPrice = offer.GetSavingPrice();
+		if (string.IsNullOrEmpty(savingPrice))
 		{
 			// Falls back to a fixed text when the offer gives no saving text.
-			text = "1.00$";
+			savingPrice = "1.00$";
 		}
-		savingLbl.text = text;
+		savingLbl.text = savingPrice;
 		// Marks the offer as shown so OfferButton will not auto-open it again.
 		offer.wasShowed = true;
 		GSGroupGameEvents.LogEvent("OfferShow", true);
