@@ -72,57 +72,57 @@ public class PlayerDataLabel : MonoBehaviour
 
 	private void UpdateText()
 	{
-		string text = string.Empty;
-		double num = 0.0;
+		string shownText = string.Empty;
+		double value = 0.0;
 		if (type == Type.OverFuel)
 		{
 			// Fuel above the base maximum, clamped to 0..99; e.g. 12 gas, max 10, 3 extra slots
 			// gives 5.
-			int num2 = Mathf.Clamp(gasAmount - (InfoCarData.instance.gasData.maxGasAmount - gasExtra), 0, 99);
+			int extraGas = Mathf.Clamp(gasAmount - (InfoCarData.instance.gasData.maxGasAmount - gasExtra), 0, 99);
 			if (gasExtra > 0)
 			{
-				text = $"+{num2}/{gasExtra}";
+				shownText = $"+{extraGas}/{gasExtra}";
 			}
-			else if (num2 > 0)
+			else if (extraGas > 0)
 			{
-				text = $"+{num2}";
+				shownText = $"+{extraGas}";
 			}
-			num = (float)gasAmount;
+			value = (float)gasAmount;
 		}
 		else
 		{
 			Money money = playerMoney + myFake;
 			if (type == Type.Money)
 			{
-				text = money.ToStringCommon(false);
-				num = money.common;
+				shownText = money.ToStringCommon(false);
+				value = money.common;
 			}
 			else if (type == Type.Premium)
 			{
-				text = money.ToStringPremium(false);
-				num = money.premium;
+				shownText = money.ToStringPremium(false);
+				value = money.premium;
 			}
 		}
 		foreach (UILabel label in labels)
 		{
-			label.text = text;
+			label.text = shownText;
 		}
 		foreach (GameObject bkg in bkgs)
 		{
 			// Backgrounds hide when there is nothing to show.
-			bkg.SetActive(text != string.Empty);
+			bkg.SetActive(shownText != string.Empty);
 		}
 		// Only increases after the first value play the effect.
-		if (num > lastValue && lastValue >= 0.0)
+		if (value > lastValue && lastValue >= 0.0)
 		{
 			PlayFx();
 		}
-		lastValue = num;
+		lastValue = value;
 	}
 
 	private void PlayFx()
 	{
-		if ((bool)fxAnimator)
+		if (fxAnimator)
 		{
 			fxAnimator.SetTrigger("addMoney");
 		}
