@@ -26,7 +26,7 @@ public class ScreenFade : MonoBehaviour
 	{
 		get
 		{
-			if ((bool)PostProcessor.instance)
+			if (PostProcessor.instance)
 			{
 				return PostProcessor.instance.FadeBlackFactor;
 			}
@@ -34,7 +34,7 @@ public class ScreenFade : MonoBehaviour
 		}
 		set
 		{
-			if ((bool)PostProcessor.instance)
+			if (PostProcessor.instance)
 			{
 				// Values are clamped to 0..1; with no post-processor, the getter gives 0 and the
 				// setter does nothing.
@@ -51,9 +51,9 @@ public class ScreenFade : MonoBehaviour
 
 	private static void DisableAllEffects()
 	{
-		foreach (ScreenFade allEffect in _allEffects)
+		foreach (ScreenFade effect in _allEffects)
 		{
-			allEffect.enabled = false;
+			effect.enabled = false;
 		}
 	}
 
@@ -105,16 +105,16 @@ public class ScreenFade : MonoBehaviour
 		// Each frame closes 3·dt/duration of the gap (capped at 1), so most of the fade completes
 		// within about the set time. For example, 0.5 s at 60 fps closes 10% per frame. Within
 		// 0.05 of the target it snaps and disables itself.
-		float num = Mathf.Clamp01(3f * Time.deltaTime / _timeToFade);
-		float num2 = _desiredValue - fadeBlackFactor;
-		if (Mathf.Abs(num2) < 0.05f)
+		float step = Mathf.Clamp01(3f * Time.deltaTime / _timeToFade);
+		float gap = _desiredValue - fadeBlackFactor;
+		if (Mathf.Abs(gap) < 0.05f)
 		{
 			PostProcessor.instance.FadeBlackFactor = _desiredValue;
 			base.enabled = false;
 		}
 		else
 		{
-			PostProcessor.instance.FadeBlackFactor = fadeBlackFactor + num * num2;
+			PostProcessor.instance.FadeBlackFactor = fadeBlackFactor + step * gap;
 		}
 	}
 }
