@@ -54,7 +54,7 @@ public class UIKeyNavigation : MonoBehaviour
 	public static void SelectKeyNavigation(UIKeyNavigation key)
 	{
 		// A null key leaves the selection and every flag untouched.
-		if ((Object)key == (Object)null)
+		if (key == null)
 		{
 			return;
 		}
@@ -131,8 +131,7 @@ public class UIKeyNavigation : MonoBehaviour
 		}
 		// An inactive onLeft is skipped by following its own left link. Only a control with no
 		// link searches by position.
-		UIKeyNavigation uIKeyNavigation = ((!((Object)onLeft == (Object)null)) ? onLeft.GetLeft() : Get(Vector3.left, true));
-		return uIKeyNavigation;
+		return ((onLeft != null) ? onLeft.GetLeft() : Get(Vector3.left, true));
 	}
 
 	private UIKeyNavigation GetRight()
@@ -145,8 +144,7 @@ public class UIKeyNavigation : MonoBehaviour
 		{
 			return null;
 		}
-		UIKeyNavigation uIKeyNavigation = ((!((Object)onRight == (Object)null)) ? onRight.GetRight() : Get(Vector3.right, true));
-		return uIKeyNavigation;
+		return ((onRight != null) ? onRight.GetRight() : Get(Vector3.right, true));
 	}
 
 	private UIKeyNavigation GetUp()
@@ -159,7 +157,7 @@ public class UIKeyNavigation : MonoBehaviour
 		{
 			return null;
 		}
-		return ((!((Object)onUp == (Object)null)) ? onUp.GetUp() : Get(Vector3.up, false));
+		return ((onUp != null) ? onUp.GetUp() : Get(Vector3.up, false));
 	}
 
 	private UIKeyNavigation GetDown()
@@ -172,7 +170,7 @@ public class UIKeyNavigation : MonoBehaviour
 		{
 			return null;
 		}
-		return ((!((Object)onDown == (Object)null)) ? onDown.GetDown() : Get(Vector3.down, false));
+		return ((onDown != null) ? onDown.GetDown() : Get(Vector3.down, false));
 	}
 
 	/// <summary>
@@ -188,38 +186,38 @@ public class UIKeyNavigation : MonoBehaviour
 			Transform transform = base.transform;
 			myDir = transform.TransformDirection(myDir);
 			Vector3 center = GetCenter(base.gameObject);
-			float num = float.MaxValue;
+			float bestScore = float.MaxValue;
 			UIKeyNavigation result = null;
 			for (int i = 0; i < list.size; i++)
 			{
-				UIKeyNavigation uIKeyNavigation = list[i];
-				if ((Object)uIKeyNavigation == (Object)this)
+				UIKeyNavigation candidate = list[i];
+				if (candidate == this)
 				{
 					continue;
 				}
-				UIButton component = uIKeyNavigation.GetComponent<UIButton>();
-				if ((!((Object)component != (Object)null) || component.isEnabled) && (!checkVisibility || NGUITools.IsVisibleWidget(uIKeyNavigation.gameObject)))
+				UIButton button = candidate.GetComponent<UIButton>();
+				if ((button == null || button.isEnabled) && (!checkVisibility || NGUITools.IsVisibleWidget(candidate.gameObject)))
 				{
-					Vector3 vector = GetCenter(uIKeyNavigation.gameObject) - center;
-					float num2 = Vector3.Dot(myDir, vector.normalized);
-					if (!(num2 < 0.707f))
+					Vector3 offset = GetCenter(candidate.gameObject) - center;
+					float dot = Vector3.Dot(myDir, offset.normalized);
+					if (!(dot < 0.707f))
 					{
 						// The offset is brought back to local axes, so the weighting follows this
 						// control's rotation.
-						vector = transform.InverseTransformDirection(vector);
+						offset = transform.InverseTransformDirection(offset);
 						if (horizontal)
 						{
-							vector.y *= 2f;
+							offset.y *= 2f;
 						}
 						else
 						{
-							vector.x *= 2f;
+							offset.x *= 2f;
 						}
-						float sqrMagnitude = vector.sqrMagnitude;
-						if (!(sqrMagnitude > num))
+						float sqrMagnitude = offset.sqrMagnitude;
+						if (!(sqrMagnitude > bestScore))
 						{
-							result = uIKeyNavigation;
-							num = sqrMagnitude;
+							result = candidate;
+							bestScore = sqrMagnitude;
 						}
 					}
 				}
@@ -231,10 +229,10 @@ public class UIKeyNavigation : MonoBehaviour
 
 	protected static Vector3 GetCenter(GameObject go)
 	{
-		UIWidget component = go.GetComponent<UIWidget>();
-		if ((Object)component != (Object)null)
+		UIWidget widget = go.GetComponent<UIWidget>();
+		if (widget != null)
 		{
-			Vector3[] worldCorners = component.worldCorners;
+			Vector3[] worldCorners = widget.worldCorners;
 			// Corners 0 and 2 are opposite, so their midpoint is the widget's centre.
 			return (worldCorners[0] + worldCorners[2]) * 0.5f;
 		}
@@ -253,94 +251,94 @@ public class UIKeyNavigation : MonoBehaviour
 
 	private void OnKey_impl(KeyCode key)
 	{
-		UIKeyNavigation uIKeyNavigation = null;
+		UIKeyNavigation target = null;
 		switch (key)
 		{
 		case KeyCode.LeftArrow:
-			uIKeyNavigation = GetLeft();
+			target = GetLeft();
 			break;
 		case KeyCode.RightArrow:
-			uIKeyNavigation = GetRight();
+			target = GetRight();
 			break;
 		case KeyCode.UpArrow:
-			uIKeyNavigation = GetUp();
+			target = GetUp();
 			break;
 		case KeyCode.DownArrow:
-			uIKeyNavigation = GetDown();
+			target = GetDown();
 			break;
 		case KeyCode.Tab:
 			// Shift+Tab tries left, up, down, then right. Tab tries the reverse order.
 			if (Joystick.GetKey(KeyCode.LeftShift) || Joystick.GetKey(KeyCode.RightShift))
 			{
-				uIKeyNavigation = GetLeft();
-				if ((Object)uIKeyNavigation == (Object)null)
+				target = GetLeft();
+				if (target == null)
 				{
-					uIKeyNavigation = GetUp();
+					target = GetUp();
 				}
-				if ((Object)uIKeyNavigation == (Object)null)
+				if (target == null)
 				{
-					uIKeyNavigation = GetDown();
+					target = GetDown();
 				}
-				if ((Object)uIKeyNavigation == (Object)null)
+				if (target == null)
 				{
-					uIKeyNavigation = GetRight();
+					target = GetRight();
 				}
 			}
 			else
 			{
-				uIKeyNavigation = GetRight();
-				if ((Object)uIKeyNavigation == (Object)null)
+				target = GetRight();
+				if (target == null)
 				{
-					uIKeyNavigation = GetDown();
+					target = GetDown();
 				}
-				if ((Object)uIKeyNavigation == (Object)null)
+				if (target == null)
 				{
-					uIKeyNavigation = GetUp();
+					target = GetUp();
 				}
-				if ((Object)uIKeyNavigation == (Object)null)
+				if (target == null)
 				{
-					uIKeyNavigation = GetLeft();
+					target = GetLeft();
 				}
 			}
 			break;
 		}
 		// When no neighbour is found, the selection stays where it is.
-		SelectGO(uIKeyNavigation);
+		SelectGO(target);
 	}
 
 	private void SelectGO(UIKeyNavigation go)
 	{
-		if ((Object)go != (Object)null)
+		if (go != null)
 		{
 			go.startsSelected = true;
 			if (go.autoDeselectToggle)
 			{
 				// The toggle cleared is the one on the control being left, gated by the target's
 				// flag.
-				UIToggle component = GetComponent<UIToggle>();
-				if ((bool)component)
+				UIToggle toggle = GetComponent<UIToggle>();
+				if (toggle)
 				{
-					component.value = false;
+					toggle.value = false;
 				}
 			}
 			UICamera.selectedObject = go.gameObject;
 			if (go.autoSelectToggle)
 			{
-				UIToggle component2 = go.GetComponent<UIToggle>();
-				if ((bool)component2)
+				UIToggle targetToggle = go.GetComponent<UIToggle>();
+				if (targetToggle)
 				{
-					component2.value = true;
+					targetToggle.value = true;
 				}
 			}
 			// startsSelected moves to the target, so a later UpdateSelection restores it.
-			if ((Object)go != (Object)this)
+			if (go != this)
 			{
 				startsSelected = false;
 			}
-			UICenterOnClick component3 = go.GetComponent<UICenterOnClick>();
-			if ((Object)component3 != (Object)null)
+			UICenterOnClick centerOnClick = go.GetComponent<UICenterOnClick>();
+			if (centerOnClick != null)
 			{
-				component3.OnClick();
+				centerOnClick.OnClick();
 			}
 		}
 	}
@@ -366,18 +364,18 @@ public class UIKeyNavigation : MonoBehaviour
 
 	public void CheckFirstOrLast(KeyCode key)
 	{
-		UIKeyNavigation uIKeyNavigation = null;
+		UIKeyNavigation link = null;
 		// Selects this control only when it has no link on the side the key comes from. Keys other
 		// than the two arrows always select it.
 		if (key == KeyCode.RightArrow)
 		{
-			uIKeyNavigation = onLeft;
+			link = onLeft;
 		}
 		if (key == KeyCode.LeftArrow)
 		{
-			uIKeyNavigation = onRight;
+			link = onRight;
 		}
-		if ((Object)uIKeyNavigation == (Object)null)
+		if (link == null)
 		{
 			SelectGO(this);
 		}
