@@ -43,15 +43,15 @@ public class DragCamera : MonoBehaviour
   {
     // unscaledTimeCoeff 0 follows game time and 1 ignores slow motion; values in between blend the
     // two.
-    float num1 = Mathf.Lerp(Time.deltaTime, Time.unscaledDeltaTime, this.unscaledTimeCoeff);
+    float deltaTime = Mathf.Lerp(Time.deltaTime, Time.unscaledDeltaTime, this.unscaledTimeCoeff);
     // Blend toward nitro over toNitroSettingsDuration seconds and back over
     // fromNitroSettingsDuration, e.g. 2 s in and 0.5 s out.
-    this.toNitroSettingsParam += this.car.IsTurboChargeActive ? num1 / this.toNitroSettingsDuration : -num1 / this.fromNitroSettingsDuration;
+    this.toNitroSettingsParam += this.car.IsTurboChargeActive ? deltaTime / this.toNitroSettingsDuration : -deltaTime / this.fromNitroSettingsDuration;
     this.toNitroSettingsParam = Mathf.Clamp(this.toNitroSettingsParam, 0.0f, 1f);
-    float speedMph = ((CarX.Car) this.car.carX).speedMPH;
+    float speedMph = this.car.carX.speedMPH;
     // While any nitro blend remains, the blend value itself is the lerp factor, so at 1 the nitro
     // values are applied directly.
-    if ((double) Mathf.Epsilon < (double) this.toNitroSettingsParam)
+    if (Mathf.Epsilon < this.toNitroSettingsParam)
     {
       PostProcessor.instance.VignetteBeginRadius = Mathf.Lerp(PostProcessor.instance.VignetteBeginRadius, this.VignetteBeginBySpeed(this.nitroSettings, speedMph), this.toNitroSettingsParam);
       PostProcessor.instance.VignetteExpandRadius = Mathf.Lerp(PostProcessor.instance.VignetteExpandRadius, this.VignetteExpandBySpeed(this.nitroSettings, speedMph), this.toNitroSettingsParam);
