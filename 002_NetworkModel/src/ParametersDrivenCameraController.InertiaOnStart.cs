@@ -31,23 +31,23 @@ public partial class ParametersDrivenCameraController
 				_time += Time.deltaTime;
 				if (_state == InertiaEffectState.Phase1)
 				{
-					float num = _nearPointX - _nearPoint.position.x;
-					if (num > 0f)
+					float moved = _nearPointX - _nearPoint.position.x;
+					if (moved > 0f)
 					{
-						num = 0f;
+						moved = 0f;
 					}
 					// Lag offset grows with the distance the car has moved but is damped by
 					// factor·(d/dist)^pow. With factor 0.5, pow 2 and d = dist = 3, the offset is
 					// -3·0.5 = -1.5.
-					float num2 = num * (1f - factor * Mathf.Pow((0f - num) / dist, pow));
-					poiDeltaX += num2;
+					float lagOffset = moved * (1f - factor * Mathf.Pow(-moved / dist, pow));
+					poiDeltaX += lagOffset;
 					// Once the car has moved more than dist, the remaining lag eases out over T1,
 					// starting from the current position and offset.
-					if (num < 0f - dist)
+					if (moved < -dist)
 					{
 						_state = InertiaEffectState.Phase2;
 						_baseCameraPosition = cameraPosition;
-						_basePoiDeltaX = num2;
+						_basePoiDeltaX = lagOffset;
 						_time = 0f;
 					}
 				}
@@ -62,8 +62,7 @@ public partial class ParametersDrivenCameraController
 					}
 					float t = Mathf.SmoothStep(0f, 1f, _time / T1);
 					cameraPosition = _baseCameraPosition + t * (desiredCameraPosition - _baseCameraPosition);
-					float num3 = _basePoiDeltaX * (1f - t);
-					poiDeltaX += num3;
+					poiDeltaX += _basePoiDeltaX * (1f - t);
 				}
 			}
 			else
