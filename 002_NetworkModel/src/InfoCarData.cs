@@ -140,24 +140,24 @@ public class InfoCarData : MonoBehaviour
     {
         var table = Xml2Table.GetTable<string>(data, "Cars");
         var list = new List<CarInfo>();
-        Func<string, string, float> num = (row, col) =>
+        Func<string, string, float> readNumber = (row, col) =>
             table.HasColumn(col) && table.GetValue(row, col) != string.Empty ? float.Parse(table.GetValue(row, col), CultureInfo.InvariantCulture) : 0f;
-        Func<string, string, string> str = (row, col) => table.HasColumn(col) ? table.GetValue(row, col) : string.Empty;
+        Func<string, string, string> readText = (row, col) => table.HasColumn(col) ? table.GetValue(row, col) : string.Empty;
         foreach (var id in table.rowNames)
         {
             var info = new CarInfo();
             info.id = id;
-            info.carClass = (CarClass)Enum.Parse(typeof(CarClass), str(id, "class"));
-            info.fullName = str(id, "fullName");
-            info.title = str(id, "title");
-            info.priceCommon = num(id, "priceCommon");
-            info.pricePremium = num(id, "pricePremium");
-            var flag = str(id, "unlockFlag");
-            info.unlockFlag = flag == string.Empty ? UnlockFlag.InShopCommonPremium : (UnlockFlag)Enum.Parse(typeof(UnlockFlag), flag);
-            info.blueprintCount = num(id, "blueprintCount");
-            info.locked = num(id, "locked") != 0f;
-            info.defaultRaiting = ReadRaiting(num, id, string.Empty);
-            info.raceRaiting = ReadRaiting(num, id, "race_");
+            info.carClass = (CarClass)Enum.Parse(typeof(CarClass), readText(id, "class"));
+            info.fullName = readText(id, "fullName");
+            info.title = readText(id, "title");
+            info.priceCommon = readNumber(id, "priceCommon");
+            info.pricePremium = readNumber(id, "pricePremium");
+            var unlockFlagText = readText(id, "unlockFlag");
+            info.unlockFlag = unlockFlagText == string.Empty ? UnlockFlag.InShopCommonPremium : (UnlockFlag)Enum.Parse(typeof(UnlockFlag), unlockFlagText);
+            info.blueprintCount = readNumber(id, "blueprintCount");
+            info.locked = readNumber(id, "locked") != 0f;
+            info.defaultRaiting = ReadRaiting(readNumber, id, string.Empty);
+            info.raceRaiting = ReadRaiting(readNumber, id, "race_");
             list.Add(info);
         }
         return list;
@@ -176,13 +176,13 @@ public class InfoCarData : MonoBehaviour
         names.playerName = table.GetValue(table.rowNames[0], "playerName");
     }
 
-    static Raiting ReadRaiting(Func<string, string, float> num, string id, string prefix)
+    static Raiting ReadRaiting(Func<string, string, float> readNumber, string id, string prefix)
     {
         var r = new Raiting();
-        r.stockRaiting = num(id, prefix + "stock");
-        r.stockRaitingWithTurbo = num(id, prefix + "stockTurbo");
-        r.stockRaitingWithNitro = num(id, prefix + "stockNitro");
-        r.maxRaiting = num(id, prefix + "max");
+        r.stockRaiting = readNumber(id, prefix + "stock");
+        r.stockRaitingWithTurbo = readNumber(id, prefix + "stockTurbo");
+        r.stockRaitingWithNitro = readNumber(id, prefix + "stockNitro");
+        r.maxRaiting = readNumber(id, prefix + "max");
         return r;
     }
 
