@@ -140,16 +140,16 @@ public class StaticRefsAnalyser : MonoBehaviour
         if(GenericClassifier.IsICollection(objType))
         {
             var fieldAsCollection = result as IEnumerable;
-            foreach (var obj2 in fieldAsCollection)
+            foreach (var element in fieldAsCollection)
             {
-                if (obj2 == null)
+                if (element == null)
                     continue;
 
-                var subType = obj2.GetType();
+                var subType = element.GetType();
 
                 if (subType.IsClass)
                 {
-                    CheckBehaviour(obj2, hierarchy + "->" + field.Name, field);
+                    CheckBehaviour(element, hierarchy + "->" + field.Name, field);
 
                     var subFields = subType.GetFields(BindingFlags.Instance
                                  | BindingFlags.Static
@@ -158,7 +158,7 @@ public class StaticRefsAnalyser : MonoBehaviour
 
                     foreach (var subfld in subFields)
                     {
-                        ProcessField(hierarchy + "->" + field.Name, subfld, obj2);
+                        ProcessField(hierarchy + "->" + field.Name, subfld, element);
                     }
                }
             }
