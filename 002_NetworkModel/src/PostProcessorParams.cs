@@ -284,13 +284,13 @@ public class PostProcessorParams : MonoBehaviour
 		// In split screen, the first trigger instance clones itself once. The static flag is still
 		// set while the clone's Awake runs inside Instantiate, so the clone takes camera 1 and
 		// clears the flag; the original keeps camera 0.
-		bool flag = (Application.isPlaying ? Settings.SplitScreen : false);
+		bool splitScreen = (Application.isPlaying ? Settings.SplitScreen : false);
 		Collider collider = GetComponent<Collider>();
-		if (Application.isPlaying && !splitScreenCopy && (bool)collider && flag)
+		if (Application.isPlaying && !splitScreenCopy && collider && splitScreen)
 		{
 			splitScreenCopy = true;
-			GameObject gameObject = UnityEngine.Object.Instantiate(base.gameObject, base.transform.position, base.transform.rotation);
-			gameObject.transform.parent = base.transform.parent;
+			GameObject copy = UnityEngine.Object.Instantiate(base.gameObject, base.transform.position, base.transform.rotation);
+			copy.transform.parent = base.transform.parent;
 		}
 		if (splitScreenCopy)
 		{
@@ -302,7 +302,7 @@ public class PostProcessorParams : MonoBehaviour
 			// Car activation needs the car for this camera slot; without one the activator stays
 			// null and OnTriggerEnter falls back to matching the camera.
 			CarDragRace carDragRace = CarDragRace.holder.Resolve(Race.SplitPlayerNames[cameraId]);
-			activator = ((bool)carDragRace ? carDragRace.collider : null);
+			activator = (carDragRace ? carDragRace.collider : null);
 		}
 	}
 
@@ -339,8 +339,7 @@ public class PostProcessorParams : MonoBehaviour
 		{
 			SaveParams(PostProcessor.instance);
 		}
-		// A non-zero value means the action is anything but DontChange.
-		if (blurTechniqueAction != 0)
+		if (blurTechniqueAction != Action.DontChange)
 		{
 			PostProcessor.instance.blurTechnique = blurTechnique;
 		}
@@ -358,9 +357,9 @@ public class PostProcessorParams : MonoBehaviour
 
 	private void OnTriggerEnter(Collider other)
 	{
-		if ((bool)Race.Instance)
+		if (Race.Instance)
 		{
-			if ((bool)activator)
+			if (activator)
 			{
 				if (other == activator)
 				{
@@ -437,35 +436,35 @@ public class PostProcessorParams : MonoBehaviour
 			// The external factor is clamped to 0..1: 0 keeps the stored values, 1 gives the
 			// target values.
 			float t = Mathf.Clamp01(_externalFactor);
-			if (bloomThresholdAction != 0)
+			if (bloomThresholdAction != Action.DontChange)
 			{
 				instance.BloomThreshold = Mathf.Lerp(_storedParams.bloomThreshold, bloomThreshold, t);
 			}
-			if (bloomIntensityAction != 0)
+			if (bloomIntensityAction != Action.DontChange)
 			{
 				instance.BloomIntensity = Mathf.Lerp(_storedParams.bloomIntensity, bloomIntensity, t);
 			}
-			if (hdrGammaAction != 0)
+			if (hdrGammaAction != Action.DontChange)
 			{
 				instance.HdrGamma = Mathf.Lerp(_storedParams.hdrGamma, hdrGamma, t);
 			}
-			if (hdrMaxIntensityAction != 0)
+			if (hdrMaxIntensityAction != Action.DontChange)
 			{
 				instance.HdrMaxIntensity = Mathf.Lerp(_storedParams.hdrMaxIntensity, hdrMaxIntensity, t);
 			}
-			if (colorizeAction != 0)
+			if (colorizeAction != Action.DontChange)
 			{
 				instance.Colorize = _storedParams.colorize * (1f - t) + colorize * t;
 			}
-			if (vignetteBeginRadiusAction != 0)
+			if (vignetteBeginRadiusAction != Action.DontChange)
 			{
 				instance.VignetteBeginRadius = Mathf.Lerp(_storedParams.vignetteBeginRadius, vignetteBeginRadius, t);
 			}
-			if (vignetteExpandRadiusAction != 0)
+			if (vignetteExpandRadiusAction != Action.DontChange)
 			{
 				instance.VignetteExpandRadius = Mathf.Lerp(_storedParams.vignetteExpandRadius, vignetteExpandRadius, t);
 			}
-			if (vignetteColorAction != 0)
+			if (vignetteColorAction != Action.DontChange)
 			{
 				instance.VignetteColor = _storedParams.vignetteColor * (1f - t) + vignetteColor * t;
 			}
@@ -486,41 +485,41 @@ public class PostProcessorParams : MonoBehaviour
 				// If time is 0, this divides by zero; a deltaT above 1 overshoots the target.
 				deltaT = Time.deltaTime / time;
 			}
-			if (curveFactorAction != 0)
+			if (curveFactorAction != Action.DontChange)
 			{
 				instance.DistanceFactor += deltaT * (distanceFactor - instance.DistanceFactor);
 				instance.ExpandRadiusFactor += deltaT * (expandRadiusFactor - instance.ExpandRadiusFactor);
 				instance.BeginRadiusFactor += deltaT * (beginRadiusFactor - instance.BeginRadiusFactor);
 			}
-			if (bloomThresholdAction != 0)
+			if (bloomThresholdAction != Action.DontChange)
 			{
 				instance.BloomThreshold += deltaT * (bloomThreshold - instance.BloomThreshold);
 			}
-			if (bloomIntensityAction != 0)
+			if (bloomIntensityAction != Action.DontChange)
 			{
 				instance.BloomIntensity += deltaT * (bloomIntensity - instance.BloomIntensity);
 			}
-			if (hdrGammaAction != 0)
+			if (hdrGammaAction != Action.DontChange)
 			{
 				instance.HdrGamma += deltaT * (hdrGamma - instance.HdrGamma);
 			}
-			if (hdrMaxIntensityAction != 0)
+			if (hdrMaxIntensityAction != Action.DontChange)
 			{
 				instance.HdrMaxIntensity += deltaT * (hdrMaxIntensity - instance.HdrMaxIntensity);
 			}
-			if (colorizeAction != 0)
+			if (colorizeAction != Action.DontChange)
 			{
 				instance.Colorize += deltaT * (colorize - instance.Colorize);
 			}
-			if (vignetteBeginRadiusAction != 0)
+			if (vignetteBeginRadiusAction != Action.DontChange)
 			{
 				instance.VignetteBeginRadius += deltaT * (vignetteBeginRadius - instance.VignetteBeginRadius);
 			}
-			if (vignetteExpandRadiusAction != 0)
+			if (vignetteExpandRadiusAction != Action.DontChange)
 			{
 				instance.VignetteExpandRadius += deltaT * (vignetteExpandRadius - instance.VignetteExpandRadius);
 			}
-			if (vignetteColorAction != 0)
+			if (vignetteColorAction != Action.DontChange)
 			{
 				instance.VignetteColor += deltaT * (vignetteColor - instance.VignetteColor);
 			}
