@@ -119,19 +119,19 @@ public static class LoadingDialogsController
         {
             string line = lines[i];
 
-            var tuple = line.Split(';');
+            var fields = line.Split(';');
 
-            string key = tuple[0];
-            string text1 = tuple[1];
+            string key = fields[0];
+            string dialog = fields[1];
 
             // Repeated keys collect all their lines in one list, in file order.
             if (dialogs.ContainsKey(key))
             {
-                dialogs[key].Add(text1);
+                dialogs[key].Add(dialog);
             }
             else
             {
-                dialogs.Add(key, new List<string> { text1 });
+                dialogs.Add(key, new List<string> { dialog });
             }
         }
     }
