@@ -160,7 +160,7 @@ public partial class HapticIntegration : MonoBehaviour {
         return patternsStack.FindIndex(LookForItem);
     }
     bool LookForItem(RunnedEffect item)
-    { return item._1 == lookingFor; }
+    { return item.gameEvt == lookingFor; }
 
     void StopPatternEffect(GameEvent evt) {
         int where = find(evt);
@@ -192,10 +192,10 @@ public partial class HapticIntegration : MonoBehaviour {
             return false;
         }
         
-        if(firstPlay || patternsStack[lastPlaying]._4 == null) {
-            executor.PushPattern(patternsStack[lastPlaying]._3, patternsStack[lastPlaying]._2);
+        if(firstPlay || patternsStack[lastPlaying].millis_restart == null) {
+            executor.PushPattern(patternsStack[lastPlaying].repeatFrom, patternsStack[lastPlaying].millis);
         } else {
-            executor.PushPattern(patternsStack[lastPlaying]._5, patternsStack[lastPlaying]._4);
+            executor.PushPattern(patternsStack[lastPlaying].repeatFrom_restart, patternsStack[lastPlaying].millis_restart);
         }
         secondOff = 0;
         return true;
@@ -232,25 +232,25 @@ public partial class HapticIntegration : MonoBehaviour {
             // the restart array follows intensity.
             if (newEffect || !pattern.restartPatterns)
             {
-                for (int i = 0; i < patternsStack[where]._2.Length; ++i)
+                for (int i = 0; i < patternsStack[where].millis.Length; ++i)
                 {
-                    int was = patternsStack[where]._2[i];
+                    int was = patternsStack[where].millis[i];
                     // Mathf.Lerp clamps intensity to 0..1, and the cast truncates toward zero.
-                    patternsStack[where]._2[i] = (int)Mathf.Lerp(pattern.millis[i], pattern.millisHi[i], relativeValue);
-                    someUpdated |= was != patternsStack[where]._2[i];
+                    patternsStack[where].millis[i] = (int)Mathf.Lerp(pattern.millis[i], pattern.millisHi[i], relativeValue);
+                    someUpdated |= was != patternsStack[where].millis[i];
                 }
             }
 
             if (pattern.restartPatterns)
             {
-                for (int i = 0; i < patternsStack[where]._4.Length; ++i)
+                for (int i = 0; i < patternsStack[where].millis_restart.Length; ++i)
                 {
-                    int was = patternsStack[where]._4[i];
-                    patternsStack[where]._4[i] = (int)Mathf.Lerp(pattern.millis_restart[i], pattern.millisHi_restart[i], relativeValue);
+                    int was = patternsStack[where].millis_restart[i];
+                    patternsStack[where].millis_restart[i] = (int)Mathf.Lerp(pattern.millis_restart[i], pattern.millisHi_restart[i], relativeValue);
                     // A new entry plays its first-play array anyway, so changes to the restart
                     // array do not count as updates here.
                     if (!newEffect)
-                        someUpdated |= was != patternsStack[where]._4[i];
+                        someUpdated |= was != patternsStack[where].millis_restart[i];
                 }
             }
         }
@@ -293,7 +293,7 @@ public partial class HapticIntegration : MonoBehaviour {
             // stack can be mutated in a middle-time
             List<GameEvent> curr = new List<GameEvent>();
             foreach(var e in patternsStack)
-                curr.Add(e._1);
+                curr.Add(e.gameEvt);
 
             bool not_similar = !(curr.Count == prev.Count);
             if(!not_similar)
