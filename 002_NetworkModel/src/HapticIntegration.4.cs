@@ -43,7 +43,7 @@ public partial class HapticIntegration : MonoBehaviour {
         
         // In DR4x4 mode the vehicle logic drives continuous vibration, so pattern events are
         // ignored while built-in ones still play.
-        if((int)_instance.vibraMode == (int)VibraMode.DR4x4 && effect.Custom)
+        if(_instance.vibraMode == VibraMode.DR4x4 && effect.Custom)
             return; // if there's DR4x4 vibration mode
 
         if (state)
