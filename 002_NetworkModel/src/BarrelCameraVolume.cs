@@ -22,7 +22,7 @@ public class BarrelCameraVolume : MonoBehaviour
   /// </summary>
   protected virtual bool isJump(Context ctx)
   {
-    if ((UnityEngine.Object) ctx.target != (UnityEngine.Object) null)
+    if (ctx.target != null)
       return ctx.target.wheelsWithCollision < 2;
     return false;
   }
@@ -64,9 +64,9 @@ public class BarrelCameraVolume : MonoBehaviour
       };
     // The parent box collider is made a StaticObstacle, and the component is added only if it is
     // not already there.
-    if ((bool) (UnityEngine.Object) this.transform.parent && (bool) (UnityEngine.Object) (this.transform.parent.GetComponent<Collider>() as BoxCollider) && (UnityEngine.Object) this.transform.parent.GetComponent<StaticObstacle>() == (UnityEngine.Object) null)
+    if (this.transform.parent && (this.transform.parent.GetComponent<Collider>() as BoxCollider) && this.transform.parent.GetComponent<StaticObstacle>() == null)
       this.transform.parent.gameObject.AddComponent<StaticObstacle>();
-    if (!((UnityEngine.Object) this.switchToTrackSpline != (UnityEngine.Object) null))
+    if (this.switchToTrackSpline == null)
       return;
     this.switchToTrack = TrackControl.Instance.FindTrack(this.switchToTrackSpline);
   }
@@ -74,7 +74,7 @@ public class BarrelCameraVolume : MonoBehaviour
   private void OnTriggerEnter(Collider other)
   {
     CarDragRace component = other.GetComponent<CarDragRace>();
-    if (!(bool) (UnityEngine.Object) component || !component.isPlayerCar)
+    if (!component || !component.isPlayerCar)
       return;
     Context context = this.contexts[component.playerCarId];
     // SetState reads context state before target is set; BeforeJump only pops an old camera and
@@ -86,15 +86,15 @@ public class BarrelCameraVolume : MonoBehaviour
   private void OnTriggerExit(Collider other)
   {
     CarDragRace component = other.GetComponent<CarDragRace>();
-    if (!(bool) (UnityEngine.Object) component || !component.isPlayerCar)
+    if (!component || !component.isPlayerCar)
       return;
     Context context = this.contexts[component.playerCarId];
     // Only the car that entered clears the context, so a stray exit from another car is ignored.
-    if ((UnityEngine.Object) component == (UnityEngine.Object) context.target)
+    if (component == context.target)
     {
       if (context.state != State.BeforeJump)
         this.SetState(State.JumpEnded, component.playerCarId);
-      context.target = (CarDragRace) null;
+      context.target = null;
     }
   }
 
@@ -108,7 +108,7 @@ public class BarrelCameraVolume : MonoBehaviour
     for (int playerId = 0; playerId < this.contexts.Length; ++playerId)
     {
       Context context = this.contexts[playerId];
-      if ((UnityEngine.Object) context.target != (UnityEngine.Object) null)
+      if (context.target != null)
       {
         if (context.target.crashed)
           SloMoManager.Reset(context, false);
@@ -121,7 +121,7 @@ public class BarrelCameraVolume : MonoBehaviour
         else if (context.state == State.Jump)
         {
           float y = context.target.transform.position.y;
-          if ((double) y > (double) context.maxHeight)
+          if (y > context.maxHeight)
           {
             context.maxHeight = y;
           }
@@ -138,14 +138,14 @@ public class BarrelCameraVolume : MonoBehaviour
         }
         // Time advances only while the game is not paused (timeScale 0), so pausing does not move
         // along the slow-motion curve.
-        if (this.isSlowMo(context) && (double) Time.timeScale > 0.0)
+        if (this.isSlowMo(context) && Time.timeScale > 0f)
         {
           context.barrelElapsed += Time.deltaTime;
           SloMoManager.Set(context, this.timeScale.Evaluate(context.barrelElapsed), false);
         }
         // The barrel camera keeps looking at the car only while its stack entry is virtually
         // active.
-        if ((bool) (UnityEngine.Object) context.barrelCamera && context.camState.virtualState)
+        if (context.barrelCamera && context.camState.virtualState)
           Race.Instance.MainCameras[playerId].transform.LookAt(context.target.transform.position);
       }
     }
@@ -159,11 +159,11 @@ public class BarrelCameraVolume : MonoBehaviour
     switch (newState)
     {
       case State.BeforeJump:
-        if ((UnityEngine.Object) context.barrelCamera != (UnityEngine.Object) null)
+        if (context.barrelCamera != null)
         {
           CamerasStack.Pop(context.barrelCamera, playerId);
-          context.barrelCamera = (Camera) null;
-          context.camState = (CameraVirtualState) null;
+          context.barrelCamera = null;
+          context.camState = null;
           break;
         }
         break;
@@ -171,16 +171,16 @@ public class BarrelCameraVolume : MonoBehaviour
         if (this.switchOffSteering)
         {
           TrackSteering controller = context.target.GetController<TrackSteering>();
-          if ((bool) (UnityEngine.Object) controller)
-            ((Behaviour) controller).enabled = false;
+          if (controller)
+            controller.enabled = false;
         }
         if (this.switchToTrack >= 0)
-          context.target.SetTrackId(this.switchToTrack, (CachedSpline.SplinePosition) null, 0.0f);
+          context.target.SetTrackId(this.switchToTrack, null, 0.0f);
         context.maxHeight = context.startHeight = context.target.transform.position.y;
         context.barrelCamera = this.cameras[UnityEngine.Random.Range(0, this.cameras.Count)];
         // The deactivation callback resets slow motion for this player when the stack deactivates
         // the camera.
-        context.camState = CamerasStack.Push(context.barrelCamera, playerId, (Action) null, new Action(() => this.CamDeactivated(playerId)), false);
+        context.camState = CamerasStack.Push(context.barrelCamera, playerId, null, new Action(() => this.CamDeactivated(playerId)), false);
         SloMoManager.Set(this, this.timeScale.Evaluate(0.0f), false);
         context.barrelElapsed = 0.0f;
         break;
@@ -188,14 +188,14 @@ public class BarrelCameraVolume : MonoBehaviour
         if (this.switchOffSteering)
         {
           TrackSteering controller = context.target.GetController<TrackSteering>();
-          if ((bool) (UnityEngine.Object) controller)
-            ((Behaviour) controller).enabled = true;
+          if (controller)
+            controller.enabled = true;
         }
         // Pops even if the shot never started; barrelCamera may be null when entering from
         // BeforeJump through Fall.
         CamerasStack.Pop(context.barrelCamera, playerId);
-        context.barrelCamera = (Camera) null;
-        context.camState = (CameraVirtualState) null;
+        context.barrelCamera = null;
+        context.camState = null;
         break;
     }
     context.state = newState;
