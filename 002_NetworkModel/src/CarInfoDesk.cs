@@ -267,13 +267,13 @@ public class CarInfoDesk : MonoBehaviour
         SetFameLevelText(lastFameLevel);
         // Switches between the rating label and the updating animation only when the state
         // changes.
-        if ((bool)Settings.Instance && Settings.Instance.IsRatingUpdating != ratingUpdating)
+        if (Settings.Instance && Settings.Instance.IsRatingUpdating != ratingUpdating)
         {
             ratingUpdating = Settings.Instance.IsRatingUpdating;
             raitingLabel.gameObject.SetActive(!ratingUpdating);
             ratingUpdateAnim.gameObject.SetActive(ratingUpdating);
         }
-        if ((bool)champRoot)
+        if (champRoot)
         {
             bool isChampionshipDay = Championship.IsChampionshipDay();
             // SetActive and isEnabled are only assigned when they differ, so nothing is reset
@@ -282,7 +282,7 @@ public class CarInfoDesk : MonoBehaviour
             {
                 champRoot.SetActive(isChampionshipDay);
             }
-            if ((bool)champBtnRules && champBtnRules.isEnabled != isChampionshipDay)
+            if (champBtnRules && champBtnRules.isEnabled != isChampionshipDay)
             {
                 champBtnRules.isEnabled = isChampionshipDay;
             }
@@ -346,7 +346,7 @@ public class CarInfoDesk : MonoBehaviour
         ScreenInputSupport.SetInput(bankButton, bankEnabled);
         ScreenInputSupport.SetInput(bankCommonButton, bankEnabled);
         OptionsScreen screen = screenController.GetScreen<OptionsScreen>(false);
-        bool optionsOnTop = (bool)screen && screenController.IsTop<OptionsScreen>();
+        bool optionsOnTop = screen && screenController.IsTop<OptionsScreen>();
         // Options only appear where back is hidden, on results or garage, with bank allowed and
         // options not already open.
         bool active = !optionsOnTop && (resultOnTop || garageOnTop) && bankButtonEnable && !isEnabled;

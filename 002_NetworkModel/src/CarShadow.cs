@@ -152,7 +152,7 @@ public class CarShadow : MonoBehaviour
 
     private void OnDrawGizmos()
     {
-        if (!((bool)CarShadowManager.Instance && CarShadowManager.Instance.Debug))
+        if (!(CarShadowManager.Instance && CarShadowManager.Instance.Debug))
         {
             return;
         }

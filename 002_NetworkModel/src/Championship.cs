@@ -829,7 +829,7 @@ public class Championship : MonoBehaviour
                 {
                     AddingResource resources = response.ResourceList[i];
                     // A running race is paused before any reward screen is pushed.
-                    if (((bool)Race.Instance) && !(ScreenController.instance.current is PauseScreen))
+                    if (Race.Instance && !(ScreenController.instance.current is PauseScreen))
                     {
                         ScreenController.instance.PushScreen<PauseScreen>(hideOtherScreens: true);
                     }
@@ -857,7 +857,7 @@ public class Championship : MonoBehaviour
                         yield return null;
                     }
 
-                    if (((bool)Race.Instance) && !(ScreenController.instance.current is PauseScreen))
+                    if (Race.Instance && !(ScreenController.instance.current is PauseScreen))
                     {
                         ScreenController.instance.PushScreen<PauseScreen>(hideOtherScreens: true);
                     }
@@ -879,7 +879,7 @@ public class Championship : MonoBehaviour
                     yield return null;
                 }
 
-                if (((bool)Race.Instance) && !(ScreenController.instance.current is PauseScreen))
+                if (Race.Instance && !(ScreenController.instance.current is PauseScreen))
                 {
                     ScreenController.instance.PushScreen<PauseScreen>(hideOtherScreens: true);
                 }

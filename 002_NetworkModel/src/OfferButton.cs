@@ -37,7 +37,7 @@ public class OfferButton : MonoBehaviour
 	private void OnEnable()
 	{
 		ScreenController.instance.onScreenStackChanged.Add(dlg);
-		if ((bool)OfferManager.instance)
+		if (OfferManager.instance)
 		{
 			OfferManager.instance.UpdateButton();
 		}

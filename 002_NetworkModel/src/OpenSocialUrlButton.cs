@@ -13,8 +13,8 @@ public class OpenSocialUrlButton : MonoBehaviour
         // Once the reward has been given, only the plain text is shown.
         if(urlAndReward.GetSocialData().GaveReward)
         {
-            if ((bool)goldReward) goldReward.gameObject.SetActive(false);
-            if ((bool)onlyText) onlyText.gameObject.SetActive(true);
+            if (goldReward) goldReward.gameObject.SetActive(false);
+            if (onlyText) onlyText.gameObject.SetActive(true);
         }
         else
         {
@@ -25,13 +25,13 @@ public class OpenSocialUrlButton : MonoBehaviour
                 if (reward.type == Reward.Type.Premium) premium += reward.premium;
             }
 
-            if ((bool)goldReward)
+            if (goldReward)
             {
                 // Positive numbers get a "+" sign; zero shows as "0".
                 goldReward.text = ((int)premium).ToString("+#;-#;0");
                 goldReward.gameObject.SetActive(true);
             }
-            if ((bool)onlyText)
+            if (onlyText)
             {
                 onlyText.gameObject.SetActive(false);
             }
@@ -43,8 +43,8 @@ public class OpenSocialUrlButton : MonoBehaviour
         // The label changes only if the URL opened, but onClick delegates always run.
         if (urlAndReward.OpenUrl())
         {
-            if ((bool)goldReward) goldReward.gameObject.SetActive(false);
-            if ((bool)onlyText) onlyText.gameObject.SetActive(true);
+            if (goldReward) goldReward.gameObject.SetActive(false);
+            if (onlyText) onlyText.gameObject.SetActive(true);
         }
         EventDelegate.Execute(onClick);
     } 

@@ -83,7 +83,7 @@ public class PostProcessorAttacher : MonoBehaviour
 
 	private void OnPreCull()
 	{
-		if ((bool)_targetCamera)
+		if (_targetCamera)
 		{
 			_prevCullingMask = _targetCamera.cullingMask;
 			// Culling everything on the main camera leaves it to draw nothing itself, so the
@@ -95,7 +95,7 @@ public class PostProcessorAttacher : MonoBehaviour
 
 	private void OnPostRender()
 	{
-		if ((bool)_targetCamera)
+		if (_targetCamera)
 		{
 			_targetCamera.cullingMask = _prevCullingMask;
 		}

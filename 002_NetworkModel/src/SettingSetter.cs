@@ -49,7 +49,7 @@ public class SettingSetter : MonoBehaviour
 	private void Start()
 	{
 		// Both accessors do nothing when no toggle is assigned.
-		if ((bool)toggle)
+		if (toggle)
 		{
 			toggle.value = settingValue;
 		}
@@ -57,7 +57,7 @@ public class SettingSetter : MonoBehaviour
 
 	public void OnStateChanged()
 	{
-		if ((bool)toggle)
+		if (toggle)
 		{
 			settingValue = toggle.value;
 		}
