@@ -22,12 +22,12 @@ public class CameraControllerFollower : FollowerBase
   public void Reset(CarDragRace forcedSecondCar = null)
   {
     CarDragRace dragRace1 = CarDragRace.holder.Resolve(this.car1Name);
-    CarDragRace dragRace2 = (UnityEngine.Object) forcedSecondCar ? forcedSecondCar : CarDragRace.holder.Resolve(this.car2Name);
+    CarDragRace dragRace2 = forcedSecondCar ? forcedSecondCar : CarDragRace.holder.Resolve(this.car2Name);
     this.controller.SetTrackPoints(dragRace1, dragRace2);
     CloseUpCameraTrigger cameraTrigger = this.ResolveType<CloseUpCameraTrigger>(string.Empty, true);
     SplineDrivenCameraController cameraController = this.ResolveType<SplineDrivenCameraController>(string.Empty, true);
     // Close-ups are wired only when both the trigger and the spline controller resolve.
-    if (!((UnityEngine.Object) cameraTrigger != (UnityEngine.Object) null) || !((UnityEngine.Object) cameraController != (UnityEngine.Object) null))
+    if (cameraTrigger == null || cameraController == null)
       return;
     cameraTrigger.Init((System.Action<TrackControl>) (trackControl =>
     {

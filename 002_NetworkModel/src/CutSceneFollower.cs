@@ -19,7 +19,7 @@ public class CutSceneFollower : FollowerBase
   private void Awake()
   {
     this.ready = false;
-    if (!((Object) this.controlled == (Object) null))
+    if (this.controlled != null)
       return;
     this.controlled = Camera.main.transform;
   }

@@ -10,6 +10,6 @@ public class DriftCameraVolume : BarrelCameraVolume
 
   protected override bool isJump(Context ctx)
   {
-    return (double) ctx.target.rigidbody.velocity.magnitude > (double) this.minVelocity;
+    return ctx.target.rigidbody.velocity.magnitude > this.minVelocity;
   }
 }

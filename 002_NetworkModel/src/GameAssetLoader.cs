@@ -27,9 +27,9 @@ public class GameAssetLoader : MonoBehaviour
     {
         get
         {
-            // The cast to UnityEngine.Object makes this use Unity's overloaded equality, so a
-            // destroyed component also counts as null and a fresh one is created.
-            if ((UnityEngine.Object)instance == (UnityEngine.Object)null)
+            // Unity's overloaded equality counts a destroyed component as null too, so a fresh one
+            // is created.
+            if (instance == null)
             {
                 instance = new GameObject("__GameAssetLoader").AddComponent<GameAssetLoader>();
             }
@@ -40,7 +40,7 @@ public class GameAssetLoader : MonoBehaviour
     {
         // A second loader disables its own GameObject but still takes over the static instance
         // below, so the earlier one stops being returned.
-        if ((UnityEngine.Object)instance != (UnityEngine.Object)null && (UnityEngine.Object)instance != (UnityEngine.Object)this)
+        if (instance != null && instance != this)
         {
             Debug.LogWarning("GameAssetLoader Instance already created");
             gameObject.SetActive(false);

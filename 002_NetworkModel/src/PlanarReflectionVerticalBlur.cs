@@ -11,7 +11,7 @@ public class PlanarReflectionVerticalBlur : MonoBehaviour
 
   private void OnEnable()
   {
-    if ((Object) this.m_ReflectionTexture == (Object) null)
+    if (this.m_ReflectionTexture == null)
     {
       // Sized from QualityManager once per enable; a change to the reflection size only takes
       // effect after the component is disabled and enabled again.
@@ -22,7 +22,7 @@ public class PlanarReflectionVerticalBlur : MonoBehaviour
       this.m_ReflectionTexture.wrapMode = TextureWrapMode.Clamp;
       this.m_ReflectionTexture.hideFlags = HideFlags.DontSave;
     }
-    if ((Object) this.vblurMaterial == (Object) null)
+    if (this.vblurMaterial == null)
     {
       this.vblurMaterial = new Material(Shader.Find("Postprocess/BlurVert"));
       // vtxTransform maps the 0..1 quad to clip space (x*2-1), and uvTransform leaves UVs
@@ -30,7 +30,7 @@ public class PlanarReflectionVerticalBlur : MonoBehaviour
       this.vblurMaterial.SetVector("vtxTransform", new Vector4(2f, 2f, -1f, -1f));
       // Texel size must match the target texture size, so it is taken from the same QualityManager
       // values.
-      this.vblurMaterial.SetVector("_TexelSize", new Vector4(1f / (float) QualityManager.reflectionWidth, 1f / (float) QualityManager.reflectionHeight));
+      this.vblurMaterial.SetVector("_TexelSize", new Vector4(1f / QualityManager.reflectionWidth, 1f / QualityManager.reflectionHeight));
       this.vblurMaterial.SetVector("uvTransform", new Vector4(1f, 1f, 0.0f, 0.0f));
     }
     this._camera = this.GetComponent<Camera>();
@@ -38,9 +38,9 @@ public class PlanarReflectionVerticalBlur : MonoBehaviour
 
   private void OnDisable()
   {
-    if ((Object) this.m_ReflectionTexture != (Object) null)
-      Object.DestroyImmediate((Object) this.m_ReflectionTexture);
-    Object.DestroyImmediate((Object) this.vblurMaterial);
+    if (this.m_ReflectionTexture != null)
+      Object.DestroyImmediate(this.m_ReflectionTexture);
+    Object.DestroyImmediate(this.vblurMaterial);
   }
 
   /// <summary>

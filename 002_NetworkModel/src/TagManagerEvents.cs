@@ -248,9 +248,9 @@ public class TagManagerEvents : SingletonMonoBehaviour<TagManagerEvents> {
         // controller's change notification.
         try {
             var lastScreen = ScreenController.instance.current;
-            // The cast uses Unity's object test, so a destroyed screen counts as absent. The
-            // lookup uses the exact runtime type, so a subclass of a listed screen does not match.
-            if ( (UnityEngine.Object)lastScreen && tagEventsDict.ContainsKey( lastScreen.GetType() )) {
+            // Unity's object test counts a destroyed screen as absent. The lookup uses the exact
+            // runtime type, so a subclass of a listed screen does not match.
+            if ( lastScreen && tagEventsDict.ContainsKey( lastScreen.GetType() )) {
                 tagEventsDict[ lastScreen.GetType() ].ForEach( a => a.Check( ((Component)lastScreen).gameObject ));
             }
         } catch ( Exception e ) {
@@ -371,7 +371,7 @@ public class TagManagerEvents : SingletonMonoBehaviour<TagManagerEvents> {
     /// </summary>
     private static string GetEventNameGoToBank() {
         var prev = ScreenController.instance.previous;
-        if ( (UnityEngine.Object)prev && ( prev.GetType() == typeof(BlackMarketScreen) || prev.GetType() == typeof(ShopMenu) )) {
+        if ( prev && ( prev.GetType() == typeof(BlackMarketScreen) || prev.GetType() == typeof(ShopMenu) )) {
             return "bm_shop_enough_money_trans_to_bank";
         }
         return null;
