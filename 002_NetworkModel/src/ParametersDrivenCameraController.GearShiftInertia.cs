@@ -40,7 +40,7 @@ public partial class ParametersDrivenCameraController
 				}
 				else
 				{
-					_currentDelta += Time.deltaTime * (0f - _currentDelta) / T2;
+					_currentDelta += Time.deltaTime * -_currentDelta / T2;
 				}
 			}
 			return _currentDelta;

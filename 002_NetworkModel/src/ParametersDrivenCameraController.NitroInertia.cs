@@ -46,7 +46,7 @@ public partial class ParametersDrivenCameraController
 			{
 				// After Stop, the offset decays to zero with time constant T3; Start resets it to
 				// zero abruptly.
-				_offset += Time.deltaTime * (0f - _offset) / T3;
+				_offset += Time.deltaTime * -_offset / T3;
 			}
 		}
 	}
