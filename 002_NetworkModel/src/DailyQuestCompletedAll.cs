@@ -36,16 +36,16 @@ public class DailyQuestCompletedAll : DailyQuest
 
     public override int GetNumberEvents()
     {
-        int num = 0;
+        int completed = 0;
         foreach (DailyQuest q in allQuests)
         {
             if (q.IsCompleted())
             {
-                num++;
+                completed++;
             }
         }
 
-        return num;
+        return completed;
     }
 
     public override bool IsCompleted()
