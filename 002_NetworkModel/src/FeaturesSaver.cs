@@ -40,9 +40,9 @@ public class FeaturesSaver : CarController
         drive_learning.LearnInfo learnInfo = new drive_learning.LearnInfo();
         learnInfo.Car = carInfo;
         learnInfo.RoadPoints = new List<double>();
-        Vector3 vector, direction;
-        float num;
-        track.GetTrackInfo(car.transform.position, trackN, out num, out vector, out direction);
+        Vector3 posOnTrack, direction;
+        float signedDistance;
+        track.GetTrackInfo(car.transform.position, trackN, out signedDistance, out posOnTrack, out direction);
         for (int i = 1; i <= pointsToCapture; i++)
         {
         }
