@@ -241,12 +241,11 @@ public class OnlineLadder : MonoBehaviour
         char[] chars = new char[bytes.Length * 2];
         for (int i = 0; i < bytes.Length; i++)
         {
-            int num = bytes[i] & 0xFF;
-            chars[i * 2] = codeArray[(num >> 4) & 0xF];
-            chars[i * 2 + 1] = codeArray[num & 0xF];
+            int value = bytes[i] & 0xFF;
+            chars[i * 2] = codeArray[(value >> 4) & 0xF];
+            chars[i * 2 + 1] = codeArray[value & 0xF];
         }
-        string result = new string(chars);
-        return result;
+        return new string(chars);
     }
 
     public class EndResponseWrap
