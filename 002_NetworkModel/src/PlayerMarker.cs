@@ -77,8 +77,8 @@ public class PlayerMarker : MonoBehaviour {
 
   void MeshWithTail() {
     // With recordTime 5 and step 0.25, this gives 20 samples and 40 vertices.
-    int num = Mathf.RoundToInt(recordTime / step);
-    int vertNum = num * 2;
+    int sampleCount = Mathf.RoundToInt(recordTime / step);
+    int vertNum = sampleCount * 2;
 
     GetBuffers(ref verticesTrail, ref textureCoordinatesTrail, ref trianglesTrail, ref vertexNumTrail, vertNum);
 
@@ -88,14 +88,14 @@ public class PlayerMarker : MonoBehaviour {
 
     int v = 0, t = 0, c = 0;
     float halfWidth = width * 0.5f;
-    for (int i = 0; i < num; i++) {
+    for (int i = 0; i < sampleCount; i++) {
       Vector3 point = xyCurve.Evaluate(i * step);
             
       vertices[v++] = point + Vector3.up * halfWidth;
       vertices[v++] = point + Vector3.down * halfWidth;
 
       // The last pair starts no quad. Each quad joins the current pair with the next one.
-      if(i < num - 1) {
+      if(i < sampleCount - 1) {
         triangles[t++] = v - 1;
         triangles[t++] = v + 1;
         triangles[t++] = v - 2;
@@ -106,7 +106,7 @@ public class PlayerMarker : MonoBehaviour {
       }
 
       // The U coordinate fades from 1 at the newest point toward 0 along the trail.
-      float alpha = 1 - (float)i /  num;
+      float alpha = 1 - (float)i /  sampleCount;
       textureCoordinates[c++] = new Vector2(alpha, 1);
       textureCoordinates[c++] = new Vector2(alpha, 0);
 
