@@ -111,13 +111,13 @@ public class SaveDataConflictScreen : IScreen
 		DateTimeFormatInfo dateTimeFormat = CultureInfo.CurrentCulture.DateTimeFormat;
 		deviceSaveDate.text = Settings.Instance.GetTimeStamp().ToLocalTime().ToString(dateTimeFormat);
 		iCloudSaveDate.text = lastTimeStamp.ToLocalTime().ToString(dateTimeFormat);
-		StateGroup[] array = new StateGroup[3]
+		StateGroup[] groups = new StateGroup[3]
 		{
 			saveConflictQuestion,
 			saveFromCloud,
 			saveFromDevice
 		};
-		foreach (StateGroup stateGroup in array)
+		foreach (StateGroup stateGroup in groups)
 		{
 			// Only the group whose state matches is shown.
 			stateGroup.group.SetActive(stateGroup.state == state);
