@@ -325,28 +325,28 @@ public static class UpgradeData2
 
         public int Count( UpgradeCategory category, UpgradeGrade grade )
         {
-            int num = 0;
+            int count = 0;
             var list = values(category);
             int imax = list.Count;
             for (int i = 0; i < imax; i++)
             {
                 if (list[i].Grade == (int)grade)
-                    ++num;
+                    ++count;
             }
-            return num;
+            return count;
         }
 
         public int CountNot(UpgradeCategory category, UpgradeGrade grade)
         {
-            int num = 0;
+            int count = 0;
             var list = values(category);
             int imax = list.Count;
             for (int i = 0; i < imax; i++)
             {
                 if (list[i].Grade != (int)grade)
-                    ++num;
+                    ++count;
             }
-            return num;
+            return count;
         }
 
         public void SetUpgrade(UpgradeCategory category, UpgradeGrade grade, int slotIdx)
