@@ -14,14 +14,13 @@ public class input_test : MonoBehaviour
 	private void Update()
 	{
 		connectedDevices.text = connectedDevices.gameObject.name + ": " + string.Join(", ", Input.GetJoystickNames());
-		UILabel[] array = axes;
-		foreach (UILabel uILabel in array)
+		foreach (UILabel label in axes)
 		{
-			string name = uILabel.gameObject.name;
+			string name = label.gameObject.name;
 			// Truncates toward zero to one decimal place, e.g. 0.37 becomes 0.3 and -0.37 becomes
 			// -0.3.
-			float num = (float)(int)(Input.GetAxis(name) * 10f) * 0.1f;
-			uILabel.text = name + ": " + num;
+			float value = (float)(int)(Input.GetAxis(name) * 10f) * 0.1f;
+			label.text = name + ": " + value;
 		}
 		for (int j = 0; j < touches.Length; j++)
 		{
@@ -36,16 +35,16 @@ public class input_test : MonoBehaviour
 				touches[j].text = touches[j].gameObject.name + ": " + $"xy= {touch.position.x} ; {touch.position.y} rxy= {touch.rawPosition.x} ; {touch.rawPosition.y} p= {touch.pressure} f={touch.fingerId}";
 			}
 		}
-		string text = string.Empty;
+		string pressedKeys = string.Empty;
 		// Checks every KeyCode name each frame. Names that share a value may both appear.
 		string[] names = System.Enum.GetNames(typeof(KeyCode));
-		foreach (string text2 in names)
+		foreach (string keyName in names)
 		{
-			if (Input.GetKey((KeyCode)System.Enum.Parse(typeof(KeyCode), text2)))
+			if (Input.GetKey((KeyCode)System.Enum.Parse(typeof(KeyCode), keyName)))
 			{
-				text = text + ((text.Length > 0) ? " + " : string.Empty) + text2;
+				pressedKeys = pressedKeys + ((pressedKeys.Length > 0) ? " + " : string.Empty) + keyName;
 			}
 		}
-		key.text = text;
+		key.text = pressedKeys;
 	}
 }
