@@ -328,9 +328,9 @@ public class CarInfoDesk : MonoBehaviour
         bool showBackToGarage = screenController.ScreenIsActive<MapScreen>() && !screenController.IsTop<BankScreen>() && !screenController.IsTop<GasPopup>();
         showDoubleDrop = (garageOnTop || mapOnTop);
         bool isEnabled = backButtonEnable;
-        foreach (string item in screensWithoutBackButton)
+        foreach (string screenName in screensWithoutBackButton)
         {
-            isEnabled &= (currentScreen != item);
+            isEnabled &= (currentScreen != screenName);
         }
         // Back is hidden on listed screens and whenever results or the HUD are on top.
         isEnabled &= (!resultOnTop && !hudOnTop);
@@ -339,9 +339,9 @@ public class CarInfoDesk : MonoBehaviour
         backTxt.gameObject.SetActive(!showBackToGarage);
         backToGarageTxt.gameObject.SetActive(showBackToGarage);
         bool bankEnabled = bankButtonEnable;
-        foreach (string item2 in screensWithoutBank)
+        foreach (string screenName in screensWithoutBank)
         {
-            bankEnabled &= (currentScreen != item2);
+            bankEnabled &= (currentScreen != screenName);
         }
         ScreenInputSupport.SetInput(bankButton, bankEnabled);
         ScreenInputSupport.SetInput(bankCommonButton, bankEnabled);
