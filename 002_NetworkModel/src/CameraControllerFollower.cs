@@ -12,7 +12,7 @@ public class CameraControllerFollower : FollowerBase
 
   private void Start()
   {
-    this.Reset((CarDragRace) null);
+    this.Reset(null);
   }
 
   /// <summary>
@@ -29,12 +29,12 @@ public class CameraControllerFollower : FollowerBase
     // Close-ups are wired only when both the trigger and the spline controller resolve.
     if (cameraTrigger == null || cameraController == null)
       return;
-    cameraTrigger.Init((System.Action<TrackControl>) (trackControl =>
+    cameraTrigger.Init(trackControl =>
     {
       cameraController.NotifyCloseUpCameraRequested(trackControl);
       foreach (Component component in this.deactivateOnCloseUp)
         component.gameObject.SetActive(false);
-    }), dragRace1, dragRace2);
+    }, dragRace1, dragRace2);
   }
 
   private void OnDisable()

@@ -36,11 +36,11 @@ public class CutSceneFollower : FollowerBase
 
   private void Init()
   {
-    this.cutScene.StartCutScene(this.controlled, (System.Action) (() =>
+    this.cutScene.StartCutScene(this.controlled, () =>
     {
-      StagesManager.ProcessEvent(StageBase.StageEvent.StartFlyOverEnd, (StageBase) null);
+      StagesManager.ProcessEvent(StageBase.StageEvent.StartFlyOverEnd, null);
       this.ready = true;
-    }));
+    });
   }
 
   private void OnDisable()
