@@ -40,52 +40,52 @@ public class AcceleratedRotation
 	{
 		// Scales acceleration by currSpeed within fromSpeed..toSpeed; with defaults 0..1 and
 		// currSpeed 0.5 it is half of acc. toSpeed equal to fromSpeed divides by zero.
-		float num = Mathf.Lerp(0f, _angAcceleration, (Mathf.Min(toSpeed, currSpeed) - fromSpeed) / (toSpeed - fromSpeed));
+		float accel = Mathf.Lerp(0f, _angAcceleration, (Mathf.Min(toSpeed, currSpeed) - fromSpeed) / (toSpeed - fromSpeed));
 		Quaternion quaternion = Quaternion.FromToRotation(current, desired);
 		// Only the yaw difference is used; it is wrapped into -180..180 so the shorter turn is
 		// taken.
-		float num2 = quaternion.eulerAngles.y;
-		if (num2 > 180f)
+		float angle = quaternion.eulerAngles.y;
+		if (angle > 180f)
 		{
-			num2 -= 360f;
+			angle -= 360f;
 		}
-		else if (num2 < -180f)
+		else if (angle < -180f)
 		{
-			num2 += 360f;
+			angle += 360f;
 		}
-		float num3 = ((num2 < 0f) ? (0f - num) : num);
-		float num4 = num2 + currentSpeed * timeDelta;
-		float num5 = timeDelta * timeDelta * num * 0.5f;
+		float signedAccel = ((angle < 0f) ? (0f - accel) : accel);
+		float nextAngle = angle + currentSpeed * timeDelta;
+		float snapWindow = timeDelta * timeDelta * accel * 0.5f;
 		setDesired = false;
 		// If the remaining angle fits within half a step of acceleration, snap and stop instead of
 		// overshooting.
-		if (0f - num5 <= num4 && num4 <= num5)
+		if (-snapWindow <= nextAngle && nextAngle <= snapWindow)
 		{
 			setDesired = true;
-			speed = (returnAsAngle ? num2 : (num2 / timeDelta));
+			speed = (returnAsAngle ? angle : (angle / timeDelta));
 			currentSpeed = 0f;
 			return true;
 		}
-		if (Mathf.Abs(num2) < thresholdAng)
+		if (Mathf.Abs(angle) < thresholdAng)
 		{
 			if (Mathf.Abs(currentSpeed) < thresholdSpeedComptensation)
 			{
 				setDesired = true;
 				currentSpeed = 0f;
-				speed = (returnAsAngle ? num2 : (num2 / timeDelta));
+				speed = (returnAsAngle ? angle : (angle / timeDelta));
 				return true;
 			}
 			// Near the target but still moving: brake against the current motion.
-			num3 = ((currentSpeed < 0f) ? num : (0f - num));
+			signedAccel = ((currentSpeed < 0f) ? accel : -accel);
 		}
 		else
 		{
-			float num6 = currentSpeed;
+			float startSpeed = currentSpeed;
 			// Solves for the time until reaching the target under this acceleration; the smallest
 			// non-negative root is picked.
-			float num7 = Mathf.Sqrt(num6 * num6 * 0.5f + num2 * num3);
-			float a = (0f - num6 + num7) / num3;
-			float b = (0f - num6 - num7) / num3;
+			float root = Mathf.Sqrt(startSpeed * startSpeed * 0.5f + angle * signedAccel);
+			float a = (-startSpeed + root) / signedAccel;
+			float b = (-startSpeed - root) / signedAccel;
 			if (b >= 0f && a >= 0f)
 			{
 				a = Mathf.Min(b, a);
@@ -98,23 +98,23 @@ public class AcceleratedRotation
 			{
 				// No valid time: choose the deceleration that brings the speed to zero exactly
 				// over the remaining angle.
-				num3 = 0f - num6 * num6 / (2f * num2);
+				signedAccel = -startSpeed * startSpeed / (2f * angle);
 			}
 			else if (a < Mathf.Epsilon)
 			{
-				num3 = 0f - num3;
+				signedAccel = -signedAccel;
 			}
 			else if (a < timeDelta)
 			{
 				// Target reached within this step, so acceleration is scaled down to the fraction
 				// of the step it applies.
-				num3 *= a / timeDelta;
+				signedAccel *= a / timeDelta;
 			}
 		}
-		float num8 = currentSpeed + num3 * timeDelta;
+		float newSpeed = currentSpeed + signedAccel * timeDelta;
 		// Average of old and new speed gives the exact travel under constant acceleration.
-		speed = (currentSpeed + num8) * 0.5f * (returnAsAngle ? timeDelta : 1f);
-		currentSpeed = num8;
+		speed = (currentSpeed + newSpeed) * 0.5f * (returnAsAngle ? timeDelta : 1f);
+		currentSpeed = newSpeed;
 		return true;
 	}
 
