@@ -191,7 +191,7 @@ public partial class ParametersDrivenCameraController : DragRaceCameraController
 			if (shakeAngle > shakeAngleDesired)
 			{
 				shakeAngle = shakeAngleDesired;
-				shakeAngleDesired = UnityEngine.Random.Range((0f - angleMax) * factor, 0f);
+				shakeAngleDesired = UnityEngine.Random.Range(-angleMax * factor, 0f);
 			}
 		}
 	}
@@ -217,7 +217,7 @@ public partial class ParametersDrivenCameraController : DragRaceCameraController
 			float poiDeltaX = 0f;
 			// Writes the base follow position into _desiredCameraPosition; the start inertia then
 			// decides how much of it reaches _cameraPosition.
-			float num = computeCameraPositionPoiDeltaX(ref _desiredCameraPosition, ref poiDeltaX, _nitroInertiaPoi.offset);
+			float deltaX = computeCameraPositionPoiDeltaX(ref _desiredCameraPosition, ref poiDeltaX, _nitroInertiaPoi.offset);
 			// A brake dropping from exactly 1 to exactly 0 counts as the launch; a partial release
 			// does not start the lag.
 			if (_prevBrake == 1f && _car1.carX.brake == 0f)
@@ -235,7 +235,7 @@ public partial class ParametersDrivenCameraController : DragRaceCameraController
 			}
 			else if (_prevGear > _car1.carX.gear)
 			{
-				_gearShiftInertia.Start(0f - _cameraInertiaOnGearShiftAmp);
+				_gearShiftInertia.Start(-_cameraInertiaOnGearShiftAmp);
 			}
 			_prevGear = _car1.carX.gear;
 			// Only edges of the nitro flag restart or release the effects; holding nitro keeps the
@@ -251,33 +251,33 @@ public partial class ParametersDrivenCameraController : DragRaceCameraController
 				_nitroInertiaZoom.Stop();
 			}
 			_prevEngineTurboCharged = _car1.IsNitroChargeActive;
-			float num2 = 0f;
+			float nitroPoiShift = 0f;
 			// A negative value from computeCameraPositionPoiDeltaX lowers the nitro look-offset by
 			// 30% of it and raises the zoom by 50% of its magnitude; a positive value changes
 			// neither.
-			if (num < 0f)
+			if (deltaX < 0f)
 			{
-				num2 = num * 0.3f;
+				nitroPoiShift = deltaX * 0.3f;
 			}
-			_nitroInertiaPoi.Update(_cameraInertiaOnNitroTime1, _cameraInertiaOnNitroTime2, _cameraInertiaOnNitroTime3, _cameraInertiaOnNitroMiddlePoiOffset + num2, _cameraInertiaOnNitroMaxPoiOffset + num2);
-			float num3 = 0f;
-			if (num < 0f)
+			_nitroInertiaPoi.Update(_cameraInertiaOnNitroTime1, _cameraInertiaOnNitroTime2, _cameraInertiaOnNitroTime3, _cameraInertiaOnNitroMiddlePoiOffset + nitroPoiShift, _cameraInertiaOnNitroMaxPoiOffset + nitroPoiShift);
+			float nitroZoomShift = 0f;
+			if (deltaX < 0f)
 			{
-				num3 = (0f - num) * 0.5f;
+				nitroZoomShift = -deltaX * 0.5f;
 			}
-			_nitroInertiaZoom.Update(_cameraInertiaOnNitroZoomTime1, _cameraInertiaOnNitroZoomTime2, _cameraInertiaOnNitroZoomTime3, _cameraInertiaOnNitroZoomMiddle + num3, _cameraInertiaOnNitroZoomMax + num3);
+			_nitroInertiaZoom.Update(_cameraInertiaOnNitroZoomTime1, _cameraInertiaOnNitroZoomTime2, _cameraInertiaOnNitroZoomTime3, _cameraInertiaOnNitroZoomMiddle + nitroZoomShift, _cameraInertiaOnNitroZoomMax + nitroZoomShift);
 			float delta = _gearShiftInertia.GetDelta(_cameraInertiaOnGearShiftTime1, _cameraInertiaOnGearShiftTime2);
 			_camera.transform.position = _cameraPosition;
 			_camera.transform.rotation = _cameraRotation;
 			// Shake strength rises from 0 at standstill toward 1: with factor 0.0025 at 200 km/h
 			// it is 1 - e^-0.5 ≈ 0.39, and with the 1.7 boost ≈ 0.57.
-			float num4 = 1f - Mathf.Exp((0f - _cameraShakeFactor) * _car1.carX.speedKMH * (_car1.IsNitroChargeActive ? _cameraShakeBoostFactor : 1f));
-			ProcessShakeAngleAnimation(num4, _cameraShakeAngleHorzSpeed + (_car1.IsNitroChargeActive ? 0.3f : 0f), _cameraShakeAngleHorzMax, ref _cameraShakeAngleHorz, ref _cameraShakeAngleHorzDesired);
-			ProcessShakeAngleAnimation(num4, _cameraShakeAngleVertSpeed + (_car1.IsNitroChargeActive ? 0.3f : 0f), _cameraShakeAngleVertMax, ref _cameraShakeAngleVert, ref _cameraShakeAngleVertDesired);
+			float shakeFactor = 1f - Mathf.Exp(-_cameraShakeFactor * _car1.carX.speedKMH * (_car1.IsNitroChargeActive ? _cameraShakeBoostFactor : 1f));
+			ProcessShakeAngleAnimation(shakeFactor, _cameraShakeAngleHorzSpeed + (_car1.IsNitroChargeActive ? 0.3f : 0f), _cameraShakeAngleHorzMax, ref _cameraShakeAngleHorz, ref _cameraShakeAngleHorzDesired);
+			ProcessShakeAngleAnimation(shakeFactor, _cameraShakeAngleVertSpeed + (_car1.IsNitroChargeActive ? 0.3f : 0f), _cameraShakeAngleVertMax, ref _cameraShakeAngleVert, ref _cameraShakeAngleVertDesired);
 			// The shake angles in degrees become an offset on a pendulum of length
 			// _cameraShakeLength; the gear-shift delta is added to the vertical part.
-			Vector3 vector = new Vector3(_cameraShakeLength * Mathf.Sin(_cameraShakeAngleHorz * ((float)Math.PI / 180f)), delta + _cameraShakeLength * (1f - Mathf.Cos(_cameraShakeAngleHorz * ((float)Math.PI / 180f))) * (1f - Mathf.Cos(_cameraShakeAngleVert * ((float)Math.PI / 180f))), _cameraShakeLength * Mathf.Sin(_cameraShakeAngleVert * ((float)Math.PI / 180f)));
-			_camera.transform.position += vector;
+			Vector3 shakeOffset = new Vector3(_cameraShakeLength * Mathf.Sin(_cameraShakeAngleHorz * ((float)Math.PI / 180f)), delta + _cameraShakeLength * (1f - Mathf.Cos(_cameraShakeAngleHorz * ((float)Math.PI / 180f))) * (1f - Mathf.Cos(_cameraShakeAngleVert * ((float)Math.PI / 180f))), _cameraShakeLength * Mathf.Sin(_cameraShakeAngleVert * ((float)Math.PI / 180f)));
+			_camera.transform.position += shakeOffset;
 			_camera.transform.Rotate(_camera.transform.forward, _cameraShakeAngleHorz);
 			_camera.transform.Rotate(_camera.transform.right, _cameraShakeAngleVert);
 			// Zoom is applied last, along the already shaken forward axis.
@@ -287,20 +287,20 @@ public partial class ParametersDrivenCameraController : DragRaceCameraController
 		{
 			_camera.transform.position = _finishCameraPosition;
 			Quaternion quaternion = Quaternion.LookRotation(_nearPoint.position - _finishCameraPosition);
-			float num5 = quaternion.eulerAngles.y;
+			float yaw = quaternion.eulerAngles.y;
 			// Maps the yaw from 0..360 to -180..180 so that the sign gives the side.
-			if (num5 > 180f)
+			if (yaw > 180f)
 			{
-				num5 -= 360f;
+				yaw -= 360f;
 			}
-			float num6 = 1f / _cameraOnFinishMaxAngle;
+			float inverseMaxAngle = 1f / _cameraOnFinishMaxAngle;
 			// Soft clamp: the yaw approaches ±_cameraOnFinishMaxAngle but never reaches it. With a
 			// max of 30, a raw 30° becomes 30·(1 - e^-1) ≈ 19°.
-			num5 = ((!(num5 < 0f)) ? (_cameraOnFinishMaxAngle * (1f - Mathf.Exp((0f - num6) * num5))) : ((0f - _cameraOnFinishMaxAngle) * (1f - Mathf.Exp(num6 * num5))));
+			yaw = ((!(yaw < 0f)) ? (_cameraOnFinishMaxAngle * (1f - Mathf.Exp(-inverseMaxAngle * yaw))) : ((0f - _cameraOnFinishMaxAngle) * (1f - Mathf.Exp(inverseMaxAngle * yaw))));
 			// Pitch comes from a view down to y = 0 at the car's z, ignoring x, so the pitch does
 			// not change as the car moves sideways.
-			Quaternion quaternion2 = Quaternion.LookRotation(new Vector3(0f, 0f - _finishCameraPosition.y, _nearPoint.position.z - _finishCameraPosition.z));
-			quaternion.eulerAngles = new Vector3(quaternion2.eulerAngles.x, num5, quaternion2.eulerAngles.z);
+			Quaternion pitchRotation = Quaternion.LookRotation(new Vector3(0f, 0f - _finishCameraPosition.y, _nearPoint.position.z - _finishCameraPosition.z));
+			quaternion.eulerAngles = new Vector3(pitchRotation.eulerAngles.x, yaw, pitchRotation.eulerAngles.z);
 			_camera.transform.rotation = quaternion;
 		}
 	}
