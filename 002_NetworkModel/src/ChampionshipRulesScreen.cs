@@ -64,10 +64,10 @@ public class ChampionshipRulesScreen : IScreen
 	{
 		// Counts the days left after the current one. With 5 days and Day 2 this gives 2, so panel
 		// 2 is shown and its entries 0..2 get days 2, 3 and 4.
-		var num = status.Days.Count - status.Day - 1;
+		var daysLeft = status.Days.Count - status.Day - 1;
 		// Clamped to the panels that exist. With only 2 panels the same case uses panel 1, which
 		// shows days 2 and 3. Panel k must hold at least k+1 rule entries.
-		var balanceIndexRule = Mathf.Clamp(num, 0, ruleDaysList.Count - 1);
+		var balanceIndexRule = Mathf.Clamp(daysLeft, 0, ruleDaysList.Count - 1);
 
 		var curRuleList = ruleDaysList[balanceIndexRule].ruleList;
 
@@ -89,8 +89,8 @@ public class ChampionshipRulesScreen : IScreen
 		List<GroupTournamentDay> days = LeaguesManager.instance.tournament.Days;
 		int day = LeaguesManager.instance.tournament.CurrentDay;
 		// Same day arithmetic as ShowRules, using the league tournament's days and current day.
-		int num = days.Count - day - 1;
-		int balanceIndexRule = Mathf.Clamp( num, 0, ruleDaysList.Count - 1 );
+		int daysLeft = days.Count - day - 1;
+		int balanceIndexRule = Mathf.Clamp( daysLeft, 0, ruleDaysList.Count - 1 );
 		List<ChampionshipRule> curRuleList = ruleDaysList[ balanceIndexRule ].ruleList;
 		for ( int x = 0; x < ruleDaysList.Count; x++ )
 		{
