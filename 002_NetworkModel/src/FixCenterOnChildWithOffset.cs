@@ -56,8 +56,8 @@ public class FixCenterOnChildWithOffset : MonoBehaviour
         {
             // Too few children or nothing centred: centre on the offset index, clamped to the last
             // child.
-            int num = Mathf.Min(children.Count - 1, offsetNumChild);
-            CenterOn(num, children[num]);
+            int offsetIdx = Mathf.Min(children.Count - 1, offsetNumChild);
+            CenterOn(offsetIdx, children[offsetIdx]);
         }
         else
         {
