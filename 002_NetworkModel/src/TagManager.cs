@@ -43,7 +43,7 @@ public class TagManager : SingletonMonoBehaviour<TagManager>
 	{
 		global::System.Text.StringBuilder stringBuilder = StringBuilderSingleton.NewString();
 		int count = dict.Count;
-		int num = 0;
+		int appended = 0;
 		// Joins entries as "key=value" with "; " between them and none after the last. For
 		// example, {a=1, userid=7} becomes "a=1; userid=7".
 		foreach (global::System.Collections.Generic.KeyValuePair<string, string> item in dict)
@@ -51,7 +51,7 @@ public class TagManager : SingletonMonoBehaviour<TagManager>
 			stringBuilder.Append(item.Key);
 			stringBuilder.Append("=");
 			stringBuilder.Append(item.Value);
-			if (++num < count)
+			if (++appended < count)
 			{
 				stringBuilder.Append("; ");
 			}
