@@ -106,7 +106,7 @@ public class CustomTimer : MonoBehaviour
             ShowTimerRoot(true);
             // With a day label, hours wrap at 24 (90000 s shows 01 d 01 h); without one, total
             // hours are shown (90000 s shows 25 h).
-            if ((bool)dayLabel)
+            if (dayLabel)
             {
                 dayLabel.text = string.Format("{0:D2}", timeSpan.Days);
                 hourLabel.text = string.Format("{0:D2}", timeSpan.Hours);
@@ -144,12 +144,12 @@ public class CustomTimer : MonoBehaviour
     {
         // The online-check object and the completed object are optional, so both are tested before
         // use.
-        if ((bool)onlineCheckNeeded)
+        if (onlineCheckNeeded)
         {
             onlineCheckNeeded.SetActive(false);
         }
         timerRoot.SetActive(state);
-        if ((bool)timerCompleteGO)
+        if (timerCompleteGO)
         {
             timerCompleteGO.SetActive(!state);
         }
@@ -157,12 +157,12 @@ public class CustomTimer : MonoBehaviour
 
     private void ShowOnlineRoot()
     {
-        if ((bool)onlineCheckNeeded)
+        if (onlineCheckNeeded)
         {
             onlineCheckNeeded.SetActive(true);
         }
         timerRoot.SetActive(false);
-        if ((bool)timerCompleteGO)
+        if (timerCompleteGO)
         {
             timerCompleteGO.SetActive(false);
         }

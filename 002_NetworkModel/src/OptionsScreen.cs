@@ -146,7 +146,7 @@ public class OptionsScreen : IScreen
 		version.gameObject.SetActive(Application.platform == RuntimePlatform.Android);
 		// Language selection is wired up only when the garage is in the stack and a locale
 		// container exists.
-		if (ScreenController.instance.ScreenInStack<GarageMenu>() && (bool)LocaleContainer.Instance)
+		if (ScreenController.instance.ScreenInStack<GarageMenu>() && LocaleContainer.Instance)
 		{
 			titleLabel.gameObject.SetActive(false);
 			moreGameButton.gameObject.SetActive(!Settings.TvVersion);
@@ -205,7 +205,7 @@ public class OptionsScreen : IScreen
 		vibration.value = Settings.Instance.vibraEnabled;
 		metric.value = Settings.Instance.metric;
 		imperial.value = !Settings.Instance.metric;
-		if ((bool)version)
+		if (version)
 		{
 			version.text = Version();
 		}
@@ -216,7 +216,7 @@ public class OptionsScreen : IScreen
 		music.GetComponent<Collider>().enabled = !ExternalMusicPlayer.isPlaying;
 		UpdateMetricInput();
 		StartCoroutine(ImmediatelyTransactions());
-		if ((bool)CarInfoDesk.Instance)
+		if (CarInfoDesk.Instance)
 		{
 			CarInfoDesk.Instance.bankButtonEnable = true;
 		}

@@ -351,13 +351,13 @@ public class PostProcessor : MonoBehaviour, ISerializationCallbackReceiver
             ValidateContextArray(mode);
             CreateGfxResources();
             //--------------------------------------------------
-            if ((bool)ProFlareBatch.Instance)
+            if (ProFlareBatch.Instance)
             {
                 ProFlareBatch.Instance.SetupMeshes(true);
             }
             ValidateFlareMaterial();
             //--------------------------------------------------
-            if ((bool)ImpostorManager.Instance)
+            if (ImpostorManager.Instance)
             {
                 ImpostorManager.Instance.NotifyCameraModeChanged();
             }
