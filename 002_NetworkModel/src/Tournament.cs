@@ -521,7 +521,7 @@ public class Tournament : MonoBehaviour
                 var presetInfo = CarVisualSettings.LoadSettingsByCarName(selectedCar._1.Name, true);
                 gData.opponentData[k].DefinePaint = true;
                 int presetId = 1;
-                if (presetInfo != (CarVisualSettings) null && presetInfo.Presets.Count > 0) {
+                if (presetInfo != null && presetInfo.Presets.Count > 0) {
                     var presetIdx = UnityEngine.Random.Range(0, presetInfo.Presets.Count);
 
                     int j = 0;
