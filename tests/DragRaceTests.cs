@@ -28,18 +28,7 @@ public class DragRaceTests : IDisposable
         var lanes = new CachedSpline[2];
         for (int i = 0; i < 2; i++)
         {
-            var lane = new GameObject("lane" + i);
-            lane.transform.parent = root.transform;
-            var spline = lane.AddComponent<Spline>();
-            foreach (var x in new[] { -30f, 200f, 450f, 700f, 950f })
-            {
-                var node = new GameObject("node").AddComponent<SplineNode>();
-                node.transform.parent = lane.transform;
-                node.transform.position = new Vector3(x, 0f, i * 4f - 2f);
-                spline.splineNodesArray.Add(node);
-            }
-            lanes[i] = lane.AddComponent<CachedSpline>();
-            lanes[i].spline = spline;
+            lanes[i] = Lane("lane" + i, i * 4f - 2f, root.transform);
         }
         var obstacles = new GameObject("TrackObstacles");
         obstacles.transform.parent = root.transform;
@@ -58,6 +47,24 @@ public class DragRaceTests : IDisposable
         track.tracksSurface = new TrackControl.TrackSurface[2];
         root.SetActive(true);
         return track;
+    }
+
+    /// <summary>A straight lane along +x at z, past the half mile.</summary>
+    internal static CachedSpline Lane(string name, float z, Transform parent = null)
+    {
+        var lane = new GameObject(name);
+        lane.transform.parent = parent;
+        var spline = lane.AddComponent<Spline>();
+        foreach (var x in new[] { -30f, 200f, 450f, 700f, 950f })
+        {
+            var node = new GameObject("node").AddComponent<SplineNode>();
+            node.transform.parent = lane.transform;
+            node.transform.position = new Vector3(x, 0f, z);
+            spline.splineNodesArray.Add(node);
+        }
+        var cached = lane.AddComponent<CachedSpline>();
+        cached.spline = spline;
+        return cached;
     }
 
     internal static T Stage<T>(string name) where T : StageBase

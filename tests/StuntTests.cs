@@ -400,16 +400,8 @@ public class StuntTests : IDisposable
             van.AddComponent<TrafficTarget>().targetName = "van";
             van.SetActive(true);
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-            var lane = new GameObject("lane2").AddComponent<Spline>();   // a third lane: two free beside the player
-            foreach (var x in new[] { -30f, 200f, 450f, 700f, 950f })
-            {
-                var node = new GameObject("node").AddComponent<SplineNode>();
-                node.transform.position = new Vector3(x, 0f, -6f);
-                lane.splineNodesArray.Add(node);
-            }
-            var track = TrackControl.Instance;
-            track.tracks = track.tracks.Append(lane.gameObject.AddComponent<CachedSpline>()).ToArray();
-            track.tracks[2].spline = lane;
+            var track = TrackControl.Instance;                          // a third lane: two free beside the player
+            track.tracks = track.tracks.Append(Lane("lane2", -6f)).ToArray();
         });
         var preloaded = new GameObject("PreloaderPoliceCars").AddComponent<PreloaderPoliceCars>();
         preloaded.carsToLoad = new List<string> { "no_such_car", RivalModel };   // the first (the bust car) won't load
