@@ -28,17 +28,7 @@ public class StuntTests : IDisposable
     /// layer, the near-miss volume round it, its sounds) along a way at z from x at the speed.</summary>
     internal static void Traffic(float x, float z, float speed)
     {
-        var way = new GameObject("traffic way");
-        var spline = way.AddComponent<Spline>();
-        foreach (var at in new[] { -30f, 200f, 450f, 700f })
-        {
-            var node = new GameObject("node").AddComponent<SplineNode>();
-            node.transform.parent = way.transform;
-            node.transform.position = new Vector3(at, 0f, z);
-            spline.splineNodesArray.Add(node);
-        }
-        var cached = way.AddComponent<CachedSpline>();
-        cached.spline = spline;
+        var cached = Lane("traffic way", z);
 
         var truck = PlayerLoop.CreatePrefab("truck");
         truck.layer = LayerMask.NameToLayer("Traffic");
