@@ -261,7 +261,9 @@ public class StuntTests : IDisposable
     // Job 23 (JumpBalancer) and the jump money of job 21 (RaceRewardsController): the player's car runs up a
     // springboard (a ramp 10 m long rising 1.7 m, as the road's "Spingboard" colliders) and leaves the road; after the
     // no-contact threshold the balancer counts a jump and pushes the car down by its fade curve until the wheels
-    // touch again, which ends the jump. At race over the finished player is paid the airtime at the class's jump rate.
+    // touch again, which ends the jump. The slow-motion shot over the ramp (BarrelCameraVolume) slows time while the
+    // car is in the air and gives it back on the way down. At race over the finished player is paid the airtime at the
+    // class's jump rate.
     [Fact]
     public void JumpIsBalancedBackToTheRoadAndPaidByAirtimeAtRaceOver()
     {
@@ -272,6 +274,7 @@ public class StuntTests : IDisposable
             balancer = Controller<JumpBalancer>(stage, "player", false);
             balancer.jumpFade = Flat(4f);
             balancer.torque = Flat(0f);
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();   // the bottom of the camera stack
         });
         var data = ScriptableObject.CreateInstance<RaceRewardsData>();
         var rates = data.ClassRewardsData.Find(c => c.Class == InfoCarData.instance.CarInfoByName(PlayerModel).carClass);
@@ -287,12 +290,18 @@ public class StuntTests : IDisposable
         var ramp = Block("Spingboard", 60f, new Vector3(10f, 1f, 10f), false);
         ramp.transform.position = new Vector3(60f, 0.38f, 0f);
         ramp.transform.rotation = Quaternion.AngleAxis(10f, Vector3.forward);   // its top from the road up to 1.7 m
+        var volume = Block("Default", 65f, new Vector3(30f, 6f, 10f), true);   // the jump's slow-motion shot (BarrelCameraVolume)
+        var shot = volume.gameObject.AddComponent<BarrelCameraVolume>();
+        shot.cameras = new List<Camera> { new GameObject("BarrelCamera").AddComponent<Camera>() };
+        shot.timeScale = Flat(0.5f);
 
         Assert.True(PlayerLoop.RunUntil(() => raceStage.stageActive, 1000));
-        float top = 0f;
-        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.Jumps.Count == 1; }, 500));
+        float top = 0f, slowest = 1f;
+        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); slowest = Mathf.Min(slowest, Time.timeScale); return player.Jumps.Count == 1; }, 500));
         Assert.InRange(player.transform.position.x, 55f, 65f);   // going up the ramp, its wheels off the road
-        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); return player.wheelsWithCollision == 4 && player.JumpDuration == 0f; }, 300));
+        Assert.True(PlayerLoop.RunUntil(() => { top = Mathf.Max(top, player.transform.position.y); slowest = Mathf.Min(slowest, Time.timeScale); return player.wheelsWithCollision == 4 && player.JumpDuration == 0f; }, 300));
+        Assert.Equal(0.5f, slowest);
+        Assert.Equal(1f, Time.timeScale);   // the shot ended on the way down, and its slow motion with it
         float airtime = player.Jumps[0].duration;
         Assert.InRange(top, 1.6f, 2.5f);   // thrown off the lip, pushed down by the balancer
         Assert.InRange(airtime, 0.5f, 1f);

@@ -177,11 +177,12 @@ public class BarrelCameraVolume : MonoBehaviour
         if (this.switchToTrack >= 0)
           context.target.SetTrackId(this.switchToTrack, null, 0.0f);
         context.maxHeight = context.startHeight = context.target.transform.position.y;
-        context.barrelCamera = this.cameras[UnityEngine.Random.Range(0, this.cameras.Count)];
+        // The second split-screen player takes its own copy of the drawn camera.
+        context.barrelCamera = (playerId == 1 ? this.secondCameras : this.cameras)[UnityEngine.Random.Range(0, this.cameras.Count)];
         // The deactivation callback resets slow motion for this player when the stack deactivates
         // the camera.
         context.camState = CamerasStack.Push(context.barrelCamera, playerId, null, new Action(() => this.CamDeactivated(playerId)), false);
-        SloMoManager.Set(this, this.timeScale.Evaluate(0.0f), false);
+        SloMoManager.Set(context, this.timeScale.Evaluate(0.0f), false);
         context.barrelElapsed = 0.0f;
         break;
       case State.JumpEnded:
