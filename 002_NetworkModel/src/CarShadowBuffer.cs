@@ -5,12 +5,12 @@ public class CarShadowBuffer<T>
     private T[] _data;
 
     /// <summary>
-    /// The wrapped array is used as-is. The expand increment stays 0, so Expand on this buffer does
-    /// not grow it.
+    /// The wrapped array is used as-is, and grows by the expand increment when it is full.
     /// </summary>
-    public CarShadowBuffer(T[] buffer)
+    public CarShadowBuffer(T[] buffer, int expandIncrement = 99)
     {
         _data = buffer;
+        _expandIncrement = expandIncrement;
     }
 
     public CarShadowBuffer(int expandIncrement = 99, int size = 0)
