@@ -687,7 +687,7 @@ public class OnlineTests
     }
 
     // Job 38: after login the jackpot helper asks the jackpot service with the session's access token and
-    // shows a value growing from the start value; when it reaches the end value it is announced and asked
+    // shows a value growing from the start value, announcing each value; when it reaches the end value it is asked
     // for again. A failed answer reports false (the login then fails).
     [Fact]
     public void JackpotIsFetchedWithTheAccessTokenAndRefetchedAtItsEnd()
@@ -708,14 +708,16 @@ public class OnlineTests
             Until(() => ok != null);
             Assert.True(ok);
             Assert.InRange(JcJackpotServiceHelper.Jackpot, 1000m, 1001m);
-
             var announced = new List<decimal>();
             JcServiceContainer.GameObject.GetComponentInChildren<JcJackpotServiceHelper>().OnJackpot.AddListener(v => announced.Add(v));
+            Until(() => announced.Count > 0);                               // a growing value, well short of the end
+            Assert.InRange(announced[0], 1000m, 1001m);
+
             start = 5000;                                                   // the next answer starts at the end
             ok = null;
             CoroutineStarter.StartCoroutine(JcJackpotServiceHelper.Init(r => ok = r));
             Until(() => ok != null && announced.Count > 0 && server.Calls >= 3);   // announced, then asked again
-            Assert.Equal(5000m, announced[0]);
+            Assert.Equal(5000m, announced.Last());
 
             Set(JcServiceContainer.GameObject.GetComponentInChildren<JcLoginServiceWorker>(), "_accessToken", "expired");
             ok = null;

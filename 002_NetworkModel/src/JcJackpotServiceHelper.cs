@@ -130,13 +130,14 @@ public class JcJackpotServiceHelper : MonoBehaviour
 				Jackpot = _jackpotEndValue;
 			}
 
+			// Listeners see each grown value, the end value last.
+			if (OnJackpot != null)
+			{
+				OnJackpot.Invoke(Jackpot);
+			}
+
 			yield return new WaitForSeconds(DelayBeforeUpdate);
 		} while (Jackpot < _jackpotEndValue);
-
-		if (OnJackpot != null)
-		{
-			OnJackpot.Invoke(Jackpot);
-		}
 
 		// Fetching again restarts the cycle; if that fetch fails, the delayed disconnect message
 		// is shown.
