@@ -59,12 +59,11 @@ public class ManualController : CarController
             }
             else
             {
-                car.carX.SetSteer(0f, false);
+                // With no arrow key held, the stick steers.
+                car.carX.SetSteer(Joystick.GetAxis(UIAxesList.AxesName.LeftStickHorizontal, Joystick.JoysicId.Joysic1, Joystick.JoysticType.All), false);
             }
-            // Each SetSteer call here replaces the one before it, so the vertical stick axis
-            // decides the final steering.
-            car.carX.SetSteer(Joystick.GetAxis(UIAxesList.AxesName.LeftStickHorizontal, Joystick.JoysicId.Joysic1, Joystick.JoysticType.All), false);
-            car.carX.SetSteer(Joystick.GetAxis(UIAxesList.AxesName.LeftStickVertical, Joystick.JoysicId.Joysic1, Joystick.JoysticType.All), false);
+            // The stick's vertical axis works the throttle, as the up arrow does.
+            car.carX.accelerate = Mathf.Max(car.carX.accelerate, Joystick.GetAxis(UIAxesList.AxesName.LeftStickVertical, Joystick.JoysicId.Joysic1, Joystick.JoysticType.All));
         }
     }
 }
