@@ -357,6 +357,12 @@ public class RaceRewardsController : MonoBehaviour, IRaceRewardsController
 
     public float GetRewardMoney(RaceReward reward)
     {
+        if(_classData == null)
+        {
+            // little hack for editor
+            _classData = _raceRewardsData.ClassRewardsData.Find(x => x.Class == InfoCarData.instance.CarInfoByName(_playerCar.carName).carClass);
+        }
+
         // Near misses and jumps are paid at a flat class rate and skip the weight and
         // perfect-reward normalization.
         if(reward == RaceReward.NearMiss)
@@ -372,14 +378,6 @@ public class RaceRewardsController : MonoBehaviour, IRaceRewardsController
         float value = GetRewardValue(reward);
         int weight = _raceRewardsData.GetRewardWeight(reward);
         float perfectReward = GetPerfectReward();
-
-        // Runs after the two early returns above, so _classData must be set before a NearMiss or
-        // Jump request.
-        if(_classData == null)
-        {
-            // little hack for editor
-            _classData = _raceRewardsData.ClassRewardsData.Find(x => x.Class == InfoCarData.instance.CarInfoByName(_playerCar.carName).carClass);
-        }
 
         // Gives SkillReward for a perfect run; e.g. one perfect launch with weight 1, SkillReward
         // 100 and a divisor of 5 pays 1 * 1 * 100 / 5 = 20.
