@@ -23,8 +23,16 @@ public class UIOnlyForPlatform : MonoBehaviour
     public void UpdateState()
     {
         // Deactivating the object disables OnEnable, so this does not run again until the object
-        // is reactivated.
+        // is reactivated. Each platform's flag is read as ShopProduct picks its market.
+#if UNITY_IOS && GAMEKIT
+        gameObject.SetActive(gameKit);
+#elif UNITY_IOS
+        gameObject.SetActive(iOS);
+#elif UNITY_WEBGL
+        gameObject.SetActive(webGL);
+#else
         gameObject.SetActive(android);
+#endif
     }
 
     void OnEnable()
