@@ -599,6 +599,8 @@ public class JcLoginServiceWorker : JcLoginServiceWorkerAbstract
             {
                 Debug.LogError("Can't ping service " + e.Message);
                 result = null;
+                // The loop ends here, so the connection is dropped as for a failed answer.
+                Disconnect();
             }
 
         }
