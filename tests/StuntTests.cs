@@ -457,8 +457,8 @@ public class StuntTests : IDisposable
     // Job 22 (boss race, BulletBar): the rival ("opponent1") is the boss; each charge moves the player's sight
     // around a target on the boss, closing in to the middle of its run and out again. While a sight is up the
     // SHOOT control is on; a shot far from the target misses, one very close takes greatHit off the boss's
-    // health, one close takes goodHit; at zero health the boss is defeated: the player finishes with success and
-    // the race is over.
+    // health, one close takes goodHit; each shot kicks the player's camera by its height and distance curves; at zero
+    // health the boss is defeated: the player finishes with success and the race is over.
     [Fact]
     public void BossIsDefeatedByShotsCloseToTheTarget()
     {
@@ -501,6 +501,8 @@ public class StuntTests : IDisposable
         }
         ShootWhenLeft(1.9f);   // far out
         Assert.Equal(BulletBar.ShootType.Miss, bar.CurrentState.lastShoot);
+        var distanceOffsets = TestGame.Get<FixedCamera.ValuesStack>(bar.camera2setup, "distanceOffset_c");   // the shot's camera kick
+        Assert.Contains(TestGame.Get<FixedCamera.AnimValue>(bar, "onShootDistance_v"), TestGame.Get<List<FixedCamera.ChangableValue>>(distanceOffsets, "stack"));
         Assert.Equal(9, bar.CurrentState.health);
         Assert.Equal(2, bar.CurrentState.chargesLeft);
         PlayerLoop.Step();

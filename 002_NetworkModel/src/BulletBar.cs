@@ -364,7 +364,7 @@ public class BulletBar : CarController {
         onShootHeight_v.Reset();
         onShootDistance_v.Reset();
         cam.SetHO(onShootHeight_v);
-        cam.SetHO(onShootDistance_v);
+        cam.SetDO(onShootDistance_v);
     }
 
     ShootingState currentState;
