@@ -996,13 +996,16 @@ public class OnlineTests
     // ---------------------------------------------------------------- leaderboard (34)
 
     // Job 34: the results table asks the group tournament for the player's row and the top rows, then shows
-    // the player's league and place, the VP still needed for the next league and one row per leader; rows the
-    // server did not send are hidden.
+    // the player's league and place, the VP still needed for the next league and one row per leader with the
+    // prize of its place (ranks count from 0); rows the server did not send are hidden.
     [Fact]
     public void LeaderboardShowsThePlayersPlaceAndTheLeaders()
     {
         SignedIn();
-        using (var gt = TournamentServer())
+        using (var gt = TournamentServer(final: t => t.WinnersPrizes[2].PrizeByPlace = new List<GT.GroupTournamentPrize>
+        {
+            new GT.GroupTournamentPrize { PremiumMoney = 30 }, new GT.GroupTournamentPrize { PremiumMoney = 20 }   // Bronze's first two places
+        }))
         using (var server = ChampionshipServer())
         {
             GT.GroupTournamentLeaderboardPlayerInfo Row(int rank, string nick, int vp) =>
@@ -1013,7 +1016,7 @@ public class OnlineTests
             });
             gt.On<GT.GroupTournamentService.leaderboard_args>("leaderboard", a => new GT.GroupTournamentService.leaderboard_result
             {
-                Success = new GT.GroupTournamentLeaderboardResponse { PlayerInfoList = new[] { Row(1, "Leader", 900), Row(2, "Second", 700) }.Take(a.Request.Count).ToList() }
+                Success = new GT.GroupTournamentLeaderboardResponse { PlayerInfoList = new[] { Row(0, "Leader", 900), Row(1, "Second", 700) }.Take(a.Request.Count).ToList() }
             });
             OnlineWorld(gt, server);
             var controller = Controller();
@@ -1027,7 +1030,9 @@ public class OnlineTests
             Assert.False(TestGame.Get<UIButton>(screen, "enterIntoNextLeagueButton").gameObject.activeSelf);
             var items = TestGame.Get<GSResultTableItem[]>(screen, "items");
             Assert.Equal("Leader", TestGame.Get<UILabel>(items[0], "nickname").text);
+            Assert.Equal("30", TestGame.Get<UILabel>(items[0], "goldLabel").text);
             Assert.Equal("700", TestGame.Get<UILabel>(items[1], "vpScore").text);
+            Assert.Equal("20", TestGame.Get<UILabel>(items[1], "goldLabel").text);
             Assert.False(items[2].gameObject.activeSelf);
             Assert.Equal(3, gt.Calls.Count(c => c == "getState" || c == "leaderboard" || c == "leaderboardPlayer"));
         }

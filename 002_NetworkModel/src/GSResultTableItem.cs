@@ -48,12 +48,12 @@ public class GSResultTableItem : MonoBehaviour {
         gamekitIcon.SetActiveSafe(false);
 
         List<GroupTournamentPrize> prizes = LeaguesManager.instance.current.winnerPrizes;
-        // Rank is 1-based here: rank 1 reads prizes[0], and ranks 0 or beyond the prize list show
-        // no prize.
-        if (prizes.Count > 0 && playerInfo.Rank > 0 && prizes.Count >= playerInfo.Rank) {
+        // Rank is 0-based, as the screen shows it: rank 0 reads prizes[0], and ranks beyond the
+        // prize list show no prize.
+        if (prizes.Count > 0 && playerInfo.Rank >= 0 && prizes.Count > playerInfo.Rank) {
             goldLabel.SetActiveSafe(true);
-            goldLabel.text = prizes[playerInfo.Rank - 1].PremiumMoney.ToString();
-            rubleLabel.text = prizes[playerInfo.Rank - 1].RealMoney.ToString();
+            goldLabel.text = prizes[playerInfo.Rank].PremiumMoney.ToString();
+            rubleLabel.text = prizes[playerInfo.Rank].RealMoney.ToString();
         } else {
             // Only the gold label is hidden; the ruble label keeps whatever text it had before.
             goldLabel.SetActiveSafe(false);
