@@ -867,7 +867,7 @@ public class OnlineTests
 
     // Job 33: a player with the VP of the next league is asked to move up: declining keeps the league and asks
     // nothing; confirming sends moveToNextGroup, and the new league's entry reward is paid and shown. Without
-    // enough VP nobody is asked.
+    // enough VP nobody is asked; a move the server refuses keeps the league and pays nothing.
     [Fact]
     public void PlayerWithEnoughVpMovesToTheNextLeagueAndGetsItsEntryReward()
     {
@@ -878,12 +878,14 @@ public class OnlineTests
         }))
         using (var server = ChampionshipServer())
         {
+            bool refuse = false;
+            int moves = 0;
             gt.On<GT.GroupTournamentService.moveToNextGroup_args>("moveToNextGroup", a => new GT.GroupTournamentService.moveToNextGroup_result
             {
                 Success = new GT.MoveToNextGroupResponse
                 {
-                    MoveResult = a.Request.PlayerId.Uuid == "uuid-7",                 // to Silver, then to Gold
-                    User = new GT.GroupTournamentUser { GroupNumber = 3 - gt.Count("moveToNextGroup"), VictoryPoints = 650, CurrentPlace = 40 }, UserList = new GT.GroupTournamentUserList()
+                    MoveResult = a.Request.PlayerId.Uuid == "uuid-7" && !refuse,      // to Silver, then to Gold
+                    User = new GT.GroupTournamentUser { GroupNumber = refuse ? 1 : 2 - moves++, VictoryPoints = 650, CurrentPlace = 40 }, UserList = new GT.GroupTournamentUserList()
                 }
             });
             OnlineWorld(gt, server);
@@ -925,6 +927,15 @@ public class OnlineTests
             Assert.Equal(1, gt.Count("moveToNextGroup"));
 
             Set(leagues, "user", new GT.GroupTournamentUser { GroupNumber = 2, VictoryPoints = 1000 });   // 1000 VP now
+            refuse = true;
+            leagues.CheckAndAskUserAboutNextLeague(() => done++);
+            Until(() => controller.current is ConfirmMoveToNextLeagueScreen);
+            Click(controller.current, "confirmButton");
+            Until(() => done == 4);
+            Assert.Equal("Silver", leagues.current.name);
+            Assert.Equal(gold + 25, settings.fund.premium, 3);
+
+            refuse = false;
             double cash = settings.fund.common;
             leagues.CheckAndAskUserAboutNextLeague(() => done++);
             Until(() => controller.current is ConfirmMoveToNextLeagueScreen);
@@ -936,7 +947,7 @@ public class OnlineTests
             Assert.Equal(2, settings.profile.ProgressEvents.ChampResult.PlatinumCrates);
             PlayerLoop.Step();
             controller.current.transform.Find("close").SendMessage("OnClick");
-            Until(() => done == 4);
+            Until(() => done == 5);
         }
     }
 

@@ -272,8 +272,8 @@ public class LeaguesManager : SingletonMonoBehaviour<LeaguesManager>
     }
 
     /// <summary>
-    /// Blocks until the confirm screen leaves the stack. The entry reward is paid for whatever
-    /// league is current after the move request, even if the move was refused.
+    /// Blocks until the confirm screen leaves the stack. The entry reward of the new league is paid
+    /// only when the server made the move.
     /// </summary>
     private IEnumerator _AskUserAboutNextLeague(Action onComplete)
     {
@@ -291,8 +291,10 @@ public class LeaguesManager : SingletonMonoBehaviour<LeaguesManager>
 
         if (userWantToMove)
         {
+            bool moved = false;
             yield return SingletonMonoBehaviour<GroupTournament>.instance.MoveToNextGroupRequest(response =>
             {
+                moved = response.MoveResult;
                 if (response.MoveResult)
                 {
                     user = response.User;
@@ -302,7 +304,7 @@ public class LeaguesManager : SingletonMonoBehaviour<LeaguesManager>
                 }
             });
 
-            if (!current.rewardForEnter.IsEmpty())
+            if (moved && !current.rewardForEnter.IsEmpty())
             {
                 current.rewardForEnter.Apply();
                 ScreenController.instance.PushScreen<LeagueEntryRewardScreen>(true, true);
