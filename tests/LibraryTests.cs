@@ -306,7 +306,8 @@ public class LibraryTests
     }
 
     // Job 72, Xml2Table: a spreadsheet (Excel XML) with skipped rows and cells (1-based ss:Index) gives named tables
-    // found by their corner cell; an unreadable number is logged and left at 0; float tables take exponents.
+    // found by their corner cell; an unreadable number is logged and left at 0; float tables take exponents, and a
+    // decimal point on a machine whose culture writes a decimal comma.
     [Fact]
     public void Xml2TableReadsNamedTablesFromASpreadsheet()
     {
@@ -319,6 +320,7 @@ public class LibraryTests
   <Row><Cell><Data>note</Data></Cell></Row>
   <Row><Cell><Data>Speed</Data></Cell><Cell><Data>top</Data></Cell></Row>
   <Row><Cell><Data>car_a</Data></Cell><Cell><Data>1.5e2</Data></Cell></Row>
+  <Row><Cell><Data>car_b</Data></Cell><Cell><Data>2.5</Data></Cell></Row>
  </Table></Worksheet>
 </Workbook>";
         var data = Xml2Table.LoadXmlFromString(xml);
@@ -335,6 +337,10 @@ public class LibraryTests
         Assert.Equal(35, prices.GetValue("car_b", "premium"));
         Assert.False(prices.HasRow("note"));
         Assert.Equal(150f, Xml2Table.GetTable<float>(data, "Speed").GetValue("car_a", "top"));
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { Assert.Equal(2.5f, Xml2Table.GetTable<float>(data, "Speed").GetValue("car_b", "top")); }
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
         Assert.Equal("1500", Xml2Table.GetTable<string>(data, "Prices").GetValueStr("car_a", "common"));
     }
 

@@ -172,9 +172,9 @@ public class Xml2Table {
             }
             else if (typeof(T) == typeof(Single))
             {
-                // NumberStyles.Any allows signs, thousands separators and exponents, parsed with
-                // the current culture.
-                return (T)Convert.ChangeType(Single.Parse(s, NumberStyles.Any), typeof(T));
+                // NumberStyles.Any allows signs, thousands separators and exponents; the sheet
+                // writes numbers with a decimal point whatever the machine's culture.
+                return (T)Convert.ChangeType(Single.Parse(s, NumberStyles.Any, CultureInfo.InvariantCulture), typeof(T));
             }
             return default(T);
         }
