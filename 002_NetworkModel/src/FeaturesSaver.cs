@@ -27,9 +27,8 @@ public class FeaturesSaver : CarController
         // width by 200, so a 1200 mass becomes 1.2.
         carInfo.Mass = (float)desc.weight.mass / 1000;
         carInfo.MassPercantage = (float)desc.weight.frontPercent;
-        carInfo.RpmMaxTorque = (float)desc.engine.maxTorque / 1000;
-        // Torque is filled from maxTorqueRPM, and RpmMaxTorque from maxTorque.
-        carInfo.Torque = (float)desc.engine.maxTorqueRPM / 1000;
+        carInfo.RpmMaxTorque = (float)desc.engine.maxTorqueRPM / 1000;
+        carInfo.Torque = (float)desc.engine.maxTorque / 1000;
         carInfo.TyreSize = (float)desc.frontTyre.width / 200;
     }
 
