@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using dependency;
 using UnityEngine;
 using Xunit;
@@ -337,10 +339,10 @@ public class LibraryTests
         Assert.Equal(35, prices.GetValue("car_b", "premium"));
         Assert.False(prices.HasRow("note"));
         Assert.Equal(150f, Xml2Table.GetTable<float>(data, "Speed").GetValue("car_a", "top"));
-        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        var culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");   // writes 2,5
         try { Assert.Equal(2.5f, Xml2Table.GetTable<float>(data, "Speed").GetValue("car_b", "top")); }
-        finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        finally { Thread.CurrentThread.CurrentCulture = culture; }
         Assert.Equal("1500", Xml2Table.GetTable<string>(data, "Prices").GetValueStr("car_a", "common"));
     }
 
